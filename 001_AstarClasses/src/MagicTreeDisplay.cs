@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses TreeDisplay unchanged.
+/// </summary>
+public class MagicTreeDisplay : TreeDisplay
+{
+ 
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no behaviour.
+/// </summary>
+public class StartSequenceLayer : MonoBehaviour {
+
+
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+}

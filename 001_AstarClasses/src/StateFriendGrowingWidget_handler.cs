@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class StateFriendGrowingWidget_handler : WidgetHandlerBase
+{
+	private void Start()
+	{
+	}
+}

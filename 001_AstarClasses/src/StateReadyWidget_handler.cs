@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Ready-state panel, using only base behaviour.
+/// </summary>
+public class StateReadyWidget_handler : WidgetHandlerBase {
+	
+}

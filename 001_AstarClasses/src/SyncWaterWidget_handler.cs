@@ -1,0 +1,28 @@
+using UnityEngine;
+
+/// <summary>
+/// Watering progress; it reads "HarvestingTime" and shows the season text.
+/// </summary>
+public class SyncWaterWidget_handler : WidgetHandlerBase
+{
+	public UIProgressBar progressbar;
+	public SpriteText seasonInfo;
+	private float startTime;
+	
+	// Use this for initialization
+	void Start ()
+	{
+		startTime = Time.realtimeSinceStartup;
+		
+		progressbar.Value = 0;
+	}
+	
+	// Update is called once per frame
+	void FixedUpdate ()
+	{
+		float HarvestingTime = (float)DataStore.GetData ("HarvestingTime");
+		// Progress is elapsed time over HarvestingTime, clamped to 0..1.
+		progressbar.Value = Mathf.Clamp ((Time.realtimeSinceStartup - startTime) / HarvestingTime, 0, 1);
+		seasonInfo.Text = (string)DataStore.GetData ("SeasonInfo");
+	}
+}

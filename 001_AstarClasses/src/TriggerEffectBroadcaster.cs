@@ -1,0 +1,25 @@
+using UnityEngine;
+
+public class TriggerEffectBroadcaster : MonoBehaviour
+{
+  public void OnEffect (string name)
+  {
+    // Only effects are skipped on LOW devices; sounds and actions still fire.
+    if (SizeSelectorForUICamera.DeviceSpeed == SizeSelectorForUICamera.DeviceSpeedType.LOW)
+      return;
+    gameObject.BroadcastMessage ("OnEffect_", name, SendMessageOptions.DontRequireReceiver);
+  }
+  public void OnSound (string name)
+  {
+    gameObject.BroadcastMessage ("OnSound_", name, SendMessageOptions.DontRequireReceiver);
+  }
+  public void OnAction (string name)
+  {
+    gameObject.SendMessageUpwards ("OnActionCallback", name, SendMessageOptions.DontRequireReceiver);
+  }
+  public void ClearAllEffect ()
+  {
+    // RequireReceiver makes Unity log an error when nothing handles this.
+    gameObject.BroadcastMessage ("ClearAllEffect_", SendMessageOptions.RequireReceiver);
+  }
+}
