@@ -1,0 +1,90 @@
+// Stand-in for the Unity engine's animation and sound: clips and sources keep the state the code sets; nothing moves or sounds.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+
+	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
+
+	public class AnimationClip : Object
+	{
+		public float length { get; set; }
+		public WrapMode wrapMode { get; set; }
+	}
+
+	public class AnimationState
+	{
+		public AnimationClip clip { get; internal set; }
+		public string name { get; internal set; }
+		public WrapMode wrapMode { get; set; }
+		public float speed { get; set; } = 1f;
+		public float time { get; set; }
+		public float length { get { return clip != null ? clip.length : 0f; } }
+		public bool enabled { get; set; }
+	}
+
+	public class Animation : Behaviour
+	{
+		readonly Dictionary<string, AnimationState> states_ = new Dictionary<string, AnimationState>();
+		string playing_;
+
+		public AnimationClip clip { get; set; }
+		public WrapMode wrapMode { get; set; }
+		public bool playAutomatically { get; set; } = true;
+		public bool isPlaying { get { return playing_ != null; } }
+
+		public AnimationState this[string name] { get { AnimationState s; return states_.TryGetValue(name, out s) ? s : null; } }
+
+		public void AddClip(AnimationClip clip, string newName)
+		{
+			states_[newName] = new AnimationState { clip = clip, name = newName, wrapMode = clip != null ? clip.wrapMode : WrapMode.Default };
+		}
+		public void RemoveClip(string clipName) { states_.Remove(clipName); }
+		public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s != null ? s.clip : null; }
+		public int GetClipCount() { return states_.Count; }
+
+		public bool Play() { return Play(clip != null ? clip.name : null, PlayMode.StopSameLayer); }
+		public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
+		public bool Play(string animation, PlayMode mode)
+		{
+			if (animation == null || (!states_.ContainsKey(animation) && (clip == null || clip.name != animation))) return false;
+			playing_ = animation;
+			return true;
+		}
+		public void CrossFade(string animation) { Play(animation); }
+		public void CrossFade(string animation, float fadeLength) { Play(animation); }
+		public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation, mode); }
+		public AnimationState CrossFadeQueued(string animation) { return PlayQueued(animation); }
+		public AnimationState CrossFadeQueued(string animation, float fadeLength) { return PlayQueued(animation); }
+		public AnimationState PlayQueued(string animation)
+		{
+			if (!isPlaying) Play(animation);
+			return this[animation];
+		}
+		public void Stop() { playing_ = null; }
+		public void Stop(string name) { if (playing_ == name) playing_ = null; }
+		public bool IsPlaying(string name) { return playing_ == name; }
+	}
+
+	public class AudioClip : Object
+	{
+		public float length { get; set; }
+	}
+
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip { get; set; }
+		public float volume { get; set; } = 1f;
+		public float pitch { get; set; } = 1f;
+		public bool loop { get; set; }
+		public bool mute { get; set; }
+		public bool playOnAwake { get; set; } = true;
+		public bool isPlaying { get; private set; }
+		public void Play() { isPlaying = clip != null; }
+		public void Stop() { isPlaying = false; }
+		public void Pause() { isPlaying = false; }
+		public void PlayOneShot(AudioClip clip) { }
+		public void PlayOneShot(AudioClip clip, float volumeScale) { }
+	}
+}

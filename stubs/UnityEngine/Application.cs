@@ -1,0 +1,187 @@
+// Stand-in for the Unity engine's Time, Application, PlayerPrefs, Debug and Resources.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public static class Time
+	{
+		static readonly Stopwatch clock_ = Stopwatch.StartNew();
+		public static float time { get; private set; }
+		public static float deltaTime { get; private set; }
+		public static int frameCount { get; private set; }
+		public static int renderedFrameCount { get { return frameCount; } }
+		public static float timeScale { get; set; } = 1f;
+		public static float realtimeSinceStartup { get { return (float)clock_.Elapsed.TotalSeconds; } }
+		internal static void Advance(float dt)
+		{
+			deltaTime = dt * timeScale;
+			time += deltaTime;
+			frameCount++;
+		}
+	}
+
+	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android }
+
+	public class AsyncOperation : YieldInstruction
+	{
+		public bool isDone { get; internal set; }
+		public float progress { get { return isDone ? 1f : 0f; } }
+	}
+
+	public static class Application
+	{
+		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
+		public static string loadedLevelName { get; private set; } = "";
+		public static int loadedLevel { get; private set; }
+		public static bool isPlaying { get { return true; } }
+		public static bool isEditor { get { return false; } }
+		public static int targetFrameRate { get; set; }
+		public static bool runInBackground { get; set; }
+
+		public static string persistentDataPath
+		{
+			get
+			{
+				string path = Path.Combine(Path.GetTempPath(), "AstarClasses");
+				Directory.CreateDirectory(path);
+				return path;
+			}
+		}
+		public static string temporaryCachePath { get { return persistentDataPath; } }
+		public static string dataPath { get { return AppContext.BaseDirectory; } }
+
+		public static void LoadLevel(string name) { Runtime.LoadLevel(() => Load(name, -1)); }
+		public static void LoadLevel(int index) { Runtime.LoadLevel(() => Load(null, index)); }
+		public static void LoadLevelAdditive(string name)
+		{
+			Runtime.LoadLevel(() => loadedLevelName = name);
+		}
+		public static AsyncOperation LoadLevelAsync(string name)
+		{
+			AsyncOperation op = new AsyncOperation();
+			Runtime.LoadLevel(() => { Load(name, -1); op.isDone = true; });
+			return op;
+		}
+
+		static void Load(string name, int index)
+		{
+			Runtime.DropSceneObjects();
+			loadedLevelName = name ?? index.ToString();
+			loadedLevel = index >= 0 ? index : loadedLevel + 1;
+			foreach (Object o in Object.FindObjectsOfType(typeof(MonoBehaviour)))
+				Runtime.Invoke((MonoBehaviour)o, "OnLevelWasLoaded", loadedLevel);
+		}
+
+		public static void Quit()
+		{
+			foreach (Object o in Object.FindObjectsOfType(typeof(MonoBehaviour)))
+				Runtime.Invoke((MonoBehaviour)o, "OnApplicationQuit", null);
+		}
+
+		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
+	}
+
+	public static class PlayerPrefs
+	{
+		static Dictionary<string, string> prefs_;
+		static string File_ { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"); } }
+
+		static Dictionary<string, string> Prefs
+		{
+			get
+			{
+				if (prefs_ != null) return prefs_;
+				prefs_ = new Dictionary<string, string>();
+				if (File.Exists(File_))
+					foreach (string line in File.ReadAllLines(File_))
+					{
+						int tab = line.IndexOf('\t');
+						if (tab > 0) prefs_[Uri.UnescapeDataString(line.Substring(0, tab))] = Uri.UnescapeDataString(line.Substring(tab + 1));
+					}
+				return prefs_;
+			}
+		}
+
+		public static void Save()
+		{
+			File.WriteAllLines(File_, Prefs.Select(p => Uri.EscapeDataString(p.Key) + "\t" + Uri.EscapeDataString(p.Value)));
+		}
+
+		static void Set(string key, string value) { Prefs[key] = value; Save(); }
+		public static void SetString(string key, string value) { Set(key, value); }
+		public static void SetInt(string key, int value) { Set(key, value.ToString()); }
+		public static void SetFloat(string key, float value) { Set(key, value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
+		public static string GetString(string key) { return GetString(key, ""); }
+		public static string GetString(string key, string defaultValue) { string v; return Prefs.TryGetValue(key, out v) ? v : defaultValue; }
+		public static int GetInt(string key) { return GetInt(key, 0); }
+		public static int GetInt(string key, int defaultValue) { int v; return int.TryParse(GetString(key, null), out v) ? v : defaultValue; }
+		public static float GetFloat(string key) { return GetFloat(key, 0f); }
+		public static float GetFloat(string key, float defaultValue)
+		{
+			float v;
+			return float.TryParse(GetString(key, null), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out v) ? v : defaultValue;
+		}
+		public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
+		public static void DeleteKey(string key) { Prefs.Remove(key); Save(); }
+		public static void DeleteAll() { Prefs.Clear(); Save(); }
+	}
+
+	public static class Debug
+	{
+		public static void Log(object message) { Console.WriteLine(message); }
+		public static void Log(object message, Object context) { Log(message); }
+		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
+		public static void LogWarning(object message, Object context) { LogWarning(message); }
+		public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
+		public static void LogError(object message, Object context) { LogError(message); }
+		public static void LogException(Exception exception) { Console.Error.WriteLine("Exception: " + exception); }
+		public static void DrawLine(Vector3 start, Vector3 end) { }
+		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+		public static void DrawRay(Vector3 start, Vector3 dir) { }
+		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
+		public static void Break() { }
+		public static bool isDebugBuild { get { return true; } }
+	}
+
+	public class TextAsset : Object
+	{
+		public TextAsset(string path, byte[] bytes) { name = Path.GetFileName(path); this.bytes = bytes; }
+		public byte[] bytes { get; private set; }
+		public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
+	}
+
+	public static class Resources
+	{
+		/// <summary>The game's shipped data folder: Resources/ beside the running program.</summary>
+		static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
+
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			string dir = Path.Combine(Root, Path.GetDirectoryName(path) ?? "");
+			if (Directory.Exists(dir) && (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(TextAsset)))
+			{
+				string file = Directory.GetFiles(dir).FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == Path.GetFileName(path) || Path.GetFileName(f) == Path.GetFileName(path));
+				if (file != null) return new TextAsset(file, File.ReadAllBytes(file));
+			}
+			return Placeholder(path, systemTypeInstance);
+		}
+
+		/// <summary>Art and prefabs are not here: a blank object named after the path.</summary>
+		static Object Placeholder(string path, Type type)
+		{
+			string name = Path.GetFileName(path);
+			if (type == typeof(Object) || type == typeof(GameObject)) return new GameObject(name, false);
+			Object o = (Object)Activator.CreateInstance(type, true);
+			o.name = name;
+			return o;
+		}
+
+		public static Object[] LoadAll(string path) { return new Object[0]; }
+		public static void UnloadUnusedAssets() { }
+	}
+}

@@ -1,0 +1,51 @@
+// Stand-in for the Unity engine's immediate-mode GUI and gizmos: calls are taken and nothing is drawn; buttons are never pressed.
+namespace UnityEngine
+{
+	public class GUIStyle { }
+
+	public class GUISkin : Object
+	{
+		public GUIStyle GetStyle(string styleName) { return new GUIStyle(); }
+	}
+
+	public static class GUI
+	{
+		public static GUISkin skin { get; set; }
+		public static Color color { get; set; } = Color.white;
+		public static int depth { get; set; }
+		public static void Label(Rect position, string text) { }
+		public static void Label(Rect position, string text, GUIStyle style) { }
+		public static void Box(Rect position, string text) { }
+		public static bool Button(Rect position, string text) { return false; }
+		public static string TextField(Rect position, string text) { return text; }
+		public static void DrawTexture(Rect position, Texture image) { }
+		public delegate void WindowFunction(int id);
+		public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) { return clientRect; }
+	}
+
+	public static class GUILayout
+	{
+		public static void Label(string text, params GUILayoutOption[] options) { }
+		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
+		public static bool Button(string text, params GUILayoutOption[] options) { return false; }
+		public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
+		public static void BeginArea(Rect screenRect) { }
+		public static void EndArea() { }
+		public static void BeginVertical(params GUILayoutOption[] options) { }
+		public static void EndVertical() { }
+		public static void BeginHorizontal(params GUILayoutOption[] options) { }
+		public static void EndHorizontal() { }
+	}
+
+	public class GUILayoutOption { }
+
+	public static class Gizmos
+	{
+		public static Color color { get; set; }
+		public static void DrawLine(Vector3 from, Vector3 to) { }
+		public static void DrawWireSphere(Vector3 center, float radius) { }
+		public static void DrawSphere(Vector3 center, float radius) { }
+		public static void DrawWireCube(Vector3 center, Vector3 size) { }
+		public static void DrawCube(Vector3 center, Vector3 size) { }
+	}
+}

@@ -1,0 +1,69 @@
+// Stand-in for the Unity engine's Input and Screen: state that the host or a test sets, read by the game as the device's.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Menu = 319, Home = 278 }
+
+	public struct Touch
+	{
+		public int fingerId { get; set; }
+		public Vector2 position { get; set; }
+		public Vector2 deltaPosition { get; set; }
+		public float deltaTime { get; set; }
+		public int tapCount { get; set; }
+		public TouchPhase phase { get; set; }
+	}
+
+	public static class Input
+	{
+		static readonly HashSet<KeyCode> keys_ = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> keysDown_ = new HashSet<KeyCode>();
+		static readonly HashSet<int> buttons_ = new HashSet<int>();
+		static readonly HashSet<int> buttonsDown_ = new HashSet<int>();
+		static readonly HashSet<int> buttonsUp_ = new HashSet<int>();
+
+		public static Touch[] touches { get; set; } = new Touch[0];
+		public static int touchCount { get { return touches.Length; } }
+		public static Touch GetTouch(int index) { return touches[index]; }
+		public static Vector3 mousePosition { get; set; }
+		public static bool multiTouchEnabled { get; set; }
+
+		public static bool GetMouseButton(int button) { return buttons_.Contains(button); }
+		public static bool GetMouseButtonDown(int button) { return buttonsDown_.Contains(button); }
+		public static bool GetMouseButtonUp(int button) { return buttonsUp_.Contains(button); }
+		public static bool GetKey(KeyCode key) { return keys_.Contains(key); }
+		public static bool GetKeyDown(KeyCode key) { return keysDown_.Contains(key); }
+
+		/// <summary>Sets a mouse button's state for the next frame, as the device would.</summary>
+		public static void SetMouseButton(int button, bool pressed)
+		{
+			if (pressed && buttons_.Add(button)) buttonsDown_.Add(button);
+			if (!pressed && buttons_.Remove(button)) buttonsUp_.Add(button);
+		}
+
+		/// <summary>Sets a key's state for the next frame, as the device would.</summary>
+		public static void SetKey(KeyCode key, bool pressed)
+		{
+			if (pressed && keys_.Add(key)) keysDown_.Add(key);
+			if (!pressed) keys_.Remove(key);
+		}
+
+		internal static void EndFrame()
+		{
+			keysDown_.Clear();
+			buttonsDown_.Clear();
+			buttonsUp_.Clear();
+		}
+	}
+
+	public static class Screen
+	{
+		public static int width { get; set; } = 800;
+		public static int height { get; set; } = 480;
+		public static int sleepTimeout { get; set; }
+		public static bool fullScreen { get; set; } = true;
+	}
+}

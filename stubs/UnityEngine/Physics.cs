@@ -1,0 +1,100 @@
+// Stand-in for the Unity engine's physics: colliders keep their shape; a ray hits a collider only where it crosses the collider's world bounds. Nothing is simulated.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public struct LayerMask
+	{
+		public int value;
+		public static implicit operator int(LayerMask m) { return m.value; }
+		public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
+		public static int NameToLayer(string layerName) { return -1; }
+	}
+
+	public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }
+
+	public class Collider : Component
+	{
+		public bool enabled { get; set; } = true;
+		public bool isTrigger { get; set; }
+		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+		public Rigidbody attachedRigidbody { get { return GetComponent<Rigidbody>(); } }
+		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
+		{
+			hitInfo = new RaycastHit();
+			float d;
+			if (!enabled || !bounds.IntersectRay(ray, out d) || d > distance) return false;
+			hitInfo = new RaycastHit { collider = this, distance = d, point = ray.GetPoint(d), normal = -ray.direction };
+			return true;
+		}
+	}
+
+	public class BoxCollider : Collider
+	{
+		public Vector3 center { get; set; }
+		public Vector3 size { get; set; } = Vector3.one;
+		public override Bounds bounds
+		{
+			get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(transform.lossyScale, size)); }
+		}
+	}
+
+	public class Rigidbody : Component
+	{
+		public bool isKinematic { get; set; }
+		public bool useGravity { get; set; } = true;
+		public Vector3 velocity { get; set; }
+		public CollisionDetectionMode collisionDetectionMode { get; set; }
+	}
+
+	public class CharacterController : Collider
+	{
+		public bool isGrounded { get { return true; } }
+		public void Move(Vector3 motion) { transform.position += motion; }
+		public void SimpleMove(Vector3 speed) { transform.position += new Vector3(speed.x, 0f, speed.z) * Time.deltaTime; }
+	}
+
+	public static class Physics
+	{
+		static IEnumerable<RaycastHit> Hits(Ray ray, float distance, int layerMask)
+		{
+			foreach (Collider c in Object.FindObjectsOfType(typeof(Collider)).Cast<Collider>())
+			{
+				RaycastHit hit;
+				if (((1 << c.gameObject.layer) & layerMask) != 0 && c.Raycast(ray, out hit, distance)) yield return hit;
+			}
+		}
+
+		public static RaycastHit[] RaycastAll(Ray ray, float distance = Mathf.Infinity, int layerMask = -1)
+		{
+			return Hits(ray, distance, layerMask).OrderBy(h => h.distance).ToArray();
+		}
+
+		public static bool Linecast(Vector3 start, Vector3 end, int layerMask = -1)
+		{
+			return Raycast(new Ray(start, end - start), (end - start).magnitude, layerMask);
+		}
+
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = -1)
+		{
+			RaycastHit[] hits = RaycastAll(ray, distance, layerMask);
+			hitInfo = hits.FirstOrDefault();
+			return hits.Length > 0;
+		}
+		public static bool Raycast(Ray ray, float distance = Mathf.Infinity, int layerMask = -1)
+		{
+			RaycastHit hit;
+			return Raycast(ray, out hit, distance, layerMask);
+		}
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = -1)
+		{
+			return Raycast(new Ray(origin, direction), out hitInfo, distance, layerMask);
+		}
+		public static bool Raycast(Vector3 origin, Vector3 direction, float distance = Mathf.Infinity, int layerMask = -1)
+		{
+			RaycastHit hit;
+			return Raycast(new Ray(origin, direction), out hit, distance, layerMask);
+		}
+	}
+}

@@ -1,0 +1,20 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Starts each test on an empty engine stand-in and runs frames as the engine would.</summary>
+public abstract class EngineTestBase : IDisposable
+{
+	protected EngineTestBase() { Runtime.Reset(); }
+
+	public void Dispose() { Runtime.Reset(); }
+
+	protected static void Frames(int count, float deltaTime = 1f / 30f)
+	{
+		for (int i = 0; i < count; i++) Runtime.Frame(deltaTime);
+	}
+
+	protected static void Seconds(float seconds) { Frames((int)Math.Ceiling(seconds * 30f) + 1); }
+}
