@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using com.u2d.bean;
 
 /// <summary>
 /// Holds the player's friend and follow lists from the game server, the results of searches, and

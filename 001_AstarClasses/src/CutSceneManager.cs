@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.u2d.bean;
 
 
 /// <summary>

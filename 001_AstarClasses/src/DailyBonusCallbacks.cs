@@ -2,10 +2,8 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using AnimationOrTween;
 
 
-using ServerRequests;
 
 public class DailyBonusCallbacks : MonoBehaviour
 {

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 
 
-using ServerRequests;
-using PacketBundle;
 
 public class DailyBonusHandler : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using AnimationOrTween;
 
 public class FriendMainUICallbacks : MonoBehaviour
 {

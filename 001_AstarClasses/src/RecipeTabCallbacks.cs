@@ -1,7 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using com.mod.dic;
-using com.mod.dic.adb;
 using UnityEngine;
 
 /// <summary>

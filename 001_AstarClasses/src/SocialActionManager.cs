@@ -4,7 +4,6 @@ using System.Collections;
 using System.Xml.Serialization;
 using System;
 
-using Data;
 
 public class SocialActionManager : MonoBehaviour 
 {

@@ -1,8 +1,5 @@
 using System;
 using System.Collections;
-using BestHTTP;
-using EvreVo;
-using MsgPack;
 using UnityEngine;
 
 public class VillageInitializer : MonoBehaviour
