@@ -71,6 +71,18 @@ namespace UnityEngine
 			return Hits(ray, distance, layerMask).OrderBy(h => h.distance).ToArray();
 		}
 
+		/// <summary>Colliders on the layers in the mask whose world bounds come within radius of the position.</summary>
+		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = -1)
+		{
+			return Object.FindObjectsOfType(typeof(Collider)).Cast<Collider>().Where(c =>
+			{
+				if (!c.enabled || ((1 << c.gameObject.layer) & layerMask) == 0) return false;
+				Bounds b = c.bounds;
+				Vector3 nearest = Vector3.Max(b.min, Vector3.Min(b.max, position));
+				return (nearest - position).sqrMagnitude <= radius * radius;
+			}).ToArray();
+		}
+
 		public static bool Linecast(Vector3 start, Vector3 end, int layerMask = -1)
 		{
 			return Raycast(new Ray(start, end - start), (end - start).magnitude, layerMask);
