@@ -1,6 +1,5 @@
 using System;
 using C5;
-using ClientEnums;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -167,16 +166,16 @@ public class BagPanelCallbacks : MonoBehaviour
 			}
 			
 			// hide Treasure item
-			if (item.type == ClientEnums.MainType.Treasure) {
+			if (item.type == MainType.Treasure) {
 				continue;
 			}
 			
 			// hide MagicMatreial item
-			if (item.type == ClientEnums.MainType.MagicMaterial) {
+			if (item.type == MainType.MagicMaterial) {
 				continue;
 			}
 			
-			item.space = ClientEnums.InvSpace.Bag;
+			item.space = InvSpace.Bag;
 			item.budget = invItem.budget;
 			
 			var containerObject = BagConPool.Accquire();
@@ -298,7 +297,7 @@ public class BagPanelCallbacks : MonoBehaviour
 				if (item == null) { // for removed item on healthy zip
 					continue;
 				}
-				item.space = ClientEnums.InvSpace.Store;
+				item.space = InvSpace.Store;
 				item.budget = storeList[i].budget;
 				
 				var containerObject = StoreConPool.Accquire();
@@ -314,7 +313,7 @@ public class BagPanelCallbacks : MonoBehaviour
 			} 
 			else {
 				GeneralItem item = new GeneralItem();
-				item.space = ClientEnums.InvSpace.Store;
+				item.space = InvSpace.Store;
 				item.budget = 0;
 				
 				var containerObject = StoreConPool.Accquire();
@@ -416,10 +415,10 @@ public class BagPanelCallbacks : MonoBehaviour
 		int key = InputDataManagerReal.instance.BlockInput();
 		
 		ServerReply reply = null;
-		if (item.type == ClientEnums.MainType.Box) {
+		if (item.type == MainType.Box) {
 			reply = RequestInterface.Req_ItemBoxUse(item.iid);
 		}
-		else if (item.type == ClientEnums.MainType.Food) {
+		else if (item.type == MainType.Food) {
 			reply = RequestInterface.Req_ItemFoodUse(item.iid);
 		}
 		
@@ -439,7 +438,7 @@ public class BagPanelCallbacks : MonoBehaviour
 		}
 		InputDataManagerReal.instance.UnBlockInput(key);
 	
-		if (item.type == ClientEnums.MainType.Box) {
+		if (item.type == MainType.Box) {
 			// Only the first reward iid is used to drive the roulette.
 			int newiid = reply.packetBundle.rewards.items[0];
 			GeneralItem newItem = MarketDataInterface.GetGeneralItem(newiid);
@@ -458,15 +457,15 @@ public class BagPanelCallbacks : MonoBehaviour
 			obj.transform.position = new Vector3(2000, 0, 0);
 			RulletMachine machine = obj.GetComponent<RulletMachine>();
 			
-			if(newItem.type == ClientEnums.MainType.MagicSeed)
+			if(newItem.type == MainType.MagicSeed)
 			{
 				machine.MakeRulletRandomSeed(newItem, null);
 			}
-			else if(newItem.type == ClientEnums.MainType.Animal)
+			else if(newItem.type == MainType.Animal)
 			{
 				machine.MakeRulletRandomAnimal(newItem, null, item.iid); // set box item number
 			}
-			else if(newItem.type == ClientEnums.MainType.MagicTree)
+			else if(newItem.type == MainType.MagicTree)
 			{
 				machine.MakeRullet(newItem, null);
 			}
@@ -490,7 +489,7 @@ public class BagPanelCallbacks : MonoBehaviour
 			
 			// Magic seeds, clothes and magic trees are added to the inventory but never appear in
 			// the bag list, matching the types that Initialize hides.
-			if (newItem.type != ClientEnums.MainType.MagicSeed && newItem.type != ClientEnums.MainType.Cloth && newItem.type != ClientEnums.MainType.MagicTree) {
+			if (newItem.type != MainType.MagicSeed && newItem.type != MainType.Cloth && newItem.type != MainType.MagicTree) {
 				// An existing entry gets its count raised by one. Otherwise a new container is
 				// created with a count of 1 and registered in containerMap.
 				if (containerMap.ContainsKey(newiid)) {
@@ -500,7 +499,7 @@ public class BagPanelCallbacks : MonoBehaviour
 					controller.SetItem(newitem);
 				} else {
 					GeneralItem newitem = MarketDataInterface.GetGeneralItem(newiid);
-					newitem.space = ClientEnums.InvSpace.Bag;
+					newitem.space = InvSpace.Bag;
 					newitem.budget = 1;
 					var containerObject = BagConPool.Accquire();
 					var uicon = containerObject.GetComponent<UIListItemContainer>();
@@ -517,7 +516,7 @@ public class BagPanelCallbacks : MonoBehaviour
 				}
 			}
 		}
-		TodoInventory.instance.CheckProgress(ClientEnums.TodoCompleteType.Use_Bag_Item, item, null);
+		TodoInventory.instance.CheckProgress(TodoCompleteType.Use_Bag_Item, item, null);
 				
 		AccountDataStore.accountData.Refresh();		
 		if (ScrollList_Bag.Count == 0) {
@@ -690,7 +689,7 @@ public class BagPanelCallbacks : MonoBehaviour
 				if (type != MainType.None && item.type != type) {
 					continue;
 				}
-				item.space = ClientEnums.InvSpace.Store;
+				item.space = InvSpace.Store;
 				item.budget = storeList[i].budget;
 				
 				var containerObject = StoreConPool.Accquire();
@@ -710,7 +709,7 @@ public class BagPanelCallbacks : MonoBehaviour
 				}
 				
 				GeneralItem item = new GeneralItem();
-				item.space = ClientEnums.InvSpace.Store;
+				item.space = InvSpace.Store;
 				item.budget = 0;
 				
 				var containerObject = StoreConPool.Accquire();
@@ -807,7 +806,7 @@ public class BagPanelCallbacks : MonoBehaviour
 			refresh_.Refresh();
 			
 			GeneralItem item = new GeneralItem();
-			item.space = ClientEnums.InvSpace.Store;
+			item.space = InvSpace.Store;
 			item.budget = 0;
 			
 			var containerObject = StoreConPool.Accquire();
@@ -829,9 +828,9 @@ public class BagPanelCallbacks : MonoBehaviour
 	{
 		GeneralItem item = (GeneralItem)((UIButton)obj).Data;
 		// Items placed from the store are tagged with the Store space.
-		item.space = ClientEnums.InvSpace.Store;
+		item.space = InvSpace.Store;
 		
-		if (item.type == ClientEnums.MainType.Animal) {
+		if (item.type == MainType.Animal) {
             GameObject[] animals = GameObject.FindGameObjectsWithTag("PlaceableObjectAnimal");
             var creatingAnimalCount = 0;
             foreach (var animal in animals)

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using DRATADEX;
 using System;
 
 public class DRATADEXPushScripts : MonoBehaviour 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using LanguagePack;
 using System.Collections;
 
 public class MarketUICallbacks : MonoBehaviour

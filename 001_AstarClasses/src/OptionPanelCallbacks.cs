@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using LanguagePack;
 
 /// <summary>
 /// Settings screen callbacks. A language pick is only stored in langType and applied when the

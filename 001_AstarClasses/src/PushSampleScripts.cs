@@ -1,5 +1,4 @@
 using UnityEngine;
-using DRATADEX;
 
 public class PushSampleScripts : MonoBehaviour 
 {	

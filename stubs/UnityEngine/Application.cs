@@ -163,15 +163,16 @@ namespace UnityEngine
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			string dir = Path.Combine(Root, Path.GetDirectoryName(path) ?? "");
-			if (Directory.Exists(dir) && (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(TextAsset)))
+			bool data = systemTypeInstance == typeof(TextAsset) || typeof(ScriptableObject).IsAssignableFrom(systemTypeInstance);
+			if (Directory.Exists(dir) && (data || systemTypeInstance == typeof(Object)))
 			{
 				string file = Directory.GetFiles(dir).FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == Path.GetFileName(path) || Path.GetFileName(f) == Path.GetFileName(path));
-				if (file != null) return new TextAsset(file, File.ReadAllBytes(file));
+				if (file != null) return ScriptableObject.Read(file, File.ReadAllBytes(file), systemTypeInstance);
 			}
-			return Placeholder(path, systemTypeInstance);
+			return data ? null : Placeholder(path, systemTypeInstance);
 		}
 
-		/// <summary>Art and prefabs are not here: a blank object named after the path.</summary>
+		/// <summary>Art and prefabs are not here: a blank object named after the path. Missing data is null, as the engine answers.</summary>
 		static Object Placeholder(string path, Type type)
 		{
 			string name = Path.GetFileName(path);

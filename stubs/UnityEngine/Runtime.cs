@@ -16,7 +16,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, Type> types_ = new Dictionary<string, Type>();
 		internal static Action pendingLevel_;
 
-		/// <summary>Runs one frame: pending Starts, Update, Invokes, coroutines, LateUpdate, destroy queue, level load.</summary>
+		/// <summary>Runs one frame: pending Starts, FixedUpdate, Update, Invokes, coroutines, LateUpdate, destroy queue, level load.</summary>
 		public static void Frame(float deltaTime = 1f / 30f)
 		{
 			Time.Advance(deltaTime);
@@ -27,6 +27,8 @@ namespace UnityEngine
 					mb.started_ = true;
 					if (Call(mb, "Start", null) is IEnumerator routine) mb.StartCoroutine(routine);
 				}
+			foreach (MonoBehaviour mb in behaviours)
+				if (mb.enabled_ && Alive(mb)) Invoke(mb, "FixedUpdate", null);
 			foreach (MonoBehaviour mb in behaviours)
 				if (mb.enabled_ && Alive(mb)) Invoke(mb, "Update", null);
 			foreach (MonoBehaviour mb in Behaviours(false))
@@ -106,7 +108,7 @@ namespace UnityEngine
 				{
 					Type[] types;
 					try { types = a.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
-					found = types.FirstOrDefault(t => t.Name == name && typeof(Component).IsAssignableFrom(t));
+					found = types.FirstOrDefault(t => t.Name == name && (typeof(Component).IsAssignableFrom(t) || typeof(ScriptableObject).IsAssignableFrom(t)));
 					if (found != null) break;
 				}
 				if (found != null) types_[name] = found;

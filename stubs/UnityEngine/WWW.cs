@@ -42,6 +42,7 @@ namespace UnityEngine
 		readonly Task task_;
 		byte[] bytes_;
 		string error_;
+		AssetBundle bundle_;
 
 		public WWW(string url) : this(url, (WWWForm)null) { }
 		public WWW(string url, WWWForm form)
@@ -58,6 +59,14 @@ namespace UnityEngine
 		public byte[] bytes { get { Wait(); return bytes_ ?? new byte[0]; } }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
 		public int size { get { return bytes.Length; } }
+		public AssetBundle assetBundle
+		{
+			get
+			{
+				if (bundle_ == null && error == null) bundle_ = AssetBundle.FromBytes(Path.GetFileName(new Uri(url).LocalPath), bytes);
+				return bundle_;
+			}
+		}
 		public Texture2D texture { get { return new Texture2D(0, 0) { name = url }; } }
 
 		void Wait() { task_.Wait(); }

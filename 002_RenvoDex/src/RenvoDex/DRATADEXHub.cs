@@ -12,7 +12,7 @@ namespace RenvoDex
     public static class DRATADEXHub
     {
         // GAME SETTING
-		private static string GAME_INDEX = "42";
+		public static string GAME_INDEX = "42";
 		public static string GAME_DATA_ID = "unity_gamedata";
 		/// <summary>
 		/// Must name the Java activity class that holds the static "mHubUnityController" field; a

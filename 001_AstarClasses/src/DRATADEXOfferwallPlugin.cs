@@ -1,0 +1,67 @@
+using UnityEngine;
+
+/// <summary>
+/// Bridge to the Java offerwall module. createPlugin must run before any other member. The Java side
+/// reports the wall's result codes by a Unity message to this GameObject, so its name must stay
+/// unique and unchanged; the codes go to the callback given to initialize.
+/// </summary>
+public class DRATADEXOfferwallPlugin : MonoBehaviour
+{
+	private AndroidJavaObject offerwall_;
+	private DRATADEXOfferwallCallback offerwallCB_;
+
+	/// <summary>
+	/// Builds the Java plugin around the current Unity activity.
+	/// </summary>
+	public void createPlugin()
+	{
+		AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+		AndroidJavaObject activity = jc.GetStatic<AndroidJavaObject>("currentActivity");
+		offerwall_ = new AndroidJavaObject("com.galrarex.module.offerwall.unityplugin.OfferwallUnityPlugin", activity);
+	}
+
+	public string getVersion()
+	{
+		return offerwall_.Call<string>("getVersion");
+	}
+
+	public void setLogged(bool b)
+	{
+		offerwall_.Call("setLogged", b);
+	}
+
+	/// <summary>
+	/// Sets the player the offers are credited to; show then opens the wall for that player.
+	/// </summary>
+	public void initialize(string uid, bool useTestServer, DRATADEXOfferwallCallback callback)
+	{
+		offerwallCB_ = callback;
+		offerwall_.Call("initialize", uid, useTestServer, gameObject.name);
+	}
+
+	public void show()
+	{
+		offerwall_.Call("show");
+	}
+
+	public void onActivityPaused()
+	{
+		offerwall_.Call("onActivityPaused");
+	}
+
+	public void onActivityResumed()
+	{
+		offerwall_.Call("onActivityResumed");
+	}
+
+	/// <summary>
+	/// Called from Java by this name with the result code as text, e.g. "-12".
+	/// </summary>
+	public void setOnOfferwallCallback(string result)
+	{
+		if (offerwallCB_ != null)
+		{
+			offerwallCB_.onOfferwallCallback(int.Parse(result));
+		}
+	}
+}
