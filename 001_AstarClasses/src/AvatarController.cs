@@ -848,7 +848,7 @@ public class AvatarController : MonoBehaviour
 		int tool_iid = 0;
 		// The tool id comes from the inventory check. An id outside 17000 to 17005 plays no
 		// motion.
-		BagsInventory.instance.IsEnable_Remove(item,out tool_iid);
+		BagsInventory.instance.IsEnable_Remove(item,ref tool_iid);
 		if (item.type == MainType.Monster)
 		{
 			if(tool_iid == 17000)

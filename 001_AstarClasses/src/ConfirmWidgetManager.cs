@@ -64,7 +64,7 @@ public class ConfirmWidgetManager : MonoBehaviour
 	/// Close handler wired to every shown popup; it assumes a popup is current and fails if none
 	/// is.
 	/// </summary>
-	public void ProcessCloseConfirm(IUIObject obj)
+	public void ProcessCloseConfirm(IUIObject obj = null)
 	{
 		Debug.Log("ProcessCloseConfirm");
 		

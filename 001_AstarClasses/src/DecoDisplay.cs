@@ -63,7 +63,7 @@ public class DecoDisplay : PlaceableDisplay {
                 {
                     if (VillageObjectManager.instance.IsMyVillage)
                     {
-                        ConfirmController cc = GlobalMessegeHandler.instance.OpenCriticalMsg();
+                        ConfirmController cc = GlobalMessegeHandler.instance.OpenCriticalMsg(0);
                         cc.SetMsg(LanguagePack.Lang.MsgString(49), LanguagePack.Lang.MsgString(44) + "\n(Err.[0000] Id.[Resources])");
                         GalrarexHub.DeviceStopIndicator();
                     }

@@ -131,7 +131,7 @@ public class FriendHelpScenarioHandler : MonoBehaviour {
 		yield return 0;	
 		
 		if(currentDoing != null) {
-			while( currentDoing.mode == PlaceableObject.Mode.WaitTask ) {
+			while( currentDoing.mode == PlaceableObject.Mode.Pending ) {
 				yield return 0;
 			}
 		}
@@ -283,7 +283,7 @@ public class FriendHelpScenarioHandler : MonoBehaviour {
 		yield return 0;	
 		
 		if(currentDoing != null) {
-			while( currentDoing.mode == PlaceableObject.Mode.WaitTask ) {
+			while( currentDoing.mode == PlaceableObject.Mode.Pending ) {
 				yield return 0;
 			}
 		}

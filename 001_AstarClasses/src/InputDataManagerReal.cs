@@ -45,7 +45,7 @@ public class InputDataManagerReal : MonoBehaviour {
 		return seq_;
 	}
 	
-	public int BlockInput(float indicatorPosX, float indicatorPosY)
+	public int BlockInput(float indicatorPosX, float indicatorPosY = 0f)
 	{
 		if(IsLocked){
 			return 0;

@@ -1,6 +1,7 @@
 using UnityEngine;
 
 public static class MagicConstants {
+	public enum Layer { DEFAULT = 0, MAGICTREE_DISABLE = (int)LayerType.EzLayer }
 
 	public static string BinaryVersion   = "1.4.4";
 	

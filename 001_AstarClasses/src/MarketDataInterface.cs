@@ -141,9 +141,9 @@ public static class MarketDataInterface
 					string path = val.Value.ContainsKey ("FileName") ? val.Value ["FileName"] : string.Empty;
 					item.ResourcePath = "Village/PetusItems/" + path;
 					item.database_ = val.Value;
-					// A missing GiftAvailable or WishAvailable column defaults to Yes.
+					// A missing GiftAvailable or WishAvailable column defaults to Yes (Enable).
 					item.giftAvailable = val.Value.ContainsKey ("GiftAvailable") ? (GiftAvailable)int.Parse (val.Value ["GiftAvailable"]) : GiftAvailable.Yes;
-					item.wishAvailable = val.Value.ContainsKey ("WishAvailable") ? (WishAvailable)int.Parse (val.Value ["WishAvailable"]) : WishAvailable.Yes;
+					item.wishAvailable = val.Value.ContainsKey ("WishAvailable") ? (WishAvailable)int.Parse (val.Value ["WishAvailable"]) : WishAvailable.Enable;
 
 					int payment = int.Parse (val.Value ["Payment"]);
 					item.purchaseType = (PurchaseType)payment;
@@ -197,7 +197,7 @@ public static class MarketDataInterface
 		
 		item.database_ = fields;
 		item.giftAvailable = fields.ContainsKey ("GiftAvailable") ? (GiftAvailable)int.Parse (fields ["GiftAvailable"]) : GiftAvailable.Yes;
-		item.wishAvailable = fields.ContainsKey ("WishAvailable") ? (WishAvailable)int.Parse (fields ["WishAvailable"]) : WishAvailable.Yes;
+		item.wishAvailable = fields.ContainsKey ("WishAvailable") ? (WishAvailable)int.Parse (fields ["WishAvailable"]) : WishAvailable.Enable;
 		
 		int payment = int.Parse (fields ["Payment"]);
 		item.purchaseType = (PurchaseType)payment;
@@ -260,7 +260,7 @@ public static class MarketDataInterface
 				type = (MainType)(int.Parse (fields ["MainType"])),
 				FileName = fields.ContainsKey ("FileName") ? fields ["FileName"] : string.Empty,
 				giftAvailable = fields.ContainsKey ("GiftAvailable") ? (GiftAvailable)int.Parse (fields ["GiftAvailable"]) : GiftAvailable.Yes,
-				wishAvailable = fields.ContainsKey ("WishAvailable") ? (WishAvailable)int.Parse (fields ["WishAvailable"]) : WishAvailable.Yes,
+				wishAvailable = fields.ContainsKey ("WishAvailable") ? (WishAvailable)int.Parse (fields ["WishAvailable"]) : WishAvailable.Enable,
 				database_ = fields		
 			};
 			return generalItem;
@@ -286,7 +286,7 @@ public static class MarketDataInterface
 				type = (MainType)(int.Parse (val.Value ["MainType"])),
 				FileName = val.Value.ContainsKey ("FileName") ? val.Value ["FileName"] : string.Empty,
 				giftAvailable = val.Value.ContainsKey ("GiftAvailable") ? (GiftAvailable)int.Parse (val.Value ["GiftAvailable"]) : GiftAvailable.Yes,
-				wishAvailable = val.Value.ContainsKey ("WishAvailable") ? (WishAvailable)int.Parse (val.Value ["WishAvailable"]) : WishAvailable.Yes,
+				wishAvailable = val.Value.ContainsKey ("WishAvailable") ? (WishAvailable)int.Parse (val.Value ["WishAvailable"]) : WishAvailable.Enable,
 				database_ = val.Value		
 			};
 			items.Add (generalItem);
@@ -453,7 +453,7 @@ public static class MarketDataInterface
 				type = (MainType)(int.Parse (val.Value ["MainType"])),
 				FileName = val.Value.ContainsKey ("FileName") ? val.Value ["FileName"] : string.Empty,
 				giftAvailable = val.Value.ContainsKey ("GiftAvailable") ? (GiftAvailable)int.Parse (val.Value ["GiftAvailable"]) : GiftAvailable.Yes,
-				wishAvailable = val.Value.ContainsKey ("WishAvailable") ? (WishAvailable)int.Parse (val.Value ["WishAvailable"]) : WishAvailable.Yes,
+				wishAvailable = val.Value.ContainsKey ("WishAvailable") ? (WishAvailable)int.Parse (val.Value ["WishAvailable"]) : WishAvailable.Enable,
 				database_ = val.Value		
 			};
 			list.Add (generalItem);

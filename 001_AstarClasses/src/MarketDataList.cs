@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 
 public class MarketDataList : MonoBehaviour {
+	public enum MarketLayer { Default = 0, Parchase = (int)LayerType.EzLayer }
 
 	static MarketDataList s_Instance = null;
 	public static MarketDataList instance {

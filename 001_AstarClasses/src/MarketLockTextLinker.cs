@@ -47,7 +47,7 @@ public class MarketLockTextLinker : ItemLinkerBase
 		int needLevel = 0;
 		int needNeighbor = 0;
 		stext.Text = string.Empty;
-		if( ItemLimitRules.IsLocked(AccountDataStore.accountData, item, out needLevel, out needNeighbor) )
+		if( ItemLimitRules.IsLocked(AccountDataStore.accountData, item, ref needLevel, ref needNeighbor) )
 		{
 			if( type == ConvertType.NeedLevel )
 			{
@@ -68,7 +68,7 @@ public class MarketLockTextLinker : ItemLinkerBase
 			if(type == ConvertType.NeedStar)
 			{
 				int needStar = 0;
-				bool able = ItemLimitRules.IsUnlockable(AccountDataStore.accountData, item, out needStar);
+				bool able = ItemLimitRules.IsUnlockable(AccountDataStore.accountData, item, ref needStar);
 				if(able)
 				{
 					stext.color = enableColor;

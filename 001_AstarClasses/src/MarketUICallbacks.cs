@@ -154,9 +154,9 @@ public class MarketUICallbacks : MonoBehaviour
         if (loader.Data != null)
         {
             MarketCategory category = (MarketCategory)loader.Data;
-            // Values above ClothRoot are the clothing sub-tabs. They also set lastClothTab so the
+            // Values above MagicCloth are the clothing sub-tabs. They also set lastClothTab so the
             // matching clothing tab is remembered.
-            if (category > MarketCategory.ClothRoot)
+            if (category > MarketCategory.MagicCloth)
             {
                 if (lastTab != category)
                 {
@@ -296,7 +296,7 @@ public class MarketUICallbacks : MonoBehaviour
             }
             
             Debug.LogError("LastTab : " + lastTab);
-            if ((int)lastTab >= (int)MarketCategory.ClothRoot)
+            if ((int)lastTab >= (int)MarketCategory.MagicCloth)
             {
                 Debug.LogError("TakeIt");
                 clothAvatarPreview.TakeIt();
@@ -489,7 +489,7 @@ public class MarketUICallbacks : MonoBehaviour
 		yield return 0;
         // For non-cloth tabs the panel is dismissed only when the category actually changed, which
         // avoids a flicker when the same tab is rebuilt.
-        if ((int)lastTab <= (int)MarketCategory.ClothRoot)
+        if ((int)lastTab <= (int)MarketCategory.MagicCloth)
         {
 	        if(lastRefreshed != lastTab)
 	            tabManager.DismissImmediate( UIPanelManager.MENU_DIRECTION._RIGHT );
@@ -505,7 +505,7 @@ public class MarketUICallbacks : MonoBehaviour
 		mainScrollList.ScrollPosition=0;
 		clothScrollList.ScrollPosition=0;
 
-        if ((int)lastTab <= (int)MarketCategory.ClothRoot) 
+        if ((int)lastTab <= (int)MarketCategory.MagicCloth) 
         {
             mainScrollList.FuckU();
 
@@ -606,9 +606,10 @@ public class MarketUICallbacks : MonoBehaviour
             }
         }
 
+        UIScrollList slist = null;
         // Clothing lists always query the Cloth category, and the sub category comes from which
         // clothing tab is active.
-        if ((int)lastTab > (int)MarketCategory.ClothRoot)
+        if ((int)lastTab > (int)MarketCategory.MagicCloth)
         {
                 MarketSubCategory subCat = MarketSubCategory.None;
                 if (lastTab == MarketCategory.Body)
@@ -622,7 +623,6 @@ public class MarketUICallbacks : MonoBehaviour
 
 				Debug.LogWarning("LastClothTab " + lastClothTab);
                 currentItems = MarketDataList.instance.GetMarketList(MarketCategory.Cloth, subCat);
-                UIScrollList slist = null;
                 // The loop uses the currentIndex field, not a local, because AddMainItem reads
                 // currentIndex to pick the pooled container.
                 for (currentIndex = 0; currentIndex < currentItems.Length; currentIndex ++)
@@ -677,7 +677,7 @@ public class MarketUICallbacks : MonoBehaviour
         }
         
         int meetIndex = -1;
-        UIScrollList slist = null;
+        slist = null;
         // Null entries are skipped when filling, but the faked length and the focus search below
         // still cover the whole array.
         for (currentIndex = 0; currentIndex < currentItems.Length; currentIndex ++)
@@ -772,7 +772,7 @@ public class MarketUICallbacks : MonoBehaviour
 				}
 			}
         }
-        else if ((int)lastTab > (int)MarketCategory.ClothRoot)
+        else if ((int)lastTab > (int)MarketCategory.MagicCloth)
         {
 			if(clothScrollList.IsScrolling && currentIndex < currentItems.Length )
 			{

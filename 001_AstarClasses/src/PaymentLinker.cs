@@ -144,7 +144,7 @@ public class PaymentLinker : ItemLinkerBase
 			int needStar = 0;
 			MarketItem mitem = MarketDataInterface.GetItem(item.iid);
 			
-			bool unlockable = ItemLimitRules.IsUnlockable(AccountDataStore.accountData, mitem, out needStar);
+			bool unlockable = ItemLimitRules.IsUnlockable(AccountDataStore.accountData, mitem, ref needStar);
 			
 			// When not unlockable, nothing here resets the layers or text, so a reused slot keeps
 			// earlier values.

@@ -1448,6 +1448,7 @@ public class PlaceableObject : MonoBehaviour
 		vilObject.reply = null;
 		vilObject.rewards = null;
 	}
+	public enum HelpableType { Disable = 1, Enable = 2 }
 	public enum Mode
 	{
 		Tasking = 0,

@@ -147,7 +147,7 @@ public class TreasureObjectManager : MonoBehaviour {
 			int r = Random.Range(0, possiblePos.Count);
 			Vector2 createPos = possiblePos[r];
 			possiblePos.RemoveAt(r);
-			bool available = VillageSceneHandler.instance.AutoTreasureCheckPosition((int)createPos.x, (int)createPos.y);
+			bool available = VillageSceneHandler.instance.AutoTreasureCheckPosition((int)createPos.x, (int)createPos.y, 0);
 			if(available == true)
 			{
 				realPos = DragConstants.Grid2Real(createPos.x, createPos.y);
@@ -156,7 +156,7 @@ public class TreasureObjectManager : MonoBehaviour {
 		}
 
 		Vector2 gridPos = DragConstants.Real2Grid(realPos.x, realPos.y);		
-		ServerReply reply = RequestInterface.Req_TreasureCreate((int)18006,  (int)gridPos.x, (int)gridPos.y);
+		ServerReply reply = RequestInterface.Req_TreasureCreate((int)18006,  (int)gridPos.x, (int)gridPos.y, 0);
 		while(reply.packetBundle == null)
 			yield return 0;	
 		
@@ -240,7 +240,7 @@ public class TreasureObjectManager : MonoBehaviour {
 		int key = InputDataManagerReal.instance.BlockInput();
 		
 		//보상 받기
-		ServerReply reply = RequestInterface.Req_TreasureFound(TreasureBox.obj_stat.objid);
+		ServerReply reply = RequestInterface.Req_TreasureFound(TreasureBox.obj_stat.objid, TreasureBox.obj_stat.iid);
 		while(reply.packetBundle == null)
 			yield return 0;
 		

@@ -4,8 +4,8 @@ public class TriggerEffectBroadcaster : MonoBehaviour
 {
   public void OnEffect (string name)
   {
-    // Only effects are skipped on LOW devices; sounds and actions still fire.
-    if (SizeSelectorForUICamera.DeviceSpeed == SizeSelectorForUICamera.DeviceSpeedType.LOW)
+    // Only effects are skipped on SLOW devices; sounds and actions still fire.
+    if (SizeSelectorForUICamera.DeviceSpeed == DeviceSpeedType.SLOW)
       return;
     gameObject.BroadcastMessage ("OnEffect_", name, SendMessageOptions.DontRequireReceiver);
   }

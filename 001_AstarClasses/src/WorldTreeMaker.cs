@@ -21,7 +21,7 @@ void Start()
 {
 	for(int i = 0; i < numOfPieces; i++)
 	{
-		GameObject lastCell = scroll.CreateItem(fakeButton);
+		GameObject lastCell = scroll.CreateItem(fakeButton).gameObject;
 	}
 	
 	// Starts the scroll list at its end value of 1.

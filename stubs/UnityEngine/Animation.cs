@@ -32,6 +32,7 @@ namespace UnityEngine
 		public AnimationClip clip { get; set; }
 		public WrapMode wrapMode { get; set; }
 		public bool playAutomatically { get; set; } = true;
+		public bool animateOnlyIfVisible { get; set; } = true;
 		public bool isPlaying { get { return playing_ != null; } }
 
 		public AnimationState this[string name] { get { AnimationState s; return states_.TryGetValue(name, out s) ? s : null; } }

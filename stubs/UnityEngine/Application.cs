@@ -85,6 +85,30 @@ namespace UnityEngine
 		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 	}
 
+	public static class Caching
+	{
+		public static bool enabled { get { return true; } }
+		public static bool CleanCache() { return true; }
+	}
+
+	public static class SystemInfo
+	{
+		public static string deviceModel { get { return "Android stand-in"; } }
+		public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes >> 20); } }
+	}
+
+	public enum iPhoneGeneration { Unknown, iPhone, iPhone3G, iPhone3GS, iPodTouch1Gen, iPodTouch2Gen, iPodTouch3Gen, iPad1Gen, iPhone4 }
+
+	public static class iPhoneSettings
+	{
+		public static iPhoneGeneration generation { get { return iPhoneGeneration.Unknown; } }
+	}
+
+	public static class iPhoneKeyboard
+	{
+		public static bool hideInput { get; set; }
+	}
+
 	public static class PlayerPrefs
 	{
 		static Dictionary<string, string> prefs_;
@@ -183,6 +207,6 @@ namespace UnityEngine
 		}
 
 		public static Object[] LoadAll(string path) { return new Object[0]; }
-		public static void UnloadUnusedAssets() { }
+		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
 	}
 }

@@ -3,6 +3,14 @@ namespace UnityEngine
 {
 	public class GUIStyle { }
 
+	public enum EventType { MouseDown, MouseUp, MouseDrag, KeyDown, KeyUp, Repaint, Layout }
+
+	public class Event
+	{
+		public static Event current { get; set; } = new Event();
+		public EventType type { get; set; } = EventType.Layout;
+	}
+
 	public class GUISkin : Object
 	{
 		public GUIStyle GetStyle(string styleName) { return new GUIStyle(); }
@@ -12,6 +20,7 @@ namespace UnityEngine
 	{
 		public static GUISkin skin { get; set; }
 		public static Color color { get; set; } = Color.white;
+		public static Color contentColor { get; set; } = Color.white;
 		public static int depth { get; set; }
 		public static void Label(Rect position, string text) { }
 		public static void Label(Rect position, string text, GUIStyle style) { }

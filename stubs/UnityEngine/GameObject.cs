@@ -8,6 +8,8 @@ namespace UnityEngine
 {
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
+	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane }
+
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> components_ = new List<Component>();
@@ -144,6 +146,15 @@ namespace UnityEngine
 		{
 			return SelfAndDescendants().Where(go => includeInactive || go.activeInHierarchy)
 				.SelectMany(go => go.GetComponents(type)).ToArray();
+		}
+
+		public static GameObject CreatePrimitive(PrimitiveType type)
+		{
+			GameObject go = new GameObject(type.ToString());
+			go.AddComponent<MeshFilter>();
+			go.AddComponent<Renderer>();
+			go.AddComponent<BoxCollider>();
+			return go;
 		}
 
 		public static GameObject Find(string name)

@@ -21,6 +21,7 @@ namespace UnityEngine
 	{
 		static readonly HashSet<KeyCode> keys_ = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> keysDown_ = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> keysUp_ = new HashSet<KeyCode>();
 		static readonly HashSet<int> buttons_ = new HashSet<int>();
 		static readonly HashSet<int> buttonsDown_ = new HashSet<int>();
 		static readonly HashSet<int> buttonsUp_ = new HashSet<int>();
@@ -36,6 +37,7 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int button) { return buttonsUp_.Contains(button); }
 		public static bool GetKey(KeyCode key) { return keys_.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return keysDown_.Contains(key); }
+		public static bool GetKeyUp(KeyCode key) { return keysUp_.Contains(key); }
 
 		/// <summary>Sets a mouse button's state for the next frame, as the device would.</summary>
 		public static void SetMouseButton(int button, bool pressed)
@@ -48,19 +50,28 @@ namespace UnityEngine
 		public static void SetKey(KeyCode key, bool pressed)
 		{
 			if (pressed && keys_.Add(key)) keysDown_.Add(key);
-			if (!pressed) keys_.Remove(key);
+			if (!pressed && keys_.Remove(key)) keysUp_.Add(key);
 		}
 
 		internal static void EndFrame()
 		{
 			keysDown_.Clear();
+			keysUp_.Clear();
 			buttonsDown_.Clear();
 			buttonsUp_.Clear();
 		}
 	}
 
+	public struct Resolution
+	{
+		public int width { get; set; }
+		public int height { get; set; }
+		public int refreshRate { get; set; }
+	}
+
 	public static class Screen
 	{
+		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
 		public static int width { get; set; } = 800;
 		public static int height { get; set; } = 480;
 		public static int sleepTimeout { get; set; }

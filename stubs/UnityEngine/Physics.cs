@@ -46,6 +46,29 @@ namespace UnityEngine
 		public bool useGravity { get; set; } = true;
 		public Vector3 velocity { get; set; }
 		public CollisionDetectionMode collisionDetectionMode { get; set; }
+		public bool freezeRotation { get; set; }
+		public bool IsSleeping() { return velocity == Vector3.zero; }
+		public void Sleep() { velocity = Vector3.zero; }
+
+		/// <summary>The colliders that this body's collider would touch moved along direction up to distance, nearest first.</summary>
+		public RaycastHit[] SweepTestAll(Vector3 direction, float distance)
+		{
+			Collider own = GetComponent<Collider>();
+			if (own == null) return new RaycastHit[0];
+			Bounds b = own.bounds;
+			Vector3 d = direction.normalized;
+			List<RaycastHit> hits = new List<RaycastHit>();
+			foreach (Collider c in Object.FindObjectsOfType(typeof(Collider)).Cast<Collider>())
+			{
+				if (c == own || !c.enabled || c.transform.IsChildOf(transform)) continue;
+				Bounds grown = c.bounds;
+				grown.extents += b.extents;
+				float at;
+				if (grown.IntersectRay(new Ray(b.center, d), out at) && at <= distance)
+					hits.Add(new RaycastHit { collider = c, distance = at, point = b.center + d * at, normal = -d });
+			}
+			return hits.OrderBy(h => h.distance).ToArray();
+		}
 	}
 
 	public class CharacterController : Collider
@@ -81,6 +104,11 @@ namespace UnityEngine
 				Vector3 nearest = Vector3.Max(b.min, Vector3.Min(b.max, position));
 				return (nearest - position).sqrMagnitude <= radius * radius;
 			}).ToArray();
+		}
+
+		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = -1)
+		{
+			return Raycast(new Ray(start, end - start), out hitInfo, (end - start).magnitude, layerMask);
 		}
 
 		public static bool Linecast(Vector3 start, Vector3 end, int layerMask = -1)

@@ -15,6 +15,8 @@ namespace UnityEngine
 	{
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
+		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
+		public byte[] EncodeToPNG() { return new byte[0]; }
 	}
 
 	public enum RenderTextureFormat { ARGB32, Depth, ARGBHalf, Default }
@@ -24,6 +26,9 @@ namespace UnityEngine
 		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { }
 		public static RenderTexture active { get; set; }
+		bool created_;
+		public bool Create() { return created_ = true; }
+		public bool IsCreated() { return created_; }
 	}
 
 	public class Shader : Object
@@ -38,10 +43,13 @@ namespace UnityEngine
 		public Shader shader { get; set; }
 		public Color color { get; set; } = Color.white;
 		public Texture mainTexture { get; set; }
+		public Vector2 mainTextureScale { get; set; } = Vector2.one;
 		readonly System.Collections.Generic.Dictionary<string, object> properties_ = new System.Collections.Generic.Dictionary<string, object>();
 		public void SetTexture(string propertyName, Texture texture) { properties_[propertyName] = texture; }
 		public void SetFloat(string propertyName, float value) { properties_[propertyName] = value; }
 	}
+
+	public class MeshFilter : Component { }
 
 	public class Renderer : Component
 	{
@@ -71,6 +79,13 @@ namespace UnityEngine
 		}
 		public float fieldOfView { get; set; } = 60f;
 		public float fov { get { return fieldOfView; } set { fieldOfView = value; } }
+		public float near { get { return nearClipPlane; } set { nearClipPlane = value; } }
+		public float far { get { return farClipPlane; } set { farClipPlane = value; } }
+		public bool isOrthoGraphic { get { return orthographic; } set { orthographic = value; } }
+		public float pixelWidth { get { return Screen.width; } }
+		public float pixelHeight { get { return Screen.height; } }
+		public float GetScreenWidth() { return Screen.width; }
+		public float GetScreenHeight() { return Screen.height; }
 		public float nearClipPlane { get; set; } = 0.3f;
 		public float farClipPlane { get; set; } = 1000f;
 		public bool orthographic { get; set; }
