@@ -105,7 +105,7 @@ namespace UnityEngine
 		public Component AddComponent(Type componentType)
 		{
 			if (componentType == null) { Debug.LogError("AddComponent: type not found"); return null; }
-			Component c = (Component)Activator.CreateInstance(componentType, true);
+			Component c = (Component)Runtime.Create(componentType);
 			c.gameObject_ = this;
 			components_.Add(c);
 			if (c is MonoBehaviour mb && awake_ && activeInHierarchy) mb.Wake();

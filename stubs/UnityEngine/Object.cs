@@ -120,7 +120,7 @@ namespace UnityEngine
 			foreach (Component c in src.components_)
 			{
 				if (c is Transform) continue;
-				Component copy = (Component)Activator.CreateInstance(c.GetType(), true);
+				Component copy = (Component)Runtime.Create(c.GetType());
 				copy.gameObject_ = go;
 				if (c is Behaviour b) ((Behaviour)copy).enabled_ = b.enabled_;
 				go.components_.Add(copy);

@@ -76,6 +76,14 @@ namespace UnityEngine
 			return list;
 		}
 
+		/// <summary>A new script object: its parameterless constructor runs where it has one; else it is made without one, as the engine makes it.</summary>
+		internal static object Create(Type type)
+		{
+			if (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+				return Activator.CreateInstance(type, true);
+			return System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+		}
+
 		internal static IEnumerable<GameObject> LiveObjects() { return live_.ToArray(); }
 
 		internal static void Register(GameObject root)
