@@ -16,17 +16,12 @@ namespace UnityEngine
 		static readonly Dictionary<string, Type> types_ = new Dictionary<string, Type>();
 		internal static Action pendingLevel_;
 
-		/// <summary>Runs one frame: pending Starts, FixedUpdate, Update, Invokes, coroutines, LateUpdate, destroy queue, level load.</summary>
+		/// <summary>Runs one frame: pending Starts, FixedUpdate, Update, Invokes, coroutines, pending Starts, LateUpdate, destroy queue, level load.</summary>
 		public static void Frame(float deltaTime = 1f / 30f)
 		{
 			Time.Advance(deltaTime);
+			StartPending();
 			List<MonoBehaviour> behaviours = Behaviours(true);
-			foreach (MonoBehaviour mb in behaviours)
-				if (!mb.started_ && mb.enabled_ && Alive(mb))
-				{
-					mb.started_ = true;
-					if (Call(mb, "Start", null) is IEnumerator routine) mb.StartCoroutine(routine);
-				}
 			foreach (MonoBehaviour mb in behaviours)
 				if (mb.enabled_ && Alive(mb)) Invoke(mb, "FixedUpdate", null);
 			foreach (MonoBehaviour mb in behaviours)
@@ -41,7 +36,8 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in behaviours)
 				foreach (Coroutine c in mb.coroutines_.ToArray())
 					if (Alive(mb)) c.Tick();
-			foreach (MonoBehaviour mb in behaviours)
+			StartPending();
+			foreach (MonoBehaviour mb in Behaviours(true))
 				if (mb.enabled_ && Alive(mb)) Invoke(mb, "LateUpdate", null);
 			foreach (KeyValuePair<Object, float> d in destroyQueue_.ToArray())
 				if (d.Value <= Time.time)
@@ -64,6 +60,17 @@ namespace UnityEngine
 			pendingLevel_ = null;
 		}
 
+		/// <summary>Start for the behaviours made since the last pass, before Update and again before LateUpdate.</summary>
+		static void StartPending()
+		{
+			foreach (MonoBehaviour mb in Behaviours(true))
+				if (!mb.started_ && mb.enabled_ && Alive(mb))
+				{
+					mb.started_ = true;
+					if (Call(mb, "Start", null) is IEnumerator routine) mb.StartCoroutine(routine);
+				}
+		}
+
 		static bool Alive(MonoBehaviour mb) { return !mb.destroyed_ && mb.gameObject_.activeInHierarchy; }
 
 		static List<MonoBehaviour> Behaviours(bool activeOnly)
@@ -76,12 +83,16 @@ namespace UnityEngine
 			return list;
 		}
 
-		/// <summary>A new script object: its parameterless constructor runs where it has one; else it is made without one, as the engine makes it.</summary>
+		/// <summary>A new script object: its parameterless constructor runs where it has one; else it is made without one, as the engine makes it (the nearest base constructor runs).</summary>
 		internal static object Create(Type type)
 		{
 			if (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
 				return Activator.CreateInstance(type, true);
-			return System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+			object o = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+			Type t = type.BaseType;
+			while (t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) t = t.BaseType;
+			t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null).Invoke(o, null);
+			return o;
 		}
 
 		internal static IEnumerable<GameObject> LiveObjects() { return live_.ToArray(); }
