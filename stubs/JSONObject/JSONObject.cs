@@ -16,6 +16,9 @@ public class JSONObject
 	public double n;
 	public bool b;
 
+	// The library writes text as it is; only quotes, backslashes and control characters are escaped.
+	static readonly JsonSerializerOptions Written = new JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+
 	public JSONObject() { type = Type.OBJECT; }
 
 	public JSONObject(string json)
@@ -70,9 +73,9 @@ public class JSONObject
 	{
 		switch (type)
 		{
-			case Type.OBJECT: return "{" + string.Join(",", keys.Select((k, i) => JsonSerializer.Serialize(k) + ":" + list[i])) + "}";
+			case Type.OBJECT: return "{" + string.Join(",", keys.Select((k, i) => JsonSerializer.Serialize(k, Written) + ":" + list[i])) + "}";
 			case Type.ARRAY: return "[" + string.Join(",", list) + "]";
-			case Type.STRING: return JsonSerializer.Serialize(str);
+			case Type.STRING: return JsonSerializer.Serialize(str, Written);
 			case Type.NUMBER: return n.ToString("R", CultureInfo.InvariantCulture);
 			case Type.BOOL: return b ? "true" : "false";
 			default: return "null";
