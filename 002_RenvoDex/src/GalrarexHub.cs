@@ -992,10 +992,10 @@ public class GalrarexHub {
 	{
 		if(_IsMale)
 		{
-			DRATADEXHubAndroid.ModifyGender(null,null,DRATADEXHubAndroid.GENDER_FEMALE);
+			DRATADEXHubAndroid.ModifyGender(null,null,DRATADEXHubAndroid.GENDER_MALE);
 		}else
 		{
-			DRATADEXHubAndroid.ModifyGender(null,null,DRATADEXHubAndroid.GENDER_MALE);
+			DRATADEXHubAndroid.ModifyGender(null,null,DRATADEXHubAndroid.GENDER_FEMALE);
 		}
 	}
 	
