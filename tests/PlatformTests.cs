@@ -1,0 +1,134 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The sign-in hub and billing answers of the phone's Java side, handled by the callback object
+/// that StartSceneLoader puts under "0_NeverDestroyRoot".
+/// </summary>
+public class PlatformTests : EngineTestBase
+{
+	// The start scene: its root that outlives scene loads, and the loader, run until the callback object is up.
+	static void StartScene()
+	{
+		new GameObject("0_NeverDestroyRoot").AddComponent<JustDontDestroy>();
+		new GameObject("StartSceneLoader").AddComponent<StartSceneLoader>();
+		Frames(3);
+	}
+
+	// What Debug writes while the test runs.
+	sealed class ConsoleLog : IDisposable
+	{
+		readonly TextWriter out_ = Console.Out, error_ = Console.Error;
+		readonly StringWriter text_ = new StringWriter();
+		public ConsoleLog() { Console.SetOut(text_); Console.SetError(text_); }
+		public string Text { get { return text_.ToString(); } }
+		public void Dispose() { Console.SetOut(out_); Console.SetError(error_); }
+	}
+
+	static int JavaCalls(string call)
+	{
+		lock (AndroidJavaObject.calls_) return AndroidJavaObject.calls_.Count(c => c.EndsWith(call));
+	}
+
+	[Fact]
+	public void HubLoginFillsTheCurrentUserFromTheHubsPlayerInfo()
+	{
+		StartScene();
+		GalrarexHub.HubLSendUserData("mira", "secret");
+		GalrarexHub.HubStartLogin();
+		Assert.False(GalrarexHub.HubCallbackHandler());
+
+		Frames(4);
+
+		Assert.True(GalrarexHub.HubCallbackHandler());
+		Assert.True(GalrarexHub.HubIsLogin());
+		Assert.Equal("mira", DRATADEXHubAndroid.currentUser.user_name);
+		Assert.True(GalrarexHub.HubGetUniqueUserID() > 0);
+	}
+
+	[Fact]
+	public void GenderSetOnTheHubIsReadBackAfterTheNextLogin()
+	{
+		StartScene();
+		GalrarexHub.HubLSendUserData("kai", "secret");
+		GalrarexHub.HubStartLogin();
+		Frames(4);
+
+		GalrarexHub.HubSetUserAccountInfo(true, "kai");
+		Frames(2);
+		GalrarexHub.HubLSendUserData("kai", "secret");
+		GalrarexHub.HubStartLogin();
+		Frames(4);
+
+		Assert.Equal(1, GalrarexHub.HubGetUserGenderType());
+	}
+
+	[Fact]
+	public void RefusedHubLoginEndsTheRequestWithoutSigningInOrLockingTheUser()
+	{
+		StartScene();
+		GalrarexHub.HubLogout();
+		Frames(2);
+		BaseLoginHandlerWithHub.isLockedUser = false;
+		using (ConsoleLog log = new ConsoleLog())
+		{
+			GalrarexHub.HubLSendUserData(string.Empty, "secret");
+			GalrarexHub.HubStartLogin();
+			Frames(3);
+
+			Assert.True(GalrarexHub.HubCallbackHandler());
+			Assert.False(GalrarexHub.HubIsLogin());
+			Assert.False(BaseLoginHandlerWithHub.isLockedUser);
+			Assert.Contains("Login failed : Hub Invalid Input Param Error", log.Text);
+			Assert.DoesNotContain("Exception", log.Text);
+		}
+	}
+
+	[Fact]
+	public void HubAnswerThatStartsWithTheLockMessageMarksTheUserLocked()
+	{
+		StartScene();
+		BaseLoginHandlerWithHub.isLockedUser = false;
+		string locked = LanguagePack.Lang.MsgString(192);
+
+		Device.UnityPlayer.UnitySendMessage("AndroidCallback", "OnHubLoginCB", "{\"message\":\"" + locked + "\",\"result\":\"failed\"}");
+
+		Assert.True(BaseLoginHandlerWithHub.isLockedUser);
+		BaseLoginHandlerWithHub.isLockedUser = false;
+	}
+
+	[Fact]
+	public void UnpaidPurchaseIsReportedAsFailedAndNotFinished()
+	{
+		StartScene();
+		int finished = JavaCalls("iapBuyFinish()");
+		using (ConsoleLog log = new ConsoleLog())
+		{
+			InAppUnityScript.inAppUnityPlugin.iapBuyItem("0900530292", 1, "12345", "T100");
+			Frames(3);
+
+			Assert.Contains("inAppCB BUY_FAILED", log.Text);
+			Assert.Contains("inAppCB orderKey : T100", log.Text);
+			Assert.Contains("stateValue errorValue : BILLING_UNAVAILABLE", log.Text);
+			Assert.DoesNotContain("BUY_SUCCESS", log.Text);
+		}
+		Assert.Equal(finished, JavaCalls("iapBuyFinish()"));
+	}
+
+	[Fact]
+	public void RefusedLicenceReachesTheLicenceCallbackAsFailed()
+	{
+		StartScene();
+		using (ConsoleLog log = new ConsoleLog())
+		{
+			InAppUnityScript.inAppUnityPlugin.iapAuthorizeLicense((ILicenseCallback)InAppUnityScript.getCallbackRef());
+			Frames(3);
+
+			Assert.Contains("AUTHORIZE_LICENSE_FAILED NOT_LICENSED", log.Text);
+			Assert.DoesNotContain("AUTHORIZE_LICENSE_SUCCESS", log.Text);
+		}
+	}
+}
