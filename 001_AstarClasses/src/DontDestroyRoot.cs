@@ -99,7 +99,6 @@ public class DontDestroyRoot : MonoBehaviour
 	void AddDataManagers_()
 	{
 		GlobalDataStore data = gameObject.AddComponent<GlobalDataStore>();
-		data.nationalHolder = Table_("National");
 		data.balanceHolder = Table_("Balance");
 		data.expHolder = Table_("EXP");
 		data.todoHolder = Table_("Todo");
@@ -112,8 +111,9 @@ public class DontDestroyRoot : MonoBehaviour
 		data.treasurerewardHolder = Table_("TreasureReward");
 		data.publishHolder = Table_("Publish");
 		data.pushNotificationHolder = Table_("PushNotification");
-		data.uiStringHolder = Table_("UIString");
-		data.holders = new DatabaseHolder[] { Table_("Item"), data.expHolder, Table_("TutorialScene"), Table_("MagicClothRecipe") };
+		data.holders = new DatabaseHolder[] { data.expHolder, Table_("Items/Building"), Table_("Items/Cloth"), Table_("Items/Crop"),
+			Table_("Items/Decoration"), Table_("Items/FreeGift"), Table_("Items/General"), Table_("Items/MagicClothRecipe"),
+			Table_("Items/MagicSeed"), Table_("Items/MagicTree"), Table_("Items/Obstacle"), Table_("Items/Set"), Table_("Items/Tree") };
 		data.addableHolders_ = new DatabaseHolder[0];
 		data.NationalStringTables = new DatabaseHolder[0];
 
