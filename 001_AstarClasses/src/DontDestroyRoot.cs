@@ -63,6 +63,7 @@ public class DontDestroyRoot : MonoBehaviour
 		gameObject.AddComponent<UserAgreementLoader>();
 		gameObject.AddComponent<FontAssetLoader>();
 		gameObject.AddComponent<IconPool>();
+		gameObject.AddComponent<EzTagWidgetPool>();
 		gameObject.AddComponent<MsgManager>();
 		gameObject.AddComponent<TouchManager>();
 		gameObject.AddComponent<DetectTouchMovement>();
