@@ -12,9 +12,16 @@ using Xunit;
 /// server, then GlobalDataStore builds the shipped tables; the account, the string tables and the todo
 /// missions work on them.
 /// </summary>
-public class DataTests : EngineTestBase
+public class DataTests : EngineTestBase, IDisposable
 {
 	static readonly string[] ItemSheets = { "Building", "Cloth", "Crop", "Decoration", "FreeGift", "General", "MagicClothRecipe", "MagicSeed", "MagicTree", "Obstacle", "Set", "Tree" };
+
+	/// <summary>The account record is static: cleared as a logout clears it, for the tests after these.</summary>
+	void IDisposable.Dispose()
+	{
+		AccountDataStore.accountData.Refresh_DK();
+		Dispose();
+	}
 
 	/// <summary>The base scene's root, patched until every manager is up.</summary>
 	static void StartRoot(GameServerProcess server)
@@ -82,30 +89,36 @@ public class DataTests : EngineTestBase
 	public void TheLanguagePickedInTheOptionsNamesTheItemsOnceTheOptionsClose()
 	{
 		GlobalOptions.Select_Language(LanguageType.KO);
-		using (GameServerProcess server = GameServerProcess.Start(null))
+		try
 		{
-			StartRoot(server);
-			OptionPanelCallbacks options = new GameObject("Option_page").AddComponent<OptionPanelCallbacks>();
-			EzPageLoader loader = new GameObject("OptionLoader").AddComponent<EzPageLoader>();
-			loader.prefabName = "Option_page";
-			options.EzLoaderOpen(loader);
-			UIRadioBtn french = new GameObject("lang_fr").AddComponent<UIRadioBtn>();
-			french.scriptWithMethodToInvoke = options;
-			french.methodToInvoke = "OnClick_LangFr";
-			UIButton close = new GameObject("close").AddComponent<UIButton>();
-			close.scriptWithMethodToInvoke = options;
-			close.methodToInvoke = "OnClick_Close";
-			Frames(1);
+			using (GameServerProcess server = GameServerProcess.Start(null))
+			{
+				StartRoot(server);
+				OptionPanelCallbacks options = new GameObject("Option_page").AddComponent<OptionPanelCallbacks>();
+				EzPageLoader loader = new GameObject("OptionLoader").AddComponent<EzPageLoader>();
+				loader.prefabName = "Option_page";
+				options.EzLoaderOpen(loader);
+				UIRadioBtn french = new GameObject("lang_fr").AddComponent<UIRadioBtn>();
+				french.scriptWithMethodToInvoke = options;
+				french.methodToInvoke = "OnClick_LangFr";
+				UIButton close = new GameObject("close").AddComponent<UIButton>();
+				close.scriptWithMethodToInvoke = options;
+				close.methodToInvoke = "OnClick_Close";
+				Frames(1);
 
-			french.Click();
-			Assert.Equal("당근", MarketDataInterface.GetGeneralItem(1001).name);
-			close.Click();
+				french.Click();
+				Assert.Equal("당근", MarketDataInterface.GetGeneralItem(1001).name);
+				close.Click();
 
-			Assert.Equal(LanguageType.FR, GlobalOptions.SelectedLanguage);
-			Assert.Equal("Carotte", MarketDataInterface.GetGeneralItem(1001).name);
-			Assert.Equal("Pas assez de pièces.", Lang.MsgString(37));
+				Assert.Equal(LanguageType.FR, GlobalOptions.SelectedLanguage);
+				Assert.Equal("Carotte", MarketDataInterface.GetGeneralItem(1001).name);
+				Assert.Equal("Pas assez de pièces.", Lang.MsgString(37));
+			}
 		}
-		GlobalOptions.Select_Language(LanguageType.KO);
+		finally
+		{
+			GlobalOptions.Select_Language(LanguageType.KO);
+		}
 	}
 
 	[Fact]
@@ -138,46 +151,46 @@ public class DataTests : EngineTestBase
 			Assert.False(RequestInterface.todoSeqCheckList.ContainsKey("t3"));
 		}
 	}
-}
 
-/// <summary>The stand-in game server (stubs/GameServer), built once, run on a free port with its own reply files.</summary>
-sealed class GameServerProcess : IDisposable
-{
-	static string dll_;
-	Process process_;
-	string replies_;
-	public string Url;
-
-	public static GameServerProcess Start(Dictionary<string, string> replyFiles)
+	/// <summary>The stand-in game server (stubs/GameServer), built once, run on a free port with its own reply files.</summary>
+	sealed class GameServerProcess : IDisposable
 	{
-		if (dll_ == null)
+		static string dll_;
+		Process process_;
+		string replies_;
+		public string Url;
+
+		public static GameServerProcess Start(Dictionary<string, string> replyFiles)
 		{
-			string root = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../.."));
-			string output = Path.Combine(Path.GetTempPath(), "GameServer-" + Guid.NewGuid().ToString("N"));
-			Process build = Process.Start(new ProcessStartInfo("dotnet", "build \"" + Path.Combine(root, "stubs/GameServer/GameServer.csproj") + "\" -o \"" + output + "\" -nologo") { UseShellExecute = false, RedirectStandardOutput = true });
-			string log = build.StandardOutput.ReadToEnd();
-			build.WaitForExit();
-			Assert.True(build.ExitCode == 0, log);
-			dll_ = Path.Combine(output, "GameServer.dll");
+			if (dll_ == null)
+			{
+				string root = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../.."));
+				string output = Path.Combine(AppContext.BaseDirectory, "GameServer");
+				Process build = Process.Start(new ProcessStartInfo("dotnet", "build \"" + Path.Combine(root, "stubs/GameServer/GameServer.csproj") + "\" -o \"" + output + "\" -nologo") { UseShellExecute = false, RedirectStandardOutput = true });
+				string log = build.StandardOutput.ReadToEnd();
+				build.WaitForExit();
+				Assert.True(build.ExitCode == 0, log);
+				dll_ = Path.Combine(output, "GameServer.dll");
+			}
+			GameServerProcess server = new GameServerProcess();
+			server.replies_ = Path.Combine(Path.GetTempPath(), "GameServerReplies-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(server.replies_);
+			if (replyFiles != null)
+				foreach (KeyValuePair<string, string> file in replyFiles)
+					File.WriteAllText(Path.Combine(server.replies_, file.Key), file.Value);
+			server.process_ = Process.Start(new ProcessStartInfo("dotnet", "\"" + dll_ + "\" --port 0 --replies \"" + server.replies_ + "\"") { UseShellExecute = false, RedirectStandardOutput = true });
+			string line = server.process_.StandardOutput.ReadLine();
+			server.Url = line.Substring(line.IndexOf("http", StringComparison.Ordinal));
+			Process process = server.process_;
+			new Thread(() => { while (process.StandardOutput.ReadLine() != null) { } }) { IsBackground = true }.Start();
+			return server;
 		}
-		GameServerProcess server = new GameServerProcess();
-		server.replies_ = Path.Combine(Path.GetTempPath(), "GameServerReplies-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(server.replies_);
-		if (replyFiles != null)
-			foreach (KeyValuePair<string, string> file in replyFiles)
-				File.WriteAllText(Path.Combine(server.replies_, file.Key), file.Value);
-		server.process_ = Process.Start(new ProcessStartInfo("dotnet", "\"" + dll_ + "\" --port 0 --replies \"" + server.replies_ + "\"") { UseShellExecute = false, RedirectStandardOutput = true });
-		string line = server.process_.StandardOutput.ReadLine();
-		server.Url = line.Substring(line.IndexOf("http", StringComparison.Ordinal));
-		Process process = server.process_;
-		new Thread(() => { while (process.StandardOutput.ReadLine() != null) { } }) { IsBackground = true }.Start();
-		return server;
-	}
 
-	public void Dispose()
-	{
-		process_.Kill();
-		process_.WaitForExit();
-		Directory.Delete(replies_, true);
+		public void Dispose()
+		{
+			process_.Kill();
+			process_.WaitForExit();
+			Directory.Delete(replies_, true);
+		}
 	}
 }
