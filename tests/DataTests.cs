@@ -180,6 +180,11 @@ public class DataTests : EngineTestBase, IDisposable
 					File.WriteAllText(Path.Combine(server.replies_, file.Key), file.Value);
 			server.process_ = Process.Start(new ProcessStartInfo("dotnet", "\"" + dll_ + "\" --port 0 --replies \"" + server.replies_ + "\"") { UseShellExecute = false, RedirectStandardOutput = true });
 			string line = server.process_.StandardOutput.ReadLine();
+			if (line == null || line.IndexOf("http", StringComparison.Ordinal) < 0)
+			{
+				server.Dispose();
+				Assert.Fail("the game server did not start: " + line);
+			}
 			server.Url = line.Substring(line.IndexOf("http", StringComparison.Ordinal));
 			Process process = server.process_;
 			new Thread(() => { while (process.StandardOutput.ReadLine() != null) { } }) { IsBackground = true }.Start();
