@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
-using System.Threading;
 using LanguagePack;
 using UnityEngine;
 using Xunit;
@@ -24,26 +21,12 @@ public class DataTests : EngineTestBase, IDisposable
 	}
 
 	/// <summary>The base scene's root, patched until every manager is up.</summary>
-	static void StartRoot(GameServerProcess server)
+	static void StartRoot()
 	{
-		URLS.GAMESERVER_URL = server.Url;
-		URLS.PATCHER_URL = server.Url + "patch/";
 		new GameObject("DontDestroyRoot").AddComponent<DontDestroyRoot>();
-		Until(() => DontDestroyRoot.ready);
+		Assert.True(Until(() => DontDestroyRoot.ready));
 		DontDestroyRoot.StartPatch();
-		Until(() => DontDestroyRoot.Exist);
-	}
-
-	/// <summary>Runs frames until the condition holds; the server answers on its own threads.</summary>
-	static void Until(Func<bool> condition)
-	{
-		Stopwatch clock = Stopwatch.StartNew();
-		while (!condition())
-		{
-			Assert.True(clock.Elapsed.TotalSeconds < 20, "timed out");
-			Frames(1);
-			Thread.Sleep(2);
-		}
+		Assert.True(Until(() => DontDestroyRoot.Exist));
 	}
 
 	static string CurTickReply(int exp)
@@ -54,15 +37,16 @@ public class DataTests : EngineTestBase, IDisposable
 	static void ReceiveExp()
 	{
 		ServerReply reply = RequestInterface.Req_RefreshCurrentTick();
-		Until(() => reply.packetBundle != null);
+		Assert.True(Until(() => reply.packetBundle != null));
 	}
 
 	[Fact]
 	public void PatchBuildsEveryShippedTableAndTheAccountLevelFollowsTheExpTable()
 	{
-		using (GameServerProcess server = GameServerProcess.Start(new Dictionary<string, string> { { "ReqCurTick.json", CurTickReply(65) } }))
+		using (StandInServer server = new StandInServer())
 		{
-			StartRoot(server);
+			server.Reply("ReqCurTick", CurTickReply(65));
+			StartRoot();
 			GlobalDataStore data = GlobalDataStore.instance;
 
 			foreach (string sheet in ItemSheets)
@@ -91,9 +75,9 @@ public class DataTests : EngineTestBase, IDisposable
 		GlobalOptions.Select_Language(LanguageType.KO);
 		try
 		{
-			using (GameServerProcess server = GameServerProcess.Start(null))
+			using (StandInServer server = new StandInServer())
 			{
-				StartRoot(server);
+				StartRoot();
 				OptionPanelCallbacks options = new GameObject("Option_page").AddComponent<OptionPanelCallbacks>();
 				EzPageLoader loader = new GameObject("OptionLoader").AddComponent<EzPageLoader>();
 				loader.prefabName = "Option_page";
@@ -124,78 +108,28 @@ public class DataTests : EngineTestBase, IDisposable
 	[Fact]
 	public void ALevelUpCountsTheTodosLevelStepAndReportsItToTheServer()
 	{
-		Dictionary<string, string> replies = new Dictionary<string, string>
+		using (StandInServer server = new StandInServer())
 		{
-			{ "ReqTodoList.json", "{\"tdlist\":{\"todos\":[{\"tid\":\"t3\",\"todoid\":3,\"seq1\":1,\"seq2\":1,\"seq3\":1}]}}" },
-			{ "ReqCurTick.json", CurTickReply(75) },
-		};
-		using (GameServerProcess server = GameServerProcess.Start(replies))
-		{
-			StartRoot(server);
+			server.Reply("ReqTodoList", "{\"tdlist\":{\"todos\":[{\"tid\":\"t3\",\"todoid\":3,\"seq1\":1,\"seq2\":1,\"seq3\":1}]}}");
+			server.Reply("ReqCurTick", CurTickReply(75));
+			StartRoot();
 			AccountDataStore.accountData.Exp = 0;
 			TodoInventory todos = TodoInventory.instance;
 			todos.Connect(false);
-			Until(() => todos.Connected);
+			Assert.True(Until(() => todos.Connected));
 			TodoInvenItem todo = Assert.Single(todos.DoingList);
 			// Todo 3 asks for level 3, then one decoration.
 			Assert.Equal(0, todo.info.tv1);
 
 			ReceiveExp();
 			EventSequenceManager.instance.OnLevelUp();
-			Until(() => !todos.IsProcessingTodoid(3, 1));
+			Assert.True(Until(() => !todos.IsProcessingTodoid(3, 1)));
 
 			Assert.Equal(3, todo.info.tv1);
 			Assert.True(todo.IsCheckTypeCompleted(1));
 			Assert.False(todo.IsComplete);
 			Assert.True(todo.CompleteReported);
 			Assert.False(RequestInterface.todoSeqCheckList.ContainsKey("t3"));
-		}
-	}
-
-	/// <summary>The stand-in game server (stubs/GameServer), built once, run on a free port with its own reply files.</summary>
-	sealed class GameServerProcess : IDisposable
-	{
-		static string dll_;
-		Process process_;
-		string replies_;
-		public string Url;
-
-		public static GameServerProcess Start(Dictionary<string, string> replyFiles)
-		{
-			if (dll_ == null)
-			{
-				string root = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../.."));
-				string output = Path.Combine(AppContext.BaseDirectory, "GameServer");
-				Process build = Process.Start(new ProcessStartInfo("dotnet", "build \"" + Path.Combine(root, "stubs/GameServer/GameServer.csproj") + "\" -o \"" + output + "\" -nologo") { UseShellExecute = false, RedirectStandardOutput = true });
-				string log = build.StandardOutput.ReadToEnd();
-				build.WaitForExit();
-				Assert.True(build.ExitCode == 0, log);
-				dll_ = Path.Combine(output, "GameServer.dll");
-			}
-			GameServerProcess server = new GameServerProcess();
-			server.replies_ = Path.Combine(Path.GetTempPath(), "GameServerReplies-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(server.replies_);
-			if (replyFiles != null)
-				foreach (KeyValuePair<string, string> file in replyFiles)
-					File.WriteAllText(Path.Combine(server.replies_, file.Key), file.Value);
-			server.process_ = Process.Start(new ProcessStartInfo("dotnet", "\"" + dll_ + "\" --port 0 --replies \"" + server.replies_ + "\"") { UseShellExecute = false, RedirectStandardOutput = true });
-			string line = server.process_.StandardOutput.ReadLine();
-			if (line == null || line.IndexOf("http", StringComparison.Ordinal) < 0)
-			{
-				server.Dispose();
-				Assert.Fail("the game server did not start: " + line);
-			}
-			server.Url = line.Substring(line.IndexOf("http", StringComparison.Ordinal));
-			Process process = server.process_;
-			new Thread(() => { while (process.StandardOutput.ReadLine() != null) { } }) { IsBackground = true }.Start();
-			return server;
-		}
-
-		public void Dispose()
-		{
-			process_.Kill();
-			process_.WaitForExit();
-			Directory.Delete(replies_, true);
 		}
 	}
 }

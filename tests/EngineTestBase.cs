@@ -17,4 +17,17 @@ public abstract class EngineTestBase : IDisposable
 	}
 
 	protected static void Seconds(float seconds) { Frames((int)Math.Ceiling(seconds * 30f) + 1); }
+
+	/// <summary>Runs frames as the host does (scenes the code loads get their root scripts) until done, or until the wall-clock limit.</summary>
+	protected static bool Until(Func<bool> done, double wallSeconds = 30)
+	{
+		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+		while (!done())
+		{
+			if (clock.Elapsed.TotalSeconds > wallSeconds) return false;
+			Host.Step();
+			System.Threading.Thread.Sleep(1);
+		}
+		return true;
+	}
 }

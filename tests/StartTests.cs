@@ -1,60 +1,11 @@
 using System;
-using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
 /// <summary>The base scene's start: DontDestroyRoot and the login screen patching through Patcher from the stand-in server.</summary>
 public class StartTests : EngineTestBase, IDisposable
 {
-	/// <summary>The stand-in game server as its own process, serving www/ with the files of replies/ over it.</summary>
-	sealed class Server : IDisposable
-	{
-		readonly Process process_;
-		public readonly string Replies = Directory.CreateTempSubdirectory("replies").FullName;
-
-		public Server()
-		{
-			string project = Path.Combine(RepoRoot(), "stubs", "GameServer");
-			string dll = Path.Combine(project, "bin", "Debug", "net10.0", "GameServer.dll");
-			if (!File.Exists(dll))
-				Process.Start("dotnet", "build \"" + Path.Combine(project, "GameServer.csproj") + "\"").WaitForExit();
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			ProcessStartInfo info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
-			foreach (string arg in new[] { dll, "--port", port.ToString(), "--replies", Replies }) info.ArgumentList.Add(arg);
-			process_ = Process.Start(info);
-			while (!process_.StandardOutput.ReadLine().StartsWith("listening on")) { }
-			URLS.GAMESERVER_URL = "http://127.0.0.1:" + port + "/";
-			URLS.PATCHER_URL = URLS.GAMESERVER_URL + "patch/";
-		}
-
-		public void Serve(string path, string text)
-		{
-			string file = Path.Combine(Replies, path);
-			Directory.CreateDirectory(Path.GetDirectoryName(file));
-			File.WriteAllText(file, text);
-		}
-
-		public void Dispose()
-		{
-			process_.Kill();
-			process_.WaitForExit();
-			Directory.Delete(Replies, true);
-		}
-
-		static string RepoRoot()
-		{
-			string dir = AppContext.BaseDirectory;
-			while (!File.Exists(Path.Combine(dir, "Game.csproj"))) dir = Path.GetDirectoryName(dir);
-			return dir;
-		}
-	}
-
 	static string Table(params string[] lines)
 	{
 		return "{\"$type\":\"DatabaseHolder\",\"content\":[\"" + string.Join("\",\"", lines).Replace("\t", "\\t") + "\"]}";
@@ -69,7 +20,7 @@ public class StartTests : EngineTestBase, IDisposable
 		}
 	}
 
-	readonly Server server_ = new Server();
+	readonly StandInServer server_ = new StandInServer();
 
 	public StartTests()
 	{
