@@ -48,6 +48,11 @@ public sealed class StandInServer : IDisposable
 		File.WriteAllText(file, text);
 	}
 
+	public void ClearReplies()
+	{
+		foreach (string file in Directory.GetFiles(RepliesDir)) File.Delete(file);
+	}
+
 	/// <summary>The request lines the server logged for a protocol ("POST ReqLogin.php field=value ...").</summary>
 	public string[] Requests(string protocol)
 	{

@@ -1,84 +1,23 @@
 using System;
-using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
-
-/// <summary>
-/// The stand-in game server, built once and run for the tests of one class; a test hands it the
-/// server's answer to a protocol as a file in Replies.
-/// </summary>
-public sealed class GameServerFixture : IDisposable
-{
-	public readonly string Url;
-	public readonly string Replies = Path.Combine(Path.GetTempPath(), "village-replies-" + Guid.NewGuid().ToString("N"));
-	readonly Process process_;
-
-	public GameServerFixture()
-	{
-		string root = AppContext.BaseDirectory;
-		while (!File.Exists(Path.Combine(root, "Game.csproj")))
-			root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
-		string output = Path.Combine(AppContext.BaseDirectory, "GameServer");
-		Run("dotnet", "build \"" + Path.Combine(root, "stubs", "GameServer", "GameServer.csproj") + "\" -nologo -v q -o \"" + output + "\"").WaitForExit();
-		Directory.CreateDirectory(Replies);
-
-		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		process_ = Run("dotnet", "\"" + Path.Combine(output, "GameServer.dll") + "\" --port " + port + " --replies \"" + Replies + "\"");
-		string line;
-		while ((line = process_.StandardOutput.ReadLine()) != null && !line.StartsWith("listening on "))
-		{
-		}
-		Url = line.Substring("listening on ".Length);
-		new System.Threading.Thread(() => process_.StandardOutput.ReadToEnd()) { IsBackground = true }.Start();
-	}
-
-	static Process Run(string file, string args)
-	{
-		ProcessStartInfo info = new ProcessStartInfo(file, args) { RedirectStandardOutput = true, UseShellExecute = false };
-		return Process.Start(info);
-	}
-
-	public void Reply(string protocol, string json)
-	{
-		File.WriteAllText(Path.Combine(Replies, protocol + ".json"), json);
-	}
-
-	public void ClearReplies()
-	{
-		foreach (string file in Directory.GetFiles(Replies))
-			File.Delete(file);
-	}
-
-	public void Dispose()
-	{
-		if (!process_.HasExited)
-			process_.Kill();
-		process_.WaitForExit();
-		Directory.Delete(Replies, true);
-	}
-}
 
 /// <summary>
 /// Crops and animals as the village makes them from the server's objects (VillageObjectManager,
 /// MapLoader, VillageSceneHandler, PlaceableObjectFactory with its templates), their task state
 /// run by TaskStateProcessor on NetworkHandler.Tick, and the avatar's tasks sent to the server.
 /// </summary>
-public class VillageTaskTests : EngineTestBase, IClassFixture<GameServerFixture>
+public class VillageTaskTests : EngineTestBase, IClassFixture<StandInServer>
 {
 	const int Carrot = 1001;
 	const int Chicken = 3001;
 	const int Friend = 777;
 
-	readonly GameServerFixture server_;
+	readonly StandInServer server_;
 	AvatarController avatar_;
 
-	public VillageTaskTests(GameServerFixture server)
+	public VillageTaskTests(StandInServer server)
 	{
 		server_ = server;
 		server_.ClearReplies();
@@ -231,7 +170,7 @@ public class VillageTaskTests : EngineTestBase, IClassFixture<GameServerFixture>
 	void DoTask(PlaceableObject po)
 	{
 		Assert.True(po.OnTask(avatar_));
-		Until(() => po == null || po.mode == PlaceableObject.Mode.Scheduled);
+		Assert.True(Until(() => po == null || po.mode == PlaceableObject.Mode.Scheduled));
 		Frames(1);
 	}
 
@@ -293,22 +232,22 @@ public class VillageTaskTests : EngineTestBase, IClassFixture<GameServerFixture>
 
 		URLS.GAMESERVER_URL = server_.Url;
 		ServerReply login = net.ConnectLogin("village tester");
-		Until(() => login.packetBundle != null);
+		Assert.True(Until(() => login.packetBundle != null));
 		int owner = mine ? net.CID : Friend;
 		if (mine)
 		{
 			ServerReply avatarReply = StackedPackets.instance.GetVillageAvatar(owner);
-			Until(() => avatarReply.packetBundle != null);
+			Assert.True(Until(() => avatarReply.packetBundle != null));
 			ServerReply list = StackedPackets.instance.GetVillageDataList(owner, StackedPackets.instance.MyVid);
-			Until(() => list.packetBundle != null);
+			Assert.True(Until(() => list.packetBundle != null));
 		}
 		VillageObjectManager.instance.Connect(owner, false);
-		Until(() => VillageObjectManager.instance.Connected);
+		Assert.True(Until(() => VillageObjectManager.instance.Connected));
 		VillageObjectManager.instance.LoadVillage(0);
-		Until(() => VillageObjectManager.instance.Loaded);
+		Assert.True(Until(() => VillageObjectManager.instance.Loaded));
 
 		map.LoadVillageObjects();
-		Until(() => map.Completed);
+		Assert.True(Until(() => map.Completed));
 		map.VisualizeVillageObjects();
 		AccountDataStore.accountData.Refresh();
 		avatar_ = new GameObject("Avatar").AddComponent<AvatarController>();
@@ -389,17 +328,6 @@ public class VillageTaskTests : EngineTestBase, IClassFixture<GameServerFixture>
 	{
 		NetworkHandler.instance.Tick = NetworkHandler.instance.Tick + seconds;
 		Frames(3);
-	}
-
-	static void Until(Func<bool> done)
-	{
-		Stopwatch watch = Stopwatch.StartNew();
-		while (!done())
-		{
-			Assert.True(watch.Elapsed.TotalSeconds < 20, "timed out");
-			Frames(1);
-			System.Threading.Thread.Sleep(1);
-		}
 	}
 
 	static bool Shown(Transform display, string part)
