@@ -7,7 +7,11 @@ using Xunit;
 /// <summary>Starts each test on an empty engine stand-in and runs frames as the engine would.</summary>
 public abstract class EngineTestBase : IDisposable
 {
-	protected EngineTestBase() { Runtime.Reset(); }
+	protected EngineTestBase()
+	{
+		Runtime.Reset();
+		PlayerPrefs.DeleteAll();
+	}
 
 	public void Dispose() { Runtime.Reset(); }
 

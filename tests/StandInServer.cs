@@ -14,10 +14,8 @@ public sealed class StandInServer : IDisposable
 
 	public StandInServer()
 	{
-		string dir = AppContext.BaseDirectory;
-		string config = new DirectoryInfo(dir).Parent.Name;
-		while (!File.Exists(Path.Combine(dir, "Game.csproj"))) dir = Path.GetDirectoryName(dir.TrimEnd('/'));
-		string dll = Path.Combine(dir, "stubs", "GameServer", "bin", config, "net10.0", "GameServer.dll");
+		string config = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
+		string dll = RepoFile(Path.Combine("stubs", "GameServer", "bin", config, "net10.0", "GameServer.dll"));
 		RepliesDir = Directory.CreateTempSubdirectory("replies").FullName;
 		process_ = Process.Start(new ProcessStartInfo("dotnet", "\"" + dll + "\" --port 0 --replies \"" + RepliesDir + "\"")
 		{
@@ -35,6 +33,14 @@ public sealed class StandInServer : IDisposable
 		if (!listening.Wait(30000)) throw new TimeoutException("the stand-in game server did not start");
 		URLS.GAMESERVER_URL = Url;
 		URLS.PATCHER_URL = Url + "patch/";
+	}
+
+	/// <summary>A file of the repository, by its path from the top.</summary>
+	public static string RepoFile(string path)
+	{
+		string dir = AppContext.BaseDirectory;
+		while (!File.Exists(Path.Combine(dir, "Game.csproj"))) dir = Path.GetDirectoryName(dir.TrimEnd('/'));
+		return Path.Combine(dir, path);
 	}
 
 	/// <summary>The reply the server gives for a protocol from now on, as a real server's data would be.</summary>

@@ -87,6 +87,7 @@ public class DontDestroyRoot : MonoBehaviour
 		cameras.UICamera = Child_("UICamera", cameras.transform).AddComponent<Camera>();
 		cameras.SpaceCamera = Child_("SpaceCamera", cameras.transform).AddComponent<Camera>();
 		cameras.IntroCamrea = Child_("IntroCamera", cameras.transform).AddComponent<Camera>();
+		cameras.IntroCamrea.gameObject.AddComponent<Animation>();
 
 		PreLoader preLoader = Child_("PreLoader", transform).AddComponent<PreLoader>();
 		preLoader.root = Child_("Root", preLoader.transform).transform;

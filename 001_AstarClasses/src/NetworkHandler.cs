@@ -124,8 +124,8 @@ public class NetworkHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// The local ServerReply handed in here is replaced by the result of Request and is never
-    /// filled, so the object ConnectLoginHub returned keeps a null packetBundle.
+    /// The ServerReply handed in here, the one ConnectLoginHub returned, is filled last, once the
+    /// session is set.
     /// </summary>
     IEnumerator ConnectLoginHub_(int uid, int did, string skey, string udid, string macaddress, int type, string devicename, ServerReply reply)
     {
@@ -142,16 +142,16 @@ public class NetworkHandler : MonoBehaviour
         form.AddField("devicename", devicename);
         form.AddField("appid", DRATADEXHubAndroid.APP_ID);
         Debug.Log( "DRATADEXHubAndroid.APP_ID : " + DRATADEXHubAndroid.APP_ID );
-        reply = Request("ReqLoginNew.php", form);
+        ServerReply sent = Request("ReqLoginNew.php", form);
         // Request leaves packetBundle null on a timeout or transport error, so in that case this
         // loop never ends and connecting_ stays true, which blocks later hub logins.
-        while (reply.packetBundle == null)
+        while (sent.packetBundle == null)
         {
             yield return 0;
         }
 
         Debug.Log("ConnectLoginHub_1");
-        PacketBundle pbundle = reply.packetBundle;
+        PacketBundle pbundle = sent.packetBundle;
 
         Debug.Log("ConnectLoginHub_2");
         Debug.Log("mtsid : " + (string.IsNullOrEmpty(pbundle.seed.mtsid) ? "empty" : "received"));
@@ -178,6 +178,7 @@ public class NetworkHandler : MonoBehaviour
         connecting_ = false;
         connected_ = true;
         Debug.Log("NetworkHandler Connected using HUB");
+        reply.packetBundle = pbundle;
         yield break;
     }
 

@@ -188,12 +188,68 @@ namespace UnityEngine
 		{
 			string dir = Path.Combine(Root, Path.GetDirectoryName(path) ?? "");
 			bool data = systemTypeInstance == typeof(TextAsset) || typeof(ScriptableObject).IsAssignableFrom(systemTypeInstance);
+			string prefab = Path.Combine(Root, path + ".prefab");
+			if (!data && File.Exists(prefab)) return Prefab(path, prefab);
 			if (Directory.Exists(dir) && (data || systemTypeInstance == typeof(Object)))
 			{
 				string file = Directory.GetFiles(dir).FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == Path.GetFileName(path) || Path.GetFileName(f) == Path.GetFileName(path));
 				if (file != null) return ScriptableObject.Read(file, File.ReadAllBytes(file), systemTypeInstance);
 			}
 			return data ? null : Placeholder(path, systemTypeInstance);
+		}
+
+		/// <summary>
+		/// A prefab file, the plainest form of a view: JSON of a blank object tree, each object with its name, tag, the
+		/// scripts it carries and its children ({"tag": "...", "components": ["AudioSource"], "children": [{"name": ...}]}).
+		/// A script's inspector reference points at the object's own component of that type, else at one in the prefab's
+		/// tree, else, for engine and UI kit parts, at a blank child made for it; arrays of references are empty.
+		/// </summary>
+		static GameObject Prefab(string path, string file)
+		{
+			using (System.Text.Json.JsonDocument doc = System.Text.Json.JsonDocument.Parse(File.ReadAllText(file)))
+			{
+				GameObject root = Part(Path.GetFileName(path), doc.RootElement, null);
+				foreach (GameObject go in root.SelfAndDescendants().ToList())
+					foreach (Component c in go.components_.ToArray())
+						if (c is MonoBehaviour) Wire(c, root, 3);
+				return root;
+			}
+		}
+
+		static GameObject Part(string name, System.Text.Json.JsonElement e, Transform parent)
+		{
+			System.Text.Json.JsonElement value;
+			GameObject go = new GameObject(e.TryGetProperty("name", out value) ? value.GetString() : name, false);
+			if (e.TryGetProperty("tag", out value)) go.tag = value.GetString();
+			if (parent != null) { go.transform.parent_ = parent; parent.children_.Add(go.transform); }
+			if (e.TryGetProperty("components", out value))
+				foreach (System.Text.Json.JsonElement c in value.EnumerateArray()) go.AddComponent(c.GetString());
+			if (e.TryGetProperty("children", out value))
+				foreach (System.Text.Json.JsonElement c in value.EnumerateArray()) Part(null, c, go.transform);
+			return go;
+		}
+
+		static void Wire(Component script, GameObject root, int depth)
+		{
+			for (Type t = script.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+				foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+				{
+					if ((!f.IsPublic && f.GetCustomAttributes(typeof(SerializeField), false).Length == 0) || f.IsNotSerialized || f.GetValue(script) != null) continue;
+					Component found = typeof(Component).IsAssignableFrom(f.FieldType) ? script.GetComponent(f.FieldType) ?? root.GetComponentsInChildren(f.FieldType, true).FirstOrDefault() : null;
+					if (f.FieldType.IsArray && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()))
+						f.SetValue(script, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+					else if (found != null)
+						f.SetValue(script, found);
+					else if (f.FieldType.Assembly == typeof(GameObject).Assembly && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)))
+					{
+						GameObject part = new GameObject(f.Name, false);
+						part.transform.parent_ = script.transform;
+						script.transform.children_.Add(part.transform);
+						Component made = f.FieldType == typeof(GameObject) || f.FieldType == typeof(Transform) ? null : part.AddComponent(f.FieldType);
+						f.SetValue(script, f.FieldType == typeof(GameObject) ? (object)part : f.FieldType == typeof(Transform) ? part.transform : made);
+						if (made is MonoBehaviour && depth > 1) Wire(made, root, depth - 1);
+					}
+				}
 		}
 
 		/// <summary>Art and prefabs are not here: a blank object named after the path. Missing data is null, as the engine answers.</summary>
