@@ -22,6 +22,15 @@ public abstract class EngineTestBase : IDisposable
 
 	protected static void Seconds(float seconds) { Frames((int)Math.Ceiling(seconds * 30f) + 1); }
 
+	/// <summary>The program's start as the host runs it, up to a loaded village of the player's own (the server's reply files first).</summary>
+	protected static void StartToVillage(StandInServer server)
+	{
+		if (!System.IO.File.Exists(System.IO.Path.Combine(server.RepliesDir, "ReqVillageDataList.json")))
+			server.Serve("ReqVillageDataList.json", System.IO.File.ReadAllText(StandInServer.RepoFile("host/replies/ReqVillageDataList.json")));
+		Host.Start();
+		Xunit.Assert.True(Until(() => VillageInitializer.instance != null && VillageInitializer.instance.Complete, 60));
+	}
+
 	/// <summary>Runs frames as the host does (scenes the code loads get their root scripts) until done, or until the wall-clock limit.</summary>
 	protected static bool Until(Func<bool> done, double wallSeconds = 30)
 	{

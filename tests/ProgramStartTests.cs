@@ -9,9 +9,7 @@ public class ProgramStartTests : EngineTestBase
 	{
 		using (StandInServer server = new StandInServer())
 		{
-			server.Serve("ReqVillageDataList.json", System.IO.File.ReadAllText(StandInServer.RepoFile("host/replies/ReqVillageDataList.json")));
-			Host.Start();
-			Assert.True(Until(() => VillageInitializer.instance != null && VillageInitializer.instance.Complete, 60));
+			StartToVillage(server);
 			Assert.True(NetworkHandler.instance.Connected);
 			Assert.Single(server.Requests("ReqLoginNew"));
 			Assert.Equal("PetusVillage", Application.loadedLevelName);
