@@ -91,6 +91,8 @@ public class TouchLoginHandler : MonoBehaviour
 			yield return 0;
 		Debug.LogWarning("Connected account "+reply.packetBundle.avatar.hair);
 		// Magic inventory has to be connected before leaving for the world or avatar screen.
+		ServerReply inventory = StackedPackets.instance.GetAllInventory();
+		while (inventory.packetBundle == null) yield return 0;
 		MagicsInventory.instance.Connect(false) ;
 		while( !MagicsInventory.instance.Connected ) yield return 0 ;
 		

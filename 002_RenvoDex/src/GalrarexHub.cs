@@ -835,7 +835,7 @@ public class GalrarexHub {
 
 	private static bool		_hubIsLoginConnect	()
 	{
-		return true;
+		return DRATADEXHubAndroid.isHubConnecting;
 	}
 
 	private static bool		_hubIsMainClose		()
