@@ -200,8 +200,9 @@ namespace UnityEngine
 
 		/// <summary>
 		/// A prefab file, the plainest form of a view: JSON of a blank object tree, each object with its name, tag, the
-		/// scripts it carries and its children ({"tag": "...", "components": ["AudioSource"], "children": [{"name": ...}]}).
-		/// A script's inspector reference points at the object's own component of that type, else at one in the prefab's
+		/// scripts it carries, their text fields (set after the references; null for none) and its children ({"tag": "...", "components": ["AudioSource"],
+		/// "set": {"prefabName": "...", "loadedPage": null}, "children": [{"name": ...}]}). A script's inspector reference points at the object
+		/// named after the field in the prefab's tree, else at the object's own component of that type, else at one in the prefab's
 		/// tree, else, for engine and UI kit parts, at a blank child made for it; arrays of references are empty.
 		/// </summary>
 		static GameObject Prefab(string path, string file)
@@ -212,9 +213,13 @@ namespace UnityEngine
 				foreach (GameObject go in root.SelfAndDescendants().ToList())
 					foreach (Component c in go.components_.ToArray())
 						if (c is MonoBehaviour) Wire(c, root, 3);
+				foreach (Action set in sets_) set();
+				sets_.Clear();
 				return root;
 			}
 		}
+
+		static readonly List<Action> sets_ = new List<Action>();
 
 		static GameObject Part(string name, System.Text.Json.JsonElement e, Transform parent)
 		{
@@ -224,6 +229,14 @@ namespace UnityEngine
 			if (parent != null) { go.transform.parent_ = parent; parent.children_.Add(go.transform); }
 			if (e.TryGetProperty("components", out value))
 				foreach (System.Text.Json.JsonElement c in value.EnumerateArray()) go.AddComponent(c.GetString());
+			if (e.TryGetProperty("set", out value))
+				foreach (System.Text.Json.JsonProperty p in value.EnumerateObject())
+					foreach (Component c in go.components_)
+					{
+						System.Reflection.FieldInfo f = c.GetType().GetField(p.Name);
+						string text = p.Value.GetString();
+						if (f != null) sets_.Add(() => f.SetValue(c, text));
+					}
 			if (e.TryGetProperty("children", out value))
 				foreach (System.Text.Json.JsonElement c in value.EnumerateArray()) Part(null, c, go.transform);
 			return go;
@@ -236,7 +249,10 @@ namespace UnityEngine
 				{
 					if ((!f.IsPublic && f.GetCustomAttributes(typeof(SerializeField), false).Length == 0) || f.IsNotSerialized || f.GetValue(script) != null) continue;
 					Component found = typeof(Component).IsAssignableFrom(f.FieldType) ? script.GetComponent(f.FieldType) ?? root.GetComponentsInChildren(f.FieldType, true).FirstOrDefault() : null;
-					if (f.FieldType.IsArray && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()))
+					GameObject named = script.gameObject.SelfAndDescendants().Concat(root.SelfAndDescendants()).FirstOrDefault(g => g.name == f.Name);
+					if (named != null && (f.FieldType == typeof(GameObject) || named.GetComponent(f.FieldType) != null))
+						f.SetValue(script, f.FieldType == typeof(GameObject) ? (object)named : named.GetComponent(f.FieldType));
+					else if (f.FieldType.IsArray && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()))
 						f.SetValue(script, Array.CreateInstance(f.FieldType.GetElementType(), 0));
 					else if (found != null)
 						f.SetValue(script, found);

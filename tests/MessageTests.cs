@@ -1,0 +1,50 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Messages: the inbox page the village's main UI opens (MsgUICallbacks over MsgManager), sent to the stand-in game server.</summary>
+public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
+{
+	const string Inbox = "{\"msglist\":{\"msgs\":[" +
+		"{\"msgid\":\"11\",\"date\":1000,\"snid\":777,\"snname\":\"Ann\",\"iid\":0,\"rcv\":0,\"read\":0,\"msg\":\"hello\",\"type\":1}," +
+		"{\"msgid\":\"12\",\"date\":1000,\"snid\":778,\"snname\":\"Bob\",\"iid\":0,\"rcv\":0,\"read\":1,\"msg\":\"old\",\"type\":1}]}}";
+	const string Requests = "{\"reqlist\":{\"reqs\":[{\"reqid\":\"21\",\"fid\":777,\"name\":\"Ann\",\"iid\":1001,\"st\":1}]}}";
+
+	readonly StandInServer server_;
+	MsgUICallbacks page_;
+	int sentBefore_;
+
+	public MessageTests(StandInServer server)
+	{
+		server_ = server;
+		server_.ClearReplies();
+	}
+
+	[Fact]
+	public void TheInboxLoadsMessagesAndRequestsAndCountsTheNewOnes()
+	{
+		OpenInbox();
+		Assert.Equal(sentBefore_ + 1, server_.Requests("ReqMsgList2").Length);
+		Assert.Contains("lcnt=20", server_.Requests("ReqMsgList2").Last());
+		Assert.Equal(sentBefore_ + 1, server_.Requests("ReqRequestList").Length);
+		Assert.Equal(new long[] { 11, 12 }, MsgManager.instance.SearchResult.Select(m => m.msgid));
+		Assert.Equal(2, MsgManager.instance.CountNewMessage);
+		Assert.True(MsgManager.instance.IsNewMessage);
+		Assert.Equal(2, page_.Inbox_scroll.Count);
+		Assert.Equal(1, page_.Request_scroll.Count);
+	}
+
+	void OpenInbox(string inbox = Inbox)
+	{
+		server_.Reply("ReqMsgList2", inbox);
+		server_.Reply("ReqRequestList", Requests);
+		StartToVillage(server_);
+		VillageMainUICallbacks ui = (VillageMainUICallbacks)UnityEngine.Object.FindObjectOfType(typeof(VillageMainUICallbacks));
+		Assert.True(Until(() => MsgManager.instance.searched, 10));
+		sentBefore_ = server_.Requests("ReqMsgList2").Length;
+		ui.OnClick_Msg();
+		page_ = ui.Msg_loader.loadedPage.GetComponent<MsgUICallbacks>();
+		Assert.True(Until(() => server_.Requests("ReqRequestList").Length > sentBefore_ && MsgManager.instance.searched && !InputDataManagerReal.instance.IsBlocked, 10));
+	}
+}
