@@ -8,7 +8,8 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 {
 	const string Inbox = "{\"msglist\":{\"msgs\":[" +
 		"{\"msgid\":\"11\",\"date\":1000,\"snid\":777,\"snname\":\"Ann\",\"iid\":0,\"rcv\":0,\"read\":0,\"msg\":\"hello\",\"type\":1}," +
-		"{\"msgid\":\"12\",\"date\":1000,\"snid\":778,\"snname\":\"Bob\",\"iid\":0,\"rcv\":0,\"read\":1,\"msg\":\"old\",\"type\":1}]}}";
+		"{\"msgid\":\"12\",\"date\":1000,\"snid\":778,\"snname\":\"Bob\",\"iid\":0,\"rcv\":0,\"read\":1,\"msg\":\"old\",\"type\":1}," +
+		"{\"msgid\":\"13\",\"date\":1000,\"snid\":778,\"snname\":\"Bob\",\"iid\":1001,\"rcv\":0,\"read\":1,\"msg\":\"a gift\",\"type\":2}]}}";
 	const string Requests = "{\"reqlist\":{\"reqs\":[{\"reqid\":\"21\",\"fid\":777,\"name\":\"Ann\",\"iid\":1001,\"st\":1}]}}";
 
 	readonly StandInServer server_;
@@ -28,11 +29,44 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 		Assert.Equal(sentBefore_ + 1, server_.Requests("ReqMsgList2").Length);
 		Assert.Contains("lcnt=20", server_.Requests("ReqMsgList2").Last());
 		Assert.Equal(sentBefore_ + 1, server_.Requests("ReqRequestList").Length);
-		Assert.Equal(new long[] { 11, 12 }, MsgManager.instance.SearchResult.Select(m => m.msgid));
+		Assert.Equal(new long[] { 11, 12, 13 }, MsgManager.instance.SearchResult.Select(m => m.msgid));
 		Assert.Equal(2, MsgManager.instance.CountNewMessage);
 		Assert.True(MsgManager.instance.IsNewMessage);
-		Assert.Equal(2, page_.Inbox_scroll.Count);
+		Assert.Equal(3, page_.Inbox_scroll.Count);
 		Assert.Equal(1, page_.Request_scroll.Count);
+	}
+
+	[Fact]
+	public void ReadingAMessageShowsItsTextAndCountsItReadOnce()
+	{
+		OpenInbox();
+		Row(0).mainBtn.Click();
+		Frames(2);
+		Assert.Equal("11", Sent("ReqMsgRead", "msgid"));
+		Assert.Equal(1, MsgManager.instance.CountNewMessage);
+		Assert.Equal("hello", GalrarexHub.DeviceGetTextFieldString());
+		Assert.Equal("Ann", page_.Receive_FriendName.Text);
+		Assert.NotEqual(0, page_.ReplyBtn.gameObject.layer);
+		Assert.Equal(0, page_.AcceptBtn.gameObject.layer);
+
+		Row(0).mainBtn.Click();
+		Row(1).mainBtn.Click();
+		Assert.Equal(1, MsgManager.instance.CountNewMessage);
+
+		Row(2).mainBtn.Click();
+		Assert.Equal(LanguagePack.Lang.MsgString(58), GalrarexHub.DeviceGetTextFieldString());
+		Assert.NotEqual(0, page_.AcceptBtn.gameObject.layer);
+		Assert.Equal(1001, page_.ReceiveItem.Item.iid);
+	}
+
+	MsgItemController Row(int index) { return page_.Inbox_scroll.GetItem(index).gameObject.GetComponent<MsgItemController>(); }
+
+	/// <summary>A field of the last request the server logged for a protocol.</summary>
+	string Sent(string protocol, string field)
+	{
+		Assert.True(Until(() => server_.Requests(protocol).Length > 0, 5));
+		string token = server_.Requests(protocol).Last().Split(' ').FirstOrDefault(t => t.StartsWith(field + "="));
+		return token == null ? null : token.Substring(field.Length + 1);
 	}
 
 	void OpenInbox(string inbox = Inbox)
