@@ -20,6 +20,7 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 	{
 		server_ = server;
 		server_.ClearReplies();
+		server_.ClearRequests();
 	}
 
 	[Fact]
@@ -57,6 +58,27 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 		Assert.Equal(LanguagePack.Lang.MsgString(58), GalrarexHub.DeviceGetTextFieldString());
 		Assert.NotEqual(0, page_.AcceptBtn.gameObject.layer);
 		Assert.Equal(1001, page_.ReceiveItem.Item.iid);
+	}
+
+	[Fact]
+	public void DeletingAMessageRemovesItsRowAndAnUnclaimedGiftAsksFirst()
+	{
+		OpenInbox();
+		MsgItemController gift = Row(2);
+		Row(1).delBtn.Click();
+		Assert.Equal("12", Sent("ReqMsgDelete", "msgid"));
+		Assert.Equal(2, page_.Inbox_scroll.Count);
+
+		gift.delBtn.Click();
+		Frames(2);
+		Assert.Single(server_.Requests("ReqMsgDelete"));
+		Assert.Equal(2, page_.Inbox_scroll.Count);
+		ConfirmController confirm = GameObject.Find("Confirm_Ok").GetComponent<ConfirmController>();
+		Assert.Equal(LanguagePack.Lang.MsgString(20), confirm.msg_.Text);
+		confirm.yesBtn.Click();
+		Assert.True(Until(() => server_.Requests("ReqMsgDelete").Length == 2, 5));
+		Assert.Equal("13", Sent("ReqMsgDelete", "msgid"));
+		Assert.Equal(1, page_.Inbox_scroll.Count);
 	}
 
 	MsgItemController Row(int index) { return page_.Inbox_scroll.GetItem(index).gameObject.GetComponent<MsgItemController>(); }

@@ -59,6 +59,9 @@ public sealed class StandInServer : IDisposable
 		foreach (string file in Directory.GetFiles(RepliesDir)) File.Delete(file);
 	}
 
+	/// <summary>Forgets the requests logged so far.</summary>
+	public void ClearRequests() { lock (log_) log_.Clear(); }
+
 	/// <summary>The request lines the server logged for a protocol ("POST ReqLogin.php field=value ...").</summary>
 	public string[] Requests(string protocol)
 	{
