@@ -34,14 +34,13 @@ public class VillageInitializer : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The instance is published one frame later. Each manager is then polled until it exists, with
-	/// no timeout.
+	/// Each manager is polled until it exists, with no timeout.
 	/// </summary>
 	private IEnumerator Start()
 	{
 		Debug.Log("Village initializer start : " + Time.realtimeSinceStartup);
-		yield return 0;
 		VillageInitializer.s_Instance = this;
+		yield return 0;
 
 		PlaceableObject.ClearAllPausedList();
 

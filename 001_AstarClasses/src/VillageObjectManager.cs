@@ -518,12 +518,11 @@ public class VillageObjectManager : MonoBehaviour {
 		
 		Debug.Log("LoadVillage " + vilGround.sid);
 		// Zeroing the sid makes Loaded false for the whole load. Every action entry point then
-		// refuses work until line 542 sets the new sid. The obstacle list request below is
-		// therefore sent with sid 0.
+		// refuses work until the new sid is set at the end.
 		loadedVillageSid_ = 0;
 		ServerReply reply = null;
 		
-		reply = RequestInterface.Req_ObstacleList(loadedVillageSid_, villageOwnerCid_);
+		reply = RequestInterface.Req_ObstacleList(vilGround.sid, villageOwnerCid_);
 		
 		while (reply.packetBundle == null) {
 			yield return 0;
