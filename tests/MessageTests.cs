@@ -81,6 +81,35 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 		Assert.Equal(1, page_.Inbox_scroll.Count);
 	}
 
+	[Fact]
+	public void AcceptingAGiftTakesTheItemAndABoxGiftRollsItsReward()
+	{
+		OpenInbox(Inbox.Replace("]}}", ",{\"msgid\":\"14\",\"date\":1000,\"snid\":778,\"snname\":\"Bob\",\"iid\":12007,\"rcv\":0,\"read\":1,\"msg\":\"box\",\"type\":2}]}}"));
+		int carrots = Bag(1001);
+		Row(2).mainBtn.Click();
+		page_.OnClick_Accept();
+		Assert.True(Until(() => page_.Inbox_scroll.Count == 3, 5));
+		Assert.Equal("13", Sent("ReqMsgRecvItem", "msgid"));
+		Assert.Equal("1001", Sent("ReqMsgRecvItem", "itemid"));
+		Assert.Equal(0, page_.AcceptBtn.gameObject.layer);
+		Assert.Equal(carrots + 1, Bag(1001));
+
+		page_.roulette_prefab.spinTime = page_.roulette_prefab.resultTime = 0.1f;
+		server_.Reply("ReqMsgRecvItem", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[1001],\"stamina\":0,\"star\":0}}");
+		Row(2).mainBtn.Click();
+		page_.OnClick_Accept();
+		Assert.True(Until(() => page_.Inbox_scroll.Count == 2, 5));
+		Assert.Equal("12007", Sent("ReqMsgRecvItem", "itemid"));
+		Assert.Equal(carrots + 2, Bag(1001));
+		Assert.Equal(0, Bag(12007));
+	}
+
+	static int Bag(int iid)
+	{
+		InvItem item = BagsInventory.instance.GetBagItem(iid);
+		return item == null ? 0 : item.budget;
+	}
+
 	MsgItemController Row(int index) { return page_.Inbox_scroll.GetItem(index).gameObject.GetComponent<MsgItemController>(); }
 
 	/// <summary>A field of the last request the server logged for a protocol.</summary>
