@@ -13,7 +13,11 @@ public abstract class EngineTestBase : IDisposable
 		PlayerPrefs.DeleteAll();
 	}
 
-	public void Dispose() { Runtime.Reset(); }
+	public void Dispose()
+	{
+		Runtime.Reset();
+		PlaceableObject.ClearAllPausedList();
+	}
 
 	protected static void Frames(int count, float deltaTime = 1f / 30f)
 	{
