@@ -12,6 +12,8 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 		"{\"msgid\":\"13\",\"date\":1000,\"snid\":778,\"snname\":\"Bob\",\"iid\":1001,\"rcv\":0,\"read\":1,\"msg\":\"a gift\",\"type\":2}]}}";
 	const string Requests = "{\"reqlist\":{\"reqs\":[{\"reqid\":\"21\",\"fid\":777,\"name\":\"Ann\",\"iid\":1001,\"st\":1}]}}";
 
+	const string Friends = "{\"account_titles\":{\"accounts\":[{\"acc\":\"Ann\",\"cid\":777,\"lv\":3,\"on\":1,\"bd\":0,\"follow\":0,\"req\":0,\"lastlogin\":0,\"extid\":\"555\"}]}}";
+
 	readonly StandInServer server_;
 	MsgUICallbacks page_;
 	int sentBefore_;
@@ -104,6 +106,51 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 		Assert.Equal(0, Bag(12007));
 	}
 
+	[Fact]
+	public void SendingAMessageWithABagItemGoesToTheChosenFriend()
+	{
+		OpenInbox();
+		page_.OnClick_Tab_SendBox();
+		page_.OnClick_Friends();
+		Assert.True(Until(() => page_.Send_FriendScroll.Count == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
+		page_.Send_FriendScroll.GetItem(0).gameObject.GetComponent<FriendItemController>().mainBtn.Click();
+		Assert.Equal("Ann", page_.Send_FriendName.Text);
+
+		page_.OnClick_SelectItem();
+		Assert.True(Until(() => page_.Send_SelectItemScroll.Count == 1, 5));
+		page_.Send_SelectItemScroll.GetItem(0).gameObject.GetComponent<CaseController>().mainBtn.Click();
+		Assert.Equal(5101, page_.iSelectItem.iid);
+
+		GalrarexHub.DeviceSetTextFieldString("thanks");
+		page_.SendBtn_HideMessage();
+		Frames(2);
+		GameObject.Find("Confirm_Ok").GetComponent<ConfirmController>().yesBtn.Click();
+		Assert.True(Until(() => Bag(5101) == 1, 5));
+		Assert.Equal("777", Sent("ReqMsgSend", "recvcid"));
+		Assert.Equal("5101", Sent("ReqMsgSend", "itemid"));
+		Assert.Equal("thanks", Sent("ReqMsgSend", "msg"));
+	}
+
+	[Fact]
+	public void AMessageWithNoFriendChosenOrOverTwoHundredCharactersIsNotSent()
+	{
+		OpenInbox();
+		page_.OnClick_Tab_SendBox();
+		GalrarexHub.DeviceSetTextFieldString("thanks");
+		page_.SendBtn_HideMessage();
+		Frames(2);
+		Assert.Null(GameObject.Find("Confirm_Ok"));
+
+		page_.OnClick_Friends();
+		Assert.True(Until(() => page_.Send_FriendScroll.Count == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
+		page_.Send_FriendScroll.GetItem(0).gameObject.GetComponent<FriendItemController>().mainBtn.Click();
+		GalrarexHub.DeviceSetTextFieldString(new string('a', 201));
+		page_.SendBtn_HideMessage();
+		Frames(2);
+		Assert.Null(GameObject.Find("Confirm_Ok"));
+		Assert.Empty(server_.Requests("ReqMsgSend"));
+	}
+
 	static int Bag(int iid)
 	{
 		InvItem item = BagsInventory.instance.GetBagItem(iid);
@@ -124,6 +171,8 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 	{
 		server_.Reply("ReqMsgList2", inbox);
 		server_.Reply("ReqRequestList", Requests);
+		server_.Reply("ReqFriTitles", Friends);
+		server_.Reply("ReqMyAllInventory", "{\"bags\":{\"items\":[{\"id\":5101,\"ct\":2}]},\"clothes\":{\"items\":[]},\"magics\":{\"items\":[]},\"collects\":{\"cols\":[]},\"inventory\":{\"slot\":0,\"items\":[]}}");
 		StartToVillage(server_);
 		VillageMainUICallbacks ui = (VillageMainUICallbacks)UnityEngine.Object.FindObjectOfType(typeof(VillageMainUICallbacks));
 		Assert.True(Until(() => MsgManager.instance.searched, 10));
