@@ -93,6 +93,10 @@ public class DontDestroyRoot : MonoBehaviour
 		preLoader.root = Child_("Root", preLoader.transform).transform;
 		preLoader.WebViewRoot = Child_("WebViewRoot", preLoader.transform).transform;
 		preLoader.ResourcesRoot = Child_("ResourcesRoot", preLoader.transform).transform;
+
+		ScrollContainerPools pools = Child_("ScrollContainerPools", transform).AddComponent<ScrollContainerPools>();
+		foreach (string pool in new string[] { "MarketConPool", "CostumeConPool", "DecoConPool", "BagConPool", "StoreConPool", "CostumeBagConPool", "MagicClothConPool", "MsgGiftConPool" })
+			Child_(pool, pools.transform).AddComponent<ContainerPool>().containerPrefab = ResourcesBundle.Load("_UIPrefabs/Containers/" + pool, typeof(GameObject)) as GameObject;
 	}
 
 	/// <summary>

@@ -8,6 +8,8 @@ using UnityEngine;
 public class UIScrollList : MonoBehaviour
 {
 	public Vector2 viewableArea;
+	/// <summary>Rows placed under the list in the scene or prefab; the list takes them as its items at Start, as the kit does.</summary>
+	public GameObject[] sceneItems;
 
 	List<IUIObject> items_ = new List<IUIObject>();
 	float scrollPosition_;
@@ -18,6 +20,13 @@ public class UIScrollList : MonoBehaviour
 	public float ScrollPosition { get { return scrollPosition_; } set { scrollPosition_ = Mathf.Clamp01(value); } }
 
 	public bool IsScrolling { get { return false; } }
+
+	void Start()
+	{
+		if (sceneItems == null) return;
+		foreach (GameObject go in sceneItems)
+			if (go != null) AddItem(go.GetComponent(typeof(IUIObject)) as IUIObject);
+	}
 
 	/// <summary>Copies the prefab with Instantiate and adds the copy at the end; a copy with no control or container on its root gets a UIListItemContainer.</summary>
 	public IUIObject CreateItem(GameObject prefab)

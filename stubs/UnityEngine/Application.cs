@@ -200,28 +200,55 @@ namespace UnityEngine
 
 		/// <summary>
 		/// A prefab file, the plainest form of a view: JSON of a blank object tree, each object with its name, tag, the
-		/// scripts it carries, their text fields (set after the references; null for none) and its children ({"tag": "...", "components": ["AudioSource"],
-		/// "set": {"prefabName": "...", "loadedPage": null}, "children": [{"name": ...}]}). A script's inspector reference points at the object
-		/// named after the field in the prefab's tree, else at the object's own component of that type, else at one in the prefab's
-		/// tree, else, for engine and UI kit parts, at a blank child made for it; arrays of references are empty.
+		/// scripts it carries, its scripts' inspector values (set last; null for none) and its children ({"tag": "...",
+		/// "components": ["AudioSource"], "fields": {"prefabName": "Market_page", "panels": ["Tab1"]}, "children": [{"name": ...}]}).
+		/// A script's inspector reference points at the object named after the field in the prefab's tree, else at the
+		/// object's own component of that type, else at one in the prefab's tree, else, for engine and UI kit parts, at a
+		/// blank child made for it; arrays of references are empty.
 		/// </summary>
 		static GameObject Prefab(string path, string file)
 		{
 			using (System.Text.Json.JsonDocument doc = System.Text.Json.JsonDocument.Parse(File.ReadAllText(file)))
 			{
-				GameObject root = Part(Path.GetFileName(path), doc.RootElement, null);
+				List<KeyValuePair<GameObject, System.Text.Json.JsonElement>> fields = new List<KeyValuePair<GameObject, System.Text.Json.JsonElement>>();
+				GameObject root = Part(Path.GetFileName(path), doc.RootElement, null, fields);
 				foreach (GameObject go in root.SelfAndDescendants().ToList())
 					foreach (Component c in go.components_.ToArray())
 						if (c is MonoBehaviour) Wire(c, root, 3);
-				foreach (Action set in sets_) set();
-				sets_.Clear();
+				foreach (KeyValuePair<GameObject, System.Text.Json.JsonElement> set in fields)
+					foreach (System.Text.Json.JsonProperty p in set.Value.EnumerateObject())
+						foreach (Component c in set.Key.components_)
+						{
+							System.Reflection.FieldInfo f = c.GetType().GetField(p.Name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+							if (f != null) f.SetValue(c, Value(f.FieldType, p.Value, root));
+						}
 				return root;
 			}
 		}
 
-		static readonly List<Action> sets_ = new List<Action>();
+		/// <summary>A field's inspector value: text, number or flag as such; an object or component by the name of its object in the prefab; an array of these; null.</summary>
+		static object Value(Type type, System.Text.Json.JsonElement v, GameObject root)
+		{
+			if (v.ValueKind == System.Text.Json.JsonValueKind.Null) return null;
+			if (type.IsArray)
+			{
+				System.Text.Json.JsonElement[] items = v.EnumerateArray().ToArray();
+				Array array = Array.CreateInstance(type.GetElementType(), items.Length);
+				for (int i = 0; i < items.Length; i++) array.SetValue(Value(type.GetElementType(), items[i], root), i);
+				return array;
+			}
+			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+			{
+				GameObject go = root.SelfAndDescendants().First(g => g.name == v.GetString());
+				return type == typeof(GameObject) ? (object)go : go.GetComponent(type);
+			}
+			if (type.IsEnum) return v.ValueKind == System.Text.Json.JsonValueKind.String ? Enum.Parse(type, v.GetString()) : Enum.ToObject(type, v.GetInt32());
+			if (type == typeof(string)) return v.GetString();
+			if (type == typeof(bool)) return v.GetBoolean();
+			return Convert.ChangeType(v.GetDouble(), type, System.Globalization.CultureInfo.InvariantCulture);
+		}
 
-		static GameObject Part(string name, System.Text.Json.JsonElement e, Transform parent)
+		static GameObject Part(string name, System.Text.Json.JsonElement e, Transform parent, List<KeyValuePair<GameObject, System.Text.Json.JsonElement>> fields)
 		{
 			System.Text.Json.JsonElement value;
 			GameObject go = new GameObject(e.TryGetProperty("name", out value) ? value.GetString() : name, false);
@@ -229,16 +256,9 @@ namespace UnityEngine
 			if (parent != null) { go.transform.parent_ = parent; parent.children_.Add(go.transform); }
 			if (e.TryGetProperty("components", out value))
 				foreach (System.Text.Json.JsonElement c in value.EnumerateArray()) go.AddComponent(c.GetString());
-			if (e.TryGetProperty("set", out value))
-				foreach (System.Text.Json.JsonProperty p in value.EnumerateObject())
-					foreach (Component c in go.components_)
-					{
-						System.Reflection.FieldInfo f = c.GetType().GetField(p.Name);
-						string text = p.Value.GetString();
-						if (f != null) sets_.Add(() => f.SetValue(c, text));
-					}
+			if (e.TryGetProperty("fields", out value)) fields.Add(new KeyValuePair<GameObject, System.Text.Json.JsonElement>(go, value));
 			if (e.TryGetProperty("children", out value))
-				foreach (System.Text.Json.JsonElement c in value.EnumerateArray()) Part(null, c, go.transform);
+				foreach (System.Text.Json.JsonElement c in value.EnumerateArray()) Part(null, c, go.transform, fields);
 			return go;
 		}
 
