@@ -202,7 +202,7 @@ namespace UnityEngine
 		/// A prefab file, the plainest form of a view: JSON of a blank object tree, each object with its name, tag, the
 		/// scripts it carries, its scripts' inspector values (set last; null for none) and its children ({"tag": "...",
 		/// "components": ["AudioSource"], "fields": {"prefabName": "Market_page", "panels": ["Tab1"]}, "children": [{"name": ...}]}).
-		/// A script's inspector reference points at the object named after the field in the prefab's tree, else at the
+		/// A script's inspector reference points at the object named after the field in the prefab file's tree, else at the
 		/// object's own component of that type, else at one in the prefab's tree, else, for engine and UI kit parts, at a
 		/// blank child made for it; arrays of references are empty.
 		/// </summary>
@@ -212,9 +212,10 @@ namespace UnityEngine
 			{
 				List<KeyValuePair<GameObject, System.Text.Json.JsonElement>> fields = new List<KeyValuePair<GameObject, System.Text.Json.JsonElement>>();
 				GameObject root = Part(Path.GetFileName(path), doc.RootElement, null, fields);
-				foreach (GameObject go in root.SelfAndDescendants().ToList())
+				List<GameObject> declared = root.SelfAndDescendants().ToList();
+				foreach (GameObject go in declared)
 					foreach (Component c in go.components_.ToArray())
-						if (c is MonoBehaviour) Wire(c, root, 3);
+						if (c is MonoBehaviour) Wire(c, root, declared, 3);
 				foreach (KeyValuePair<GameObject, System.Text.Json.JsonElement> set in fields)
 					foreach (System.Text.Json.JsonProperty p in set.Value.EnumerateObject())
 						foreach (Component c in set.Key.components_)
@@ -262,14 +263,14 @@ namespace UnityEngine
 			return go;
 		}
 
-		static void Wire(Component script, GameObject root, int depth)
+		static void Wire(Component script, GameObject root, List<GameObject> declared, int depth)
 		{
 			for (Type t = script.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
 				foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
 				{
 					if ((!f.IsPublic && f.GetCustomAttributes(typeof(SerializeField), false).Length == 0) || f.IsNotSerialized || f.GetValue(script) != null) continue;
 					Component found = typeof(Component).IsAssignableFrom(f.FieldType) ? script.GetComponent(f.FieldType) ?? root.GetComponentsInChildren(f.FieldType, true).FirstOrDefault() : null;
-					GameObject named = script.gameObject.SelfAndDescendants().Concat(root.SelfAndDescendants()).FirstOrDefault(g => g.name == f.Name);
+					GameObject named = script.gameObject.SelfAndDescendants().Concat(root.SelfAndDescendants()).FirstOrDefault(g => g.name == f.Name && declared.Contains(g));
 					if (named != null && (f.FieldType == typeof(GameObject) || named.GetComponent(f.FieldType) != null))
 						f.SetValue(script, f.FieldType == typeof(GameObject) ? (object)named : named.GetComponent(f.FieldType));
 					else if (f.FieldType.IsArray && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()))
@@ -283,7 +284,7 @@ namespace UnityEngine
 						script.transform.children_.Add(part.transform);
 						Component made = f.FieldType == typeof(GameObject) || f.FieldType == typeof(Transform) ? null : part.AddComponent(f.FieldType);
 						f.SetValue(script, f.FieldType == typeof(GameObject) ? (object)part : f.FieldType == typeof(Transform) ? part.transform : made);
-						if (made is MonoBehaviour && depth > 1) Wire(made, root, depth - 1);
+						if (made is MonoBehaviour && depth > 1) Wire(made, root, declared, depth - 1);
 					}
 				}
 		}
