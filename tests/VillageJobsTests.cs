@@ -38,6 +38,63 @@ public class VillageJobsTests : EngineTestBase
 		}
 	}
 
+	[Fact]
+	public void AMarketCropIsPlacedAndCreatedOnTheServer()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			StartToVillage(server);
+			server.Reply("ReqObjCreate", "{\"seed\":{\"ctick\":{ctick}},\"obj_stat\":" + Obj("55", 1001, 0, 0, 0, 0).Replace("\"x\":0,\"z\":0", "\"x\":{x},\"z\":{z}")
+				+ ",\"clinfo\":{\"lv\":1,\"ex\":0,\"sc\":30,\"sm\":30,\"st\":0,\"gd\":990,\"cs\":10,\"sa\":0,\"srt\":300}}");
+			PlaceableObject crop = MarketItemToVillage(1001);
+			Assert.Equal(PlaceableObject.Mode.Create, crop.mode);
+			crop.transform.position = new Vector3(3f, 0f, 4f);
+			CreateApply();
+			Assert.True(Until(() => crop.mode == PlaceableObject.Mode.Scheduled, 10));
+			Assert.Contains("vid=" + NetworkHandler.instance.CID + " iid=1001 x=6 z=8 r=0 from=0 clinfo=1", server.Requests("ReqObjCreate").Single());
+			Assert.Same(crop, Placed("55"));
+			Assert.Equal(1, PlaceableObject.TotalPlaceableObjectCrop);
+			Assert.Equal(990, AccountDataStore.accountData.Coin);
+		}
+	}
+
+	[Fact]
+	public void ACropOverTheLimitIsRefusedWithoutAskingTheServer()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqVillageDataList", VillageData(House + string.Concat(Enumerable.Range(0, 11).Select(i => "," + Obj("" + (2 + i), 1001, 2 * i, 6, 1, 60))), ""));
+			StartToVillage(server);
+			Assert.Equal(11, PlaceableObject.MaximumPlaceableObjectCrop);
+			PlaceableObject crop = MarketItemToVillage(1001);
+			CreateApply();
+			Frames(3);
+			Assert.True(crop == null);
+			Assert.Empty(server.Requests("ReqObjCreate"));
+			Assert.Equal(11, PlaceableObject.TotalPlaceableObjectCrop);
+			Assert.NotNull(GameObject.Find("Confirm_NPCShow"));
+		}
+	}
+
+	/* ---------- the player's part ---------- */
+
+	/// <summary>An item bought in the market goes to the village (the market page's handler) and is auto-placed.</summary>
+	static PlaceableObject MarketItemToVillage(int iid)
+	{
+		GeneralItem item = MarketDataInterface.GetGeneralItem(iid);
+		item.space = InvSpace.Market;
+		new GameObject("MarketHandler").AddComponent<MarketHandler>().MarketItemToVillage(item);
+		PlaceableObject po = PlaceableObject.ObjectInCreating;
+		Assert.True(Until(() => !VillageSceneHandler.instance.IsAutoPlacing, 5));
+		return po;
+	}
+
+	/// <summary>The create widget's apply button.</summary>
+	static void CreateApply()
+	{
+		((VillageCreateWidget_handler)UnityEngine.Object.FindObjectOfType(typeof(VillageCreateWidget_handler))).CreateApply();
+	}
+
 	/* ---------- the server's village data ---------- */
 
 	static string VillageData(string objs, string obs)
