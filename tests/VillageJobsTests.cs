@@ -76,6 +76,84 @@ public class VillageJobsTests : EngineTestBase
 		}
 	}
 
+	[Fact]
+	public void RedesignRotatesAndMovesADecorationAndSendsTheMovesOnComplete()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("3", 4001, 4, 6, 0, 0), ""));
+			StartToVillage(server);
+			PlaceableObject fence = Placed("3");
+			EventBroadCaster.instance.RefMainUI.Redesign();
+			Frames(2);
+			Assert.True(EventBroadCaster.instance.RedesignMode);
+			Assert.Equal(PlaceableObject.Mode.Redesign, fence.mode);
+
+			VillageRedesignWidget_handler widget = TouchInRedesign(fence);
+			widget.RedesignRotate();
+			Assert.True(Until(() => fence.RotateNum == 1, 5));
+			fence.transform.position = new Vector3(5f, 0f, 1f);
+			widget.RedesignApply();
+			EventBroadCaster.instance.RefMainUI.RedesignComplete();
+			Assert.True(Until(() => server.Requests("ReqObjMoves").Length == 1 && PlaceableObject.FlushRedesignedCompleted, 5));
+			Assert.Contains("ojct=1 objs=3,10,2,1 ", server.Requests("ReqObjMoves")[0]);
+			Assert.False(EventBroadCaster.instance.RedesignMode);
+			Assert.Equal(PlaceableObject.Mode.Scheduled, fence.mode);
+			Assert.Equal(new Vector3(5f, 0f, 1f), fence.transform.position);
+		}
+	}
+
+	[Fact]
+	public void RedesignSellsACropAndStoresADecorationInTheBag()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("2", 1001, 0, 6, 1, 60) + "," + Obj("3", 4001, 4, 6, 0, 0), ""));
+			StartToVillage(server);
+			EventBroadCaster.instance.RefMainUI.Redesign();
+			Frames(2);
+
+			PlaceableObject crop = Placed("2");
+			TouchInRedesign(crop).RedesignSell();
+			ConfirmController sell = GameObject.Find("Confirm_RedesignSell").GetComponent<ConfirmController>();
+			Assert.True(sell.yesBtn.Click());
+			Frames(2);
+			Assert.True(crop == null);
+			Assert.Null(VillageObjectManager.instance.FindObject("2"));
+			Assert.Equal(0, PlaceableObject.TotalPlaceableObjectCrop);
+			Assert.Contains("objid=2", server.Requests("ReqSellItemField").Single());
+
+			PlaceableObject fence = Placed("3");
+			TouchInRedesign(fence).RedesignStore();
+			Assert.True(Until(() => fence == null, 5));
+			Assert.Contains("objid=3", server.Requests("ReqObjToInventory").Single());
+			Assert.Null(VillageObjectManager.instance.FindObject("3"));
+			Assert.True(BagsInventory.instance.IsSavedStoreItem(4001));
+		}
+	}
+
+	[Fact]
+	public void StoringIntoAFullInventoryOffersASlotInsteadAndBuysIt()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqMyAllInventory", "{\"bags\":{\"items\":[]},\"clothes\":{\"items\":[]},\"magics\":{\"items\":[]},\"collects\":{\"cols\":[]},"
+				+ "\"inventory\":{\"slot\":3,\"items\":[{\"id\":1001,\"ct\":1},{\"id\":1002,\"ct\":1},{\"id\":2001,\"ct\":1}]}}");
+			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("3", 4001, 4, 6, 0, 0), ""));
+			StartToVillage(server);
+			EventBroadCaster.instance.RefMainUI.Redesign();
+			Frames(2);
+			PlaceableObject fence = Placed("3");
+			TouchInRedesign(fence).RedesignStore();
+			Frames(2);
+			Assert.Empty(server.Requests("ReqObjToInventory"));
+			Assert.True(GameObject.Find("Confirm_GeneralPopup").GetComponent<ConfirmController>().yesBtn.Click());
+			Assert.True(Until(() => BagsInventory.instance.Slot_Max_Count == 4, 5));
+			Assert.Single(server.Requests("ReqInventoryBuySlot"));
+			Assert.False(fence == null);
+		}
+	}
+
 	/* ---------- the player's part ---------- */
 
 	/// <summary>An item bought in the market goes to the village (the market page's handler) and is auto-placed.</summary>
@@ -87,6 +165,14 @@ public class VillageJobsTests : EngineTestBase
 		PlaceableObject po = PlaceableObject.ObjectInCreating;
 		Assert.True(Until(() => !VillageSceneHandler.instance.IsAutoPlacing, 5));
 		return po;
+	}
+
+	/// <summary>A tap on an object in redesign mode opens its redesign widget.</summary>
+	static VillageRedesignWidget_handler TouchInRedesign(PlaceableObject po)
+	{
+		po.OnTouch(CharacterMoveHandler.instance.avatarController);
+		Frames(1);
+		return (VillageRedesignWidget_handler)UnityEngine.Object.FindObjectOfType(typeof(VillageRedesignWidget_handler));
 	}
 
 	/// <summary>The create widget's apply button.</summary>
