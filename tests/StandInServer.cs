@@ -62,10 +62,19 @@ public sealed class StandInServer : IDisposable
 	/// <summary>Forgets the requests logged so far.</summary>
 	public void ClearRequests() { lock (log_) log_.Clear(); }
 
-	/// <summary>The request lines the server logged for a protocol ("POST ReqLogin.php field=value ...").</summary>
+	/// <summary>The request lines the server logged for a protocol ("POST ReqLogin.php field=value ..."), waiting a little for one still on its way.</summary>
 	public string[] Requests(string protocol)
 	{
-		lock (log_) return log_.Where(l => l.Contains(" " + protocol + ".php ")).ToArray();
+		Stopwatch clock = Stopwatch.StartNew();
+		while (true)
+		{
+			lock (log_)
+			{
+				string[] lines = log_.Where(l => l.Contains(" " + protocol + ".php ")).ToArray();
+				if (lines.Length > 0 || clock.Elapsed.TotalSeconds > 2) return lines;
+			}
+			System.Threading.Thread.Sleep(10);
+		}
 	}
 
 	public void Dispose()
