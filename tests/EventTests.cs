@@ -1,0 +1,89 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The village's events: the event queue (EventSequenceManager) holding a level-up until its bonus is taken, the tutor
+/// message box paging through a mission's explanation for the tutorial, and the event button's address (ReqGetEventInfo)
+/// at the village start and on resume.
+/// </summary>
+public class EventTests : EngineTestBase, IDisposable
+{
+	readonly StandInServer server_ = new StandInServer();
+
+	public new void Dispose()
+	{
+		server_.Dispose();
+		AccountDataStore.accountData.Refresh_DK();
+		base.Dispose();
+	}
+
+	// The tutor message box as the main UI holds it.
+	static TutorMessegeHandler TutorBox()
+	{
+		TutorMessegeHandler tutor = Host.Scene("TutorMessege", typeof(TutorMessegeHandler)).GetComponent<TutorMessegeHandler>();
+		Frames(1);
+		return tutor;
+	}
+
+	[Fact]
+	public void LevelUpHoldsTheQueueUntilItsBonusIsTakenThenTheQueuedFinishRuns()
+	{
+		StartToVillage(server_);
+		TutorMessegeHandler tutor = TutorBox();
+		AccountDataStore.accountData.Exp = 45;
+		EventBroadCaster.instance.CheckLevelUp();
+		EventSequenceManager.instance.AddEvent(EventSequenceManager.EventSeqType.TodoFinish, 2);
+
+		Assert.True(Until(() => GameObject.Find("Confirm_LevelupBonus") != null, 10));
+		Frames(5);
+		Assert.Equal(EventSequenceManager.EventSeqType.LevelUp, EventSequenceManager.instance.CurrentEvent.type);
+		UIButton yes = GameObject.Find("Confirm_LevelupBonus").GetComponent<GeneralRewardConfirmController>().yesBtn;
+		yes.scriptWithMethodToInvoke = ConfirmWidgetManager.instance;
+		yes.methodToInvoke = "ProcessCloseConfirm";
+		Assert.True(yes.Click());
+		Assert.True(Until(() => !EventSequenceManager.instance.IsActive, 10));
+
+		Assert.True(tutor.Completed);
+	}
+
+	[Fact]
+	public void TutorialPagesThroughTheMissionsExplanationBeforeItEnds()
+	{
+		server_.Reply("ReqTodoList", "{\"tdlist\":{\"todos\":[{\"tid\":\"t2\",\"todoid\":2,\"seq1\":0,\"seq2\":0,\"seq3\":0}]}}");
+		StartToVillage(server_);
+		TutorMessegeHandler tutor = TutorBox();
+		TodoInvenItem todo = Assert.Single(TodoInventory.instance.DoingList);
+
+		TutorialSequenceManager.instance.StartTutorial(todo);
+		Frames(2);
+		string first = tutor.msg.Text;
+		tutor.ClickNext();
+		Assert.NotEqual(first, tutor.msg.Text);
+		Assert.True(TutorialSequenceManager.instance.IsActive);
+		tutor.ClickNext();
+		Frames(2);
+
+		Assert.True(tutor.Completed);
+		Assert.False(TutorialSequenceManager.instance.IsActive);
+		Assert.Equal(1001, TutorialSequenceManager.instance.WaitingConBaseNumber);
+	}
+
+	[Fact]
+	public void EventAddressShowsTheEventButtonAndAnEmptyOneOnResumeHidesIt()
+	{
+		server_.Reply("ReqGetEventInfo", "{\"event_info\":{\"url\":\"http:\\\\/\\\\/event.example\\\\/spring\"}}");
+		StartToVillage(server_);
+		VillageMainUICallbacks main = EventBroadCaster.instance.RefMainUI;
+		Assert.True(Until(() => main.Url != string.Empty, 5));
+		Assert.Equal("http://event.example/spring", main.Url);
+		Assert.Equal(8, main.webViewBtn.gameObject.layer);
+
+		server_.Reply("ReqGetEventInfo", "{\"event_info\":{\"url\":\"\"}}");
+		main.SendMessage("OnApplicationPause", false);
+		Assert.True(Until(() => main.Url == string.Empty, 5));
+
+		Assert.Equal(0, main.webViewBtn.gameObject.layer);
+		Assert.Equal(2, server_.Requests("ReqGetEventInfo").Length);
+	}
+}
