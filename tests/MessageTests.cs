@@ -151,6 +151,32 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 		Assert.Empty(server_.Requests("ReqMsgSend"));
 	}
 
+	[Fact]
+	public void AGiftBoughtInTheMarketIsSentToTheChosenFriend()
+	{
+		Open(ui => ui.OnClick_Msg(MarketDataInterface.GetGeneralItem(5101), 1));
+		Assert.Equal(5101, page_.iSelectItem.iid);
+		Assert.Equal("Friend Id", page_.Send_FriendName.Text);
+		page_.OnClick_Friends();
+		Assert.True(Until(() => page_.Send_FriendScroll.Count == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
+		page_.Send_FriendScroll.GetItem(0).gameObject.GetComponent<FriendItemController>().mainBtn.Click();
+		SendTyped("enjoy");
+		Assert.True(Until(() => server_.Requests("ReqMsgSendGift").Length == 1, 5));
+		Assert.Equal("777", Sent("ReqMsgSendGift", "recvcid"));
+		Assert.Equal("5101", Sent("ReqMsgSendGift", "itemid"));
+		Assert.Equal("enjoy", Sent("ReqMsgSendGift", "msg"));
+		Assert.Equal(2, Bag(5101));
+
+	}
+
+	void SendTyped(string text)
+	{
+		GalrarexHub.DeviceSetTextFieldString(text);
+		page_.SendBtn_HideMessage();
+		Frames(2);
+		GameObject.Find("Confirm_Ok").GetComponent<ConfirmController>().yesBtn.Click();
+	}
+
 	static int Bag(int iid)
 	{
 		InvItem item = BagsInventory.instance.GetBagItem(iid);
@@ -167,7 +193,9 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 		return token == null ? null : token.Substring(field.Length + 1);
 	}
 
-	void OpenInbox(string inbox = Inbox)
+	void OpenInbox(string inbox = Inbox) { Open(ui => ui.OnClick_Msg(), inbox); }
+
+	void Open(Action<VillageMainUICallbacks> open, string inbox = Inbox)
 	{
 		server_.Reply("ReqMsgList2", inbox);
 		server_.Reply("ReqRequestList", Requests);
@@ -177,7 +205,7 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 		VillageMainUICallbacks ui = (VillageMainUICallbacks)UnityEngine.Object.FindObjectOfType(typeof(VillageMainUICallbacks));
 		Assert.True(Until(() => MsgManager.instance.searched, 10));
 		sentBefore_ = server_.Requests("ReqMsgList2").Length;
-		ui.OnClick_Msg();
+		open(ui);
 		page_ = ui.Msg_loader.loadedPage.GetComponent<MsgUICallbacks>();
 		Assert.True(Until(() => server_.Requests("ReqRequestList").Length > sentBefore_ && MsgManager.instance.searched && !InputDataManagerReal.instance.IsBlocked, 10));
 	}

@@ -969,8 +969,8 @@ public class MsgUICallbacks : MonoBehaviour
 		
 		Debug.Log("willSendMessage : " + willSendMessage);
 		
-		// BUYGIFT_SEND_ADULT and FREEGIFT_SEND reach neither branch here.
-		if(Send_Type == SEND_TYPE.BUYGIFT_SEND)
+		// FREEGIFT_SEND reaches neither branch here.
+		if(Send_Type == SEND_TYPE.BUYGIFT_SEND || Send_Type == SEND_TYPE.BUYGIFT_SEND_ADULT)
 		{	StartCoroutine_Auto( OnClicl_SendGift_( iSelectFriendCid, iSelectItem, willSendMessage ) );	}
 		else if(Send_Type == SEND_TYPE.GENERAL_SEND)
 		{	StartCoroutine_Auto( OnClicl_Send_( iSelectFriendCid, iSelectItem, willSendMessage ) );	}
@@ -1029,7 +1029,7 @@ public class MsgUICallbacks : MonoBehaviour
 	// Button Event In Send Btn
 	public void OnClick_EventType(IUIObject obj)
 	{
-		if(Send_Type == SEND_TYPE.GENERAL_SEND || Send_Type == SEND_TYPE.BUYGIFT_SEND)
+		if(Send_Type == SEND_TYPE.GENERAL_SEND || Send_Type == SEND_TYPE.BUYGIFT_SEND || Send_Type == SEND_TYPE.BUYGIFT_SEND_ADULT)
 		{	OnClick_Send();	}
 		else if(Send_Type == SEND_TYPE.FREEGIFT_SEND)
 		{	OnClick_SendFreeGift();	}
@@ -1047,8 +1047,7 @@ public class MsgUICallbacks : MonoBehaviour
 		SendPanelTab.Value = true;
 		GalrarexHub.DeviceOpenMessagePage(1);
 		
-		// GiftType 0 selects the normal gift send. Any other value selects the adult variant,
-		// which OnClick_EventType does not dispatch.
+		// GiftType 0 selects the normal gift send. Any other value selects the adult variant.
 		Send_Type	= (GiftType == 0) ? SEND_TYPE.BUYGIFT_SEND : SEND_TYPE.BUYGIFT_SEND_ADULT;
 		
 		InputDataManagerReal.instance.UnBlockInput(iBlockKey);
