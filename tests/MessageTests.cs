@@ -166,7 +166,38 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 		Assert.Equal("5101", Sent("ReqMsgSendGift", "itemid"));
 		Assert.Equal("enjoy", Sent("ReqMsgSendGift", "msg"));
 		Assert.Equal(2, Bag(5101));
+	}
 
+	[Fact]
+	public void TheDailyFreeGiftIsSentOnceADayHasPassed()
+	{
+		server_.Reply("ReqMyAccountInfo2", Account("1000"));
+		OpenInbox();
+		Assert.True(Until(() => server_.Requests("ReqCurTick").Length > 0, 5));
+		Frames(5);
+		Assert.NotEqual(0, page_.FreeGift_SendBtn.gameObject.layer);
+
+		page_.OnClick_Tab_FreeGift();
+		Assert.True(Until(() => page_.FreeGift_scroll.Count == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
+		page_.FreeGift_scroll.GetItem(0).gameObject.GetComponent<CaseController>().mainBtn.Click();
+		page_.OnClick_EventType(page_.SendBtn);
+		Assert.Equal("1001", Sent("ReqMsgFreeGift", "itemid"));
+		Assert.Equal(0, page_.FreeGift_SendBtn.gameObject.layer);
+	}
+
+	[Fact]
+	public void TheFreeGiftSendStaysHiddenWithinADayOfTheLastOne()
+	{
+		server_.Reply("ReqMyAccountInfo2", Account("{tick}"));
+		OpenInbox();
+		Assert.True(Until(() => server_.Requests("ReqCurTick").Length > 0, 5));
+		Until(() => false, 0.3);
+		Assert.Equal(0, page_.FreeGift_SendBtn.gameObject.layer);
+	}
+
+	static string Account(string lastFreeGiftTick)
+	{
+		return "{\"account_info\":{\"cid\":{cid},\"avatarName\":\"Me\",\"exp\":0,\"lev\":1,\"coin\":1000,\"star\":10,\"stamina\":30,\"neighbors\":0,\"lastfgtick\":" + lastFreeGiftTick + "}}";
 	}
 
 	void SendTyped(string text)
