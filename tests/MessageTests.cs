@@ -10,7 +10,8 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 		"{\"msgid\":\"11\",\"date\":1000,\"snid\":777,\"snname\":\"Ann\",\"iid\":0,\"rcv\":0,\"read\":0,\"msg\":\"hello\",\"type\":1}," +
 		"{\"msgid\":\"12\",\"date\":1000,\"snid\":778,\"snname\":\"Bob\",\"iid\":0,\"rcv\":0,\"read\":1,\"msg\":\"old\",\"type\":1}," +
 		"{\"msgid\":\"13\",\"date\":1000,\"snid\":778,\"snname\":\"Bob\",\"iid\":1001,\"rcv\":0,\"read\":1,\"msg\":\"a gift\",\"type\":2}]}}";
-	const string Requests = "{\"reqlist\":{\"reqs\":[{\"reqid\":\"21\",\"fid\":777,\"name\":\"Ann\",\"iid\":1001,\"st\":1}]}}";
+	const string Requests = "{\"reqlist\":{\"reqs\":[{\"reqid\":\"21\",\"fid\":777,\"name\":\"Ann\",\"iid\":1001,\"st\":1}," +
+		"{\"reqid\":\"22\",\"fid\":778,\"name\":\"Bob\",\"iid\":5101,\"st\":2}]}}";
 
 	const string Friends = "{\"account_titles\":{\"accounts\":[{\"acc\":\"Ann\",\"cid\":777,\"lv\":3,\"on\":1,\"bd\":0,\"follow\":0,\"req\":0,\"lastlogin\":0,\"extid\":\"555\"}]}}";
 
@@ -33,10 +34,10 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 		Assert.Contains("lcnt=20", server_.Requests("ReqMsgList2").Last());
 		Assert.Equal(sentBefore_ + 1, server_.Requests("ReqRequestList").Length);
 		Assert.Equal(new long[] { 11, 12, 13 }, MsgManager.instance.SearchResult.Select(m => m.msgid));
-		Assert.Equal(2, MsgManager.instance.CountNewMessage);
+		Assert.Equal(3, MsgManager.instance.CountNewMessage);
 		Assert.True(MsgManager.instance.IsNewMessage);
 		Assert.Equal(3, page_.Inbox_scroll.Count);
-		Assert.Equal(1, page_.Request_scroll.Count);
+		Assert.Equal(2, page_.Request_scroll.Count);
 	}
 
 	[Fact]
@@ -46,7 +47,7 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 		Row(0).mainBtn.Click();
 		Frames(2);
 		Assert.Equal("11", Sent("ReqMsgRead", "msgid"));
-		Assert.Equal(1, MsgManager.instance.CountNewMessage);
+		Assert.Equal(2, MsgManager.instance.CountNewMessage);
 		Assert.Equal("hello", GalrarexHub.DeviceGetTextFieldString());
 		Assert.Equal("Ann", page_.Receive_FriendName.Text);
 		Assert.NotEqual(0, page_.ReplyBtn.gameObject.layer);
@@ -54,7 +55,7 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 
 		Row(0).mainBtn.Click();
 		Row(1).mainBtn.Click();
-		Assert.Equal(1, MsgManager.instance.CountNewMessage);
+		Assert.Equal(2, MsgManager.instance.CountNewMessage);
 
 		Row(2).mainBtn.Click();
 		Assert.Equal(LanguagePack.Lang.MsgString(58), GalrarexHub.DeviceGetTextFieldString());
@@ -193,6 +194,24 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 		Assert.True(Until(() => server_.Requests("ReqCurTick").Length > 0, 5));
 		Until(() => false, 0.3);
 		Assert.Equal(0, page_.FreeGift_SendBtn.gameObject.layer);
+	}
+
+	[Fact]
+	public void AcceptingAFriendsRequestAndReceivingARequestedItemClearTheirRows()
+	{
+		OpenInbox();
+		MsgItemController receive = page_.Request_scroll.GetItem(1).gameObject.GetComponent<MsgItemController>();
+		page_.Request_scroll.GetItem(0).gameObject.GetComponent<MsgItemController>().AcceptBtn.Click();
+		Assert.True(Until(() => page_.Request_scroll.Count == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
+		Assert.Equal("21", Sent("ReqRequestAccept", "reqid"));
+		Assert.Equal(2, MsgManager.instance.CountNewMessage);
+
+		receive.ReceiveBtn.Click();
+		Assert.True(Until(() => page_.Request_scroll.Count == 0, 5));
+		Assert.Equal("22", Sent("ReqRequestReceive", "reqid"));
+		Assert.Equal(3, Bag(5101));
+		Assert.Equal(1, MsgManager.instance.CountNewMessage);
+		Assert.Equal(0, page_.Request_TabNew.gameObject.layer);
 	}
 
 	static string Account(string lastFreeGiftTick)
