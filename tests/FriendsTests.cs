@@ -1,0 +1,96 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Friends and followers: CommunityManager's lists and the friends page the village's main UI opens, sent to the stand-in game server.</summary>
+public class FriendsTests : EngineTestBase, IClassFixture<StandInServer>
+{
+	readonly StandInServer server_;
+	VillageMainUICallbacks ui_;
+	FriendsUICallbacks page_;
+
+	public FriendsTests(StandInServer server)
+	{
+		server_ = server;
+		server_.ClearReplies();
+		server_.ClearRequests();
+	}
+
+	[Fact]
+	public void TheFriendsPageListsFriendsAPageAtATimeAndTheFollowers()
+	{
+		OpenFriends(7);
+		Assert.Single(server_.Requests("ReqFriTitles"));
+		Assert.Single(server_.Requests("ReqFriFollow"));
+		Assert.Equal(7, CommunityManager.instance.AccountTitlefriendList.Length);
+		Assert.Equal(new[] { 801 }, CommunityManager.instance.AccountTitlefollowList.Select(t => t.cid));
+		Assert.Equal(6, page_.FriendsScroll.Count);
+		Assert.Equal(1, page_.FollowersScroll.Count);
+		Assert.NotEqual(0, page_.New_Follower.gameObject.layer);
+
+		Item(page_.FriendsScroll, 5).MoreFriendBtn.Click();
+		Assert.True(Until(() => page_.FriendsScroll.Count == 7 && !InputDataManagerReal.instance.IsBlocked, 5));
+		Assert.Equal(7, Enumerable.Range(0, 7).Select(i => ((CommunityManager.account_title)Item(page_.FriendsScroll, i).mainBtn.Data).cid).Distinct().Count());
+	}
+
+	[Fact]
+	public void AnAcceptedFollowerBecomesAFriend()
+	{
+		OpenFriends(2);
+		int neighbors = AccountDataStore.accountData.Neighbors;
+		Item(page_.FollowersScroll, 0).addBtn.Click();
+		Assert.True(Until(() => page_.FollowersScroll.Count == 0 && !InputDataManagerReal.instance.IsBlocked, 5));
+		Assert.Contains("friendid=801", server_.Requests("ReqFriAdd").Single());
+		Assert.Equal(neighbors + 1, AccountDataStore.accountData.Neighbors);
+		Assert.Equal(3, page_.FriendsScroll.Count);
+		Assert.Contains(801, CommunityManager.instance.AccountTitlefriendList.Select(t => t.cid));
+		Assert.Empty(CommunityManager.instance.AccountTitlefollowList);
+		Assert.Equal(0, page_.New_Follower.gameObject.layer);
+	}
+
+	[Fact]
+	public void ADeletedFriendLeavesTheListAfterTheConfirm()
+	{
+		OpenFriends(2);
+		int neighbors = AccountDataStore.accountData.Neighbors;
+		Item(page_.FriendsScroll, 0).delBtn.Click();
+		Frames(2);
+		GameObject.Find("Confirm_Ok").GetComponent<ConfirmController>().yesBtn.Click();
+		Assert.True(Until(() => page_.FriendsScroll.Count == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
+		Assert.Contains("friendid=701", server_.Requests("ReqFriDelete").Single());
+		Assert.Equal(neighbors - 1, AccountDataStore.accountData.Neighbors);
+		Assert.DoesNotContain(701, CommunityManager.instance.AccountTitleList.Select(t => t.cid));
+	}
+
+	[Fact]
+	public void TheProtectedFriendIsNotDeleted()
+	{
+		OpenFriends(1, "Ahri");
+		Item(page_.FriendsScroll, 0).delBtn.Click();
+		Frames(2);
+		Assert.NotNull(GameObject.Find("Confirm_Information"));
+		Assert.Null(GameObject.Find("Confirm_Ok"));
+		Assert.Single(CommunityManager.instance.AccountTitlefriendList);
+	}
+
+	static FriendItemController Item(UIScrollList list, int index) { return list.GetItem(index).gameObject.GetComponent<FriendItemController>(); }
+
+	static string Account(int cid, string name, int follow)
+	{
+		return "{\"acc\":\"" + name + "\",\"cid\":" + cid + ",\"lv\":3,\"on\":1,\"bd\":1,\"rapexp\":0,\"follow\":" + follow + ",\"req\":1,\"lastlogin\":0,\"extid\":\"" + (cid + 1000) + "\"}";
+	}
+
+	/// <summary>The village with this many friends and one follower, then the friends page opened from the main UI.</summary>
+	void OpenFriends(int friends, string name = "Friend")
+	{
+		server_.Reply("ReqFriTitles", "{\"account_titles\":{\"accounts\":[" + string.Join(",", Enumerable.Range(0, friends).Select(i => Account(701 + i, name == "Friend" ? name + i : name, 0))) + "]}}");
+		server_.Reply("ReqFriFollow", "{\"account_titles\":{\"accounts\":[" + Account(801, "Cat", 1) + "]}}");
+		StartToVillage(server_);
+		ui_ = (VillageMainUICallbacks)UnityEngine.Object.FindObjectOfType(typeof(VillageMainUICallbacks));
+		ui_.OnClick_Friends();
+		page_ = ui_.Friends_loader.loadedPage.GetComponent<FriendsUICallbacks>();
+		Frames(2);
+		Assert.True(Until(() => !InputDataManagerReal.instance.IsBlocked, 5));
+	}
+}
