@@ -74,6 +74,55 @@ public class FriendsTests : EngineTestBase, IClassFixture<StandInServer>
 		Assert.Single(CommunityManager.instance.AccountTitlefriendList);
 	}
 
+	[Fact]
+	public void TheInvitePageRecommendsSearchesTheTypedNameAndListsHubFriendsButAGuestMustRegisterToAdd()
+	{
+		InviteUICallbacks invite = OpenInvite();
+		Assert.Contains("lcnt=3", server_.Requests("ReqFriRecommend").Single());
+		Assert.Equal(1, invite.RecommendScroll.Count);
+
+		Device.MainActivity.UicSetTextInputProperty_TEXT(4, "Eve");
+		invite.OnClick_Search();
+		Assert.True(Until(() => invite.MagicScroll.Count == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
+		Assert.Contains("searchKey=Eve", server_.Requests("ReqFriSearch").Single());
+		Assert.Equal(0, invite.RecommendScroll.Count);
+
+		Item(invite.MagicScroll, 0).addBtn.Click();
+		Frames(2);
+		Assert.NotNull(GameObject.Find("Confirm_NeedHub"));
+		Assert.Empty(server_.Requests("ReqFriAdd"));
+
+		invite.GalrarexHubTab_Click();
+		Assert.True(Until(() => server_.Requests("ReqFriExtList").Length == 1 && invite.MagicScroll.Count == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
+	}
+
+	[Fact]
+	public void ARegisteredPlayerAddsASearchedPlayer()
+	{
+		InviteUICallbacks invite = OpenInvite();
+		BaseLoginHandlerWithHub.instance.iTypeTempUserLogin = 1;
+		Device.MainActivity.UicSetTextInputProperty_TEXT(4, "Eve");
+		invite.OnClick_Search();
+		Assert.True(Until(() => invite.MagicScroll.Count == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
+		Item(invite.MagicScroll, 0).addBtn.Click();
+		Assert.True(Until(() => server_.Requests("ReqFriAdd").Length == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
+		Assert.Contains("friendid=902", server_.Requests("ReqFriAdd").Single());
+	}
+
+	InviteUICallbacks OpenInvite()
+	{
+		server_.Reply("ReqFriRecommend", "{\"account_titles\":{\"accounts\":[" + Account(901, "Dan", 0) + "]}}");
+		server_.Reply("ReqFriSearch", "{\"account_titles\":{\"accounts\":[" + Account(902, "Eve", 0) + "]}}");
+		server_.Reply("ReqFriExtList", "{\"account_titles\":{\"accounts\":[" + Account(903, "Hub", 0) + "]}}");
+		StartToVillage(server_);
+		ui_ = (VillageMainUICallbacks)UnityEngine.Object.FindObjectOfType(typeof(VillageMainUICallbacks));
+		ui_.OnClick_Invite();
+		InviteUICallbacks invite = ui_.Invite_loader.loadedPage.GetComponent<InviteUICallbacks>();
+		Frames(2);
+		Assert.True(Until(() => !InputDataManagerReal.instance.IsBlocked, 5));
+		return invite;
+	}
+
 	static FriendItemController Item(UIScrollList list, int index) { return list.GetItem(index).gameObject.GetComponent<FriendItemController>(); }
 
 	static string Account(int cid, string name, int follow)
