@@ -123,6 +123,19 @@ public class FriendsTests : EngineTestBase, IClassFixture<StandInServer>
 		return invite;
 	}
 
+	[Fact]
+	public void AFriendsRowOpensTheirVillageWithTheirActionsToAnswer()
+	{
+		server_.Reply("ReqFrvInfo", "{\"frvinfo\":{\"vid\":{fvid},\"fact\":0,\"fpow\":0,\"aqcnt\":1,\"aqoid\":[\"1\"],\"aqtype\":[2],\"rapexp\":0,\"rapcnt\":0,\"rapact\":0}}");
+		OpenFriends(2);
+		Item(page_.FriendsScroll, 1).mainBtn.Click();
+		Assert.True(Until(() => Application.loadedLevelName == "VillageReloader" && VillageObjectManager.instance.Loaded, 10));
+		Assert.False(VillageObjectManager.instance.IsMyVillage);
+		Assert.Equal(702, VillageObjectManager.instance.VillageOwnerCid);
+		Assert.Contains("friendid=702", server_.Requests("ReqFrvInfo").Single());
+		Assert.Equal(2, VillageObjectManager.instance.FindObject("1").friendAction);
+	}
+
 	static FriendItemController Item(UIScrollList list, int index) { return list.GetItem(index).gameObject.GetComponent<FriendItemController>(); }
 
 	static string Account(int cid, string name, int follow)

@@ -54,7 +54,9 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public bool enabled { get; set; } = true;
-		public Material material { get; set; }
+		Material material_;
+		/// <summary>As the engine, never null: a material is made for the renderer on first use.</summary>
+		public Material material { get { return material_ ?? (material_ = new Material((Shader)null)); } set { material_ = value; } }
 		public Material sharedMaterial { get { return material; } set { material = value; } }
 		public Material[] materials { get; set; } = new Material[0];
 		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
