@@ -29,6 +29,7 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 	MarketUICallbacks OpenMarket()
 	{
 		StartToVillage(server_);
+		if (TutorScenarioManager.instance == null) Host.Scene("TutorScenarioManager", typeof(TutorScenarioManager));
 		MainUI.OnClick_Market();
 		Frames(10);
 		return MainUI.Market_loader.loadedPage.GetComponent<MarketUICallbacks>();
@@ -65,5 +66,42 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		Frames(3);
 		Assert.Equal(8, market.body_disable.layer);
 		Assert.Empty(server_.Requests("ReqBuyItemBag"));
+	}
+
+	/// <summary>The placement and its ReqObjCreate (from=0) from here on are the village's placing job (VillageJobsTests).</summary>
+	[Fact]
+	public void ACropBoughtInTheMarketIsHandedToTheVillageForPlacingAndTheMarketCloses()
+	{
+		MarketUICallbacks market = OpenMarket();
+		PlaceableObjectFactory.instance.CropTemplate = (GameObject)Resources.Load("Village/Templates/Crop");
+		market.CropTab();
+		Frames(3);
+
+		Row(market.mainScrollList, 0).mainBtn.Click();
+		PlaceableObject crop = PlaceableObject.ObjectInCreating;
+		Assert.Equal(1001, crop.Item.iid);
+		Assert.Equal(InvSpace.Market, crop.Item.space);
+		Assert.Equal(PlaceableObject.Mode.Create, crop.mode);
+		Assert.True(Until(() => MainUI.somethingOpened == null, 5));
+		Assert.Equal(1000, AccountDataStore.accountData.Coin);
+	}
+
+	[Fact]
+	public void TooLittleCoinOrStarOpensTheMatchingNotEnoughDialog()
+	{
+		server_.Reply("ReqMyAccountInfo2", "{\"account_info\":{\"cid\":{cid},\"avatarName\":\"poor\",\"exp\":0,\"lev\":1,\"coin\":5,\"star\":0,\"stamina\":30,\"neighbors\":0,\"lastfgtick\":0},"
+			+ "\"clinfo\":{\"lv\":1,\"ex\":0,\"sc\":30,\"sm\":30,\"st\":0,\"gd\":5,\"cs\":0,\"sa\":0,\"srt\":300}}");
+		MarketUICallbacks market = OpenMarket();
+		market.CropTab();
+		Frames(3);
+		Row(market.mainScrollList, 0).mainBtn.Click();
+		Assert.NotNull(GameObject.Find("Confirm_NotEnoughCoin"));
+		Assert.Null(PlaceableObject.ObjectInCreating);
+
+		market.SpecialTab();
+		Frames(3);
+		Row(market.mainScrollList, 2).mainBtn.Click();
+		Assert.Equal(17006, Row(market.mainScrollList, 2).Item.iid);
+		Assert.NotNull(GameObject.Find("Confirm_NotEnoughStar"));
 	}
 }
