@@ -104,4 +104,25 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		Assert.Equal(17006, Row(market.mainScrollList, 2).Item.iid);
 		Assert.NotNull(GameObject.Find("Confirm_NotEnoughStar"));
 	}
+
+	const string Clinfo950 = "\"clinfo\":{\"lv\":1,\"ex\":0,\"sc\":30,\"sm\":30,\"st\":0,\"gd\":950,\"cs\":10,\"sa\":0,\"srt\":300}";
+
+	static ConfirmController Dialog(string name) { return GameObject.Find(name).GetComponent<ConfirmController>(); }
+
+	[Fact]
+	public void AToolBoughtGoesIntoTheBagWithTheCoinTheServerLeaves()
+	{
+		server_.Reply("ReqBuyItemBag", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[],\"stamina\":0,\"star\":0}," + Clinfo950 + "}");
+		MarketUICallbacks market = OpenMarket();
+		CaseController axe = Row(market.mainScrollList, 1);
+		Assert.Equal(17000, axe.Item.iid);
+
+		axe.mainBtn.Click();
+		Dialog("Confirm_Buy").yesBtn.Click();
+		Assert.True(Until(() => BagsInventory.instance.IsPurchased(17000), 5));
+		Assert.Contains(" mcategory=2 itemid=17000 count=1 clinfo=1", server_.Requests("ReqBuyItemBag").Single());
+		Assert.Equal(1, BagsInventory.instance.IsAmountItem(17000));
+		Assert.Equal(950, AccountDataStore.accountData.Coin);
+		Assert.Equal(8, axe.purchasedMark.layer);
+	}
 }
