@@ -11,11 +11,19 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 {
 	readonly StandInServer server_;
 
+	readonly System.Collections.Generic.Dictionary<string, int> before_ = new System.Collections.Generic.Dictionary<string, int>();
+
 	public MarketTests(StandInServer server)
 	{
 		server_ = server;
 		server_.ClearReplies();
+		foreach (string protocol in new[] { "ReqBuyItemBag", "ReqBuyItemSpecial", "ReqProcPurchaseAndroid", "ReqUnlockMarketItem", "ReqSellItemBag", "ReqItemFoodUse",
+			"ReqItemBoxUse", "ReqInventoryBuySlot", "ReqObjCreate", "ReqSetAvatar", "ReqAvatarChangeHair", "ReqAvatarChangeFace", "ReqRunCollection", "ReqTreasureTrade" })
+			before_[protocol] = server_.Requests(protocol).Length;
 	}
+
+	/// <summary>The requests of a protocol this test sent (the server is shared by the class's tests).</summary>
+	string[] Sent(string protocol) { return server_.Requests(protocol).Skip(before_[protocol]).ToArray(); }
 
 	/// <summary>A page left open pauses the village's objects (a static list); the next test starts unpaused, as a new village does.</summary>
 	void IDisposable.Dispose()
@@ -65,7 +73,7 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		market.ClothTab();
 		Frames(3);
 		Assert.Equal(8, market.body_disable.layer);
-		Assert.Empty(server_.Requests("ReqBuyItemBag"));
+		Assert.Empty(Sent("ReqBuyItemBag"));
 	}
 
 	/// <summary>The placement and its ReqObjCreate (from=0) from here on are the village's placing job (VillageJobsTests).</summary>
@@ -120,9 +128,27 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		axe.mainBtn.Click();
 		Dialog("Confirm_Buy").yesBtn.Click();
 		Assert.True(Until(() => BagsInventory.instance.IsPurchased(17000), 5));
-		Assert.Contains(" mcategory=2 itemid=17000 count=1 clinfo=1", server_.Requests("ReqBuyItemBag").Single());
+		Assert.Contains(" mcategory=2 itemid=17000 count=1 clinfo=1", Sent("ReqBuyItemBag").Single());
 		Assert.Equal(1, BagsInventory.instance.IsAmountItem(17000));
 		Assert.Equal(950, AccountDataStore.accountData.Coin);
 		Assert.Equal(8, axe.purchasedMark.layer);
+	}
+
+	[Fact]
+	public void ABoxBoughtSpinsTheRouletteAndItsFirstRewardGoesIntoTheBag()
+	{
+		server_.Reply("ReqBuyItemBag", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[1002],\"stamina\":0,\"star\":0}," + Clinfo950 + "}");
+		MarketUICallbacks market = OpenMarket();
+		CaseController box = Row(market.mainScrollList, 3);
+		Assert.Equal(12010, box.Item.iid);
+
+		box.mainBtn.Click();
+		Dialog("Confirm_Buy").yesBtn.Click();
+		Assert.True(Until(() => market.RouletteSpinning, 5));
+		Assert.Equal(0, BagsInventory.instance.IsAmountItem(1002));
+		Assert.True(Until(() => !market.RouletteSpinning, 5));
+		Assert.Contains(" mcategory=2 itemid=12010 count=1 clinfo=1", Sent("ReqBuyItemBag").Single());
+		Assert.Equal(1, BagsInventory.instance.IsAmountItem(1002));
+		Assert.Equal(0, BagsInventory.instance.IsAmountItem(12010));
 	}
 }
