@@ -151,4 +151,37 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		Assert.Equal(1, BagsInventory.instance.IsAmountItem(1002));
 		Assert.Equal(0, BagsInventory.instance.IsAmountItem(12010));
 	}
+
+	/// <summary>The start of the purchase data a ReqProcPurchaseAndroid line carries (base64 JSON, cut in the server's log).</summary>
+	static string PurchaseData(string line)
+	{
+		string data = line.Split(' ').First(f => f.StartsWith("data=")).Substring(5).Replace("...", "");
+		return System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(data.Substring(0, data.Length / 4 * 4)));
+	}
+
+	[Fact]
+	public void AStarPackIsPaidOnlyByTheBillingAnswerAndThenBoughtOnTheServer()
+	{
+		server_.Reply("ReqProcPurchaseAndroid", "{\"purchaseandroid\":{\"tid\":\"T77\",\"val\":1}}");
+		MarketUICallbacks market = OpenMarket();
+		CaseController pack = Row(market.mainScrollList, 0);
+		Assert.Equal(902, pack.Item.iid);
+
+		pack.mainBtn.Click();
+		Dialog("Confirm_Buy").yesBtn.Click();
+		Assert.True(Until(() => PlayerPrefs.GetString("InAppTid") == "T77", 5));
+		Frames(5);
+		Assert.Contains("\"type\":\"gettid\"", PurchaseData(Sent("ReqProcPurchaseAndroid").Single()));
+		Assert.Equal(10, AccountDataStore.accountData.Star);
+		Assert.Equal(902, PlayerPrefs.GetInt("InAppIid"));
+
+		server_.Reply("ReqProcPurchaseAndroid", "{\"purchaseandroid\":{\"tid\":\"T77\",\"val\":1},"
+			+ "\"clinfo\":{\"lv\":1,\"ex\":0,\"sc\":30,\"sm\":30,\"st\":0,\"gd\":1000,\"cs\":15,\"sa\":0,\"srt\":300}}");
+		Device.InAppUnityPlugin.SendPaidAnswer("AndroidCallback", "stardust_pack5", 1, DRATADEXHubAndroid.currentUser.uid, "T77",
+			"{\"orderId\":\"G1\",\"packageName\":\"p\",\"productId\":\"stardust_pack5\",\"purchaseTime\":1,\"purchaseState\":0,\"purchaseToken\":\"t\"}", "sig");
+		Assert.True(Until(() => AccountDataStore.accountData.Star == 15, 5));
+		Frames(2);
+		Assert.Contains("\"type\":\"buy\"", PurchaseData(Sent("ReqProcPurchaseAndroid").Last()));
+		Assert.False(PlayerPrefs.HasKey("InAppTid"));
+	}
 }
