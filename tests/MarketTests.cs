@@ -184,4 +184,22 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		Assert.Contains("\"type\":\"buy\"", PurchaseData(Sent("ReqProcPurchaseAndroid").Last()));
 		Assert.False(PlayerPrefs.HasKey("InAppTid"));
 	}
+
+	static BagPanelCallbacks Bag { get { return (BagPanelCallbacks)UnityEngine.Object.FindObjectOfType(typeof(BagPanelCallbacks)); } }
+
+	[Fact]
+	public void TheReviewRewardGivesItsItemsAndOpensTheBagOnThem()
+	{
+		MarketUICallbacks market = OpenMarket();
+		CaseController pack = Row(market.mainScrollList, 0);
+		Assert.Equal(8, pack.reviewBtn.gameObject.layer);
+
+		pack.reviewBtn.Click();
+		Assert.True(Until(() => MainUI.somethingOpened == MainUI.Bag_loader, 5));
+		Frames(5);
+		Assert.Contains(" spid=1 opt=0", Sent("ReqBuyItemSpecial").Single());
+		Assert.Equal(1, BagsInventory.instance.IsAmountItem(15001));
+		Assert.Equal(15001, Row(Bag.ScrollList_Bag, 0).Item.iid);
+		Assert.Equal(1, Bag.ScrollList_Bag.Count);
+	}
 }
