@@ -202,4 +202,61 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		Assert.Equal(15001, Row(Bag.ScrollList_Bag, 0).Item.iid);
 		Assert.Equal(1, Bag.ScrollList_Bag.Count);
 	}
+
+	static string AccountWithStar(int star)
+	{
+		return "{\"account_info\":{\"cid\":{cid},\"avatarName\":\"p\",\"exp\":0,\"lev\":1,\"coin\":1000,\"star\":" + star + ",\"stamina\":30,\"neighbors\":0,\"lastfgtick\":0},"
+			+ "\"clinfo\":{\"lv\":1,\"ex\":0,\"sc\":30,\"sm\":30,\"st\":0,\"gd\":1000,\"cs\":" + star + ",\"sa\":0,\"srt\":300}}";
+	}
+
+	[Fact]
+	public void ALockedItemIsUnlockedForTheStarsItLacksAndTheRowOffersItForSale()
+	{
+		server_.Reply("ReqUnlockMarketItem", "{\"clinfo\":{\"lv\":1,\"ex\":0,\"sc\":30,\"sm\":30,\"st\":0,\"gd\":1000,\"cs\":9,\"sa\":0,\"srt\":300}}");
+		MarketUICallbacks market = OpenMarket();
+		market.CropTab();
+		Frames(3);
+		CaseController pumpkin = Row(market.mainScrollList, 1);
+
+		pumpkin.unlockBtn.Click();
+		Dialog("Confirm_Unlock").yesBtn.Click();
+		Assert.True(Until(() => pumpkin.lockMark.layer == 0, 5));
+		Assert.Contains(" itemid=1002 star=1 ", Sent("ReqUnlockMarketItem").Single());
+		Assert.Equal(8, pumpkin.buyBtn.gameObject.layer);
+		Assert.Equal(9, AccountDataStore.accountData.Star);
+		Assert.False(InputDataManagerReal.instance.IsBlocked);
+	}
+
+	[Fact]
+	public void WithoutTheStarsTheUnlockWarningLeadsToTheSpecialTabAndNothingIsSent()
+	{
+		server_.Reply("ReqMyAccountInfo2", AccountWithStar(0));
+		MarketUICallbacks market = OpenMarket();
+		market.CropTab();
+		Frames(3);
+
+		Row(market.mainScrollList, 1).unlockBtn.Click();
+		Assert.Null(GameObject.Find("Confirm_Unlock"));
+		Dialog("Confirm_UnlockWarning").yesBtn.Click();
+		Frames(3);
+		Assert.Equal(902, Row(market.mainScrollList, 0).Item.iid);
+		Assert.Empty(Sent("ReqUnlockMarketItem"));
+	}
+
+	[Fact]
+	public void StarsSpentBeforeTheUnlockIsConfirmedSendNothingAndLeaveInputFree()
+	{
+		MarketUICallbacks market = OpenMarket();
+		market.CropTab();
+		Frames(3);
+		CaseController pumpkin = Row(market.mainScrollList, 1);
+		pumpkin.unlockBtn.Click();
+
+		AccountDataStore.accountData.Star = 0;
+		Dialog("Confirm_Unlock").yesBtn.Click();
+		Frames(3);
+		Assert.Empty(Sent("ReqUnlockMarketItem"));
+		Assert.Equal(8, pumpkin.lockMark.layer);
+		Assert.False(InputDataManagerReal.instance.IsBlocked);
+	}
 }

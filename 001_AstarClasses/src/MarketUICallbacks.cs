@@ -1509,7 +1509,10 @@ public class MarketUICallbacks : MonoBehaviour
         
         int needStar = 0;
         if( !ItemLimitRules.IsUnlockable(AccountDataStore.accountData, item, ref needStar ) ) 
+        {
+		    InputDataManagerReal.instance.UnBlockInput(key);
 		    yield break;
+        }
 
         ServerReply reply = BagsInventory.instance.UnlockMarketItem(gitem.iid, needStar);
 
