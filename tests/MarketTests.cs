@@ -34,10 +34,36 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 
 	static VillageMainUICallbacks MainUI { get { return (VillageMainUICallbacks)UnityEngine.Object.FindObjectOfType(typeof(VillageMainUICallbacks)); } }
 
-	MarketUICallbacks OpenMarket()
+	void Village()
 	{
 		StartToVillage(server_);
 		if (TutorScenarioManager.instance == null) Host.Scene("TutorScenarioManager", typeof(TutorScenarioManager));
+	}
+
+	/// <summary>The player's own inventory as the server holds it: bag items and stored items as "{id},{count}" pairs.</summary>
+	void Inventory(string bags, string store = "", int slots = 3)
+	{
+		server_.Reply("ReqMyAllInventory", "{\"bags\":{\"items\":[" + Items(bags) + "]},\"clothes\":{\"items\":[]},\"magics\":{\"items\":[]},"
+			+ "\"collects\":{\"cols\":[]},\"inventory\":{\"slot\":" + slots + ",\"items\":[" + Items(store) + "]}}");
+	}
+
+	static string Items(string pairs)
+	{
+		return string.Join(",", pairs.Split(';', StringSplitOptions.RemoveEmptyEntries).Select(p => "{\"id\":" + p.Split(',')[0] + ",\"ct\":" + p.Split(',')[1] + "}"));
+	}
+
+	BagPanelCallbacks OpenBag()
+	{
+		Village();
+		MainUI.OpenEvenPage_bag();
+		Assert.True(Until(() => Bag != null && !InputDataManagerReal.instance.IsBlocked, 5));
+		Frames(3);
+		return Bag;
+	}
+
+	MarketUICallbacks OpenMarket()
+	{
+		Village();
 		MainUI.OnClick_Market();
 		Frames(10);
 		return MainUI.Market_loader.loadedPage.GetComponent<MarketUICallbacks>();
@@ -258,5 +284,32 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		Assert.Empty(Sent("ReqUnlockMarketItem"));
 		Assert.Equal(8, pumpkin.lockMark.layer);
 		Assert.False(InputDataManagerReal.instance.IsBlocked);
+	}
+
+	[Fact]
+	public void SellingFromTheBagTakesTheServersCountAndDropsTheRowAtZero()
+	{
+		Inventory("15001,3");
+		BagPanelCallbacks bag = OpenBag();
+		CaseController cookie = Row(bag.ScrollList_Bag, 0);
+		Assert.Equal(15001, cookie.Item.iid);
+		Assert.Equal(3, cookie.Item.budget);
+
+		server_.Reply("ReqSellItemBag", "{\"item\":{\"id\":15001,\"ct\":1}}");
+		cookie.sellBtn.Click();
+		ConfirmController sell = Dialog("Confirm_Sell");
+		sell.GetComponentInChildren<BudgetCountLinker>().plusBtn.Click();
+		sell.yesBtn.Click();
+		Assert.True(Until(() => cookie.Item.budget == 1, 5));
+		Assert.Contains(" itemid=15001 cnt=2 ", Sent("ReqSellItemBag").Single());
+		Assert.Equal(1, BagsInventory.instance.IsAmountItem(15001));
+
+		server_.Reply("ReqSellItemBag", "{\"item\":{\"id\":15001,\"ct\":0}}");
+		cookie.sellBtn.Click();
+		Frames(2);
+		Dialog("Confirm_Sell").yesBtn.Click();
+		Assert.True(Until(() => bag.ScrollList_Bag.Count == 0, 5));
+		Assert.Equal(0, BagsInventory.instance.IsAmountItem(15001));
+		Assert.Equal(8, bag.bagEmptyNoti.layer);
 	}
 }
