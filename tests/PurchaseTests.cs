@@ -37,8 +37,8 @@ public class PurchaseTests : EngineTestBase, IDisposable
 		int stars = AccountDataStore.accountData.Star, finished = JavaCalls("iapBuyFinish()");
 
 		main.OpenEvenPage_market(MarketCategory.Special);
-		Assert.True(Until(() => InAppUnityScript.IsOpened(), 5));
-		Assert.Equal(1, InAppUnityScript.GetPaymentType());
+		Assert.True(Until(() => InAppUnityScript.GetPaymentType() == 1, 5));
+		Assert.True(InAppUnityScript.IsOpened());
 
 		GameObject.Find("AndroidCallback").GetComponent<InAppUnityScript>().PurchaseStarDust(902);
 		Assert.True(Until(() => PlayerPrefs.HasKey("InAppTid"), 5));
