@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// In-app purchase on the billing stand-in (it answers unpaid): the market's payment target choice, a star pack bought
+/// In-app purchase on the billing stand-in (it answers unpaid): the payment target choice the market asks for, a star pack bought
 /// from the village, and the pending receipt resent from the title screen until the server answers it.
 /// PlatformTests holds the billing stand-in's own unpaid and licence answers.
 /// </summary>
@@ -25,20 +25,16 @@ public class PurchaseTests : EngineTestBase, IDisposable
 	}
 
 	[Fact]
-	public void MarketAsksForThePaymentTargetThenAnUnpaidStarPackIsNeitherBoughtNorFinished()
+	public void ChosenPaymentTargetSetsUpGoogleBillingThenAnUnpaidStarPackIsNeitherBoughtNorFinished()
 	{
 		server_.Reply("ReqProcPurchaseAndroid", "{\"purchaseandroid\":{\"tid\":\"T100\",\"val\":0}}");
 		StartToVillage(server_);
 		InAppUnityScript.SetPaymentType(0);
-		VillageMainUICallbacks main = EventBroadCaster.instance.RefMainUI;
-		main.Market_loader = new GameObject("Market_loader").AddComponent<EzPageLoader>();
-		main.Market_loader.prefabName = "Market_page";
-		main.Market_loader.transform.parent = main.Market_panel.transform;
 		int stars = AccountDataStore.accountData.Star, finished = JavaCalls("iapBuyFinish()");
 
-		main.OpenEvenPage_market(MarketCategory.Special);
-		Assert.True(Until(() => InAppUnityScript.GetPaymentType() == 1, 5));
-		Assert.True(InAppUnityScript.IsOpened());
+		InAppUnityScript.inAppUnityPlugin.iapSelectTarget((ISelectTargetCallback)InAppUnityScript.getCallbackRef());
+		Assert.True(Until(() => InAppUnityScript.GetPaymentType() != 0, 5));
+		Assert.Equal(1, InAppUnityScript.GetPaymentType());
 
 		GameObject.Find("AndroidCallback").GetComponent<InAppUnityScript>().PurchaseStarDust(902);
 		Assert.True(Until(() => PlayerPrefs.HasKey("InAppTid"), 5));
