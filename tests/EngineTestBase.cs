@@ -35,13 +35,13 @@ public abstract class EngineTestBase : IDisposable
 		Xunit.Assert.True(Until(() => VillageInitializer.instance != null && VillageInitializer.instance.Complete, 60));
 	}
 
-	/// <summary>Runs frames as the host does (scenes the code loads get their root scripts) until done, or until the wall-clock limit.</summary>
+	/// <summary>Runs frames as the host does (scenes the code loads get their root scripts) until done, or until the limit has passed both on the wall clock and in game time (a busy machine runs fewer frames).</summary>
 	protected static bool Until(Func<bool> done, double wallSeconds = 30)
 	{
 		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
-		while (!done())
+		for (int frames = 0; !done(); frames++)
 		{
-			if (clock.Elapsed.TotalSeconds > wallSeconds) return false;
+			if (clock.Elapsed.TotalSeconds > wallSeconds && frames > wallSeconds * 30) return false;
 			Host.Step();
 			System.Threading.Thread.Sleep(1);
 		}

@@ -93,7 +93,7 @@ public class FriendsTests : EngineTestBase, IClassFixture<StandInServer>
 		Assert.Empty(server_.Requests("ReqFriAdd"));
 
 		invite.GalrarexHubTab_Click();
-		Assert.True(Until(() => server_.Requests("ReqFriExtList").Length == 1 && invite.MagicScroll.Count == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
+		Assert.True(Until(() => server_.Requests("ReqFriExtList", 0).Length == 1 && invite.MagicScroll.Count == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
 	}
 
 	[Fact]
@@ -105,7 +105,7 @@ public class FriendsTests : EngineTestBase, IClassFixture<StandInServer>
 		invite.OnClick_Search();
 		Assert.True(Until(() => invite.MagicScroll.Count == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
 		Item(invite.MagicScroll, 0).addBtn.Click();
-		Assert.True(Until(() => server_.Requests("ReqFriAdd").Length == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
+		Assert.True(Until(() => server_.Requests("ReqFriAdd", 0).Length == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
 		Assert.Contains("friendid=902", server_.Requests("ReqFriAdd").Single());
 	}
 

@@ -79,7 +79,7 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 		ConfirmController confirm = GameObject.Find("Confirm_Ok").GetComponent<ConfirmController>();
 		Assert.Equal(LanguagePack.Lang.MsgString(20), confirm.msg_.Text);
 		confirm.yesBtn.Click();
-		Assert.True(Until(() => server_.Requests("ReqMsgDelete").Length == 2, 5));
+		Assert.True(Until(() => server_.Requests("ReqMsgDelete", 0).Length == 2, 5));
 		Assert.Equal("13", Sent("ReqMsgDelete", "msgid"));
 		Assert.Equal(1, page_.Inbox_scroll.Count);
 	}
@@ -162,7 +162,7 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 		Assert.True(Until(() => page_.Send_FriendScroll.Count == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
 		page_.Send_FriendScroll.GetItem(0).gameObject.GetComponent<FriendItemController>().mainBtn.Click();
 		SendTyped("enjoy");
-		Assert.True(Until(() => server_.Requests("ReqMsgSendGift").Length == 1, 5));
+		Assert.True(Until(() => server_.Requests("ReqMsgSendGift", 0).Length == 1, 5));
 		Assert.Equal("777", Sent("ReqMsgSendGift", "recvcid"));
 		Assert.Equal("5101", Sent("ReqMsgSendGift", "itemid"));
 		Assert.Equal("enjoy", Sent("ReqMsgSendGift", "msg"));
@@ -174,7 +174,7 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 	{
 		server_.Reply("ReqMyAccountInfo2", Account("1000"));
 		OpenInbox();
-		Assert.True(Until(() => server_.Requests("ReqCurTick").Length > 0, 5));
+		Assert.True(Until(() => server_.Requests("ReqCurTick", 0).Length > 0, 5));
 		Frames(5);
 		Assert.NotEqual(0, page_.FreeGift_SendBtn.gameObject.layer);
 
@@ -191,7 +191,7 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 	{
 		server_.Reply("ReqMyAccountInfo2", Account("{tick}"));
 		OpenInbox();
-		Assert.True(Until(() => server_.Requests("ReqCurTick").Length > 0, 5));
+		Assert.True(Until(() => server_.Requests("ReqCurTick", 0).Length > 0, 5));
 		Until(() => false, 0.3);
 		Assert.Equal(0, page_.FreeGift_SendBtn.gameObject.layer);
 	}
@@ -238,7 +238,7 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 	/// <summary>A field of the last request the server logged for a protocol.</summary>
 	string Sent(string protocol, string field)
 	{
-		Assert.True(Until(() => server_.Requests(protocol).Length > 0, 5));
+		Assert.True(Until(() => server_.Requests(protocol, 0).Length > 0, 5));
 		string token = server_.Requests(protocol).Last().Split(' ').FirstOrDefault(t => t.StartsWith(field + "="));
 		return token == null ? null : token.Substring(field.Length + 1);
 	}
@@ -257,6 +257,6 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 		sentBefore_ = server_.Requests("ReqMsgList2").Length;
 		open(ui);
 		page_ = ui.Msg_loader.loadedPage.GetComponent<MsgUICallbacks>();
-		Assert.True(Until(() => server_.Requests("ReqRequestList").Length > sentBefore_ && MsgManager.instance.searched && !InputDataManagerReal.instance.IsBlocked, 10));
+		Assert.True(Until(() => server_.Requests("ReqRequestList", 0).Length > sentBefore_ && MsgManager.instance.searched && !InputDataManagerReal.instance.IsBlocked, 10));
 	}
 }

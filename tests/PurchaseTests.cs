@@ -58,7 +58,7 @@ public class PurchaseTests : EngineTestBase, IDisposable
 
 		server_.Reply("ReqProcPurchase", "{\"answer\":{\"val\":2,\"str\":\"\"}}");
 		login.UnFinished_iAP();
-		Assert.True(Until(() => server_.Requests("ReqProcPurchase").Length == 1, 5));
+		Assert.True(Until(() => server_.Requests("ReqProcPurchase", 0).Length == 1, 5));
 		Frames(10);
 		Assert.Equal("R1", PlayerPrefs.GetString("iAP_Receipt"));
 

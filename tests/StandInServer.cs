@@ -62,8 +62,8 @@ public sealed class StandInServer : IDisposable
 	/// <summary>Forgets the requests logged so far.</summary>
 	public void ClearRequests() { lock (log_) log_.Clear(); }
 
-	/// <summary>The request lines the server logged for a protocol ("POST ReqLogin.php field=value ..."), waiting a little for one still on its way.</summary>
-	public string[] Requests(string protocol)
+	/// <summary>The request lines the server logged for a protocol ("POST ReqLogin.php field=value ..."), waiting a little for one still on its way (not at all inside a wait of frames).</summary>
+	public string[] Requests(string protocol, double waitSeconds = 2)
 	{
 		Stopwatch clock = Stopwatch.StartNew();
 		while (true)
@@ -71,7 +71,7 @@ public sealed class StandInServer : IDisposable
 			lock (log_)
 			{
 				string[] lines = log_.Where(l => l.Contains(" " + protocol + ".php ")).ToArray();
-				if (lines.Length > 0 || clock.Elapsed.TotalSeconds > 2) return lines;
+				if (lines.Length > 0 || clock.Elapsed.TotalSeconds >= waitSeconds) return lines;
 			}
 			System.Threading.Thread.Sleep(10);
 		}

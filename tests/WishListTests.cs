@@ -24,13 +24,13 @@ public class WishListTests : EngineTestBase, IClassFixture<StandInServer>
 		Assert.Equal(1001, wishes.slots[0].Item.iid);
 
 		wishes.AddWish(MarketDataInterface.GetGeneralItem(5101));
-		Assert.True(Until(() => server_.Requests("ReqWishSet").Length == 1, 5));
+		Assert.True(Until(() => server_.Requests("ReqWishSet", 0).Length == 1, 5));
 		Assert.Contains("sidx=2 iid=5101", server_.Requests("ReqWishSet")[0]);
 		Assert.Equal(new[] { 1001, 5101, 0, 0, 0 }, BagsInventory.instance.WishList);
 		Assert.Equal(5101, wishes.slots[1].Item.iid);
 
 		RemoveButton(wishes, 1).Click();
-		Assert.True(Until(() => server_.Requests("ReqWishSet").Length == 2, 5));
+		Assert.True(Until(() => server_.Requests("ReqWishSet", 0).Length == 2, 5));
 		Assert.Contains("sidx=2 iid=0", server_.Requests("ReqWishSet")[1]);
 		Assert.Null(wishes.slots[1].Item);
 		Assert.Equal(new[] { 1001, 0, 0, 0, 0 }, BagsInventory.instance.WishList);
