@@ -8,8 +8,15 @@ using Xunit;
 /// resumed at start) and the two other hub login screens, TouchLoginHandler and LoginHandler_hub.
 /// The guest tap to the village is ProgramStartTests' path.
 /// </summary>
-public class HubLoginTests : EngineTestBase
+public class HubLoginTests : EngineTestBase, IDisposable
 {
+	// Scenes these tests load through frames alone: the host takes the loaded scene as built, so a later test's frames do not build it.
+	public new void Dispose()
+	{
+		typeof(Host).GetField("level_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, Application.loadedLevel);
+		base.Dispose();
+	}
+
 	// The program's start up to the title screen, the host's guest tap withheld so the test's own taps decide.
 	static BaseLoginHandlerWithHub TitleScreen()
 	{

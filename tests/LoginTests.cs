@@ -3,8 +3,15 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The Login scene's typed-account login: LoginHandler.Join through NetworkHandler.ConnectLogin to the next scene.</summary>
-public class LoginTests : EngineTestBase
+public class LoginTests : EngineTestBase, IDisposable
 {
+	// Scenes these tests load through frames alone: the host takes the loaded scene as built, so a later test's frames do not build it.
+	public new void Dispose()
+	{
+		typeof(Host).GetField("level_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, Application.loadedLevel);
+		base.Dispose();
+	}
+
 	// The Login scene as the host builds it, with the persistent root, run until the patch has handed on to the preloader; then the typed account is joined.
 	static void JoinAs(string account)
 	{
