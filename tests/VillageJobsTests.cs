@@ -16,8 +16,8 @@ public class VillageJobsTests : EngineTestBase
 			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("2", 1001, 4, 6, 1, 60), Obstacle("9", 18001, 8, 10)));
 			StartToVillage(server);
 			int me = NetworkHandler.instance.CID;
-			Assert.Contains("ownercid=" + me + " vid=" + me, server.Requests("ReqVillageDataList")[0]);
-			Assert.Contains("vid=" + me + " ownercid=" + me, server.Requests("ReqObstacleList")[0]);
+			Assert.Contains("ownercid=" + me + " vid=" + me, Sent(server, "ReqVillageDataList"));
+			Assert.Contains("vid=" + me + " ownercid=" + me, Sent(server, "ReqObstacleList"));
 			Assert.True(VillageObjectManager.instance.IsMyVillage);
 			Assert.Equal(new Vector3(2f, 0f, 3f), Placed("2").transform.position);
 			Assert.IsType<PlaceableObjectCrop>(Placed("2"));
@@ -29,7 +29,7 @@ public class VillageJobsTests : EngineTestBase
 			SceneLoader.instance.FreindVillageReload(777);
 			Assert.True(Until(() => Application.loadedLevelName == "VillageReloader" && VillageInitializer.instance != null && VillageInitializer.instance.Complete, 20));
 			Assert.Equal(777, VillageObjectManager.instance.VillageOwnerCid);
-			Assert.Contains("friendid=777 fvid=777", server.Requests("ReqFrvInfo").Single());
+			Assert.Contains("friendid=777 fvid=777", Sent(server, "ReqFrvInfo"));
 			Assert.Contains("ownercid=777 vid=777", server.Requests("ReqVillageDataList")[1]);
 			Assert.Equal(new Vector3(5f, 0f, 6f), Placed("5").transform.position);
 			Assert.Equal(2, VillageObjectManager.instance.FindObject("5").friendAction);
@@ -45,13 +45,13 @@ public class VillageJobsTests : EngineTestBase
 		{
 			StartToVillage(server);
 			server.Reply("ReqObjCreate", "{\"seed\":{\"ctick\":{ctick}},\"obj_stat\":" + Obj("55", 1001, 0, 0, 0, 0).Replace("\"x\":0,\"z\":0", "\"x\":{x},\"z\":{z}")
-				+ ",\"clinfo\":{\"lv\":1,\"ex\":0,\"sc\":30,\"sm\":30,\"st\":0,\"gd\":990,\"cs\":10,\"sa\":0,\"srt\":300}}");
+				+ "," + Clinfo(30, 990) + "}");
 			PlaceableObject crop = MarketItemToVillage(1001);
 			Assert.Equal(PlaceableObject.Mode.Create, crop.mode);
 			crop.transform.position = new Vector3(3f, 0f, 4f);
 			CreateApply();
 			Assert.True(Until(() => crop.mode == PlaceableObject.Mode.Scheduled, 10));
-			Assert.Contains("vid=" + NetworkHandler.instance.CID + " iid=1001 x=6 z=8 r=0 from=0 clinfo=1", server.Requests("ReqObjCreate").Single());
+			Assert.Contains("vid=" + NetworkHandler.instance.CID + " iid=1001 x=6 z=8 r=0 from=0 clinfo=1", Sent(server, "ReqObjCreate"));
 			Assert.Same(crop, Placed("55"));
 			Assert.Equal(1, PlaceableObject.TotalPlaceableObjectCrop);
 			Assert.Equal(990, AccountDataStore.accountData.Coin);
@@ -95,8 +95,8 @@ public class VillageJobsTests : EngineTestBase
 			fence.transform.position = new Vector3(5f, 0f, 1f);
 			widget.RedesignApply();
 			EventBroadCaster.instance.RefMainUI.RedesignComplete();
-			Assert.True(Until(() => server.Requests("ReqObjMoves").Length == 1 && PlaceableObject.FlushRedesignedCompleted, 5));
-			Assert.Contains("ojct=1 objs=3,10,2,1 ", server.Requests("ReqObjMoves")[0]);
+			Assert.True(Until(() => server.Requests("ReqObjMoves", 0).Length == 1, 5));
+			Assert.Contains("ojct=1 objs=3,10,2,1 ", Sent(server, "ReqObjMoves"));
 			Assert.False(EventBroadCaster.instance.RedesignMode);
 			Assert.Equal(PlaceableObject.Mode.Scheduled, fence.mode);
 			Assert.Equal(new Vector3(5f, 0f, 1f), fence.transform.position);
@@ -121,14 +121,16 @@ public class VillageJobsTests : EngineTestBase
 			Assert.True(crop == null);
 			Assert.Null(VillageObjectManager.instance.FindObject("2"));
 			Assert.Equal(0, PlaceableObject.TotalPlaceableObjectCrop);
-			Assert.Contains("objid=2", server.Requests("ReqSellItemField").Single());
+			Assert.Contains("objid=2", Sent(server, "ReqSellItemField"));
 
 			PlaceableObject fence = Placed("3");
 			TouchInRedesign(fence).RedesignStore();
 			Assert.True(Until(() => fence == null, 5));
-			Assert.Contains("objid=3", server.Requests("ReqObjToInventory").Single());
+			Assert.Contains("objid=3", Sent(server, "ReqObjToInventory"));
 			Assert.Null(VillageObjectManager.instance.FindObject("3"));
 			Assert.True(BagsInventory.instance.IsSavedStoreItem(4001));
+			EventBroadCaster.instance.RefMainUI.RedesignComplete();
+			Seconds(1);
 		}
 	}
 
@@ -151,6 +153,245 @@ public class VillageJobsTests : EngineTestBase
 			Assert.True(Until(() => BagsInventory.instance.Slot_Max_Count == 4, 5));
 			Assert.Single(server.Requests("ReqInventoryBuySlot"));
 			Assert.False(fence == null);
+			EventBroadCaster.instance.RefMainUI.RedesignComplete();
+			Seconds(1);
+		}
+	}
+
+	[Fact]
+	public void TappedCropsAreWateredAndHarvestedByTheAvatarsQueue()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("2", 1001, 4, 6, (int)TaskHelper.State.Ready, 0)
+				+ "," + Obj("3", 1001, 8, 6, (int)TaskHelper.State.Fruition, 3600), ""));
+			StartToVillage(server);
+			DayBonusSeen();
+			PlaceableObjectCrop dry = (PlaceableObjectCrop)Placed("2"), ripe = (PlaceableObjectCrop)Placed("3");
+			server.Reply("ReqObjGrow", "{\"seed\":{\"ctick\":{ctick}},\"obj_stat\":" + Obj("2", 1001, 4, 6, (int)TaskHelper.State.Growing, 60) + "}");
+			Tap(dry);
+			Tap(ripe);
+			Assert.True(Until(() => ripe == null && dry.mode == PlaceableObject.Mode.Scheduled, 10));
+			Assert.Contains("objid=2 vid=" + NetworkHandler.instance.CID + " iid=1001", Sent(server, "ReqObjGrow"));
+			Assert.Contains("objid=3 ", Sent(server, "ReqObjHarvest"));
+			Assert.Equal(TaskHelper.State.Growing, dry.taskStateProcessor.state_);
+			Assert.Equal(1, dry.taskStateProcessor.GrowCount);
+			Assert.Equal(1, PlaceableObject.TotalPlaceableObjectCrop);
+		}
+	}
+
+	[Fact]
+	public void ATapIsRefusedWhenTheStaminaLeftIsTooLow()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("2", 1001, 4, 6, (int)TaskHelper.State.Ready, 0)
+				+ "," + Obj("3", 1001, 8, 6, (int)TaskHelper.State.Fruition, 3600), ""));
+			StartToVillage(server);
+			DayBonusSeen();
+			PlaceableObjectCrop dry = (PlaceableObjectCrop)Placed("2"), ripe = (PlaceableObjectCrop)Placed("3");
+			server.Reply("ReqObjHarvest", "{\"seed\":{\"ctick\":{ctick}}," + Clinfo(0, 1000) + "}");
+			Tap(ripe);
+			Assert.True(Until(() => ripe == null, 10));
+			Assert.Equal(0, AccountDataStore.accountData.Stamina_display);
+			Tap(dry);
+			Assert.False(CharacterMoveHandler.instance.avatarController.IsAlreadyReserved(dry));
+			Seconds(3);
+			Assert.Empty(server.Requests("ReqObjGrow"));
+			Assert.Equal(TaskHelper.State.Ready, dry.taskStateProcessor.state_);
+		}
+	}
+
+	[Fact]
+	public void TappedAnimalsAreFedGroomedAndRemoved()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("4", 3001, 4, 6, (int)TaskHelper.State.Ready, 0)
+				+ "," + Obj("5", 3001, 8, 6, (int)TaskHelper.State.Fruition, 7200) + "," + Obj("6", 3001, 12, 6, (int)TaskHelper.State.Removable, 0), ""));
+			StartToVillage(server);
+			DayBonusSeen();
+			PlaceableObjectAnimal hungry = (PlaceableObjectAnimal)Placed("4"), ripe = (PlaceableObjectAnimal)Placed("5"), old = (PlaceableObjectAnimal)Placed("6");
+			server.Reply("ReqObjGrow", "{\"seed\":{\"ctick\":{ctick}},\"obj_stat\":" + Obj("4", 3001, 4, 6, (int)TaskHelper.State.Growing, 120) + "}");
+			server.Reply("ReqObjHarvest", "{\"seed\":{\"ctick\":{ctick}},\"obj_stat\":" + Obj("5", 3001, 8, 6, (int)TaskHelper.State.Harvesting, 300) + "}");
+			Tap(hungry);
+			Tap(ripe);
+			Tap(old);
+			Assert.True(Until(() => old == null && hungry.mode == PlaceableObject.Mode.Scheduled && ripe.mode == PlaceableObject.Mode.Scheduled && server.Requests("ReqObjHarvest", 0).Length == 1, 15));
+			Assert.Contains("objid=4 ", Sent(server, "ReqObjGrow"));
+			Assert.Contains("objid=5 ", Sent(server, "ReqObjHarvest"));
+			Assert.Contains("objid=6 ", Sent(server, "ReqObjDestroy"));
+			Assert.Equal(TaskHelper.State.Growing, hungry.taskStateProcessor.state_);
+			Assert.Equal(TaskHelper.State.Harvesting, ripe.taskStateProcessor.state_);
+		}
+	}
+
+	[Fact]
+	public void ATappedHouseUnderConstructionIsBuiltAStepFurther()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("7", 5001, 4, 6, (int)HouseHelper.State.Building, 0).Replace("\"rgw\":0", "\"rgw\":2"), ""));
+			StartToVillage(server);
+			DayBonusSeen();
+			PlaceableObjectHouse cottage = (PlaceableObjectHouse)Placed("7");
+			server.Reply("ReqBldWork", "{\"seed\":{\"ctick\":{ctick}},\"obj_stat\":" + Obj("7", 5001, 4, 6, (int)HouseHelper.State.Building, 0).Replace("\"rgw\":0", "\"rgw\":1") + "}");
+			Tap(cottage);
+			Assert.True(Until(() => server.Requests("ReqBldWork", 0).Length == 1 && cottage.mode == PlaceableObject.Mode.Scheduled, 10));
+			Assert.Contains("objid=7 ", Sent(server, "ReqBldWork"));
+			Assert.Equal(HouseHelper.State.Building, cottage.taskStateProcessor.state_);
+			Assert.Equal(1, cottage.vilObject.obj_stat.rgw);
+		}
+	}
+
+	[Fact]
+	public void ATappedSwingIsUsedAndRechargesFromTheReply()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("8", 4101, 4, 6, 0, 0), ""));
+			StartToVillage(server);
+			DayBonusSeen();
+			PlaceableObjectFuncdeco swing = (PlaceableObjectFuncdeco)Placed("8");
+			Assert.Equal(FDecoHelper.State.Usable, swing.taskStateProcessor.state_);
+			server.Reply("ReqDecUse", "{\"seed\":{\"ctick\":{ctick}},\"obj_stat\":" + Obj("8", 4101, 4, 6, 0, 600) + "}");
+			Tap(swing);
+			Assert.True(Until(() => server.Requests("ReqDecUse", 0).Length == 1 && swing.mode == PlaceableObject.Mode.Scheduled, 10));
+			Assert.Contains("objid=8 ", Sent(server, "ReqDecUse"));
+			Assert.Equal(FDecoHelper.State.Recharging, swing.taskStateProcessor.state_);
+		}
+	}
+
+	[Fact]
+	public void ARockIsRemovedWithTheAxeInTheBagAndRefusedWithout()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqVillageDataList", VillageData(House, Obstacle("9", 18001, 8, 10) + "," + Obstacle("10", 18001, 12, 10)));
+			server.Reply("ReqMyAllInventory", AxeInTheBag);
+			StartToVillage(server);
+			DayBonusSeen();
+			PlaceableObject rock = VillageObjectManager.instance.FindObject("9").po, other = VillageObjectManager.instance.FindObject("10").po;
+			server.Reply("ReqObstacleAct", "{\"seed\":{\"ctick\":{ctick}},\"os\":{\"osid\":\"9\",\"iid\":18001,\"rcnt\":0}}");
+			Tap(rock);
+			Assert.True(Until(() => rock == null, 10));
+			Assert.Contains("osid=9", Sent(server, "ReqObstacleAct"));
+
+			BagsInventory.instance.Pop(17000);
+			Tap(other);
+			Assert.False(CharacterMoveHandler.instance.avatarController.IsAlreadyReserved(other));
+			Seconds(2);
+			Assert.Single(server.Requests("ReqObstacleAct"));
+			Assert.False(other == null);
+		}
+	}
+
+	[Fact]
+	public void ObstaclesGrowBackWhileThePlayerWasAway()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqVillageDataList", VillageData(House, "").Replace("\"ltick\":{tick}", "\"ltick\":1"));
+			server.Reply("ReqMyAllInventory", AxeInTheBag);
+			StartToVillage(server);
+			string add = Sent(server, "ReqObstacleAdd");
+			int count = int.Parse(add.Substring(add.IndexOf("osct=") + 5).Split(' ')[0]);
+			Assert.True(count > 0);
+			Assert.Contains("data=18001,", add);
+			Assert.Equal(count, UnityEngine.Object.FindObjectsOfType(typeof(PlaceableObjectObstacle)).Length);
+		}
+	}
+
+	[Fact]
+	public void ATreasureBoxIsMadeAndFoundByWalkingToIt()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqLoginNew", "{\"seed\":{\"mtsid\":\"sid{uid}\",\"cid\":{uid},\"ctick\":{tick},\"stick\":{tick},\"ping\":0,\"result\":0},\"login\":{\"tick\":{tick},\"resType\":0,\"resStr\":\"\"},"
+				+ "\"avatar\":{\"name\":\"Player{uid}\",\"ownercid\":{uid},\"sex\":1,\"hair\":7001,\"hair_opt\":1,\"face\":7017,\"face_opt\":1,\"body\":7049,\"acc1\":0,\"acc2\":0,\"hat\":0},"
+				+ "\"clinfo\":{\"lv\":7,\"ex\":300,\"sc\":30,\"sm\":30,\"st\":0,\"gd\":1000,\"cs\":10,\"sa\":0,\"srt\":300}}");
+			server.Reply("ReqMyAccountInfo2", "{\"account_info\":{\"cid\":{cid},\"avatarName\":\"Player{cid}\",\"exp\":300,\"lev\":7,\"coin\":1000,\"star\":10,\"stamina\":30,\"neighbors\":0,\"lastfgtick\":0},"
+				+ "\"clinfo\":{\"lv\":7,\"ex\":300,\"sc\":30,\"sm\":30,\"st\":0,\"gd\":1000,\"cs\":10,\"sa\":0,\"srt\":300}}");
+			server.Reply("ReqObstacleList", "{\"seed\":{\"ctick\":{ctick}},\"obslist\":{\"obs\":[],\"ltick\":{tick},\"ltrstick\":1}}");
+			StartToVillage(server);
+			DayBonusSeen();
+			Assert.Contains("iid=18006", Sent(server, "ReqTreasureCreate"));
+			Assert.True(TreasureObjectManager.instance.IsCreated);
+			server.Reply("ReqTreasureFound", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[19001],\"stamina\":0,\"star\":0}}");
+			Vector3 box = TreasureObjectManager.instance.TreasureObjPos;
+			TapGround(box);
+			Assert.True(Until(() => !TreasureObjectManager.instance.IsCreated && server.Requests("ReqTreasureFound", 0).Length == 1, 20));
+			Assert.Contains("iid=18006", Sent(server, "ReqTreasureFound"));
+			Assert.True(Until(() => BagsInventory.instance.IsAmountItem(19001) == 1, 5));
+			Assert.NotNull(GameObject.Find("Confirm_MootaShow"));
+		}
+	}
+
+	[Fact]
+	public void TheViewIsDraggedWithinTheVillageAndPinchedBetweenItsZoomLimits()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			StartToVillage(server);
+			CameraMoveHandler view = PlaceableTouchManager.instance.cameraMoveHandler;
+			Camera camera = GlobalCameraReference.instance.SpaceCamera;
+			view.FocusOnPosition(Vector3.zero);
+			Vector3 from = camera.WorldToScreenPoint(Vector3.zero), to = camera.WorldToScreenPoint(new Vector3(1f, 0f, 0f));
+			view.DragHere(new Vector2(from.x, from.y));
+			view.DragHere(new Vector2(to.x, to.y));
+			Assert.Equal(-1f, view.lookatObject.transform.position.x, 3);
+			Assert.Equal(0f, view.lookatObject.transform.position.z, 3);
+			Vector3 far = camera.WorldToScreenPoint(view.lookatObject.transform.position + new Vector3(20f, 0f, 0f));
+			view.DragHere(new Vector2(far.x, far.y));
+			Assert.Equal(4f, new Vector2(view.lookatObject.transform.position.x, view.lookatObject.transform.position.z).magnitude, 3);
+
+			VillageCameraController zoom = view.villCameraController;
+			for (int i = 0; i < 10; i++) zoom.SetZoom(true, view.lookatObject.transform, 100f);
+			Assert.Equal(0.5f, camera.orthographicSize);
+			for (int i = 0; i < 10; i++) zoom.SetZoom(false, view.lookatObject.transform, 100f);
+			Assert.Equal(3f, camera.orthographicSize);
+		}
+	}
+
+	[Fact]
+	public void TheAvatarWalksToATappedPointButNotWhileATaskIsReserved()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("2", 1001, -8, -6, (int)TaskHelper.State.Ready, 0), ""));
+			StartToVillage(server);
+			DayBonusSeen();
+			AvatarController avatar = CharacterMoveHandler.instance.avatarController;
+			Vector3 point = new Vector3(3f, 0f, 2f);
+			TapGround(point);
+			Assert.True(Until(() => !avatar.IsMoving && Flat(avatar.transform.position - point) < 0.5f, 10));
+
+			PlaceableObject crop = Placed("2");
+			Tap(crop);
+			Assert.True(avatar.IsReserved);
+			Vector3 refused = new Vector3(6f, 0f, 6f);
+			TapGround(refused);
+			Assert.True(Until(() => server.Requests("ReqObjGrow", 0).Length == 1 && !avatar.IsReserved, 10));
+			Assert.True(Flat(avatar.transform.position - refused) > 3f);
+		}
+	}
+
+	[Fact]
+	public void ThreeSeedsAreMixedIntoAMagicTree()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqMyAllInventory", "{\"bags\":{\"items\":[]},\"clothes\":{\"items\":[]},\"collects\":{\"cols\":[]},\"inventory\":{\"slot\":3,\"items\":[]},"
+				+ "\"magics\":{\"items\":[{\"id\":410,\"ct\":1},{\"id\":411,\"ct\":1},{\"id\":412,\"ct\":2}]}}");
+			server.Reply("ReqRunMix", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[420],\"stamina\":0,\"star\":0}}");
+			StartToVillage(server);
+			InvenInterface.RunMix(410, 411, 412);
+			Assert.True(MagicsInventory.instance.Blocked);
+			Assert.True(Until(() => !MagicsInventory.instance.Blocked, 5));
+			Assert.Contains("seed1=410 seed2=411 seed3=412", Sent(server, "ReqRunMix"));
+			Assert.Equal(0, MagicsInventory.instance.RefBudget(410));
+			Assert.Equal(1, MagicsInventory.instance.RefBudget(412));
+			Assert.Equal(1, MagicsInventory.instance.RefBudget(420));
 		}
 	}
 
@@ -170,9 +411,40 @@ public class VillageJobsTests : EngineTestBase
 	/// <summary>A tap on an object in redesign mode opens its redesign widget.</summary>
 	static VillageRedesignWidget_handler TouchInRedesign(PlaceableObject po)
 	{
+		Assert.True(Until(() => po.mode == PlaceableObject.Mode.Redesign, 5));
 		po.OnTouch(CharacterMoveHandler.instance.avatarController);
 		Frames(1);
 		return (VillageRedesignWidget_handler)UnityEngine.Object.FindObjectOfType(typeof(VillageRedesignWidget_handler));
+	}
+
+	/// <summary>The day's bonus already seen today: the handler the village scene holds answers at once.</summary>
+	static void DayBonusSeen()
+	{
+		string today = GalrarexHub.GetDeviceDailyData();
+		string[] day = today.Split('_');
+		PlayerPrefs.SetString("LastCheckedDailyBonus" + NetworkHandler.instance.CID, day[0] + "_" + day[1] + "_" + day[2]);
+		new GameObject("DailyBonusHandler").AddComponent<DailyBonusHandler>();
+		Frames(1);
+		DailyBonusHandler.instance.Setup(today);
+		Frames(1);
+	}
+
+	/// <summary>A tap on the object's display (its model's collider on the placeable layer, as its art carries) where the village camera shows it.</summary>
+	static void Tap(PlaceableObject po)
+	{
+		GameObject display = po.placeableDisplay.gameObject;
+		display.layer = (int)LayerType.PlaceableIndicator;
+		if (display.GetComponent<BoxCollider>() == null) display.AddComponent<BoxCollider>().size = new Vector3(1f, 1f, 1f);
+		Vector3 screen = GlobalCameraReference.instance.SpaceCamera.WorldToScreenPoint(po.transform.position);
+		PlaceableTouchManager.instance.OnTap(1, new Vector2(screen.x, screen.y));
+	}
+
+	/// <summary>The view moved to a point of the village and a tap on the ground there.</summary>
+	static void TapGround(Vector3 point)
+	{
+		PlaceableTouchManager.instance.cameraMoveHandler.FocusOnPosition(point);
+		Vector3 screen = GlobalCameraReference.instance.SpaceCamera.WorldToScreenPoint(point);
+		PlaceableTouchManager.instance.OnTap(1, new Vector2(screen.x, screen.y));
 	}
 
 	/// <summary>The create widget's apply button.</summary>
@@ -182,6 +454,8 @@ public class VillageJobsTests : EngineTestBase
 	}
 
 	/* ---------- the server's village data ---------- */
+
+	const string AxeInTheBag = "{\"bags\":{\"items\":[{\"id\":17000,\"ct\":1}]},\"clothes\":{\"items\":[]},\"magics\":{\"items\":[]},\"collects\":{\"cols\":[]},\"inventory\":{\"slot\":3,\"items\":[]}}";
 
 	static string VillageData(string objs, string obs)
 	{
@@ -198,6 +472,23 @@ public class VillageJobsTests : EngineTestBase
 	static string Obstacle(string osid, int iid, int x, int z)
 	{
 		return "{\"osid\":\"" + osid + "\",\"iid\":" + iid + ",\"x\":" + x + ",\"z\":" + z + ",\"r\":0,\"rcnt\":1}";
+	}
+
+	static string Clinfo(int stamina, int coin)
+	{
+		return "\"clinfo\":{\"lv\":1,\"ex\":0,\"sc\":" + stamina + ",\"sm\":30,\"st\":0,\"gd\":" + coin + ",\"cs\":10,\"sa\":0,\"srt\":300}";
+	}
+
+	/// <summary>The one request the server logged for a protocol (its log is read as it comes).</summary>
+	static string Sent(StandInServer server, string protocol)
+	{
+		Assert.True(Until(() => server.Requests(protocol, 0).Length > 0, 5));
+		return server.Requests(protocol).Single();
+	}
+
+	static float Flat(Vector3 v)
+	{
+		return new Vector2(v.x, v.z).magnitude;
 	}
 
 	static PlaceableObject Placed(string objid)

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 /// <summary>
 /// The village's link between the world and the main UI: world objects and pages report here
@@ -121,10 +122,20 @@ public class EventBroadCaster : MonoBehaviour
 
 	void EndRedesign_()
 	{
-		PlaceableObject.RedesignComplete();
+		if (PlaceableObject.RedesignComplete())
+			StartCoroutine(FlushRedesigned_());
 		ProcessDeco.RedesignMode(false);
 		ProcessTree.RedesignMode(false);
 		SetHideTodoQuickSlot(false);
+	}
+
+	/// <summary>
+	/// The moved list is kept until the server has answered the moves.
+	/// </summary>
+	IEnumerator FlushRedesigned_()
+	{
+		while (!PlaceableObject.FlushRedesignedCompleted)
+			yield return 0;
 	}
 
 	public void GotoHellMainUI()

@@ -84,6 +84,8 @@ public class PlaceableObjectAnimal : PlaceableObject
 					return true;
 				else if (taskStateProcessor.state_==TaskHelper.State.Fruition)
 					return true;
+				else if (taskStateProcessor.state_==TaskHelper.State.Rot || taskStateProcessor.state_==TaskHelper.State.Removable)
+					return true;
 				
 				return false;
 			}

@@ -26,7 +26,7 @@ namespace UnityEngine
 
 	public class Animation : Behaviour
 	{
-		readonly Dictionary<string, AnimationState> states_ = new Dictionary<string, AnimationState>();
+		Dictionary<string, AnimationState> states_ = new Dictionary<string, AnimationState>();
 		string playing_;
 
 		public AnimationClip clip { get; set; }

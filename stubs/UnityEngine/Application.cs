@@ -200,8 +200,9 @@ namespace UnityEngine
 
 		/// <summary>
 		/// A prefab file, the plainest form of a view: JSON of a blank object tree, each object with its name, tag, the
-		/// scripts it carries, its scripts' inspector values (set last; null for none) and its children ({"tag": "...",
-		/// "components": ["AudioSource"], "fields": {"prefabName": "Market_page", "panels": ["Tab1"]}, "children": [{"name": ...}]}).
+		/// scripts it carries, its scripts' inspector values (set last; null for none), the clips of its Animation and its
+		/// children ({"tag": "...", "components": ["AudioSource"], "fields": {"prefabName": "Market_page", "panels": ["Tab1"]},
+		/// "clips": ["idle"], "children": [{"name": ...}]}).
 		/// A script's inspector reference points at the object named after the field in the prefab file's tree, else at the
 		/// object's own component of that type, else at one in the prefab's tree, else, for engine and UI kit parts, at a
 		/// blank child made for it; arrays of references are empty.
@@ -258,6 +259,8 @@ namespace UnityEngine
 			if (e.TryGetProperty("components", out value))
 				foreach (System.Text.Json.JsonElement c in value.EnumerateArray()) go.AddComponent(c.GetString());
 			if (e.TryGetProperty("fields", out value)) fields.Add(new KeyValuePair<GameObject, System.Text.Json.JsonElement>(go, value));
+			if (e.TryGetProperty("clips", out value))
+				foreach (System.Text.Json.JsonElement c in value.EnumerateArray()) go.GetComponent<Animation>().AddClip(new AnimationClip { name = c.GetString() }, c.GetString());
 			if (e.TryGetProperty("children", out value))
 				foreach (System.Text.Json.JsonElement c in value.EnumerateArray()) Part(null, c, go.transform, fields);
 			return go;
