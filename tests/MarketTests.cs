@@ -312,4 +312,34 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		Assert.Equal(0, BagsInventory.instance.IsAmountItem(15001));
 		Assert.Equal(8, bag.bagEmptyNoti.layer);
 	}
+
+	[Fact]
+	public void FoodIsEatenForTheStaminaTheServerGivesAndABoxSpinsItsRewardIntoTheBag()
+	{
+		Inventory("15001,2;12010,1");
+		BagPanelCallbacks bag = OpenBag();
+		CaseController cookie = Row(bag.ScrollList_Bag, 0), box = Row(bag.ScrollList_Bag, 1);
+		Assert.Equal(12010, box.Item.iid);
+
+		server_.Reply("ReqItemFoodUse", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[],\"stamina\":10,\"star\":0},"
+			+ "\"clinfo\":{\"lv\":1,\"ex\":0,\"sc\":40,\"sm\":50,\"st\":0,\"gd\":1000,\"cs\":10,\"sa\":0,\"srt\":300}}");
+		cookie.mainBtn.Click();
+		Dialog("Confirm_Ok").yesBtn.Click();
+		Assert.True(Until(() => cookie.Item.budget == 1, 5));
+		Assert.Contains(" itemid=15001 clinfo=1", Sent("ReqItemFoodUse").Single());
+		Assert.Equal(1, BagsInventory.instance.IsAmountItem(15001));
+		Assert.Equal(40, AccountDataStore.accountData.Stamina);
+
+		server_.Reply("ReqItemBoxUse", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[1002],\"stamina\":0,\"star\":0}}");
+		box.mainBtn.Click();
+		Frames(2);
+		UnityEngine.Object.FindObjectsOfType(typeof(ConfirmController)).Cast<ConfirmController>().Last(c => c.name == "Confirm_Ok").yesBtn.Click();
+		Assert.True(Until(() => bag.RouletteSpinning, 5));
+		Assert.True(Until(() => !bag.RouletteSpinning, 5));
+		Frames(2);
+		Assert.Contains(" itemid=12010 clinfo=1", Sent("ReqItemBoxUse").Single());
+		Assert.Equal(0, BagsInventory.instance.IsAmountItem(12010));
+		Assert.Equal(1, BagsInventory.instance.IsAmountItem(1002));
+		Assert.Equal(new[] { 15001, 1002 }, Enumerable.Range(0, bag.ScrollList_Bag.Count).Select(i => Row(bag.ScrollList_Bag, i).Item.iid));
+	}
 }
