@@ -342,4 +342,44 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		Assert.Equal(1, BagsInventory.instance.IsAmountItem(1002));
 		Assert.Equal(new[] { 15001, 1002 }, Enumerable.Range(0, bag.ScrollList_Bag.Count).Select(i => Row(bag.ScrollList_Bag, i).Item.iid));
 	}
+
+	[Fact]
+	public void AStorageSlotIsBoughtAndAStoredCropIsTakenOutForPlacing()
+	{
+		Inventory("", "1001,1");
+		BagPanelCallbacks bag = OpenBag();
+		PlaceableObjectFactory.instance.CropTemplate = (GameObject)Resources.Load("Village/Templates/Crop");
+		bag.OnClick_StorePanel();
+		Assert.True(Until(() => bag.ScrollList_Store.Count == 3 && !InputDataManagerReal.instance.IsBlocked, 5));
+
+		bag.OnClick_BuySlot();
+		Dialog("Confirm_GeneralPopup").yesBtn.Click();
+		Assert.True(Until(() => bag.ScrollList_Store.Count == 4, 5));
+		Assert.Single(Sent("ReqInventoryBuySlot"));
+		Assert.Equal(4, BagsInventory.instance.Slot_Max_Count);
+		Assert.Equal("1/4", bag.refresh_.label.Text);
+
+		CaseController carrot = Row(bag.ScrollList_Store, 0);
+		carrot.placeBtn.Click();
+		PlaceableObject crop = PlaceableObject.ObjectInCreating;
+		Assert.Equal(1001, crop.Item.iid);
+		Assert.Equal(InvSpace.Store, crop.Item.space);
+		Assert.Equal(PlaceableObject.Mode.Create, crop.mode);
+	}
+
+	[Fact]
+	public void ARefusedSlotPurchaseAddsNoSlot()
+	{
+		server_.Reply("ReqInventoryBuySlot", "{\"answer\":{\"val\":-1,\"str\":\"\"}}");
+		BagPanelCallbacks bag = OpenBag();
+		bag.OnClick_StorePanel();
+		Assert.True(Until(() => bag.ScrollList_Store.Count == 3 && !InputDataManagerReal.instance.IsBlocked, 5));
+
+		bag.OnClick_BuySlot();
+		Dialog("Confirm_GeneralPopup").yesBtn.Click();
+		Assert.True(Until(() => Sent("ReqInventoryBuySlot").Length == 1, 5));
+		Frames(5);
+		Assert.Equal(3, BagsInventory.instance.Slot_Max_Count);
+		Assert.Equal(3, bag.ScrollList_Store.Count);
+	}
 }
