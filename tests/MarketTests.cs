@@ -382,4 +382,28 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		Assert.Equal(3, BagsInventory.instance.Slot_Max_Count);
 		Assert.Equal(3, bag.ScrollList_Store.Count);
 	}
+
+	[Fact]
+	public void TreasureNotesAreTradedForAPlainRewardThatStaysInTheBag()
+	{
+		Inventory("19001,1");
+		Village();
+		MainUI.OnClick_TreasureHunt(0);
+		TreasureHuntUICallbacks page = null;
+		Assert.True(Until(() => (page = (TreasureHuntUICallbacks)UnityEngine.Object.FindObjectOfType(typeof(TreasureHuntUICallbacks))) != null && !InputDataManagerReal.instance.IsBlocked, 5));
+		Frames(3);
+		Assert.Equal(1002, ((GeneralItem)page.RewardItemBtn[2].Data).iid);
+		Assert.Equal(8, page.RewardItemCover[2].gameObject.layer);
+		Assert.Equal(0, page.RewardItemCover[0].gameObject.layer);
+
+		server_.Reply("ReqTreasureTrade", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[1002],\"stamina\":0,\"star\":0}}");
+		page.RewardItemBtn[2].Click();
+		Dialog("Confirm_MootaShow").yesBtn.Click();
+		Assert.True(Until(() => page.RewardItemCover[2].gameObject.layer == 0, 5));
+		Assert.Contains(" traderef=9", Sent("ReqTreasureTrade").Single());
+		Assert.Equal(0, BagsInventory.instance.IsAmountItem(19001));
+		Assert.Equal(1, BagsInventory.instance.IsAmountItem(1002));
+		Assert.Empty(Sent("ReqItemBoxUse"));
+		Assert.Empty(Sent("ReqItemFoodUse"));
+	}
 }

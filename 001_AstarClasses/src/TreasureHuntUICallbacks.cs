@@ -432,14 +432,14 @@ public class TreasureHuntUICallbacks : MonoBehaviour
             reply = RequestInterface.Req_ItemFoodUse(item.iid);
         }
 
-        // reply stays null when the reward is neither a box nor food, so this wait needs one of
-        // those two types.
-        while (reply.packetBundle == null)
+        // reply stays null when the reward is neither a box nor food; such a reward stays in the bag.
+        while (reply != null && reply.packetBundle == null)
         {
             yield return 0;
         }
 
-        BagsInventory.instance.Pop(item.iid);
+        if (reply != null)
+            BagsInventory.instance.Pop(item.iid);
 
         InputDataManagerReal.instance.UnBlockInput(key);
 
