@@ -406,4 +406,19 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		Assert.Empty(Sent("ReqItemBoxUse"));
 		Assert.Empty(Sent("ReqItemFoodUse"));
 	}
+
+	/// <summary>The call a harvest's RewardProcessing makes with the reply's rewards.</summary>
+	[Fact]
+	public void AHarvestRewardPopsUpItsExpMoneyAndItemsAndStoresTheItems()
+	{
+		Village();
+		VillageRewardHandler.instance.rewardFrame = ((GameObject)Resources.Load("Village/RewardBundle")).GetComponent<RewardBundle>();
+
+		VillageRewardHandler.instance.CreateReward(new Vector3(3f, 0f, 4f), 2, 4, 0, new[] { 15001, 15001 });
+		Frames(1);
+		Assert.Equal(2, BagsInventory.instance.IsAmountItem(15001));
+		RewardBtn[] rewards = UnityEngine.Object.FindObjectsOfType(typeof(RewardBtn)).Cast<RewardBtn>().Where(r => r.transform.parent != null && r.transform.parent.name.StartsWith("Mover")).ToArray();
+		Assert.Equal(new[] { RewardBtn.RewardType.Item, RewardBtn.RewardType.Item, RewardBtn.RewardType.Money, RewardBtn.RewardType.Exp }, rewards.Select(r => r.Type).OrderBy(t => t));
+		Assert.Equal(new Vector3(3f, 0f, 4f), rewards[0].transform.parent.parent.position);
+	}
 }
