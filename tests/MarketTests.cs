@@ -421,4 +421,28 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		Assert.Equal(new[] { RewardBtn.RewardType.Item, RewardBtn.RewardType.Item, RewardBtn.RewardType.Money, RewardBtn.RewardType.Exp }, rewards.Select(r => r.Type).OrderBy(t => t));
 		Assert.Equal(new Vector3(3f, 0f, 4f), rewards[0].transform.parent.parent.position);
 	}
+
+	[Fact]
+	public void AHairStyleAndColourPreviewedInTheSalonAreAppliedAndSent()
+	{
+		Village();
+		MainUI.OpenEvenPage_hairsalon();
+		HairSalonCallbacks salon = null;
+		Assert.True(Until(() => (salon = (HairSalonCallbacks)UnityEngine.Object.FindObjectOfType(typeof(HairSalonCallbacks))) != null && !salon.avatarLoader.IsLoading, 5));
+		Frames(5);
+
+		salon.MaleRoot.transform.Find("7002").GetComponent<UIRadioBtn>().Click();
+		Assert.True(Until(() => !InputDataManagerReal.instance.IsBlocked, 5));
+		salon.ColorRoot.transform.Find("2").GetComponent<UIRadioBtn>().Click();
+		Assert.True(Until(() => !InputDataManagerReal.instance.IsBlocked, 5));
+		Assert.Equal("50", salon.currentPayment.Text);
+		Assert.Contains("M_hair_b_2", salon.avatarObject.GetConfig());
+
+		salon.transform.Find("ApplyBtn").GetComponent<UIButton>().Click();
+		Dialog("Confirm_Buy").yesBtn.Click();
+		Assert.True(Until(() => MainUI.somethingOpened == null, 5));
+		Assert.Contains(" hair=7002 hair_opt=2 clinfo=1", Sent("ReqAvatarChangeHair").Single());
+		Assert.Equal(7002, AvatarDataStore.SelectedAvatar.hair);
+		Assert.Equal(2, AvatarDataStore.SelectedAvatar.hairOpt);
+	}
 }
