@@ -445,4 +445,24 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		Assert.Equal(7002, AvatarDataStore.SelectedAvatar.hair);
 		Assert.Equal(2, AvatarDataStore.SelectedAvatar.hairOpt);
 	}
+
+	[Fact]
+	public void AFacePreviewedInTheBeautySalonIsAppliedAndSent()
+	{
+		Village();
+		MainUI.OpenEvenPage_beautysalon();
+		BeautySalonCallbacks salon = null;
+		Assert.True(Until(() => (salon = (BeautySalonCallbacks)UnityEngine.Object.FindObjectOfType(typeof(BeautySalonCallbacks))) != null && !salon.avatarLoader.IsLoading && !InputDataManagerReal.instance.IsBlocked, 5));
+		Frames(5);
+
+		salon.MaleRoot.transform.Find("7018").GetComponent<UIRadioBtn>().Click();
+		Assert.True(Until(() => !InputDataManagerReal.instance.IsBlocked, 5));
+		Assert.Contains("M_face_b", salon.avatarObject.GetConfig());
+
+		salon.transform.Find("ApplyBtn").GetComponent<UIButton>().Click();
+		Dialog("Confirm_Buy").yesBtn.Click();
+		Assert.True(Until(() => MainUI.somethingOpened == null, 5));
+		Assert.Contains(" face=7018 face_opt=1 clinfo=1", Sent("ReqAvatarChangeFace").Single());
+		Assert.Equal(7018, AvatarDataStore.SelectedAvatar.face);
+	}
 }
