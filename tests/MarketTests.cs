@@ -41,9 +41,9 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 	}
 
 	/// <summary>The player's own inventory as the server holds it: bag items and stored items as "{id},{count}" pairs.</summary>
-	void Inventory(string bags, string store = "", int slots = 3)
+	void Inventory(string bags, string store = "", int slots = 3, string clothes = "")
 	{
-		server_.Reply("ReqMyAllInventory", "{\"bags\":{\"items\":[" + Items(bags) + "]},\"clothes\":{\"items\":[]},\"magics\":{\"items\":[]},"
+		server_.Reply("ReqMyAllInventory", "{\"bags\":{\"items\":[" + Items(bags) + "]},\"clothes\":{\"items\":[" + Items(clothes) + "]},\"magics\":{\"items\":[]},"
 			+ "\"collects\":{\"cols\":[]},\"inventory\":{\"slot\":" + slots + ",\"items\":[" + Items(store) + "]}}");
 	}
 
@@ -464,5 +464,44 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		Assert.True(Until(() => MainUI.somethingOpened == null, 5));
 		Assert.Contains(" face=7018 face_opt=1 clinfo=1", Sent("ReqAvatarChangeFace").Single());
 		Assert.Equal(7018, AvatarDataStore.SelectedAvatar.face);
+	}
+
+	CostumeInvenCallbacks OpenWardrobe()
+	{
+		Village();
+		MainUI.OpenEvenPage_costume();
+		CostumeInvenCallbacks wardrobe = null;
+		Assert.True(Until(() => (wardrobe = (CostumeInvenCallbacks)UnityEngine.Object.FindObjectOfType(typeof(CostumeInvenCallbacks))) != null && !InputDataManagerReal.instance.IsBlocked, 5));
+		Frames(5);
+		return wardrobe;
+	}
+
+	[Fact]
+	public void ClothesWornInTheWardrobeAreSavedAsTheLookOnClose()
+	{
+		Inventory("", clothes: "7050,1");
+		CostumeInvenCallbacks wardrobe = OpenWardrobe();
+		CaseController shirt = Row(wardrobe.mainScrollList, 0);
+		Assert.Equal(7050, shirt.Item.iid);
+
+		shirt.mainBtn.Click();
+		Assert.True(Until(() => !InputDataManagerReal.instance.IsBlocked, 5));
+		Assert.Equal(7050, wardrobe.BodyEquip.Item.iid);
+		Assert.Contains("male_body-2", wardrobe.avatar.previewAvatar.GetConfig());
+
+		wardrobe.OnClick_Close();
+		Assert.True(Until(() => MainUI.somethingOpened == null, 5));
+		Assert.Contains(" body=7050 ", Sent("ReqSetAvatar").Single());
+		Assert.Equal(7050, AvatarDataStore.SelectedAvatar.body);
+	}
+
+	[Fact]
+	public void AWardrobeClosedUnchangedSendsNoLook()
+	{
+		Inventory("", clothes: "7050,1");
+		CostumeInvenCallbacks wardrobe = OpenWardrobe();
+		wardrobe.OnClick_Close();
+		Assert.True(Until(() => MainUI.somethingOpened == null, 5));
+		Assert.Empty(Sent("ReqSetAvatar"));
 	}
 }
