@@ -504,4 +504,30 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		Assert.True(Until(() => MainUI.somethingOpened == null, 5));
 		Assert.Empty(Sent("ReqSetAvatar"));
 	}
+
+	[Fact]
+	public void ACollectionIsTradedForItsRewardAndTheTableShowsTheServersCounts()
+	{
+		server_.Reply("ReqMyAllInventory", "{\"bags\":{\"items\":[]},\"clothes\":{\"items\":[]},\"magics\":{\"items\":[]},"
+			+ "\"collects\":{\"cols\":[{\"id\":1,\"col\":[1,2,1,1,1],\"tp\":0}]},\"inventory\":{\"slot\":3,\"items\":[]}}");
+		Village();
+		MainUI.OpenEvenPage_collection();
+		CollectionUICallbacks page = null;
+		Assert.True(Until(() => (page = (CollectionUICallbacks)UnityEngine.Object.FindObjectOfType(typeof(CollectionUICallbacks))) != null && !InputDataManagerReal.instance.IsBlocked, 5));
+		Frames(3);
+		Assert.Equal("x2", page.budgets[1].Text);
+		Assert.Equal(8, page.tradeButton.layer);
+
+		server_.Reply("ReqRunCollection", "{\"collect\":{\"id\":1,\"col\":[0,1,0,0,0],\"tp\":1},\"rewards\":{\"exp\":10,\"money\":100,\"items\":[15001],\"stamina\":0,\"star\":0}}");
+		page.transform.Find("TradeBtn").GetComponent<UIButton>().Click();
+		Assert.True(Until(() => GameObject.Find("Trade_CompletePopup") != null, 5));
+		Assert.Contains(" collectionid=1 clinfo=1", Sent("ReqRunCollection").Single());
+		CollectTable table = InvenInterface.GetCollectList().Single();
+		Assert.Equal(new[] { 0, 1, 0, 0, 0 }, table.slotBudget);
+		Assert.Equal(1, table.trophy);
+		Assert.Equal(1, BagsInventory.instance.IsAmountItem(15001));
+		Assert.Equal("x1", page.budgets[1].Text);
+		Assert.Equal(0, page.budgets[0].gameObject.layer);
+		Assert.Equal(0, page.tradeButton.layer);
+	}
 }

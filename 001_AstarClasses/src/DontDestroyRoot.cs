@@ -119,7 +119,8 @@ public class DontDestroyRoot : MonoBehaviour
 		data.pushNotificationHolder = Table_("PushNotification");
 		data.holders = new DatabaseHolder[] { data.expHolder, Table_("Items/Building"), Table_("Items/Cloth"), Table_("Items/Crop"),
 			Table_("Items/Decoration"), Table_("Items/FreeGift"), Table_("Items/General"), Table_("Items/MagicClothRecipe"),
-			Table_("Items/MagicSeed"), Table_("Items/MagicTree"), Table_("Items/Obstacle"), Table_("Items/Set"), Table_("Items/Tree"), Table_("Items/Animal") };
+			Table_("Items/MagicSeed"), Table_("Items/MagicTree"), Table_("Items/Obstacle"), Table_("Items/Set"), Table_("Items/Tree"), Table_("Items/Animal"),
+			Table_("Items/Collection") };
 		data.addableHolders_ = new DatabaseHolder[0];
 		data.NationalStringTables = new DatabaseHolder[0];
 
