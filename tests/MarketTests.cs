@@ -530,4 +530,20 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		Assert.Equal(0, page.budgets[0].gameObject.layer);
 		Assert.Equal(0, page.tradeButton.layer);
 	}
+
+	[Fact]
+	public void ClothesSoldFromTheWardrobeLeaveItsListAtTheServersZero()
+	{
+		Inventory("", clothes: "7050,1");
+		CostumeInvenCallbacks wardrobe = OpenWardrobe();
+		CaseController shirt = Row(wardrobe.mainScrollList, 0);
+
+		server_.Reply("ReqSellItemBag", "{\"item\":{\"id\":7050,\"ct\":0}}");
+		shirt.sellBtn.Click();
+		Assert.True(Until(() => GameObject.Find("Confirm_Sell") != null, 5));
+		Dialog("Confirm_Sell").yesBtn.Click();
+		Assert.True(Until(() => wardrobe.mainScrollList.Count == 0, 5));
+		Assert.Contains(" itemid=7050 cnt=1 ", Sent("ReqSellItemBag").Single());
+		Assert.Null(ClothesInventory.instance.GetItem(7050));
+	}
 }
