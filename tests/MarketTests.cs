@@ -546,4 +546,23 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		Assert.Contains(" itemid=7050 cnt=1 ", Sent("ReqSellItemBag").Single());
 		Assert.Null(ClothesInventory.instance.GetItem(7050));
 	}
+
+	[Fact]
+	public void ClothesBoughtInTheCostumeShopGoIntoTheWardrobe()
+	{
+		Inventory("", "13006,1");
+		server_.Reply("ReqBuyItemBag", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[],\"stamina\":0,\"star\":0},"
+			+ "\"clinfo\":{\"lv\":1,\"ex\":0,\"sc\":30,\"sm\":30,\"st\":0,\"gd\":920,\"cs\":10,\"sa\":0,\"srt\":300}}");
+		MarketUICallbacks market = OpenMarket();
+		market.ClothTab();
+		Frames(3);
+		Assert.Equal(0, market.body_disable.layer);
+		CaseController shirt = Enumerable.Range(0, market.clothScrollList.Count).Select(i => Row(market.clothScrollList, i)).First(r => r.Item != null && r.Item.iid == 7050);
+
+		shirt.buyBtn.Click();
+		Dialog("Confirm_Buy").yesBtn.Click();
+		Assert.True(Until(() => ClothesInventory.instance.GetItem(7050) != null, 5));
+		Assert.Contains(" mcategory=8 itemid=7050 count=1 clinfo=3", Sent("ReqBuyItemBag").Single());
+		Assert.Equal(920, AccountDataStore.accountData.Coin);
+	}
 }
