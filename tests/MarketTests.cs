@@ -41,9 +41,9 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 	}
 
 	/// <summary>The player's own inventory as the server holds it: bag items and stored items as "{id},{count}" pairs.</summary>
-	void Inventory(string bags, string store = "", int slots = 3)
+	void Inventory(string bags, string store = "", int slots = 3, string clothes = "")
 	{
-		server_.Reply("ReqMyAllInventory", "{\"bags\":{\"items\":[" + Items(bags) + "]},\"clothes\":{\"items\":[]},\"magics\":{\"items\":[]},"
+		server_.Reply("ReqMyAllInventory", "{\"bags\":{\"items\":[" + Items(bags) + "]},\"clothes\":{\"items\":[" + Items(clothes) + "]},\"magics\":{\"items\":[]},"
 			+ "\"collects\":{\"cols\":[]},\"inventory\":{\"slot\":" + slots + ",\"items\":[" + Items(store) + "]}}");
 	}
 
@@ -311,5 +311,258 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		Assert.True(Until(() => bag.ScrollList_Bag.Count == 0, 5));
 		Assert.Equal(0, BagsInventory.instance.IsAmountItem(15001));
 		Assert.Equal(8, bag.bagEmptyNoti.layer);
+	}
+
+	[Fact]
+	public void FoodIsEatenForTheStaminaTheServerGivesAndABoxSpinsItsRewardIntoTheBag()
+	{
+		Inventory("15001,2;12010,1");
+		BagPanelCallbacks bag = OpenBag();
+		CaseController cookie = Row(bag.ScrollList_Bag, 0), box = Row(bag.ScrollList_Bag, 1);
+		Assert.Equal(12010, box.Item.iid);
+
+		server_.Reply("ReqItemFoodUse", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[],\"stamina\":10,\"star\":0},"
+			+ "\"clinfo\":{\"lv\":1,\"ex\":0,\"sc\":40,\"sm\":50,\"st\":0,\"gd\":1000,\"cs\":10,\"sa\":0,\"srt\":300}}");
+		cookie.mainBtn.Click();
+		Dialog("Confirm_Ok").yesBtn.Click();
+		Assert.True(Until(() => cookie.Item.budget == 1, 5));
+		Assert.Contains(" itemid=15001 clinfo=1", Sent("ReqItemFoodUse").Single());
+		Assert.Equal(1, BagsInventory.instance.IsAmountItem(15001));
+		Assert.Equal(40, AccountDataStore.accountData.Stamina);
+
+		server_.Reply("ReqItemBoxUse", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[1002],\"stamina\":0,\"star\":0}}");
+		box.mainBtn.Click();
+		Frames(2);
+		UnityEngine.Object.FindObjectsOfType(typeof(ConfirmController)).Cast<ConfirmController>().Last(c => c.name == "Confirm_Ok").yesBtn.Click();
+		Assert.True(Until(() => bag.RouletteSpinning, 5));
+		Assert.True(Until(() => !bag.RouletteSpinning, 5));
+		Frames(2);
+		Assert.Contains(" itemid=12010 clinfo=1", Sent("ReqItemBoxUse").Single());
+		Assert.Equal(0, BagsInventory.instance.IsAmountItem(12010));
+		Assert.Equal(1, BagsInventory.instance.IsAmountItem(1002));
+		Assert.Equal(new[] { 15001, 1002 }, Enumerable.Range(0, bag.ScrollList_Bag.Count).Select(i => Row(bag.ScrollList_Bag, i).Item.iid));
+	}
+
+	[Fact]
+	public void AStorageSlotIsBoughtAndAStoredCropIsTakenOutForPlacing()
+	{
+		Inventory("", "1001,1");
+		BagPanelCallbacks bag = OpenBag();
+		PlaceableObjectFactory.instance.CropTemplate = (GameObject)Resources.Load("Village/Templates/Crop");
+		bag.OnClick_StorePanel();
+		Assert.True(Until(() => bag.ScrollList_Store.Count == 3 && !InputDataManagerReal.instance.IsBlocked, 5));
+
+		bag.OnClick_BuySlot();
+		Dialog("Confirm_GeneralPopup").yesBtn.Click();
+		Assert.True(Until(() => bag.ScrollList_Store.Count == 4, 5));
+		Assert.Single(Sent("ReqInventoryBuySlot"));
+		Assert.Equal(4, BagsInventory.instance.Slot_Max_Count);
+		Assert.Equal("1/4", bag.refresh_.label.Text);
+
+		CaseController carrot = Row(bag.ScrollList_Store, 0);
+		carrot.placeBtn.Click();
+		PlaceableObject crop = PlaceableObject.ObjectInCreating;
+		Assert.Equal(1001, crop.Item.iid);
+		Assert.Equal(InvSpace.Store, crop.Item.space);
+		Assert.Equal(PlaceableObject.Mode.Create, crop.mode);
+	}
+
+	[Fact]
+	public void ARefusedSlotPurchaseAddsNoSlot()
+	{
+		server_.Reply("ReqInventoryBuySlot", "{\"answer\":{\"val\":-1,\"str\":\"\"}}");
+		BagPanelCallbacks bag = OpenBag();
+		bag.OnClick_StorePanel();
+		Assert.True(Until(() => bag.ScrollList_Store.Count == 3 && !InputDataManagerReal.instance.IsBlocked, 5));
+
+		bag.OnClick_BuySlot();
+		Dialog("Confirm_GeneralPopup").yesBtn.Click();
+		Assert.True(Until(() => Sent("ReqInventoryBuySlot").Length == 1, 5));
+		Frames(5);
+		Assert.Equal(3, BagsInventory.instance.Slot_Max_Count);
+		Assert.Equal(3, bag.ScrollList_Store.Count);
+	}
+
+	[Fact]
+	public void TreasureNotesAreTradedForAPlainRewardThatStaysInTheBag()
+	{
+		Inventory("19001,1");
+		Village();
+		MainUI.OnClick_TreasureHunt(0);
+		TreasureHuntUICallbacks page = null;
+		Assert.True(Until(() => (page = (TreasureHuntUICallbacks)UnityEngine.Object.FindObjectOfType(typeof(TreasureHuntUICallbacks))) != null && !InputDataManagerReal.instance.IsBlocked, 5));
+		Frames(3);
+		Assert.Equal(1002, ((GeneralItem)page.RewardItemBtn[2].Data).iid);
+		Assert.Equal(8, page.RewardItemCover[2].gameObject.layer);
+		Assert.Equal(0, page.RewardItemCover[0].gameObject.layer);
+
+		server_.Reply("ReqTreasureTrade", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[1002],\"stamina\":0,\"star\":0}}");
+		page.RewardItemBtn[2].Click();
+		Dialog("Confirm_MootaShow").yesBtn.Click();
+		Assert.True(Until(() => page.RewardItemCover[2].gameObject.layer == 0, 5));
+		Assert.Contains(" traderef=9", Sent("ReqTreasureTrade").Single());
+		Assert.Equal(0, BagsInventory.instance.IsAmountItem(19001));
+		Assert.Equal(1, BagsInventory.instance.IsAmountItem(1002));
+		Assert.Empty(Sent("ReqItemBoxUse"));
+		Assert.Empty(Sent("ReqItemFoodUse"));
+	}
+
+	/// <summary>The call a harvest's RewardProcessing makes with the reply's rewards.</summary>
+	[Fact]
+	public void AHarvestRewardPopsUpItsExpMoneyAndItemsAndStoresTheItems()
+	{
+		Village();
+		VillageRewardHandler.instance.rewardFrame = ((GameObject)Resources.Load("Village/RewardBundle")).GetComponent<RewardBundle>();
+
+		VillageRewardHandler.instance.CreateReward(new Vector3(3f, 0f, 4f), 2, 4, 0, new[] { 15001, 15001 });
+		Frames(1);
+		Assert.Equal(2, BagsInventory.instance.IsAmountItem(15001));
+		RewardBtn[] rewards = UnityEngine.Object.FindObjectsOfType(typeof(RewardBtn)).Cast<RewardBtn>().Where(r => r.transform.parent != null && r.transform.parent.name.StartsWith("Mover")).ToArray();
+		Assert.Equal(new[] { RewardBtn.RewardType.Item, RewardBtn.RewardType.Item, RewardBtn.RewardType.Money, RewardBtn.RewardType.Exp }, rewards.Select(r => r.Type).OrderBy(t => t));
+		Assert.Equal(new Vector3(3f, 0f, 4f), rewards[0].transform.parent.parent.position);
+	}
+
+	[Fact]
+	public void AHairStyleAndColourPreviewedInTheSalonAreAppliedAndSent()
+	{
+		Village();
+		MainUI.OpenEvenPage_hairsalon();
+		HairSalonCallbacks salon = null;
+		Assert.True(Until(() => (salon = (HairSalonCallbacks)UnityEngine.Object.FindObjectOfType(typeof(HairSalonCallbacks))) != null && !salon.avatarLoader.IsLoading, 5));
+		Frames(5);
+
+		salon.MaleRoot.transform.Find("7002").GetComponent<UIRadioBtn>().Click();
+		Assert.True(Until(() => !InputDataManagerReal.instance.IsBlocked, 5));
+		salon.ColorRoot.transform.Find("2").GetComponent<UIRadioBtn>().Click();
+		Assert.True(Until(() => !InputDataManagerReal.instance.IsBlocked, 5));
+		Assert.Equal("50", salon.currentPayment.Text);
+		Assert.Contains("M_hair_b_2", salon.avatarObject.GetConfig());
+
+		salon.transform.Find("ApplyBtn").GetComponent<UIButton>().Click();
+		Dialog("Confirm_Buy").yesBtn.Click();
+		Assert.True(Until(() => MainUI.somethingOpened == null, 5));
+		Assert.Contains(" hair=7002 hair_opt=2 clinfo=1", Sent("ReqAvatarChangeHair").Single());
+		Assert.Equal(7002, AvatarDataStore.SelectedAvatar.hair);
+		Assert.Equal(2, AvatarDataStore.SelectedAvatar.hairOpt);
+	}
+
+	[Fact]
+	public void AFacePreviewedInTheBeautySalonIsAppliedAndSent()
+	{
+		Village();
+		MainUI.OpenEvenPage_beautysalon();
+		BeautySalonCallbacks salon = null;
+		Assert.True(Until(() => (salon = (BeautySalonCallbacks)UnityEngine.Object.FindObjectOfType(typeof(BeautySalonCallbacks))) != null && !salon.avatarLoader.IsLoading && !InputDataManagerReal.instance.IsBlocked, 5));
+		Frames(5);
+
+		salon.MaleRoot.transform.Find("7018").GetComponent<UIRadioBtn>().Click();
+		Assert.True(Until(() => !InputDataManagerReal.instance.IsBlocked, 5));
+		Assert.Contains("M_face_b", salon.avatarObject.GetConfig());
+
+		salon.transform.Find("ApplyBtn").GetComponent<UIButton>().Click();
+		Dialog("Confirm_Buy").yesBtn.Click();
+		Assert.True(Until(() => MainUI.somethingOpened == null, 5));
+		Assert.Contains(" face=7018 face_opt=1 clinfo=1", Sent("ReqAvatarChangeFace").Single());
+		Assert.Equal(7018, AvatarDataStore.SelectedAvatar.face);
+	}
+
+	CostumeInvenCallbacks OpenWardrobe()
+	{
+		Village();
+		MainUI.OpenEvenPage_costume();
+		CostumeInvenCallbacks wardrobe = null;
+		Assert.True(Until(() => (wardrobe = (CostumeInvenCallbacks)UnityEngine.Object.FindObjectOfType(typeof(CostumeInvenCallbacks))) != null && !InputDataManagerReal.instance.IsBlocked, 5));
+		Frames(5);
+		return wardrobe;
+	}
+
+	[Fact]
+	public void ClothesWornInTheWardrobeAreSavedAsTheLookOnClose()
+	{
+		Inventory("", clothes: "7050,1");
+		CostumeInvenCallbacks wardrobe = OpenWardrobe();
+		CaseController shirt = Row(wardrobe.mainScrollList, 0);
+		Assert.Equal(7050, shirt.Item.iid);
+
+		shirt.mainBtn.Click();
+		Assert.True(Until(() => !InputDataManagerReal.instance.IsBlocked, 5));
+		Assert.Equal(7050, wardrobe.BodyEquip.Item.iid);
+		Assert.Contains("male_body-2", wardrobe.avatar.previewAvatar.GetConfig());
+
+		wardrobe.OnClick_Close();
+		Assert.True(Until(() => MainUI.somethingOpened == null, 5));
+		Assert.Contains(" body=7050 ", Sent("ReqSetAvatar").Single());
+		Assert.Equal(7050, AvatarDataStore.SelectedAvatar.body);
+	}
+
+	[Fact]
+	public void AWardrobeClosedUnchangedSendsNoLook()
+	{
+		Inventory("", clothes: "7050,1");
+		CostumeInvenCallbacks wardrobe = OpenWardrobe();
+		wardrobe.OnClick_Close();
+		Assert.True(Until(() => MainUI.somethingOpened == null, 5));
+		Assert.Empty(Sent("ReqSetAvatar"));
+	}
+
+	[Fact]
+	public void ACollectionIsTradedForItsRewardAndTheTableShowsTheServersCounts()
+	{
+		server_.Reply("ReqMyAllInventory", "{\"bags\":{\"items\":[]},\"clothes\":{\"items\":[]},\"magics\":{\"items\":[]},"
+			+ "\"collects\":{\"cols\":[{\"id\":1,\"col\":[1,2,1,1,1],\"tp\":0}]},\"inventory\":{\"slot\":3,\"items\":[]}}");
+		Village();
+		MainUI.OpenEvenPage_collection();
+		CollectionUICallbacks page = null;
+		Assert.True(Until(() => (page = (CollectionUICallbacks)UnityEngine.Object.FindObjectOfType(typeof(CollectionUICallbacks))) != null && !InputDataManagerReal.instance.IsBlocked, 5));
+		Frames(3);
+		Assert.Equal("x2", page.budgets[1].Text);
+		Assert.Equal(8, page.tradeButton.layer);
+
+		server_.Reply("ReqRunCollection", "{\"collect\":{\"id\":1,\"col\":[0,1,0,0,0],\"tp\":1},\"rewards\":{\"exp\":10,\"money\":100,\"items\":[15001],\"stamina\":0,\"star\":0}}");
+		page.transform.Find("TradeBtn").GetComponent<UIButton>().Click();
+		Assert.True(Until(() => GameObject.Find("Trade_CompletePopup") != null, 5));
+		Assert.Contains(" collectionid=1 clinfo=1", Sent("ReqRunCollection").Single());
+		CollectTable table = InvenInterface.GetCollectList().Single();
+		Assert.Equal(new[] { 0, 1, 0, 0, 0 }, table.slotBudget);
+		Assert.Equal(1, table.trophy);
+		Assert.Equal(1, BagsInventory.instance.IsAmountItem(15001));
+		Assert.Equal("x1", page.budgets[1].Text);
+		Assert.Equal(0, page.budgets[0].gameObject.layer);
+		Assert.Equal(0, page.tradeButton.layer);
+	}
+
+	[Fact]
+	public void ClothesSoldFromTheWardrobeLeaveItsListAtTheServersZero()
+	{
+		Inventory("", clothes: "7050,1");
+		CostumeInvenCallbacks wardrobe = OpenWardrobe();
+		CaseController shirt = Row(wardrobe.mainScrollList, 0);
+
+		server_.Reply("ReqSellItemBag", "{\"item\":{\"id\":7050,\"ct\":0}}");
+		shirt.sellBtn.Click();
+		Assert.True(Until(() => GameObject.Find("Confirm_Sell") != null, 5));
+		Dialog("Confirm_Sell").yesBtn.Click();
+		Assert.True(Until(() => wardrobe.mainScrollList.Count == 0, 5));
+		Assert.Contains(" itemid=7050 cnt=1 ", Sent("ReqSellItemBag").Single());
+		Assert.Null(ClothesInventory.instance.GetItem(7050));
+	}
+
+	[Fact]
+	public void ClothesBoughtInTheCostumeShopGoIntoTheWardrobe()
+	{
+		Inventory("", "13006,1");
+		server_.Reply("ReqBuyItemBag", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[],\"stamina\":0,\"star\":0},"
+			+ "\"clinfo\":{\"lv\":1,\"ex\":0,\"sc\":30,\"sm\":30,\"st\":0,\"gd\":920,\"cs\":10,\"sa\":0,\"srt\":300}}");
+		MarketUICallbacks market = OpenMarket();
+		market.ClothTab();
+		Frames(3);
+		Assert.Equal(0, market.body_disable.layer);
+		CaseController shirt = Enumerable.Range(0, market.clothScrollList.Count).Select(i => Row(market.clothScrollList, i)).First(r => r.Item != null && r.Item.iid == 7050);
+
+		shirt.buyBtn.Click();
+		Dialog("Confirm_Buy").yesBtn.Click();
+		Assert.True(Until(() => ClothesInventory.instance.GetItem(7050) != null, 5));
+		Assert.Contains(" mcategory=8 itemid=7050 count=1 clinfo=3", Sent("ReqBuyItemBag").Single());
+		Assert.Equal(920, AccountDataStore.accountData.Coin);
 	}
 }
