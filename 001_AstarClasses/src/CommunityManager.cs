@@ -537,6 +537,7 @@ public class CommunityManager : MonoBehaviour
     public ServerReply SearchFriends(string key)
     {
         ServerReply arp = RequestInterface.Req_FriSearch(key);
+        this.waitBlock_ = true;
         base.StartCoroutine("SearchingFriends_", arp);
 
         return arp;
@@ -564,6 +565,7 @@ public class CommunityManager : MonoBehaviour
                 this.search_result.Add(atitle);
             }
         }
+        this.waitBlock_ = false;
     }
 
     public ServerReply SearchFriends_Facebook(int type, string extid)
