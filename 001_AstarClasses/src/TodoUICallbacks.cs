@@ -231,6 +231,7 @@ public class TodoUICallbacks : MonoBehaviour
 	
 	public void Achievement_MakeScroll()
 	{	
+		StartCoroutine("Achievement_MakeScroll_");
 	}
 	
 	/// <summary>
@@ -256,8 +257,6 @@ public class TodoUICallbacks : MonoBehaviour
 		}
 
         PacketBundle.ac_[] achieve_list = achieveList_reply.packetBundle.aclist.acs;
-		Dictionary<int, PacketBundle.ac_> acMap = new Dictionary<int, PacketBundle.ac_>();
-		
 		foreach(PacketBundle.ac_ ac in achieve_list)
 		{
 			// A repeated acid from the server would make Add throw here.
@@ -301,6 +300,8 @@ public class TodoUICallbacks : MonoBehaviour
 		{
 			return;
 		}
+		RequestInterface.Req_AchieveComplete(aid, acMap[aid].cur);
+		achieveControllerMap[aid].SetAid(aid, acMap[aid].cur, 1);
 	}
 	
 	public void OnClick_TabTodo()
