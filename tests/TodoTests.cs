@@ -34,6 +34,26 @@ public class TodoTests : EngineTestBase, IClassFixture<StandInServer>
 		Assert.Equal(8, reached.completeMark.layer);
 	}
 
+	[Fact]
+	public void ATodoIsListedCountsAHarvestAndCompletesWithItsReward()
+	{
+		server_.Reply("ReqTodoList", "{\"tdlist\":{\"todos\":[{\"tid\":\"t2\",\"todoid\":2,\"seq1\":1,\"seq2\":1,\"seq3\":1}]}}");
+		OpenTodo();
+		Assert.Equal(1, page_.todo_scroll.Count);
+		TodoInvenItem todo = Assert.Single(TodoInventory.instance.DoingList);
+
+		TodoInventory.instance.CheckProgress(TodoCompleteType.HarvestObject, MarketDataInterface.GetGeneralItem(1001));
+		Assert.True(Until(() => server_.Requests("ReqTodoProgress").Length == 1 && !TodoInventory.instance.IsProcessingTodoid(2, 1), 5));
+		Assert.Contains("tid=t2", server_.Requests("ReqTodoProgress")[0]);
+		Assert.Equal(1, todo.info.tv1);
+
+		server_.Reply("ReqTodoComplete", "{\"tdinfo\":{\"tid\":\"t2\",\"todoid\":2},\"rewards\":{\"exp\":0,\"money\":0,\"items\":[5101],\"stamina\":0,\"star\":0},\"nexttds\":{\"todoids\":[]}}");
+		TodoInventory.instance.CompleteTodo(todo);
+		Assert.True(Until(() => BagsInventory.instance.GetBagItem(5101) != null, 5));
+		Assert.Contains("tid=t2", server_.Requests("ReqTodoComplete").Single());
+		Assert.Empty(TodoInventory.instance.DoingList);
+	}
+
 	AchieveController Row(int index) { return page_.achieve_scroll.GetItem(index).gameObject.GetComponent<AchieveController>(); }
 
 	void OpenTodo()
