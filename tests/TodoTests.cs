@@ -54,6 +54,36 @@ public class TodoTests : EngineTestBase, IClassFixture<StandInServer>
 		Assert.Empty(TodoInventory.instance.DoingList);
 	}
 
+	[Fact]
+	public void AStepIsUnlockedWithStarsAndNotWithTooFew()
+	{
+		server_.Reply("ReqTodoList", "{\"tdlist\":{\"todos\":[{\"tid\":\"t2\",\"todoid\":2,\"seq1\":1,\"seq2\":1,\"seq3\":1}]}}");
+		OpenTodo();
+		TodoInvenItem todo = TodoInventory.instance.DoingList.Single();
+		int price = todo.UnlockPrice(1);
+		AccountDataStore.accountData.Star = price - 1;
+		Unlock(1);
+		Until(() => false, 0.3);
+		Assert.Empty(server_.Requests("ReqTodoUnlock"));
+
+		AccountDataStore.accountData.Star = price;
+		Unlock(1);
+		Assert.True(Until(() => server_.Requests("ReqTodoUnlock").Length == 1, 5));
+		Assert.Contains("tid=t2", server_.Requests("ReqTodoUnlock")[0]);
+	}
+
+	/// <summary>The todo row's detail popup, its unlock button for a step, then yes on the unlock confirm.</summary>
+	void Unlock(int step)
+	{
+		page_.todo_scroll.GetItem(0).gameObject.GetComponent<TodoSlot>().mainBtn.Click();
+		Frames(2);
+		TodoConfirmController detail = GameObject.Find("Todo_DetailPopup").GetComponent<TodoConfirmController>();
+		(step == 1 ? detail.unlockBtn1 : step == 2 ? detail.unlockBtn2 : detail.unlockBtn3).Click();
+		Frames(2);
+		GameObject.Find("Confirm_TodoUnlock").GetComponent<TodoUnlockConfirmController>().yesBtn.Click();
+		Frames(2);
+	}
+
 	AchieveController Row(int index) { return page_.achieve_scroll.GetItem(index).gameObject.GetComponent<AchieveController>(); }
 
 	void OpenTodo()
