@@ -13,7 +13,7 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 	const string Requests = "{\"reqlist\":{\"reqs\":[{\"reqid\":\"21\",\"fid\":777,\"name\":\"Ann\",\"iid\":1001,\"st\":1}," +
 		"{\"reqid\":\"22\",\"fid\":778,\"name\":\"Bob\",\"iid\":5101,\"st\":2}]}}";
 
-	const string Friends = "{\"account_titles\":{\"accounts\":[{\"acc\":\"Ann\",\"cid\":777,\"lv\":3,\"on\":1,\"bd\":0,\"follow\":0,\"req\":0,\"lastlogin\":0,\"extid\":\"555\"}]}}";
+	const string Friends = "{\"account_titles\":{\"accounts\":[{\"acc\":\"Ann\",\"cid\":777,\"lv\":3,\"on\":1,\"bd\":0,\"follow\":0,\"req\":1,\"lastlogin\":0,\"extid\":\"555\"}]}}";
 
 	readonly StandInServer server_;
 	MsgUICallbacks page_;
@@ -212,6 +212,30 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 		Assert.Equal(3, Bag(5101));
 		Assert.Equal(1, MsgManager.instance.CountNewMessage);
 		Assert.Equal(0, page_.Request_TabNew.gameObject.layer);
+	}
+
+	[Fact]
+	public void TheBuildingPageAsksAFriendForAMaterialOnce()
+	{
+		server_.Reply("ReqFriTitles", Friends);
+		StartToVillage(server_);
+		BaseLoginHandlerWithHub.instance.iTypeTempUserLogin = 1;
+		VillageMainUICallbacks ui = (VillageMainUICallbacks)UnityEngine.Object.FindObjectOfType(typeof(VillageMainUICallbacks));
+		ui.OpenEvenPage_buildingcomplete((PlaceableObjectHouse)VillageObjectManager.instance.FindObject("1").po);
+		BuildingCompleteCallbacks building = ui.BuildingComplete_loader.loadedPage.GetComponent<BuildingCompleteCallbacks>();
+		Assert.True(Until(() => building.scrollbase.Count == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
+
+		building.scrollbase.GetItem(0).gameObject.GetComponent<CaseController_BldComplete>().requestBtn.Click();
+		Assert.True(Until(() => building.scroll_friendlist.Count == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
+		UIRadioBtn ask = building.scroll_friendlist.GetItem(0).gameObject.GetComponent<FriendItemController>().addBtn;
+		ask.Click();
+		Assert.True(Until(() => server_.Requests("ReqRequestSend").Length == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
+		Assert.Contains("fid=777 itemid=5101", server_.Requests("ReqRequestSend")[0]);
+		Assert.Equal(0, CommunityManager.instance.RefAccountTitle(777).req);
+
+		ask.Click();
+		Until(() => false, 0.3);
+		Assert.Single(server_.Requests("ReqRequestSend"));
 	}
 
 	static string Account(string lastFreeGiftTick)
