@@ -136,6 +136,19 @@ public class FriendsTests : EngineTestBase, IClassFixture<StandInServer>
 		Assert.Equal(2, VillageObjectManager.instance.FindObject("1").friendAction);
 	}
 
+	[Fact]
+	public void AFriendsWishListShowsTheirWishesCoveredWhereIHaveNone()
+	{
+		server_.Reply("ReqWishGet", "{\"wishlist\":{\"cid\":{ownercid},\"list\":[1001,0,0,0,0]}}");
+		OpenFriends(2);
+		Item(page_.FriendsScroll, 0).wishlistBtn.Click();
+		Assert.True(Until(() => page_.wishslots[0].Item != null && !InputDataManagerReal.instance.IsBlocked, 5));
+		Assert.Contains("ownercid=701", server_.Requests("ReqWishGet").Last());
+		Assert.Equal(1001, page_.wishslots[0].Item.iid);
+		Assert.NotEqual(0, page_.WishItemCover[0].gameObject.layer);
+		Assert.False(page_.wishslots[1].gameObject.activeSelf);
+	}
+
 	static FriendItemController Item(UIScrollList list, int index) { return list.GetItem(index).gameObject.GetComponent<FriendItemController>(); }
 
 	static string Account(int cid, string name, int follow)
