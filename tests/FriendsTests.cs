@@ -75,7 +75,7 @@ public class FriendsTests : EngineTestBase, IClassFixture<StandInServer>
 	}
 
 	[Fact]
-	public void TheInvitePageRecommendsSearchesTheTypedNameAndListsHubFriendsButAGuestMustRegisterToAdd()
+	public void TheInvitePageRecommendsSearchesListsHubFriendsAndOnlyStartsTheSnsLoginButAGuestMustRegisterToAdd()
 	{
 		InviteUICallbacks invite = OpenInvite();
 		Assert.Contains("lcnt=3", server_.Requests("ReqFriRecommend").Single());
@@ -94,6 +94,12 @@ public class FriendsTests : EngineTestBase, IClassFixture<StandInServer>
 
 		invite.GalrarexHubTab_Click();
 		Assert.True(Until(() => server_.Requests("ReqFriExtList").Length == 1 && invite.MagicScroll.Count == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
+
+		invite.FacebookTab_Click();
+		Until(() => false, 0.3);
+		Assert.False(invite.SnsFacebookIsConnect);
+		Assert.Single(server_.Requests("ReqFriExtList"));
+		Assert.False(InputDataManagerReal.instance.IsBlocked);
 	}
 
 	[Fact]
