@@ -84,6 +84,20 @@ public class TodoTests : EngineTestBase, IClassFixture<StandInServer>
 		Frames(2);
 	}
 
+	[Fact]
+	public void TheQuickSlotsShowTheVillagesTodosAndACompletedOneLeaves()
+	{
+		server_.Reply("ReqTodoList", "{\"tdlist\":{\"todos\":[{\"tid\":\"t2\",\"todoid\":2,\"seq1\":1,\"seq2\":1,\"seq3\":1}]}}");
+		StartToVillage(server_);
+		TodoQuickSlotHandler slots = (TodoQuickSlotHandler)Object.FindObjectOfType(typeof(TodoQuickSlotHandler));
+		Assert.True(Until(() => slots.mainScroll.Count == 1, 5));
+		Assert.Equal(2, slots.mainScroll.GetItem(0).gameObject.GetComponent<TodoQuickSlot>().Item.todoid);
+
+		TodoInventory.instance.CompleteTodo(TodoInventory.instance.DoingList.Single());
+		Assert.Equal(0, slots.mainScroll.Count);
+		Assert.True(Until(() => server_.Requests("ReqTodoComplete").Length == 1, 5));
+	}
+
 	AchieveController Row(int index) { return page_.achieve_scroll.GetItem(index).gameObject.GetComponent<AchieveController>(); }
 
 	void OpenTodo()
