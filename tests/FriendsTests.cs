@@ -75,7 +75,7 @@ public class FriendsTests : EngineTestBase, IClassFixture<StandInServer>
 	}
 
 	[Fact]
-	public void TheInvitePageRecommendsSearchesTheTypedNameAndListsHubFriendsButAGuestMustRegisterToAdd()
+	public void TheInvitePageRecommendsSearchesListsHubFriendsAndOnlyStartsTheSnsLoginButAGuestMustRegisterToAdd()
 	{
 		InviteUICallbacks invite = OpenInvite();
 		Assert.Contains("lcnt=3", server_.Requests("ReqFriRecommend").Single());
@@ -94,6 +94,12 @@ public class FriendsTests : EngineTestBase, IClassFixture<StandInServer>
 
 		invite.GalrarexHubTab_Click();
 		Assert.True(Until(() => server_.Requests("ReqFriExtList", 0).Length == 1 && invite.MagicScroll.Count == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
+
+		invite.FacebookTab_Click();
+		Until(() => false, 0.3);
+		Assert.False(invite.SnsFacebookIsConnect);
+		Assert.Single(server_.Requests("ReqFriExtList"));
+		Assert.False(InputDataManagerReal.instance.IsBlocked);
 	}
 
 	[Fact]
@@ -134,6 +140,19 @@ public class FriendsTests : EngineTestBase, IClassFixture<StandInServer>
 		Assert.Equal(702, VillageObjectManager.instance.VillageOwnerCid);
 		Assert.Contains("friendid=702", server_.Requests("ReqFrvInfo").Single());
 		Assert.Equal(2, VillageObjectManager.instance.FindObject("1").friendAction);
+	}
+
+	[Fact]
+	public void AFriendsWishListShowsTheirWishesCoveredWhereIHaveNone()
+	{
+		server_.Reply("ReqWishGet", "{\"wishlist\":{\"cid\":{ownercid},\"list\":[1001,0,0,0,0]}}");
+		OpenFriends(2);
+		Item(page_.FriendsScroll, 0).wishlistBtn.Click();
+		Assert.True(Until(() => page_.wishslots[0].Item != null && !InputDataManagerReal.instance.IsBlocked, 5));
+		Assert.Contains("ownercid=701", server_.Requests("ReqWishGet").Last());
+		Assert.Equal(1001, page_.wishslots[0].Item.iid);
+		Assert.NotEqual(0, page_.WishItemCover[0].gameObject.layer);
+		Assert.False(page_.wishslots[1].gameObject.activeSelf);
 	}
 
 	static FriendItemController Item(UIScrollList list, int index) { return list.GetItem(index).gameObject.GetComponent<FriendItemController>(); }

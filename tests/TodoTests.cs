@@ -1,0 +1,112 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Todo and achievements: the todo page the village's main UI opens (TodoUICallbacks), sent to the stand-in game server.</summary>
+public class TodoTests : EngineTestBase, IClassFixture<StandInServer>
+{
+	readonly StandInServer server_;
+	TodoUICallbacks page_;
+
+	public TodoTests(StandInServer server)
+	{
+		server_ = server;
+		server_.ClearReplies();
+		server_.ClearRequests();
+	}
+
+	[Fact]
+	public void TheAchievementTabListsEveryAchievementAndCompletesAReachedOne()
+	{
+		server_.Reply("ReqAchieveList", "{\"aclist\":{\"acs\":[{\"acid\":1,\"cur\":10,\"max\":10,\"status\":0},{\"acid\":2,\"cur\":3,\"max\":5,\"status\":0}]}}");
+		OpenTodo();
+		page_.OnClick_TabAchieve();
+		Assert.True(Until(() => page_.achieve_scroll.Count == 3 && !InputDataManagerReal.instance.IsBlocked, 5));
+		AchieveController reached = Row(0), open = Row(1);
+		Assert.Equal("10/10", reached.count.Text);
+		Assert.True(reached.ActiveComplete);
+
+		open.completeBtn.Click();
+		reached.completeBtn.Click();
+		Assert.True(Until(() => server_.Requests("ReqAchieveComplete").Length > 0, 5));
+		Assert.Contains("acid=1 cur=10", server_.Requests("ReqAchieveComplete").Single());
+		Assert.False(reached.ActiveComplete);
+		Assert.Equal(8, reached.completeMark.layer);
+	}
+
+	[Fact]
+	public void ATodoIsListedCountsAHarvestAndCompletesWithItsReward()
+	{
+		server_.Reply("ReqTodoList", "{\"tdlist\":{\"todos\":[{\"tid\":\"t2\",\"todoid\":2,\"seq1\":1,\"seq2\":1,\"seq3\":1}]}}");
+		OpenTodo();
+		Assert.Equal(1, page_.todo_scroll.Count);
+		TodoInvenItem todo = Assert.Single(TodoInventory.instance.DoingList);
+
+		TodoInventory.instance.CheckProgress(TodoCompleteType.HarvestObject, MarketDataInterface.GetGeneralItem(1001));
+		Assert.True(Until(() => server_.Requests("ReqTodoProgress").Length == 1 && !TodoInventory.instance.IsProcessingTodoid(2, 1), 5));
+		Assert.Contains("tid=t2", server_.Requests("ReqTodoProgress")[0]);
+		Assert.Equal(1, todo.info.tv1);
+
+		server_.Reply("ReqTodoComplete", "{\"tdinfo\":{\"tid\":\"t2\",\"todoid\":2},\"rewards\":{\"exp\":0,\"money\":0,\"items\":[5101],\"stamina\":0,\"star\":0},\"nexttds\":{\"todoids\":[]}}");
+		TodoInventory.instance.CompleteTodo(todo);
+		Assert.True(Until(() => BagsInventory.instance.GetBagItem(5101) != null, 5));
+		Assert.Contains("tid=t2", server_.Requests("ReqTodoComplete").Single());
+		Assert.Empty(TodoInventory.instance.DoingList);
+	}
+
+	[Fact]
+	public void AStepIsUnlockedWithStarsAndNotWithTooFew()
+	{
+		server_.Reply("ReqTodoList", "{\"tdlist\":{\"todos\":[{\"tid\":\"t2\",\"todoid\":2,\"seq1\":1,\"seq2\":1,\"seq3\":1}]}}");
+		OpenTodo();
+		TodoInvenItem todo = TodoInventory.instance.DoingList.Single();
+		int price = todo.UnlockPrice(1);
+		AccountDataStore.accountData.Star = price - 1;
+		Unlock(1);
+		Until(() => false, 0.3);
+		Assert.Empty(server_.Requests("ReqTodoUnlock"));
+
+		AccountDataStore.accountData.Star = price;
+		Unlock(1);
+		Assert.True(Until(() => server_.Requests("ReqTodoUnlock").Length == 1, 5));
+		Assert.Contains("tid=t2", server_.Requests("ReqTodoUnlock")[0]);
+	}
+
+	/// <summary>The todo row's detail popup, its unlock button for a step, then yes on the unlock confirm.</summary>
+	void Unlock(int step)
+	{
+		page_.todo_scroll.GetItem(0).gameObject.GetComponent<TodoSlot>().mainBtn.Click();
+		Frames(2);
+		TodoConfirmController detail = GameObject.Find("Todo_DetailPopup").GetComponent<TodoConfirmController>();
+		(step == 1 ? detail.unlockBtn1 : step == 2 ? detail.unlockBtn2 : detail.unlockBtn3).Click();
+		Frames(2);
+		GameObject.Find("Confirm_TodoUnlock").GetComponent<TodoUnlockConfirmController>().yesBtn.Click();
+		Frames(2);
+	}
+
+	[Fact]
+	public void TheQuickSlotsShowTheVillagesTodosAndACompletedOneLeaves()
+	{
+		server_.Reply("ReqTodoList", "{\"tdlist\":{\"todos\":[{\"tid\":\"t2\",\"todoid\":2,\"seq1\":1,\"seq2\":1,\"seq3\":1}]}}");
+		StartToVillage(server_);
+		TodoQuickSlotHandler slots = (TodoQuickSlotHandler)Object.FindObjectOfType(typeof(TodoQuickSlotHandler));
+		Assert.True(Until(() => slots.mainScroll.Count == 1, 5));
+		Assert.Equal(2, slots.mainScroll.GetItem(0).gameObject.GetComponent<TodoQuickSlot>().Item.todoid);
+
+		TodoInventory.instance.CompleteTodo(TodoInventory.instance.DoingList.Single());
+		Assert.Equal(0, slots.mainScroll.Count);
+		Assert.True(Until(() => server_.Requests("ReqTodoComplete").Length == 1, 5));
+	}
+
+	AchieveController Row(int index) { return page_.achieve_scroll.GetItem(index).gameObject.GetComponent<AchieveController>(); }
+
+	void OpenTodo()
+	{
+		StartToVillage(server_);
+		VillageMainUICallbacks ui = (VillageMainUICallbacks)Object.FindObjectOfType(typeof(VillageMainUICallbacks));
+		ui.OnClick_Todo();
+		page_ = ui.Todo_loader.loadedPage.GetComponent<TodoUICallbacks>();
+		Frames(2);
+		Assert.True(Until(() => !InputDataManagerReal.instance.IsBlocked, 5));
+	}
+}
