@@ -229,7 +229,7 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 		Assert.True(Until(() => building.scroll_friendlist.Count == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
 		UIRadioBtn ask = building.scroll_friendlist.GetItem(0).gameObject.GetComponent<FriendItemController>().addBtn;
 		ask.Click();
-		Assert.True(Until(() => server_.Requests("ReqRequestSend").Length == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
+		Assert.True(Until(() => server_.Requests("ReqRequestSend", 0).Length == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
 		Assert.Contains("fid=777 itemid=5101", server_.Requests("ReqRequestSend")[0]);
 		Assert.Equal(0, CommunityManager.instance.RefAccountTitle(777).req);
 

@@ -28,7 +28,7 @@ public class TodoTests : EngineTestBase, IClassFixture<StandInServer>
 
 		open.completeBtn.Click();
 		reached.completeBtn.Click();
-		Assert.True(Until(() => server_.Requests("ReqAchieveComplete").Length > 0, 5));
+		Assert.True(Until(() => server_.Requests("ReqAchieveComplete", 0).Length > 0, 5));
 		Assert.Contains("acid=1 cur=10", server_.Requests("ReqAchieveComplete").Single());
 		Assert.False(reached.ActiveComplete);
 		Assert.Equal(8, reached.completeMark.layer);
@@ -43,7 +43,7 @@ public class TodoTests : EngineTestBase, IClassFixture<StandInServer>
 		TodoInvenItem todo = Assert.Single(TodoInventory.instance.DoingList);
 
 		TodoInventory.instance.CheckProgress(TodoCompleteType.HarvestObject, MarketDataInterface.GetGeneralItem(1001));
-		Assert.True(Until(() => server_.Requests("ReqTodoProgress").Length == 1 && !TodoInventory.instance.IsProcessingTodoid(2, 1), 5));
+		Assert.True(Until(() => server_.Requests("ReqTodoProgress", 0).Length == 1 && !TodoInventory.instance.IsProcessingTodoid(2, 1), 5));
 		Assert.Contains("tid=t2", server_.Requests("ReqTodoProgress")[0]);
 		Assert.Equal(1, todo.info.tv1);
 
@@ -68,7 +68,7 @@ public class TodoTests : EngineTestBase, IClassFixture<StandInServer>
 
 		AccountDataStore.accountData.Star = price;
 		Unlock(1);
-		Assert.True(Until(() => server_.Requests("ReqTodoUnlock").Length == 1, 5));
+		Assert.True(Until(() => server_.Requests("ReqTodoUnlock", 0).Length == 1, 5));
 		Assert.Contains("tid=t2", server_.Requests("ReqTodoUnlock")[0]);
 	}
 
@@ -95,7 +95,7 @@ public class TodoTests : EngineTestBase, IClassFixture<StandInServer>
 
 		TodoInventory.instance.CompleteTodo(TodoInventory.instance.DoingList.Single());
 		Assert.Equal(0, slots.mainScroll.Count);
-		Assert.True(Until(() => server_.Requests("ReqTodoComplete").Length == 1, 5));
+		Assert.True(Until(() => server_.Requests("ReqTodoComplete", 0).Length == 1, 5));
 	}
 
 	AchieveController Row(int index) { return page_.achieve_scroll.GetItem(index).gameObject.GetComponent<AchieveController>(); }

@@ -31,13 +31,13 @@ public class WorldMapTests : EngineTestBase, IClassFixture<StandInServer>
 
 		UIRadioBtn add = Child<UIRadioBtn>(page_.search_list.GetItem(0), "Follower_AddBtn");
 		add.Click();
-		Assert.True(Until(() => server_.Requests("ReqFriAdd").Length == 1 && page_.search_list.Count == 0, 5));
+		Assert.True(Until(() => server_.Requests("ReqFriAdd", 0).Length == 1 && page_.search_list.Count == 0, 5));
 		Assert.Contains("friendid=902", server_.Requests("ReqFriAdd")[0]);
 		Assert.Equal(3, page_.friends_list.Count);
 
 		Child<UIButton>(page_.friends_list.GetItem(0), "Friends_Info_DelBtn").Click();
 		page_.Del_Confirm();
-		Assert.True(Until(() => server_.Requests("ReqFriDelete").Length == 1, 5));
+		Assert.True(Until(() => server_.Requests("ReqFriDelete", 0).Length == 1, 5));
 		Assert.Contains("friendid=701", server_.Requests("ReqFriDelete")[0]);
 		Assert.Equal(2, page_.friends_list.Count);
 		Assert.DoesNotContain(701, CommunityManager.instance.AccountTitleList.Select(t => t.cid));
