@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The village's jobs run from their entry points after the program's own start to a loaded village.</summary>
-public class VillageJobsTests : EngineTestBase
+public partial class VillageJobsTests : EngineTestBase
 {
 	const string House = "{\"objid\":\"1\",\"vid\":{cid},\"iid\":13000,\"x\":20,\"z\":20,\"r\":0,\"cur_st\":3,\"ctick\":{tick},\"rtick\":0,\"rgw\":0,\"rhv\":0}";
 
