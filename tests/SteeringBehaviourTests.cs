@@ -29,4 +29,88 @@ public class SteeringBehaviourTests : EngineTestBase
 		Seconds(10);
 		Assert.True(Vector3.Distance(walker.Position, new Vector3(6f, 0f, 6f)) <= 1f);
 	}
+	[Fact]
+	public void PredictivePathFollowingStaysOnItsPathAndTheSimplifiedOneGoesAlongIt()
+	{
+		Vector3Pathway path = new Vector3Pathway(new List<Vector3> { Vector3.zero, new Vector3(10f, 0f, 0f) }, 0.5f);
+		Vehicle predictive = new GameObject("predictive").AddComponent<Vehicle>();
+		predictive.transform.position = new Vector3(2f, 0f, 3f);
+		predictive.gameObject.AddComponent<SteerForPathPredictiveTrivial>().Path = path;
+		Vehicle simplified = new GameObject("simplified").AddComponent<Vehicle>();
+		simplified.transform.position = new Vector3(0f, 0f, 2f);
+		simplified.gameObject.AddComponent<SteerForPathSimplified>().Path = path;
+		Seconds(3);
+		Assert.True(Mathf.Abs(predictive.Position.z) <= 1f);
+		Assert.True(simplified.Position.x > 1f);
+		Assert.True(Mathf.Abs(simplified.Position.z) <= 1f);
+	}
+
+	[Fact]
+	public void NeighboursOnTheRadarDrawTheVehicleToThemAndTurnItToTheirHeading()
+	{
+		Vehicle joiner = Flocker("joiner", Vector3.zero);
+		joiner.gameObject.AddComponent<SteerForCohesion>();
+		Flocker("near", new Vector3(4f, 0f, 0f));
+		Vehicle follower = Flocker("follower", new Vector3(0f, 0f, -30f));
+		follower.gameObject.AddComponent<SteerForAlignment>();
+		Flocker("lead", new Vector3(0f, 0f, -26f)).transform.rotation = Quaternion.LookRotation(Vector3.right);
+		Flocker("far", new Vector3(0f, 0f, 30f));
+		Seconds(2);
+		Assert.True(joiner.Position.x > 0.5f);
+		Assert.Equal(0f, joiner.Position.z, 2);
+		Assert.True(follower.Position.x > 0.5f);
+		Assert.Equal(-30f, follower.Position.z, 2);
+	}
+
+	[Fact]
+	public void AClickedGroundPointIsReachedAroundAWallByThePathfinderAndItsWalker()
+	{
+		Camera camera = new GameObject("camera").AddComponent<Camera>();
+		camera.tag = "MainCamera";
+		camera.transform.position = new Vector3(0f, 30f, 0f);
+		camera.transform.rotation = Quaternion.LookRotation(Vector3.down, Vector3.forward);
+		GameObject ground = new GameObject("ground");
+		ground.layer = 19;
+		BoxCollider floor = ground.AddComponent<BoxCollider>();
+		floor.size = new Vector3(100f, 1f, 100f);
+		floor.center = new Vector3(0f, -0.5f, 0f);
+		GameObject wall = new GameObject("wall");
+		wall.layer = 8;
+		wall.AddComponent<BoxCollider>().size = new Vector3(6f, 2f, 1f);
+		wall.transform.position = new Vector3(0f, 1f, 0f);
+
+		GameObject walker = new GameObject("walker");
+		walker.transform.position = new Vector3(0f, 0.5f, -5f);
+		walker.AddComponent<CharacterController>();
+		AI ai = walker.AddComponent<AI>();
+		ai.mask = 1 << 8;
+		ai.points = new Vector3[0];
+		AI_pathfinding finder = walker.AddComponent<AI_pathfinding>();
+		finder.mask = 1 << 8;
+		finder.margin = 1f;
+		selector_v2 selector = camera.gameObject.AddComponent<selector_v2>();
+		selector.mask_create = 1 << 19;
+		selector.targetObject = walker;
+		Frames(2);
+
+		Vector3 screen = camera.WorldToScreenPoint(new Vector3(0f, 0f, 5f));
+		Input.mousePosition = screen;
+		Event.current.type = EventType.MouseDown;
+		selector.SendMessage("OnGUI");
+		Event.current.type = EventType.Layout;
+		Seconds(15);
+		Assert.True(finder.pathsx.Length > 0);
+		Assert.True(ai.points.Length > 2);
+		Assert.True(Vector3.Distance(new Vector3(walker.transform.position.x, 0f, walker.transform.position.z), new Vector3(0f, 0f, 5f)) < 0.5f);
+	}
+
+	/// <summary>A vehicle with a collider and a radar of 10 units.</summary>
+	static Vehicle Flocker(string name, Vector3 position)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.position = position;
+		go.AddComponent<BoxCollider>();
+		go.AddComponent<RadarPing>();
+		return go.AddComponent<Vehicle>();
+	}
 }
