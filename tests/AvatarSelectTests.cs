@@ -23,6 +23,7 @@ public class AvatarSelectTests : EngineTestBase
 		Host.Start();
 		Assert.True(Until(() => Application.loadedLevelName == "AvatarSelect" && UnityEngine.Object.FindObjectOfType(typeof(AvatarSelectCallbacks)) != null, 30));
 		Frames(5);
+		TodaysBonusSeen();
 		return (AvatarSelectCallbacks)UnityEngine.Object.FindObjectOfType(typeof(AvatarSelectCallbacks));
 	}
 

@@ -32,7 +32,16 @@ public abstract class EngineTestBase : IDisposable
 		if (!System.IO.File.Exists(System.IO.Path.Combine(server.RepliesDir, "ReqVillageDataList.json")))
 			server.Serve("ReqVillageDataList.json", System.IO.File.ReadAllText(StandInServer.RepoFile("host/replies/ReqVillageDataList.json")));
 		Host.Start();
+		Xunit.Assert.True(Until(() => NetworkHandler.instance != null && NetworkHandler.instance.Connected, 60));
+		TodaysBonusSeen();
 		Xunit.Assert.True(Until(() => VillageInitializer.instance != null && VillageInitializer.instance.Complete, 60));
+	}
+
+	/// <summary>The logged-in player has had today's bonus already: the village start's DailyBonusHandler finds today marked for the account.</summary>
+	protected static void TodaysBonusSeen()
+	{
+		string[] day = GalrarexHub.GetDeviceDailyData().Split('_');
+		PlayerPrefs.SetString("LastCheckedDailyBonus" + NetworkHandler.instance.CID, day[0] + "_" + day[1] + "_" + day[2]);
 	}
 
 	/// <summary>Runs frames as the host does (scenes the code loads get their root scripts) until done, or until the limit has passed both on the wall clock and in game time (a busy machine runs fewer frames).</summary>
