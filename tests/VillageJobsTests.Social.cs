@@ -36,4 +36,58 @@ public partial class VillageJobsTests
 			Assert.True(DailyBonusHandler.instance.Completed);
 		}
 	}
+
+	[Fact]
+	public void AFriendsHelpAcceptedIsReplayedWithItsStateAndRewards()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("2", 1001, 4, 6, (int)TaskHelper.State.Ready, 0), ""));
+			server.Reply("ReqFractList", FriendHelp("2"));
+			server.Reply("ReqFractAction", "{\"fractresults\":{\"fractions\":[{\"type\":1,\"rewards\":{\"exp\":5,\"money\":10,\"items\":[],\"stamina\":0,\"star\":1},"
+				+ "\"obj_stat\":" + Obj("2", 1001, 4, 6, (int)TaskHelper.State.Growing, 60) + "}]}}");
+			StartToVillage(server);
+			PlaceableObjectCrop crop = (PlaceableObjectCrop)Placed("2");
+			int exp = AccountDataStore.accountData.Exp, coin = AccountDataStore.accountData.Coin, star = AccountDataStore.accountData.Star;
+			Assert.True(HelpWidget("AcceptBtn").Click());
+			Assert.True(Until(() => server.Requests("ReqFractAction", 0).Length == 1 && !FriendHelpScenarioHandler.instance.IsPlaying, 20));
+			Assert.Contains("vid=" + NetworkHandler.instance.CID + " friendid=777 aqid=q1 sidx=3 cnt=1", Sent(server, "ReqFractAction"));
+			Assert.Equal((int)TaskHelper.State.Growing, crop.vilObject.obj_stat.cur_st);
+			Assert.Equal(TaskHelper.State.Growing, crop.taskStateProcessor.state_);
+			Assert.Equal(exp + 5, AccountDataStore.accountData.Exp);
+			Assert.Equal(coin + 10, AccountDataStore.accountData.Coin);
+			Assert.Equal(star + 1, AccountDataStore.accountData.Star);
+			Assert.Null(crop.friendActList);
+		}
+	}
+
+	[Fact]
+	public void AFriendsHelpCancelledIsToldToTheServerAndLeavesTheCropAsItWas()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("2", 1001, 4, 6, (int)TaskHelper.State.Ready, 0), ""));
+			server.Reply("ReqFractList", FriendHelp("2"));
+			StartToVillage(server);
+			PlaceableObjectCrop crop = (PlaceableObjectCrop)Placed("2");
+			Assert.True(HelpWidget("CancelBtn").Click());
+			Assert.Contains("vid=" + NetworkHandler.instance.CID + " friendid=777 aqid=q1 sidx=3 cnt=1", Sent(server, "ReqFractCancel"));
+			Assert.Empty(server.Requests("ReqFractAction", 0));
+			Assert.Null(crop.friendActList);
+			Assert.Equal(TaskHelper.State.Ready, crop.taskStateProcessor.state_);
+		}
+	}
+
+	/// <summary>The server's list of friends' helps waiting on my village: Nell's help on one object.</summary>
+	static string FriendHelp(string objid)
+	{
+		return "{\"fractlist\":{\"fracts\":[{\"aqid\":\"q1\",\"sidx\":3,\"cnt\":1,\"oids\":[\"" + objid + "\"],\"types\":[1],\"friendid\":777,\"extid\":\"0\",\"fname\":\"Nell\"}]}}";
+	}
+
+	/// <summary>A button of the help-accept widget that floats over the helped object.</summary>
+	static UIButton HelpWidget(string button)
+	{
+		Assert.True(Until(() => Object.FindObjectOfType(typeof(StateHelpAcceptWidget_handler)) != null, 5));
+		return ((StateHelpAcceptWidget_handler)Object.FindObjectOfType(typeof(StateHelpAcceptWidget_handler))).transform.Find(button).GetComponent<UIButton>();
+	}
 }
