@@ -78,6 +78,51 @@ public partial class VillageJobsTests
 		}
 	}
 
+	[Fact]
+	public void ASocialActionInAFriendsVillageRaisesTheRapportAndGivesItsReward()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			StartToVillage(server);
+			StateFriendActionWidget_handler widget = VisitFriend(server, 1, 0);
+			server.Reply("ReqFrvSocialact", "{\"answer\":{\"val\":40,\"str\":\"\"},\"rewards\":{\"exp\":0,\"money\":0,\"items\":[19001],\"stamina\":0,\"star\":0}}");
+			Assert.True(widget.action_1.GetComponent<UIButton>().Click());
+			Assert.Equal(1, AccountDataStore.accountData.RapAct);
+			Assert.True(Until(() => GameObject.Find("Confirm_RapportExp") != null && !SocialActionManager.instance.InProgress, 20));
+			Assert.Contains("friendid=777 fvid=777 actid=1", Sent(server, "ReqFrvSocialact"));
+			Assert.True(Until(() => BagsInventory.instance.IsAmountItem(19001) == 1, 5));
+			Assert.True(GameObject.Find("Confirm_RapportExp").GetComponent<ConfirmController>().yesBtn.Click());
+			Assert.Equal(40, AccountDataStore.accountData.SocialExp);
+			Assert.Equal(0, AccountDataStore.accountData.RemainSocial);
+		}
+	}
+
+	[Fact]
+	public void ASocialActionIsRefusedOnceTodaysIsDone()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			StartToVillage(server);
+			StateFriendActionWidget_handler widget = VisitFriend(server, 1, 1);
+			Assert.False(widget.action_1.GetComponent<UIButton>().Click());
+			widget.SocialAction_1();
+			Frames(5);
+			Assert.Empty(server.Requests("ReqFrvSocialact", 0));
+			Assert.False(SocialActionManager.instance.InProgress);
+		}
+	}
+
+	/// <summary>The friend 777's village visited, with the social actions left today and whether today's is done; the widget over the friend's avatar.</summary>
+	static StateFriendActionWidget_handler VisitFriend(StandInServer server, int remainSocial, int rapAct)
+	{
+		server.Reply("ReqVillageDataList", VillageData(House, ""));
+		server.Reply("ReqFrvInfo", "{\"frvinfo\":{\"vid\":777,\"fact\":0,\"fpow\":0,\"aqcnt\":0,\"aqoid\":[],\"aqtype\":[],\"rapexp\":10,\"rapcnt\":" + remainSocial + ",\"rapact\":" + rapAct + "}}");
+		SceneLoader.instance.FreindVillageReload(777);
+		Assert.True(Until(() => Application.loadedLevelName == "VillageReloader" && VillageInitializer.instance != null && VillageInitializer.instance.Complete, 20));
+		Frames(2);
+		return (StateFriendActionWidget_handler)VillageInitializer.instance.FuckingFriendWidget;
+	}
+
 	/// <summary>The server's list of friends' helps waiting on my village: Nell's help on one object.</summary>
 	static string FriendHelp(string objid)
 	{

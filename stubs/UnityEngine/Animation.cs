@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's animation and sound: clips and sources keep the state the code sets; nothing moves or sounds.
+// Stand-in for the Unity engine's animation and sound: clips and sources keep the state the code sets, a clip played once ends after its length; nothing moves or sounds.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -27,13 +27,14 @@ namespace UnityEngine
 	public class Animation : Behaviour
 	{
 		Dictionary<string, AnimationState> states_ = new Dictionary<string, AnimationState>();
-		string playing_;
+		string playing_, queued_;
+		float started_;
 
 		public AnimationClip clip { get; set; }
 		public WrapMode wrapMode { get; set; }
 		public bool playAutomatically { get; set; } = true;
 		public bool animateOnlyIfVisible { get; set; } = true;
-		public bool isPlaying { get { return playing_ != null; } }
+		public bool isPlaying { get { return Current_() != null; } }
 
 		public AnimationState this[string name] { get { AnimationState s; return states_.TryGetValue(name, out s) ? s : null; } }
 
@@ -51,6 +52,8 @@ namespace UnityEngine
 		{
 			if (animation == null || (!states_.ContainsKey(animation) && (clip == null || clip.name != animation))) return false;
 			playing_ = animation;
+			queued_ = null;
+			started_ = Time.time;
 			return true;
 		}
 		public void CrossFade(string animation) { Play(animation); }
@@ -61,11 +64,25 @@ namespace UnityEngine
 		public AnimationState PlayQueued(string animation)
 		{
 			if (!isPlaying) Play(animation);
+			else queued_ = animation;
 			return this[animation];
 		}
-		public void Stop() { playing_ = null; }
-		public void Stop(string name) { if (playing_ == name) playing_ = null; }
-		public bool IsPlaying(string name) { return playing_ == name; }
+		public void Stop() { playing_ = queued_ = null; }
+		public void Stop(string name) { if (Current_() == name) playing_ = queued_ = null; }
+		public bool IsPlaying(string name) { return Current_() == name; }
+
+		/// <summary>The clip playing in game time: one that plays once ends after its length and hands on to the one queued after it.</summary>
+		string Current_()
+		{
+			AnimationState s = playing_ != null ? this[playing_] : null;
+			if (s == null) return playing_;
+			WrapMode wrap = s.wrapMode == WrapMode.Default ? wrapMode : s.wrapMode;
+			if ((wrap != WrapMode.Once && wrap != WrapMode.Default) || Time.time - started_ < s.length) return playing_;
+			started_ += s.length;
+			playing_ = queued_;
+			queued_ = null;
+			return Current_();
+		}
 	}
 
 	public class AudioClip : Object
