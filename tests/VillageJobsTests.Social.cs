@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -84,7 +83,7 @@ public partial class VillageJobsTests
 		using (StandInServer server = new StandInServer())
 		{
 			StartToVillage(server);
-			StateFriendActionWidget_handler widget = VisitFriend(server, 1, 0);
+			StateFriendActionWidget_handler widget = VisitFriend(server, 2, 0);
 			server.Reply("ReqFrvSocialact", "{\"answer\":{\"val\":40,\"str\":\"\"},\"rewards\":{\"exp\":0,\"money\":0,\"items\":[19001],\"stamina\":0,\"star\":0}}");
 			Assert.True(widget.action_1.GetComponent<UIButton>().Click());
 			Assert.Equal(1, AccountDataStore.accountData.RapAct);
@@ -93,7 +92,7 @@ public partial class VillageJobsTests
 			Assert.True(Until(() => BagsInventory.instance.IsAmountItem(19001) == 1, 5));
 			Assert.True(GameObject.Find("Confirm_RapportExp").GetComponent<ConfirmController>().yesBtn.Click());
 			Assert.Equal(40, AccountDataStore.accountData.SocialExp);
-			Assert.Equal(0, AccountDataStore.accountData.RemainSocial);
+			Assert.Equal(1, AccountDataStore.accountData.RemainSocial);
 		}
 	}
 
