@@ -1,0 +1,96 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Houses: the completion page with the items a built house needs, the main house's upgrade and a building's resize.</summary>
+public partial class VillageJobsTests
+{
+	const string BricksInTheBag = "{\"bags\":{\"items\":[{\"id\":5101,\"ct\":2}]},\"clothes\":{\"items\":[]},\"magics\":{\"items\":[]},\"collects\":{\"cols\":[]},\"inventory\":{\"slot\":3,\"items\":[]}}";
+
+	[Fact]
+	public void ATappedHouseAwaitingItsItemsOpensTheCompletionPageAndIsCompleted()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("7", 5001, 4, 6, (int)HouseHelper.State.Confirm, 0), ""));
+			server.Reply("ReqMyAllInventory", BricksInTheBag);
+			server.Reply("ReqBldCondition", "{\"bldcond\":{\"objid\":\"7\",\"cond\":[2,0,0,0]}}");
+			StartToVillage(server);
+			DayBonusSeen();
+			PlaceableObjectHouse cottage = (PlaceableObjectHouse)Placed("7");
+			Tap(cottage);
+			BuildingCompleteCallbacks page = CompletionPage();
+			Assert.Contains("vid=" + NetworkHandler.instance.CID + " objid=7", Sent(server, "ReqBldCondition"));
+			Assert.Equal(8, page.completeButton.gameObject.layer);
+
+			server.Reply("ReqBldComplete", "{\"seed\":{\"ctick\":{ctick}},\"obj_stat\":" + Obj("7", 5001, 4, 6, (int)HouseHelper.State.Complete, 0) + "}");
+			Assert.True(page.completeButton.Click());
+			Assert.True(Until(() => server.Requests("ReqBldComplete", 0).Length == 1 && cottage.mode == PlaceableObject.Mode.Scheduled, 10));
+			Assert.Contains("objid=7 vid=" + NetworkHandler.instance.CID, Sent(server, "ReqBldComplete"));
+			Assert.Equal(HouseHelper.State.Complete, cottage.taskStateProcessor.state_);
+			Assert.Equal(0, BagsInventory.instance.IsAmountItem(5101));
+		}
+	}
+
+	[Fact]
+	public void AMissingItemKeepsTheCompletionShutUntilItIsBoughtWithStars()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("7", 5001, 4, 6, (int)HouseHelper.State.Confirm, 0), ""));
+			server.Reply("ReqMyAllInventory", BricksInTheBag.Replace("\"ct\":2", "\"ct\":1"));
+			server.Reply("ReqBldCondition", "{\"bldcond\":{\"objid\":\"7\",\"cond\":[1,0,0,0]}}");
+			StartToVillage(server);
+			DayBonusSeen();
+			Tap(Placed("7"));
+			BuildingCompleteCallbacks page = CompletionPage();
+			Assert.Equal(0, page.completeButton.gameObject.layer);
+
+			server.Reply("ReqBuyItemBag", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[],\"stamina\":0,\"star\":0}," + Clinfo(30, 1000).Replace("\"cs\":10", "\"cs\":9") + "}");
+			Assert.True(Row(page).unlockBtn.Click());
+			Assert.True(GameObject.Find("Confirm_Unlock_BuildingComplete").GetComponent<ConfirmController>().yesBtn.Click());
+			Assert.True(Until(() => page.completeButton.gameObject.layer == 8, 5));
+			Assert.Contains("mcategory=10 itemid=5101 count=1", Sent(server, "ReqBuyItemBag"));
+			Assert.Equal(2, BagsInventory.instance.IsAmountItem(5101));
+			Assert.Equal(9, AccountDataStore.accountData.Star);
+		}
+	}
+
+	[Fact]
+	public void AMissingItemIsNotBoughtWithTooFewStars()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("7", 5001, 4, 6, (int)HouseHelper.State.Confirm, 0), ""));
+			server.Reply("ReqMyAccountInfo2", "{\"account_info\":{\"cid\":{cid},\"avatarName\":\"Me\",\"exp\":0,\"lev\":1,\"coin\":1000,\"star\":1,\"stamina\":30,\"neighbors\":0,\"lastfgtick\":0}}");
+			StartToVillage(server);
+			DayBonusSeen();
+			Tap(Placed("7"));
+			BuildingCompleteCallbacks page = CompletionPage();
+			Assert.True(Row(page).unlockBtn.Click());
+			Frames(2);
+			Assert.NotNull(GameObject.Find("Confirm_UnlockWarning_BuildingComplete"));
+			Assert.Null(GameObject.Find("Confirm_Unlock_BuildingComplete"));
+			Assert.Empty(server.Requests("ReqBuyItemBag"));
+			Assert.Equal(0, BagsInventory.instance.IsAmountItem(5101));
+		}
+	}
+
+	/* ---------- helpers ---------- */
+
+	static CaseController_BldComplete Row(BuildingCompleteCallbacks page)
+	{
+		return page.scrollbase.GetItem(0).gameObject.GetComponent<CaseController_BldComplete>();
+	}
+
+	/// <summary>The completion page the main UI opened, once it has listed the house's needed items.</summary>
+	static BuildingCompleteCallbacks CompletionPage()
+	{
+		GameObject loaded = EventBroadCaster.instance.RefMainUI.BuildingComplete_loader.loadedPage;
+		Assert.NotNull(loaded);
+		BuildingCompleteCallbacks page = loaded.GetComponent<BuildingCompleteCallbacks>();
+		Assert.True(Until(() => page.scrollbase.Count > 0 && !InputDataManagerReal.instance.IsBlocked, 5));
+		return page;
+	}
+}
