@@ -841,7 +841,8 @@ public class VillageObjectManager : MonoBehaviour {
 		
 		obj_.reply = reply;
 		
-		todoInvenItem.RefreshSeqValue(obj_.tdinfo.seq1);
+		if (todoInvenItem != null)
+			todoInvenItem.RefreshSeqValue(obj_.tdinfo.seq1);
 		TodoInventory.instance.CheckProgress(TodoCompleteType.HaveBuildingComplete, item);
 	}
 	
