@@ -96,6 +96,53 @@ public partial class VillageJobsTests
 		}
 	}
 
+	[Fact]
+	public void ABuildingInRedesignIsContractedToItsBoughtSmallSizeInPlace()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("7", 5011, 4, 6, (int)HouseHelper.State.Complete, 0), ""));
+			server.Reply("ReqBldResizeList", "{\"bld_resize_list\":{\"itemids\":[5012]}}");
+			StartToVillage(server);
+			EventBroadCaster.instance.RefMainUI.Redesign();
+			Frames(2);
+			PlaceableObject bakery = Placed("7");
+			TouchInRedesign(bakery).ResizeContract();
+			PlaceableObjectHouse smaller = (PlaceableObjectHouse)PlaceableObject.ObjectInCreating;
+			Assert.Equal(5012, smaller.Item.iid);
+			Assert.True(Until(() => !VillageSceneHandler.instance.IsAutoPlacing, 5));
+			((VillageCreateWidget_handler)UnityEngine.Object.FindObjectOfType(typeof(VillageCreateWidget_handler))).ResizingApply();
+			Assert.True(Until(() => smaller.mode == PlaceableObject.Mode.Scheduled, 10));
+			Assert.Contains("vid=" + NetworkHandler.instance.CID + " objid=7 itemid=5011 resizeid=5012 x=4 z=6 r=0", Sent(server, "ReqBldResize"));
+			Frames(1);
+			Assert.True(bakery == null);
+			Assert.Same(smaller, Placed("7"));
+			Assert.Equal(HouseHelper.State.Complete, smaller.taskStateProcessor.state_);
+			EventBroadCaster.instance.RefMainUI.RedesignComplete();
+			Seconds(1);
+		}
+	}
+
+	[Fact]
+	public void ABuildingIsNotContractedToASizeNotBought()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("7", 5011, 4, 6, (int)HouseHelper.State.Complete, 0), ""));
+			StartToVillage(server);
+			EventBroadCaster.instance.RefMainUI.Redesign();
+			Frames(2);
+			PlaceableObject bakery = Placed("7");
+			TouchInRedesign(bakery).ResizeContract();
+			Frames(2);
+			Assert.Null(PlaceableObject.ObjectInCreating);
+			Assert.Equal(new Vector3(2f, 0f, 3f), bakery.transform.position);
+			Assert.Empty(server.Requests("ReqBldResize", 0));
+			EventBroadCaster.instance.RefMainUI.RedesignComplete();
+			Seconds(1);
+		}
+	}
+
 	/* ---------- helpers ---------- */
 
 	static CaseController_BldComplete Row(BuildingCompleteCallbacks page)

@@ -35,6 +35,8 @@ public class EventBroadCaster : MonoBehaviour
 	bool friendRequestMarked_ = false;
 	GeneralItem resizingItem_ = null;
 	bool resizingExpand_ = false;
+	PlaceableObject resizingHouse_ = null;
+	string resizingObjid_ = null;
 	PlaceableObjectHouse openedFuncBuilding_ = null;
 	int lastLevel_ = 0;
 
@@ -203,21 +205,51 @@ public class EventBroadCaster : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A building's widget asks to make it bigger or smaller: the resize panel comes up for it.
+	/// A building's widget in redesign asks to make it bigger or smaller: the next size (small,
+	/// medium, parent) takes the building's place to be applied, the building itself is lifted away
+	/// until the resize is answered, and the resize panel comes up.
 	/// </summary>
 	public void Resizing_building_from_widget(GeneralItem item, bool expand)
 	{
+		PlaceableObject house = PlaceableObject.RedesignObject;
+		int parent = int.Parse(item.database("BuildingParentID"));
+		int small = int.Parse(item.database("BuildingSmallSizeID"));
+		int medium = int.Parse(item.database("BuildingMediumSizeID"));
+		int target = expand ? (item.iid == small ? medium : parent) : (item.iid == parent ? medium : small);
+		GeneralItem resize = MarketDataInterface.GetGeneralItem(target);
+		if (house == null || house.vilObject == null || resize == null || target == item.iid)
+			return;
 		resizingItem_ = item;
 		resizingExpand_ = expand;
-		Debug.Log("Resizing building : " + item.iid + (expand ? " expand" : " contract"));
+		resizingHouse_ = house;
+		resizingObjid_ = house.vilObject.obj_stat.objid;
+		Debug.Log("Resizing building : " + item.iid + (expand ? " expand" : " contract") + " to " + target);
+
+		Vector3 pos = house.transform.position;
+		house.placeableWidgetController.OnWidget_Clear();
+		house.FindObjectAndMoving(resizingObjid_, true);
+		GameObject resized = PlaceableObjectFactory.instance.GetObject(resize);
+		PlaceableObject.RefScript(resized).OnResizing(item, resize, resizingObjid_);
+		VillageSceneHandler.instance.InsertPlaceableObject_AutoSet_Resizing(resized, pos);
 		if (RefMainUI != null)
 			RefMainUI.OnClick_BuildingObject();
 	}
 
+	/// <summary>
+	/// The resized building was applied (the old one goes) or failed (the old one comes back).
+	/// </summary>
 	public void Completed_ResizeBuilding(bool succeeded)
 	{
 		Debug.Log("Resize building completed : " + succeeded);
+		if (resizingHouse_ != null)
+		{
+			if (succeeded)
+				resizingHouse_.FindObjectAndDestory(resizingObjid_);
+			else
+				resizingHouse_.FindObjectAndMoving(resizingObjid_, false);
+		}
 		resizingItem_ = null;
+		resizingHouse_ = null;
 		if (RefMainUI != null)
 			RefMainUI.OnClick_BuildingDropPanelBtn_Dismiss();
 	}
