@@ -54,6 +54,89 @@ public partial class VillageJobsTests
 		}
 	}
 
+	[Fact]
+	public void AMissingSeedOfTheRecipeIsBoughtWithStarsAndTheNextRefusedWhenTheyRunShort()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqMyAllInventory", Magics("410,1"));
+			server.Reply("ReqBuyItemBag", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[],\"stamina\":0,\"star\":0}," + Clinfo(30, 1000).Replace("\"cs\":10", "\"cs\":2") + "}");
+			StartToVillage(server);
+			MagicTreeUICallbacks page = OpenMagicTree();
+			MagicRecipeLinker recipe = page.recipeTabCallbacks.magic_container.GetComponentInChildren<MagicRecipeLinker>();
+			Assert.Equal(new[] { 410, 411, 412 }, recipe.seeds.Select(s => s.Item.iid));
+			Assert.Equal("0/1", recipe.seedBudget[2].Text);
+			Assert.False(recipe.shakeBtn.controlIsEnabled);
+			Assert.Equal(1, page.mix_list.Count);
+
+			Assert.True(recipe.seedBtns[2].Click());
+			Assert.True(recipe.seedBuyBtn.Click());
+			Assert.True(Until(() => GameObject.Find("Confirm_Ok") != null, 5));
+			Assert.True(GameObject.Find("Confirm_Ok").GetComponent<ConfirmController>().yesBtn.Click());
+			Assert.True(Until(() => MagicsInventory.instance.RefBudget(412) == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
+			Assert.Contains(" mcategory=10 itemid=412 count=1 clinfo=1", Sent(server, "ReqBuyItemBag"));
+			Assert.Equal("1/1", recipe.seedBudget[2].Text);
+			Assert.Equal(2, page.mix_list.Count);
+			Assert.Equal(2, AccountDataStore.accountData.Star);
+
+			Assert.True(recipe.seedBtns[1].Click());
+			Assert.True(recipe.seedBuyBtn.Click());
+			Assert.True(Until(() => GameObject.Find("Confirm_UnlockWarning") != null, 5));
+			Seconds(1);
+			Assert.Single(server.Requests("ReqBuyItemBag"));
+			Assert.Equal(0, MagicsInventory.instance.RefBudget(411));
+		}
+	}
+
+	[Fact]
+	public void AMagicTreeInTheInventoryAndAPlantedOneAreBoundWithAMagicCube()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqMyAllInventory", Magics("420,1", "402,1"));
+			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("2", 420, 4, 6, (int)TaskHelper.State.Harvesting, 600), ""));
+			server.Reply("ReqRunMagictreeMix", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[421],\"stamina\":0,\"star\":0},\"runmagictreemix\":{\"useditems\":[420],\"deletedobjs\":[\"2\"]}}");
+			StartToVillage(server);
+			MagicTreeUICallbacks page = OpenBindingTab();
+			CaseController rainbow = page.binding_list.GetItem(0).gameObject.GetComponent<CaseController>();
+			Assert.Equal(420, rainbow.Item.iid);
+			Assert.Equal(2, rainbow.Item.budget);
+			Assert.True(rainbow.mainBtn.Click());
+			Assert.True(rainbow.mainBtn.Click());
+			Assert.Equal(UIConstant.ClickableButtonLayer, page.bindButton.gameObject.layer);
+
+			Assert.True(page.bindButton.Click());
+			Assert.True(GameObject.Find("Confirm_Ok").GetComponent<ConfirmController>().yesBtn.Click());
+			Assert.True(Until(() => GameObject.Find("Confirm_ResultMixMagicTree") != null, 5));
+			Assert.Contains("vid=" + NetworkHandler.instance.CID + " itemid1=420 itemid2=420 objid1=0 objid2=2", Sent(server, "ReqRunMagictreeMix"));
+			Assert.Equal(1, MagicsInventory.instance.RefBudget(421));
+			Assert.Equal(0, MagicsInventory.instance.RefBudget(420));
+			Assert.Equal(0, BagsInventory.instance.IsAmountItem(402));
+			Assert.Null(VillageObjectManager.instance.FindObject("2"));
+			Frames(1);
+			Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(PlaceableObjectTree)));
+			Assert.Equal(421, page.binding_list.GetItem(0).gameObject.GetComponent<CaseController>().Item.iid);
+			Assert.Equal(1, page.binding_list.Count);
+		}
+	}
+
+	[Fact]
+	public void TwoMagicTreesAreNotBoundWithoutAMagicCube()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqMyAllInventory", Magics("420,2"));
+			StartToVillage(server);
+			MagicTreeUICallbacks page = OpenBindingTab();
+			CaseController rainbow = page.binding_list.GetItem(0).gameObject.GetComponent<CaseController>();
+			Assert.True(rainbow.mainBtn.Click());
+			Assert.True(rainbow.mainBtn.Click());
+			Assert.Equal(UIConstant.ClickableButtonLayer, page.bindButton_shadow.gameObject.layer);
+			Assert.Equal(UIConstant.DefaultButtonLayer, page.bindButton.gameObject.layer);
+			Assert.Equal("x0", page.MagicCube_budget.Text);
+		}
+	}
+
 	/* ---------- the magic pages ---------- */
 
 	static VillageMainUICallbacks MainUI { get { return (VillageMainUICallbacks)UnityEngine.Object.FindObjectOfType(typeof(VillageMainUICallbacks)); } }
@@ -65,6 +148,15 @@ public partial class VillageJobsTests
 		MagicTreeUICallbacks page = MainUI.Magictree_loader.loadedPage.GetComponent<MagicTreeUICallbacks>();
 		Assert.True(Until(() => !InputDataManagerReal.instance.IsBlocked, 5));
 		Frames(3);
+		return page;
+	}
+
+	/// <summary>The magic tree page on its binding tab, the tab's list loaded.</summary>
+	static MagicTreeUICallbacks OpenBindingTab()
+	{
+		MagicTreeUICallbacks page = OpenMagicTree();
+		Assert.True(page.transform.Find("BindingTabBtn").GetComponent<UIPanelTab>().Click());
+		Assert.True(Until(() => page.binding_list.Count > 0 && !InputDataManagerReal.instance.IsBlocked, 5));
 		return page;
 	}
 

@@ -583,6 +583,19 @@ public class PlaceableObjectTree : PlaceableObject
 	}
 
 	/// <summary>
+	/// A planted magic tree used up by a bind leaves the village with the server's list of deleted objects.
+	/// </summary>
+	public override bool FindObjectAndDestory(string objid)
+	{
+		if (vilObject == null || vilObject.obj_stat == null || objid != vilObject.obj_stat.objid)
+			return false;
+
+		VillageObjectManager.instance.RemoveObject(vilObject);
+		Destroy(this.gameObject);
+		return true;
+	}
+
+	/// <summary>
 	/// Friend actions change only a visitor's view; the owner's state always comes from the server.
 	/// The widget is switched off first, so no buttons are offered for a tree already helped.
 	/// </summary>
