@@ -137,6 +137,93 @@ public partial class VillageJobsTests
 		}
 	}
 
+	[Fact]
+	public void APieceOfAMagicClothSetIsMixedFromItsMaterialsWithASewingKit()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqMyAllInventory", Magics("", "400,1;5101,1;402,1;15001,1"));
+			server.Reply("ReqMagicMaterialMix", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[7511],\"stamina\":0,\"star\":0},\"magicmaterialmix\":{\"mixresult\":1,\"useditems\":[5101,402,15001]}}");
+			StartToVillage(server);
+			MagicClothUICallbacks page = OpenMagicCloth();
+			MagicClothMixController mix = MixStep(page, 7501);
+			Assert.Equal(7511, mix.partsIcon.Item.iid);
+			Assert.Equal(0, mix.Mix3_MaterialLinkers[2].MaterialCover.gameObject.layer);
+			Assert.Equal("50%", mix.SelectedProbability1.Text);
+
+			Assert.True(mix.transform.Find("ToolPanels/ToolPanel/BasicSewingBtn").GetComponent<UIButton>().Click());
+			Assert.Equal(8, mix.MakeBtn.gameObject.layer);
+			Assert.True(mix.MakeBtn.Click());
+			Assert.True(GameObject.Find("Confirm_Ok").GetComponent<ConfirmController>().yesBtn.Click());
+			Assert.True(Until(() => GameObject.Find("Confirm_ResultMixMaterial") != null && !InputDataManagerReal.instance.IsBlocked, 5));
+			Assert.Contains("vid=" + NetworkHandler.instance.CID + " reciperef=8002 toolref=400", Sent(server, "ReqMagicMaterialMix"));
+			Assert.Equal(1, ClothesInventory.instance.IsHaveItem(7511));
+			Assert.False(BagsInventory.instance.IsHaveItem(400));
+			Assert.False(BagsInventory.instance.IsHaveItem(15001));
+			Assert.Equal(8, mix.Mix3_MaterialLinkers[2].MaterialCover.gameObject.layer);
+			Assert.Equal(0, mix.MakeBtn.gameObject.layer);
+		}
+	}
+
+	[Fact]
+	public void AMagicClothMixMissingAMaterialIsRefused()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqMyAllInventory", Magics("", "400,1;5101,1;402,1"));
+			StartToVillage(server);
+			MagicClothMixController mix = MixStep(OpenMagicCloth(), 7501);
+			Assert.Equal(8, mix.Mix3_MaterialLinkers[2].MaterialCover.gameObject.layer);
+			Assert.True(mix.transform.Find("ToolPanels/ToolPanel/BasicSewingBtn").GetComponent<UIButton>().Click());
+			Assert.Equal(0, mix.MakeBtn.gameObject.layer);
+			Assert.True(mix.MakeBtn.Click());
+			Assert.True(Until(() => GameObject.Find("Confirm_Information") != null, 5));
+			Seconds(1);
+			Assert.Empty(server.Requests("ReqMagicMaterialMix"));
+			Assert.True(BagsInventory.instance.IsHaveItem(400));
+		}
+	}
+
+	[Fact]
+	public void AnOwnedMagicClothSetIsWornAndSavedAsTheAvatarsLook()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqMyAllInventory", Magics("", clothes: "7510,1;7511,1;7512,1;7513,1"));
+			StartToVillage(server);
+			MagicClothUICallbacks page = OpenMagicCloth();
+			SetRow(page, 7501).mainBtn.Click();
+			Assert.True(Until(() => !page.avatarObject.previewAvatar.Loading, 5));
+			Assert.Contains("male_body-7", page.avatarObject.previewAvatar.GetConfig());
+
+			Assert.True(page.transform.Find("ClothPanels/SetPanel/WearBtn").GetComponent<UIButton>().Click());
+			Assert.True(Until(() => MainUI.somethingOpened == null && !InputDataManagerReal.instance.IsBlocked, 5));
+			Assert.Contains(" body=7511 acc1=7512 acc2=7513 hat=7510 clinfo=1", Sent(server, "ReqSetAvatar"));
+			Assert.Equal(7511, AvatarDataStore.SelectedAvatar.body);
+			Assert.Equal(7510, AvatarDataStore.SelectedAvatar.hat);
+			Assert.Contains("male_hat-7", CharacterMoveHandler.instance.avatarController.avatarObject.GetConfig());
+		}
+	}
+
+	[Fact]
+	public void AMagicClothSetMissingAPieceIsNotWorn()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqMyAllInventory", Magics("", clothes: "7510,1;7511,1;7512,1"));
+			StartToVillage(server);
+			MagicClothUICallbacks page = OpenMagicCloth();
+			SetRow(page, 7501).mainBtn.Click();
+			Assert.True(Until(() => !page.avatarObject.previewAvatar.Loading, 5));
+			Assert.True(page.transform.Find("ClothPanels/SetPanel/WearBtn").GetComponent<UIButton>().Click());
+			Seconds(1);
+			Assert.False(InputDataManagerReal.instance.IsBlocked);
+			Assert.Empty(server.Requests("ReqSetAvatar"));
+			Assert.NotEqual(7511, AvatarDataStore.SelectedAvatar.body);
+			Assert.Same(MainUI.MagicCloth_loader, MainUI.somethingOpened);
+		}
+	}
+
 	/* ---------- the magic pages ---------- */
 
 	static VillageMainUICallbacks MainUI { get { return (VillageMainUICallbacks)UnityEngine.Object.FindObjectOfType(typeof(VillageMainUICallbacks)); } }
@@ -158,6 +245,31 @@ public partial class VillageJobsTests
 		Assert.True(page.transform.Find("BindingTabBtn").GetComponent<UIPanelTab>().Click());
 		Assert.True(Until(() => page.binding_list.Count > 0 && !InputDataManagerReal.instance.IsBlocked, 5));
 		return page;
+	}
+
+	/// <summary>The magic cloth button of the main UI opens its page on the sets of the avatar's gender, the preview standing in the avatar's look.</summary>
+	static MagicClothUICallbacks OpenMagicCloth()
+	{
+		MainUI.OnClick_MagicCloth();
+		MagicClothUICallbacks page = MainUI.MagicCloth_loader.loadedPage.GetComponent<MagicClothUICallbacks>();
+		AvatarObject preview = page.avatarObject.previewAvatar;
+		Assert.True(Until(() => !InputDataManagerReal.instance.IsBlocked && preview.AvatarGameObject != null && !preview.Loading, 5));
+		Frames(2);
+		return page;
+	}
+
+	static CaseController SetRow(MagicClothUICallbacks page, int set)
+	{
+		return Enumerable.Range(0, page.magicClothsScroll.Count).Select(i => page.magicClothsScroll.GetItem(i).gameObject.GetComponent<CaseController>()).Single(r => r.Item.iid == set);
+	}
+
+	/// <summary>A set chosen on the page and its mix step shown, as the coverflow's make button (its script is not here) hands the page the set in front.</summary>
+	static MagicClothMixController MixStep(MagicClothUICallbacks page, int set)
+	{
+		CaseController row = SetRow(page, set);
+		Assert.True(row.mainBtn.Click());
+		page.Next_Step((MagicClothItem)row.mainBtn.Data);
+		return page.MixController;
 	}
 
 	/// <summary>The player's inventory as the server holds it, with magic trees and seeds as "{id},{count}" pairs and bag items so.</summary>
