@@ -33,6 +33,23 @@ public partial class VillageJobsTests
 	}
 
 	[Fact]
+	public void AMagicTreeNotInTheInventoryIsNotPlanted()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			StartToVillage(server);
+			MagicTreeUICallbacks page = OpenMagicTree();
+			CaseController tree = page.recipeTabCallbacks.magic_container;
+			Assert.Equal(0, tree.Item.budget);
+			Assert.Equal(0, tree.plantBtn.gameObject.layer);
+			Assert.True(tree.plantBtn.Click());
+			Frames(3);
+			Assert.Null(PlaceableObject.ObjectInCreating);
+			Assert.Same(MainUI.Magictree_loader, MainUI.somethingOpened);
+		}
+	}
+
+	[Fact]
 	public void PlantedMagicTreesAreWateredAndHarvestedByTaps()
 	{
 		using (StandInServer server = new StandInServer())
@@ -192,7 +209,7 @@ public partial class VillageJobsTests
 			server.Reply("ReqMyAllInventory", Magics("", clothes: "7510,1;7511,1;7512,1;7513,1"));
 			StartToVillage(server);
 			MagicClothUICallbacks page = OpenMagicCloth();
-			SetRow(page, 7501).mainBtn.Click();
+			Assert.True(SetRow(page, 7501).mainBtn.Click());
 			Assert.True(Until(() => !page.avatarObject.previewAvatar.Loading, 5));
 			Assert.Contains("male_body-7", page.avatarObject.previewAvatar.GetConfig());
 
@@ -213,7 +230,7 @@ public partial class VillageJobsTests
 			server.Reply("ReqMyAllInventory", Magics("", clothes: "7510,1;7511,1;7512,1"));
 			StartToVillage(server);
 			MagicClothUICallbacks page = OpenMagicCloth();
-			SetRow(page, 7501).mainBtn.Click();
+			Assert.True(SetRow(page, 7501).mainBtn.Click());
 			Assert.True(Until(() => !page.avatarObject.previewAvatar.Loading, 5));
 			Assert.True(page.transform.Find("ClothPanels/SetPanel/WearBtn").GetComponent<UIButton>().Click());
 			Seconds(1);
