@@ -1,0 +1,303 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The magic tree and magic cloth jobs: the magic tree page opened from the main UI, a planted magic tree's tasks, the magic cloth page.</summary>
+public partial class VillageJobsTests
+{
+	[Fact]
+	public void AMagicTreeOfTheRecipeTabIsPlantedInTheVillage()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqMyAllInventory", Magics("420,1"));
+			StartToVillage(server);
+			MagicTreeUICallbacks page = OpenMagicTree();
+			CaseController tree = page.recipeTabCallbacks.magic_container;
+			Assert.Equal(420, tree.Item.iid);
+			Assert.Equal(8, tree.plantBtn.gameObject.layer);
+
+			server.Reply("ReqObjCreate", "{\"seed\":{\"ctick\":{ctick}},\"obj_stat\":" + Obj("56", 420, 0, 0, (int)TaskHelper.State.Ready, 0).Replace("\"x\":0,\"z\":0", "\"x\":{x},\"z\":{z}") + "}");
+			Assert.True(tree.plantBtn.Click());
+			PlaceableObject planted = PlaceableObject.ObjectInCreating;
+			Assert.IsType<PlaceableObjectTree>(planted);
+			Assert.True(Until(() => !VillageSceneHandler.instance.IsAutoPlacing && MainUI.somethingOpened == null, 5));
+			CreateApply();
+			Assert.True(Until(() => planted.mode == PlaceableObject.Mode.Scheduled, 10));
+			Assert.Contains("iid=420 ", Sent(server, "ReqObjCreate"));
+			Assert.Contains(" from=1 ", Sent(server, "ReqObjCreate"));
+			Assert.Same(planted, Placed("56"));
+			Assert.Equal(TaskHelper.State.Ready, ((PlaceableObjectTree)planted).taskStateProcessor.state_);
+		}
+	}
+
+	[Fact]
+	public void AMagicTreeNotInTheInventoryIsNotPlanted()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			StartToVillage(server);
+			MagicTreeUICallbacks page = OpenMagicTree();
+			CaseController tree = page.recipeTabCallbacks.magic_container;
+			Assert.Equal(0, tree.Item.budget);
+			Assert.Equal(0, tree.plantBtn.gameObject.layer);
+			Assert.True(tree.plantBtn.Click());
+			Frames(3);
+			Assert.Null(PlaceableObject.ObjectInCreating);
+			Assert.Same(MainUI.Magictree_loader, MainUI.somethingOpened);
+		}
+	}
+
+	[Fact]
+	public void PlantedMagicTreesAreWateredAndHarvestedByTaps()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("2", 420, 4, 6, (int)TaskHelper.State.Ready, 0)
+				+ "," + Obj("3", 420, 8, 6, (int)TaskHelper.State.Fruition, 3600), ""));
+			StartToVillage(server);
+			DayBonusSeen();
+			PlaceableObjectTree dry = (PlaceableObjectTree)Placed("2"), ripe = (PlaceableObjectTree)Placed("3");
+			server.Reply("ReqObjGrow", "{\"seed\":{\"ctick\":{ctick}},\"obj_stat\":" + Obj("2", 420, 4, 6, (int)TaskHelper.State.Growing, 3600) + "}");
+			server.Reply("ReqObjHarvest", "{\"seed\":{\"ctick\":{ctick}},\"obj_stat\":" + Obj("3", 420, 8, 6, (int)TaskHelper.State.Harvesting, 1800) + "}");
+			Tap(dry);
+			Tap(ripe);
+			Assert.True(Until(() => server.Requests("ReqObjHarvest", 0).Length == 1 && dry.mode == PlaceableObject.Mode.Scheduled && ripe.mode == PlaceableObject.Mode.Scheduled, 15));
+			Assert.Contains("objid=2 vid=" + NetworkHandler.instance.CID + " iid=420", Sent(server, "ReqObjGrow"));
+			Assert.Contains("objid=3 ", Sent(server, "ReqObjHarvest"));
+			Assert.Equal(TaskHelper.State.Growing, dry.taskStateProcessor.state_);
+			Assert.Equal(TaskHelper.State.Harvesting, ripe.taskStateProcessor.state_);
+		}
+	}
+
+	[Fact]
+	public void AMissingSeedOfTheRecipeIsBoughtWithStarsAndTheNextRefusedWhenTheyRunShort()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqMyAllInventory", Magics("410,1"));
+			server.Reply("ReqBuyItemBag", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[],\"stamina\":0,\"star\":0}," + Clinfo(30, 1000).Replace("\"cs\":10", "\"cs\":2") + "}");
+			StartToVillage(server);
+			MagicTreeUICallbacks page = OpenMagicTree();
+			MagicRecipeLinker recipe = page.recipeTabCallbacks.magic_container.GetComponentInChildren<MagicRecipeLinker>();
+			Assert.Equal(new[] { 410, 411, 412 }, recipe.seeds.Select(s => s.Item.iid));
+			Assert.Equal("0/1", recipe.seedBudget[2].Text);
+			Assert.False(recipe.shakeBtn.controlIsEnabled);
+			Assert.Equal(1, page.mix_list.Count);
+
+			Assert.True(recipe.seedBtns[2].Click());
+			Assert.True(recipe.seedBuyBtn.Click());
+			Assert.True(Until(() => GameObject.Find("Confirm_Ok") != null, 5));
+			Assert.True(GameObject.Find("Confirm_Ok").GetComponent<ConfirmController>().yesBtn.Click());
+			Assert.True(Until(() => MagicsInventory.instance.RefBudget(412) == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
+			Assert.Contains(" mcategory=10 itemid=412 count=1 clinfo=1", Sent(server, "ReqBuyItemBag"));
+			Assert.Equal("1/1", recipe.seedBudget[2].Text);
+			Assert.Equal(2, page.mix_list.Count);
+			Assert.Equal(2, AccountDataStore.accountData.Star);
+
+			Assert.True(recipe.seedBtns[1].Click());
+			Assert.True(recipe.seedBuyBtn.Click());
+			Assert.True(Until(() => GameObject.Find("Confirm_UnlockWarning") != null, 5));
+			Seconds(1);
+			Assert.Single(server.Requests("ReqBuyItemBag"));
+			Assert.Equal(0, MagicsInventory.instance.RefBudget(411));
+		}
+	}
+
+	[Fact]
+	public void AMagicTreeInTheInventoryAndAPlantedOneAreBoundWithAMagicCube()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqMyAllInventory", Magics("420,1", "402,1"));
+			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("2", 420, 4, 6, (int)TaskHelper.State.Harvesting, 600), ""));
+			server.Reply("ReqRunMagictreeMix", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[421],\"stamina\":0,\"star\":0},\"runmagictreemix\":{\"useditems\":[420],\"deletedobjs\":[\"2\"]}}");
+			StartToVillage(server);
+			MagicTreeUICallbacks page = OpenBindingTab();
+			CaseController rainbow = page.binding_list.GetItem(0).gameObject.GetComponent<CaseController>();
+			Assert.Equal(420, rainbow.Item.iid);
+			Assert.Equal(2, rainbow.Item.budget);
+			Assert.True(rainbow.mainBtn.Click());
+			Assert.True(rainbow.mainBtn.Click());
+			Assert.Equal(UIConstant.ClickableButtonLayer, page.bindButton.gameObject.layer);
+
+			Assert.True(page.bindButton.Click());
+			Assert.True(GameObject.Find("Confirm_Ok").GetComponent<ConfirmController>().yesBtn.Click());
+			Assert.True(Until(() => GameObject.Find("Confirm_ResultMixMagicTree") != null, 5));
+			Assert.Contains("vid=" + NetworkHandler.instance.CID + " itemid1=420 itemid2=420 objid1=0 objid2=2", Sent(server, "ReqRunMagictreeMix"));
+			Assert.Equal(1, MagicsInventory.instance.RefBudget(421));
+			Assert.Equal(0, MagicsInventory.instance.RefBudget(420));
+			Assert.Equal(0, BagsInventory.instance.IsAmountItem(402));
+			Assert.Null(VillageObjectManager.instance.FindObject("2"));
+			Frames(1);
+			Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(PlaceableObjectTree)));
+			Assert.Equal(421, page.binding_list.GetItem(0).gameObject.GetComponent<CaseController>().Item.iid);
+			Assert.Equal(1, page.binding_list.Count);
+		}
+	}
+
+	[Fact]
+	public void TwoMagicTreesAreNotBoundWithoutAMagicCube()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqMyAllInventory", Magics("420,2"));
+			StartToVillage(server);
+			MagicTreeUICallbacks page = OpenBindingTab();
+			CaseController rainbow = page.binding_list.GetItem(0).gameObject.GetComponent<CaseController>();
+			Assert.True(rainbow.mainBtn.Click());
+			Assert.True(rainbow.mainBtn.Click());
+			Assert.Equal(UIConstant.ClickableButtonLayer, page.bindButton_shadow.gameObject.layer);
+			Assert.Equal(UIConstant.DefaultButtonLayer, page.bindButton.gameObject.layer);
+			Assert.Equal("x0", page.MagicCube_budget.Text);
+		}
+	}
+
+	[Fact]
+	public void APieceOfAMagicClothSetIsMixedFromItsMaterialsWithASewingKit()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqMyAllInventory", Magics("", "400,1;5101,1;402,1;15001,1"));
+			server.Reply("ReqMagicMaterialMix", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[7511],\"stamina\":0,\"star\":0},\"magicmaterialmix\":{\"mixresult\":1,\"useditems\":[5101,402,15001]}}");
+			StartToVillage(server);
+			MagicClothUICallbacks page = OpenMagicCloth();
+			MagicClothMixController mix = MixStep(page, 7501);
+			Assert.Equal(7511, mix.partsIcon.Item.iid);
+			Assert.Equal(0, mix.Mix3_MaterialLinkers[2].MaterialCover.gameObject.layer);
+			Assert.Equal("50%", mix.SelectedProbability1.Text);
+
+			Assert.True(mix.transform.Find("ToolPanels/ToolPanel/BasicSewingBtn").GetComponent<UIButton>().Click());
+			Assert.Equal(8, mix.MakeBtn.gameObject.layer);
+			Assert.True(mix.MakeBtn.Click());
+			Assert.True(GameObject.Find("Confirm_Ok").GetComponent<ConfirmController>().yesBtn.Click());
+			Assert.True(Until(() => GameObject.Find("Confirm_ResultMixMaterial") != null && !InputDataManagerReal.instance.IsBlocked, 5));
+			Assert.Contains("vid=" + NetworkHandler.instance.CID + " reciperef=8002 toolref=400", Sent(server, "ReqMagicMaterialMix"));
+			Assert.Equal(1, ClothesInventory.instance.IsHaveItem(7511));
+			Assert.False(BagsInventory.instance.IsHaveItem(400));
+			Assert.False(BagsInventory.instance.IsHaveItem(15001));
+			Assert.Equal(8, mix.Mix3_MaterialLinkers[2].MaterialCover.gameObject.layer);
+			Assert.Equal(0, mix.MakeBtn.gameObject.layer);
+		}
+	}
+
+	[Fact]
+	public void AMagicClothMixMissingAMaterialIsRefused()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqMyAllInventory", Magics("", "400,1;5101,1;402,1"));
+			StartToVillage(server);
+			MagicClothMixController mix = MixStep(OpenMagicCloth(), 7501);
+			Assert.Equal(8, mix.Mix3_MaterialLinkers[2].MaterialCover.gameObject.layer);
+			Assert.True(mix.transform.Find("ToolPanels/ToolPanel/BasicSewingBtn").GetComponent<UIButton>().Click());
+			Assert.Equal(0, mix.MakeBtn.gameObject.layer);
+			Assert.True(mix.MakeBtn.Click());
+			Assert.True(Until(() => GameObject.Find("Confirm_Information") != null, 5));
+			Seconds(1);
+			Assert.Empty(server.Requests("ReqMagicMaterialMix"));
+			Assert.True(BagsInventory.instance.IsHaveItem(400));
+		}
+	}
+
+	[Fact]
+	public void AnOwnedMagicClothSetIsWornAndSavedAsTheAvatarsLook()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqMyAllInventory", Magics("", clothes: "7510,1;7511,1;7512,1;7513,1"));
+			StartToVillage(server);
+			MagicClothUICallbacks page = OpenMagicCloth();
+			Assert.True(SetRow(page, 7501).mainBtn.Click());
+			Assert.True(Until(() => !page.avatarObject.previewAvatar.Loading, 5));
+			Assert.Contains("male_body-7", page.avatarObject.previewAvatar.GetConfig());
+
+			Assert.True(page.transform.Find("ClothPanels/SetPanel/WearBtn").GetComponent<UIButton>().Click());
+			Assert.True(Until(() => MainUI.somethingOpened == null && !InputDataManagerReal.instance.IsBlocked, 5));
+			Assert.Contains(" body=7511 acc1=7512 acc2=7513 hat=7510 clinfo=1", Sent(server, "ReqSetAvatar"));
+			Assert.Equal(7511, AvatarDataStore.SelectedAvatar.body);
+			Assert.Equal(7510, AvatarDataStore.SelectedAvatar.hat);
+			Assert.Contains("male_hat-7", CharacterMoveHandler.instance.avatarController.avatarObject.GetConfig());
+		}
+	}
+
+	[Fact]
+	public void AMagicClothSetMissingAPieceIsNotWorn()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqMyAllInventory", Magics("", clothes: "7510,1;7511,1;7512,1"));
+			StartToVillage(server);
+			MagicClothUICallbacks page = OpenMagicCloth();
+			Assert.True(SetRow(page, 7501).mainBtn.Click());
+			Assert.True(Until(() => !page.avatarObject.previewAvatar.Loading, 5));
+			Assert.True(page.transform.Find("ClothPanels/SetPanel/WearBtn").GetComponent<UIButton>().Click());
+			Seconds(1);
+			Assert.False(InputDataManagerReal.instance.IsBlocked);
+			Assert.Empty(server.Requests("ReqSetAvatar"));
+			Assert.NotEqual(7511, AvatarDataStore.SelectedAvatar.body);
+			Assert.Same(MainUI.MagicCloth_loader, MainUI.somethingOpened);
+		}
+	}
+
+	/* ---------- the magic pages ---------- */
+
+	static VillageMainUICallbacks MainUI { get { return (VillageMainUICallbacks)UnityEngine.Object.FindObjectOfType(typeof(VillageMainUICallbacks)); } }
+
+	/// <summary>The magic tree button of the main UI opens its page.</summary>
+	static MagicTreeUICallbacks OpenMagicTree()
+	{
+		MainUI.OnClick_MagicTree();
+		MagicTreeUICallbacks page = MainUI.Magictree_loader.loadedPage.GetComponent<MagicTreeUICallbacks>();
+		Assert.True(Until(() => !InputDataManagerReal.instance.IsBlocked, 5));
+		Frames(3);
+		return page;
+	}
+
+	/// <summary>The magic tree page on its binding tab, the tab's list loaded.</summary>
+	static MagicTreeUICallbacks OpenBindingTab()
+	{
+		MagicTreeUICallbacks page = OpenMagicTree();
+		Assert.True(page.transform.Find("BindingTabBtn").GetComponent<UIPanelTab>().Click());
+		Assert.True(Until(() => page.binding_list.Count > 0 && !InputDataManagerReal.instance.IsBlocked, 5));
+		return page;
+	}
+
+	/// <summary>The magic cloth button of the main UI opens its page on the sets of the avatar's gender, the preview standing in the avatar's look.</summary>
+	static MagicClothUICallbacks OpenMagicCloth()
+	{
+		MainUI.OnClick_MagicCloth();
+		MagicClothUICallbacks page = MainUI.MagicCloth_loader.loadedPage.GetComponent<MagicClothUICallbacks>();
+		AvatarObject preview = page.avatarObject.previewAvatar;
+		Assert.True(Until(() => !InputDataManagerReal.instance.IsBlocked && preview.AvatarGameObject != null && !preview.Loading, 5));
+		Frames(2);
+		return page;
+	}
+
+	static CaseController SetRow(MagicClothUICallbacks page, int set)
+	{
+		return Enumerable.Range(0, page.magicClothsScroll.Count).Select(i => page.magicClothsScroll.GetItem(i).gameObject.GetComponent<CaseController>()).Single(r => r.Item.iid == set);
+	}
+
+	/// <summary>A set chosen on the page and its mix step shown, as the coverflow's make button (its script is not here) hands the page the set in front.</summary>
+	static MagicClothMixController MixStep(MagicClothUICallbacks page, int set)
+	{
+		CaseController row = SetRow(page, set);
+		Assert.True(row.mainBtn.Click());
+		page.Next_Step((MagicClothItem)row.mainBtn.Data);
+		return page.MixController;
+	}
+
+	/// <summary>The player's inventory as the server holds it, with magic trees and seeds as "{id},{count}" pairs and bag items so.</summary>
+	static string Magics(string magics, string bags = "", string clothes = "")
+	{
+		return "{\"bags\":{\"items\":[" + Pairs(bags) + "]},\"clothes\":{\"items\":[" + Pairs(clothes) + "]},\"magics\":{\"items\":[" + Pairs(magics) + "]},"
+			+ "\"collects\":{\"cols\":[]},\"inventory\":{\"slot\":3,\"items\":[]}}";
+	}
+
+	static string Pairs(string pairs)
+	{
+		return string.Join(",", pairs.Split(';', StringSplitOptions.RemoveEmptyEntries).Select(p => "{\"id\":" + p.Split(',')[0] + ",\"ct\":" + p.Split(',')[1] + "}"));
+	}
+}
