@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's immediate-mode GUI and gizmos: calls are taken and nothing is drawn; buttons are never pressed.
+// Stand-in for the Unity engine's immediate-mode GUI and gizmos: calls are taken and nothing is drawn; a button is pressed by a mouse-up event inside it.
 namespace UnityEngine
 {
 	public class GUIStyle { }
@@ -9,6 +9,7 @@ namespace UnityEngine
 	{
 		public static Event current { get; set; } = new Event();
 		public EventType type { get; set; } = EventType.Layout;
+		public Vector2 mousePosition { get; set; }
 	}
 
 	public class GUISkin : Object
@@ -25,7 +26,7 @@ namespace UnityEngine
 		public static void Label(Rect position, string text) { }
 		public static void Label(Rect position, string text, GUIStyle style) { }
 		public static void Box(Rect position, string text) { }
-		public static bool Button(Rect position, string text) { return false; }
+		public static bool Button(Rect position, string text) { return Event.current.type == EventType.MouseUp && position.Contains(Event.current.mousePosition); }
 		public static string TextField(Rect position, string text) { return text; }
 		public static void DrawTexture(Rect position, Texture image) { }
 		public delegate void WindowFunction(int id);
