@@ -19,7 +19,7 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		server_.ClearReplies();
 		foreach (string protocol in new[] { "ReqBuyItemBag", "ReqBuyItemSpecial", "ReqProcPurchaseAndroid", "ReqUnlockMarketItem", "ReqSellItemBag", "ReqItemFoodUse",
 			"ReqItemBoxUse", "ReqInventoryBuySlot", "ReqObjCreate", "ReqSetAvatar", "ReqAvatarChangeHair", "ReqAvatarChangeFace", "ReqRunCollection", "ReqTreasureTrade" })
-			before_[protocol] = server_.Requests(protocol).Length;
+			before_[protocol] = server_.Requests(protocol, 0).Length;
 	}
 
 	/// <summary>The requests of a protocol this test sent (the server is shared by the class's tests).</summary>
