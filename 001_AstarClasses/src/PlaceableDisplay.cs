@@ -35,6 +35,16 @@ public class PlaceableDisplay : MonoBehaviour {
 		showList_.Clear();
 		item_ = item;
 		fileName_ = item.FileName;
+
+		// The object's widgets hang on its top tag point (PlaceableObject.TopCenter), which its
+		// model's art would carry.
+		PlaceableObject po = transform.parent != null ? transform.parent.GetComponent<PlaceableObject>() : null;
+		if (po != null && po.defaultTag == null)
+		{
+			po.defaultTag = new GameObject("TopCenter");
+			po.defaultTag.transform.parent = po.transform;
+			po.defaultTag.transform.localPosition = Vector3.zero;
+		}
 	}
 
 	/// <summary>
