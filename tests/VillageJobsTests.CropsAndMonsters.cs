@@ -103,6 +103,66 @@ public partial class VillageJobsTests
 		}
 	}
 
+	[Fact]
+	public void AMonsterIsHitByToolLevelUntilItDies()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqVillageDataList", VillageData(House, Obstacle("9", 21001, 8, 10).Replace("\"rcnt\":1", "\"rcnt\":3")));
+			server.Reply("ReqMyAllInventory", AxeInTheBag.Replace("{\"id\":17000,\"ct\":1}", "{\"id\":17000,\"ct\":1},{\"id\":17003,\"ct\":1}"));
+			StartWithDayBonusHandler(server, true);
+			Assert.True(Until(() => VillageInitializer.instance.Complete, 60));
+			PlaceableObjectMonster fox = (PlaceableObjectMonster)VillageObjectManager.instance.FindObject("9").po;
+			Assert.Equal(3, fox.taskStateProcessor.RemainHarvest);
+
+			server.Reply("ReqMonsterAct", "{\"seed\":{\"ctick\":{ctick}},\"os\":{\"osid\":\"9\",\"iid\":21001,\"rcnt\":1}}");
+			Tap(fox);
+			Assert.True(Until(() => server.Requests("ReqMonsterAct", 0).Length == 1 && fox.mode == PlaceableObject.Mode.Scheduled, 10));
+			Assert.False(((MonsterDisplay)fox.placeableDisplay).MonsterScriptRef.toDie);
+			Assert.Equal(1, fox.taskStateProcessor.RemainHarvest);
+
+			BagsInventory.instance.Pop(17003);
+			server.Reply("ReqMonsterAct", "{\"seed\":{\"ctick\":{ctick}},\"os\":{\"osid\":\"9\",\"iid\":21001,\"rcnt\":0}}");
+			Tap(fox);
+			Assert.True(Until(() => fox == null, 10));
+			Assert.All(server.Requests("ReqMonsterAct"), r => Assert.Contains("vid=" + NetworkHandler.instance.CID + " osid=9 clinfo=1", r));
+			Assert.Equal(2, server.Requests("ReqMonsterAct").Length);
+			Assert.NotNull(GameObject.Find("Confirm_NPCShow"));
+		}
+	}
+
+	[Fact]
+	public void AMonsterIsNotHitWithoutATool()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqVillageDataList", VillageData(House, Obstacle("9", 21001, 8, 10)));
+			StartWithDayBonusHandler(server, true);
+			Assert.True(Until(() => VillageInitializer.instance.Complete, 60));
+			PlaceableObject fox = VillageObjectManager.instance.FindObject("9").po;
+			Tap(fox);
+			Assert.False(CharacterMoveHandler.instance.avatarController.IsAlreadyReserved(fox));
+			Seconds(2);
+			Assert.Empty(server.Requests("ReqMonsterAct", 0));
+			Assert.False(fox == null);
+		}
+	}
+
+	[Fact]
+	public void TheMonsterMovesOnTheDaysFirstVisit()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqVillageDataList", VillageData(House, Obstacle("9", 21001, 8, 10)));
+			StartWithDayBonusHandler(server, false);
+			Assert.True(Until(() => server.Requests("ReqMonsterMove", 0).Length == 1, 30));
+			PlaceableObject fox = VillageObjectManager.instance.FindObject("9").po, house = VillageObjectManager.instance.FindObject("1").po;
+			Vector2 grid = fox.GridPos;
+			Assert.Matches("osid=9 vid=" + NetworkHandler.instance.CID + " x=" + (int)grid.x + " z=" + (int)grid.y + " r=[0-3]", Sent(server, "ReqMonsterMove"));
+			Assert.Contains(fox.transform.position, new[] { house.transform.position, new Vector3(4f, 0f, 5f) });
+		}
+	}
+
 	/* ---------- helpers ---------- */
 
 	/// <summary>A tap on a rotten crop brings in its select widget's choice panel.</summary>
@@ -122,5 +182,18 @@ public partial class VillageJobsTests
 		Assert.True(Until(() => crop.placeableWidgetController.CurrentTimedWidget != null
 			&& (mojo = crop.placeableWidgetController.CurrentTimedWidget.RefGameObject.GetComponentInChildren<MojoHandler>()) != null && mojo.starPrice.Text == price, 5));
 		return mojo.btn;
+	}
+
+	/// <summary>The program's start up to the village scene, where the scene's day bonus handler is made (the village's load reads it), with today's bonus seen or not.</summary>
+	static void StartWithDayBonusHandler(StandInServer server, bool seenToday)
+	{
+		Host.Start();
+		Assert.True(Until(() => Application.loadedLevelName == "PetusVillage" && VillageInitializer.instance != null, 30));
+		if (seenToday)
+		{
+			string[] day = GalrarexHub.GetDeviceDailyData().Split('_');
+			PlayerPrefs.SetString("LastCheckedDailyBonus" + NetworkHandler.instance.CID, day[0] + "_" + day[1] + "_" + day[2]);
+		}
+		new GameObject("DailyBonusHandler").AddComponent<DailyBonusHandler>();
 	}
 }

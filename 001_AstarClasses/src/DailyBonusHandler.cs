@@ -31,6 +31,10 @@ public class DailyBonusHandler : MonoBehaviour
     {
         // The instance is registered in Start and cleared on every level load.
         DailyBonusHandler.s_Instance = this;
+        // The village's load reads DayFirstTimeFlag (the monster's daily move) before it calls
+        // Setup, so the day stored by the last check is compared here already.
+        string[] toks = GalrarexHub.GetDeviceDailyData().Split( '_' );
+        dayFirstTimeFlag_ = PlayerPrefs.GetString( "LastCheckedDailyBonus" + NetworkHandler.instance.CID ) != toks[0] + "_" + toks[1] + "_" + toks[2];
     }
 
     private void OnLevelWasLoaded()
