@@ -10,7 +10,6 @@ public partial class VillageJobsTests
 		{
 			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("2", 1001, 4, 6, (int)TaskHelper.State.Rot, 0), ""));
 			StartToVillage(server);
-			DayBonusSeen();
 			PlaceableObjectCrop rotten = (PlaceableObjectCrop)Placed("2");
 			StateRotSelectWidget_handler select = RotSelect(rotten);
 			select.panelManager.transform.Find("SelectPanel/CleanBtn").GetComponent<UIButton>().Click();
@@ -27,7 +26,6 @@ public partial class VillageJobsTests
 		{
 			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("2", 1001, 4, 6, (int)TaskHelper.State.Rot, 0), ""));
 			StartToVillage(server);
-			DayBonusSeen();
 			PlaceableObjectCrop rotten = (PlaceableObjectCrop)Placed("2");
 			server.Reply("ReqObjRevive", "{\"seed\":{\"ctick\":{ctick}},\"obj_stat\":" + Obj("2", 1001, 4, 6, (int)TaskHelper.State.Fruition, 3600)
 				+ ",\"clinfo\":{\"lv\":1,\"ex\":0,\"sc\":30,\"sm\":30,\"st\":0,\"gd\":1000,\"cs\":9,\"sa\":0,\"srt\":300}}");
@@ -51,7 +49,6 @@ public partial class VillageJobsTests
 		{
 			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("2", 1001, 4, 6, (int)TaskHelper.State.Rot, 0), ""));
 			StartToVillage(server);
-			DayBonusSeen();
 			AccountDataStore.accountData.Star = 0;
 			PlaceableObjectCrop rotten = (PlaceableObjectCrop)Placed("2");
 			RotSelect(rotten).panelManager.transform.Find("SelectPanel/ReviveBtn").GetComponent<UIButton>().Click();
@@ -69,7 +66,6 @@ public partial class VillageJobsTests
 		{
 			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("2", 1001, 4, 6, (int)TaskHelper.State.Growing, 7300), ""));
 			StartToVillage(server);
-			DayBonusSeen();
 			server.Reply("ReqObjInstant", "{\"seed\":{\"ctick\":{ctick}},\"obj_stat\":" + Obj("2", 1001, 4, 6, (int)TaskHelper.State.Fruition, 3600)
 				+ ",\"clinfo\":{\"lv\":1,\"ex\":0,\"sc\":30,\"sm\":30,\"st\":0,\"gd\":1000,\"cs\":7,\"sa\":0,\"srt\":300}}");
 			PlaceableObjectCrop growing = (PlaceableObjectCrop)Placed("2");
@@ -90,7 +86,6 @@ public partial class VillageJobsTests
 		{
 			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("2", 1001, 4, 6, (int)TaskHelper.State.Growing, 7300), ""));
 			StartToVillage(server);
-			DayBonusSeen();
 			AccountDataStore.accountData.Star = 2;
 			PlaceableObjectCrop growing = (PlaceableObjectCrop)Placed("2");
 			InstantGrowButton(growing, "3").Click();
@@ -110,14 +105,13 @@ public partial class VillageJobsTests
 		{
 			server.Reply("ReqVillageDataList", VillageData(House, Obstacle("9", 21001, 8, 10).Replace("\"rcnt\":1", "\"rcnt\":3")));
 			server.Reply("ReqMyAllInventory", AxeInTheBag.Replace("{\"id\":17000,\"ct\":1}", "{\"id\":17000,\"ct\":1},{\"id\":17003,\"ct\":1}"));
-			StartWithDayBonusHandler(server, true);
-			Assert.True(Until(() => VillageInitializer.instance.Complete, 60));
+			StartToVillage(server);
 			PlaceableObjectMonster fox = (PlaceableObjectMonster)VillageObjectManager.instance.FindObject("9").po;
 			Assert.Equal(3, fox.taskStateProcessor.RemainHarvest);
 
 			server.Reply("ReqMonsterAct", "{\"seed\":{\"ctick\":{ctick}},\"os\":{\"osid\":\"9\",\"iid\":21001,\"rcnt\":1}}");
 			Tap(fox);
-			Assert.True(Until(() => server.Requests("ReqMonsterAct", 0).Length == 1 && fox.mode == PlaceableObject.Mode.Scheduled, 10));
+			Assert.True(Until(() => server.Requests("ReqMonsterAct", 0).Length == 1 && fox.mode == PlaceableObject.Mode.Scheduled && !CharacterMoveHandler.instance.avatarController.IsReserved, 10));
 			Assert.False(((MonsterDisplay)fox.placeableDisplay).MonsterScriptRef.toDie);
 			Assert.Equal(1, fox.taskStateProcessor.RemainHarvest);
 
@@ -137,8 +131,7 @@ public partial class VillageJobsTests
 		using (StandInServer server = new StandInServer())
 		{
 			server.Reply("ReqVillageDataList", VillageData(House, Obstacle("9", 21001, 8, 10)));
-			StartWithDayBonusHandler(server, true);
-			Assert.True(Until(() => VillageInitializer.instance.Complete, 60));
+			StartToVillage(server);
 			PlaceableObject fox = VillageObjectManager.instance.FindObject("9").po;
 			Tap(fox);
 			Assert.False(CharacterMoveHandler.instance.avatarController.IsAlreadyReserved(fox));
@@ -154,7 +147,7 @@ public partial class VillageJobsTests
 		using (StandInServer server = new StandInServer())
 		{
 			server.Reply("ReqVillageDataList", VillageData(House, Obstacle("9", 21001, 8, 10)));
-			StartWithDayBonusHandler(server, false);
+			Host.Start();
 			Assert.True(Until(() => server.Requests("ReqMonsterMove", 0).Length == 1, 30));
 			PlaceableObject fox = VillageObjectManager.instance.FindObject("9").po, house = VillageObjectManager.instance.FindObject("1").po;
 			Vector2 grid = fox.GridPos;
@@ -182,18 +175,5 @@ public partial class VillageJobsTests
 		Assert.True(Until(() => crop.placeableWidgetController.CurrentTimedWidget != null
 			&& (mojo = crop.placeableWidgetController.CurrentTimedWidget.RefGameObject.GetComponentInChildren<MojoHandler>()) != null && mojo.starPrice.Text == price, 5));
 		return mojo.btn;
-	}
-
-	/// <summary>The program's start up to the village scene, where the scene's day bonus handler is made (the village's load reads it), with today's bonus seen or not.</summary>
-	static void StartWithDayBonusHandler(StandInServer server, bool seenToday)
-	{
-		Host.Start();
-		Assert.True(Until(() => Application.loadedLevelName == "PetusVillage" && VillageInitializer.instance != null, 30));
-		if (seenToday)
-		{
-			string[] day = GalrarexHub.GetDeviceDailyData().Split('_');
-			PlayerPrefs.SetString("LastCheckedDailyBonus" + NetworkHandler.instance.CID, day[0] + "_" + day[1] + "_" + day[2]);
-		}
-		new GameObject("DailyBonusHandler").AddComponent<DailyBonusHandler>();
 	}
 }

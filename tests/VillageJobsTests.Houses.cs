@@ -15,7 +15,6 @@ public partial class VillageJobsTests
 			server.Reply("ReqMyAllInventory", BricksInTheBag);
 			server.Reply("ReqBldCondition", "{\"bldcond\":{\"objid\":\"7\",\"cond\":[2,0,0,0]}}");
 			StartToVillage(server);
-			DayBonusSeen();
 			PlaceableObjectHouse cottage = (PlaceableObjectHouse)Placed("7");
 			Tap(cottage);
 			BuildingCompleteCallbacks page = CompletionPage();
@@ -40,7 +39,6 @@ public partial class VillageJobsTests
 			server.Reply("ReqMyAllInventory", BricksInTheBag.Replace("\"ct\":2", "\"ct\":1"));
 			server.Reply("ReqBldCondition", "{\"bldcond\":{\"objid\":\"7\",\"cond\":[1,0,0,0]}}");
 			StartToVillage(server);
-			DayBonusSeen();
 			Tap(Placed("7"));
 			BuildingCompleteCallbacks page = CompletionPage();
 			Assert.Equal(0, page.completeButton.gameObject.layer);
@@ -63,7 +61,6 @@ public partial class VillageJobsTests
 			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("7", 5001, 4, 6, (int)HouseHelper.State.Confirm, 0), ""));
 			server.Reply("ReqMyAccountInfo2", "{\"account_info\":{\"cid\":{cid},\"avatarName\":\"Me\",\"exp\":0,\"lev\":1,\"coin\":1000,\"star\":1,\"stamina\":30,\"neighbors\":0,\"lastfgtick\":0}}");
 			StartToVillage(server);
-			DayBonusSeen();
 			Tap(Placed("7"));
 			BuildingCompleteCallbacks page = CompletionPage();
 			Assert.True(Row(page).unlockBtn.Click());
@@ -81,7 +78,6 @@ public partial class VillageJobsTests
 		using (StandInServer server = new StandInServer())
 		{
 			StartToVillage(server);
-			DayBonusSeen();
 			PlaceableObjectHouse home = (PlaceableObjectHouse)Placed("1");
 			server.Reply("ReqBldCreate", "{\"seed\":{\"ctick\":{ctick}},\"obj_stat\":" + House.Replace("13000", "13001") + "}");
 			MarketItemToVillage(13001);

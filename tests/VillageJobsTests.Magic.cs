@@ -57,7 +57,6 @@ public partial class VillageJobsTests
 			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("2", 420, 4, 6, (int)TaskHelper.State.Ready, 0)
 				+ "," + Obj("3", 420, 8, 6, (int)TaskHelper.State.Fruition, 3600), ""));
 			StartToVillage(server);
-			DayBonusSeen();
 			PlaceableObjectTree dry = (PlaceableObjectTree)Placed("2"), ripe = (PlaceableObjectTree)Placed("3");
 			server.Reply("ReqObjGrow", "{\"seed\":{\"ctick\":{ctick}},\"obj_stat\":" + Obj("2", 420, 4, 6, (int)TaskHelper.State.Growing, 3600) + "}");
 			server.Reply("ReqObjHarvest", "{\"seed\":{\"ctick\":{ctick}},\"obj_stat\":" + Obj("3", 420, 8, 6, (int)TaskHelper.State.Harvesting, 1800) + "}");

@@ -166,7 +166,6 @@ public partial class VillageJobsTests : EngineTestBase
 			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("2", 1001, 4, 6, (int)TaskHelper.State.Ready, 0)
 				+ "," + Obj("3", 1001, 8, 6, (int)TaskHelper.State.Fruition, 3600), ""));
 			StartToVillage(server);
-			DayBonusSeen();
 			PlaceableObjectCrop dry = (PlaceableObjectCrop)Placed("2"), ripe = (PlaceableObjectCrop)Placed("3");
 			server.Reply("ReqObjGrow", "{\"seed\":{\"ctick\":{ctick}},\"obj_stat\":" + Obj("2", 1001, 4, 6, (int)TaskHelper.State.Growing, 60) + "}");
 			Tap(dry);
@@ -188,7 +187,6 @@ public partial class VillageJobsTests : EngineTestBase
 			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("2", 1001, 4, 6, (int)TaskHelper.State.Ready, 0)
 				+ "," + Obj("3", 1001, 8, 6, (int)TaskHelper.State.Fruition, 3600), ""));
 			StartToVillage(server);
-			DayBonusSeen();
 			PlaceableObjectCrop dry = (PlaceableObjectCrop)Placed("2"), ripe = (PlaceableObjectCrop)Placed("3");
 			server.Reply("ReqObjHarvest", "{\"seed\":{\"ctick\":{ctick}}," + Clinfo(0, 1000) + "}");
 			Tap(ripe);
@@ -210,7 +208,6 @@ public partial class VillageJobsTests : EngineTestBase
 			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("4", 3001, 4, 6, (int)TaskHelper.State.Ready, 0)
 				+ "," + Obj("5", 3001, 8, 6, (int)TaskHelper.State.Fruition, 7200) + "," + Obj("6", 3001, 12, 6, (int)TaskHelper.State.Removable, 0), ""));
 			StartToVillage(server);
-			DayBonusSeen();
 			PlaceableObjectAnimal hungry = (PlaceableObjectAnimal)Placed("4"), ripe = (PlaceableObjectAnimal)Placed("5"), old = (PlaceableObjectAnimal)Placed("6");
 			server.Reply("ReqObjGrow", "{\"seed\":{\"ctick\":{ctick}},\"obj_stat\":" + Obj("4", 3001, 4, 6, (int)TaskHelper.State.Growing, 120) + "}");
 			server.Reply("ReqObjHarvest", "{\"seed\":{\"ctick\":{ctick}},\"obj_stat\":" + Obj("5", 3001, 8, 6, (int)TaskHelper.State.Harvesting, 300) + "}");
@@ -233,7 +230,6 @@ public partial class VillageJobsTests : EngineTestBase
 		{
 			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("7", 5001, 4, 6, (int)HouseHelper.State.Building, 0).Replace("\"rgw\":0", "\"rgw\":2"), ""));
 			StartToVillage(server);
-			DayBonusSeen();
 			PlaceableObjectHouse cottage = (PlaceableObjectHouse)Placed("7");
 			server.Reply("ReqBldWork", "{\"seed\":{\"ctick\":{ctick}},\"obj_stat\":" + Obj("7", 5001, 4, 6, (int)HouseHelper.State.Building, 0).Replace("\"rgw\":0", "\"rgw\":1") + "}");
 			Tap(cottage);
@@ -251,7 +247,6 @@ public partial class VillageJobsTests : EngineTestBase
 		{
 			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("8", 4101, 4, 6, 0, 0), ""));
 			StartToVillage(server);
-			DayBonusSeen();
 			PlaceableObjectFuncdeco swing = (PlaceableObjectFuncdeco)Placed("8");
 			Assert.Equal(FDecoHelper.State.Usable, swing.taskStateProcessor.state_);
 			server.Reply("ReqDecUse", "{\"seed\":{\"ctick\":{ctick}},\"obj_stat\":" + Obj("8", 4101, 4, 6, 0, 600) + "}");
@@ -270,7 +265,6 @@ public partial class VillageJobsTests : EngineTestBase
 			server.Reply("ReqVillageDataList", VillageData(House, Obstacle("9", 18001, 8, 10) + "," + Obstacle("10", 18001, 12, 10)));
 			server.Reply("ReqMyAllInventory", AxeInTheBag);
 			StartToVillage(server);
-			DayBonusSeen();
 			PlaceableObject rock = VillageObjectManager.instance.FindObject("9").po, other = VillageObjectManager.instance.FindObject("10").po;
 			server.Reply("ReqObstacleAct", "{\"seed\":{\"ctick\":{ctick}},\"os\":{\"osid\":\"9\",\"iid\":18001,\"rcnt\":0}}");
 			Tap(rock);
@@ -314,7 +308,6 @@ public partial class VillageJobsTests : EngineTestBase
 				+ "\"clinfo\":{\"lv\":7,\"ex\":300,\"sc\":30,\"sm\":30,\"st\":0,\"gd\":1000,\"cs\":10,\"sa\":0,\"srt\":300}}");
 			server.Reply("ReqObstacleList", "{\"seed\":{\"ctick\":{ctick}},\"obslist\":{\"obs\":[],\"ltick\":{tick},\"ltrstick\":1}}");
 			StartToVillage(server);
-			DayBonusSeen();
 			Assert.Contains("iid=18006", Sent(server, "ReqTreasureCreate"));
 			Assert.True(TreasureObjectManager.instance.IsCreated);
 			server.Reply("ReqTreasureFound", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[19001],\"stamina\":0,\"star\":0}}");
@@ -360,7 +353,6 @@ public partial class VillageJobsTests : EngineTestBase
 		{
 			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("2", 1001, -8, -6, (int)TaskHelper.State.Ready, 0), ""));
 			StartToVillage(server);
-			DayBonusSeen();
 			AvatarController avatar = CharacterMoveHandler.instance.avatarController;
 			Vector3 point = new Vector3(3f, 0f, 2f);
 			TapGround(point);
@@ -415,18 +407,6 @@ public partial class VillageJobsTests : EngineTestBase
 		po.OnTouch(CharacterMoveHandler.instance.avatarController);
 		Frames(1);
 		return (VillageRedesignWidget_handler)UnityEngine.Object.FindObjectOfType(typeof(VillageRedesignWidget_handler));
-	}
-
-	/// <summary>The day's bonus already seen today: the handler the village scene holds answers at once.</summary>
-	static void DayBonusSeen()
-	{
-		string today = GalrarexHub.GetDeviceDailyData();
-		string[] day = today.Split('_');
-		PlayerPrefs.SetString("LastCheckedDailyBonus" + NetworkHandler.instance.CID, day[0] + "_" + day[1] + "_" + day[2]);
-		new GameObject("DailyBonusHandler").AddComponent<DailyBonusHandler>();
-		Frames(1);
-		DailyBonusHandler.instance.Setup(today);
-		Frames(1);
 	}
 
 	/// <summary>A tap on the object's display (its model's collider on the placeable layer, as its art carries) where the village camera shows it.</summary>
