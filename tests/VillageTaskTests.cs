@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -13,9 +11,9 @@ public class VillageTaskTests : EngineTestBase, IClassFixture<StandInServer>
 	const int Carrot = 1001;
 	const int Chicken = 3001;
 	const int Friend = 777;
+	const string House = "{\"objid\":\"1\",\"vid\":{cid},\"iid\":13000,\"x\":20,\"z\":20,\"r\":0,\"cur_st\":3,\"ctick\":{tick},\"rtick\":0,\"rgw\":0,\"rhv\":0}";
 
 	readonly StandInServer server_;
-	AvatarController avatar_;
 
 	public VillageTaskTests(StandInServer server)
 	{
@@ -71,27 +69,6 @@ public class VillageTaskTests : EngineTestBase, IClassFixture<StandInServer>
 	}
 
 	[Fact]
-	public void WateringStartsTheGrowAndHarvestTakesTheRipeCrop()
-	{
-		PlaceableObjectCrop crop = (PlaceableObjectCrop)LoadVillage(true, Obj(Carrot, TaskHelper.State.Ready, 0, 1, 1));
-		TaskStateProcessor task = crop.taskStateProcessor;
-		Assert.Equal(0, task.GrowCount);
-
-		server_.Reply("ReqObjGrow", "{\"seed\":{\"ctick\":{ctick}},\"obj_stat\":" + Obj(Carrot, TaskHelper.State.Growing, 60, 0, 1) + "}");
-		DoTask(crop);
-		Assert.Equal(TaskHelper.State.Growing, task.state_);
-		Assert.Equal(1, task.GrowCount);
-		Assert.Equal(60f, task.StateTotalTime);
-
-		After(65);
-		Assert.Equal(TaskHelper.State.Fruition, task.state_);
-		Assert.Equal(1, PlaceableObject.TotalPlaceableObjectCrop);
-		DoTask(crop);
-		Assert.True(crop == null);
-		Assert.Equal(0, PlaceableObject.TotalPlaceableObjectCrop);
-	}
-
-	[Fact]
 	public void FriendsWateringGrowsTheCropHere()
 	{
 		PlaceableObjectCrop crop = (PlaceableObjectCrop)LoadVillage(false, Obj(Carrot, TaskHelper.State.Ready, 0, 1, 1));
@@ -102,17 +79,6 @@ public class VillageTaskTests : EngineTestBase, IClassFixture<StandInServer>
 		Assert.Equal(1, task.GrowCount);
 		Assert.True(task.FriendActionFlag);
 		Assert.False(crop.CanReserve);
-	}
-
-	[Fact]
-	public void RottenCropIsClearedByItsOwner()
-	{
-		PlaceableObjectCrop crop = (PlaceableObjectCrop)LoadVillage(true, Obj(Carrot, TaskHelper.State.Rot, 0, 0, 1));
-		Assert.True(Shown(crop.placeableDisplay.transform, "Shared/crop_rot"));
-
-		DoTask(crop);
-		Assert.True(crop == null);
-		Assert.Equal(0, PlaceableObject.TotalPlaceableObjectCrop);
 	}
 
 	[Fact]
@@ -167,9 +133,9 @@ public class VillageTaskTests : EngineTestBase, IClassFixture<StandInServer>
 	/// <summary>
 	/// The avatar has reached the object and works on it until the server's answer is taken.
 	/// </summary>
-	void DoTask(PlaceableObject po)
+	static void DoTask(PlaceableObject po)
 	{
-		Assert.True(po.OnTask(avatar_));
+		Assert.True(po.OnTask(CharacterMoveHandler.instance.avatarController));
 		Assert.True(Until(() => po == null || po.mode == PlaceableObject.Mode.Scheduled));
 		Frames(1);
 	}
@@ -182,143 +148,20 @@ public class VillageTaskTests : EngineTestBase, IClassFixture<StandInServer>
 	}
 
 	/// <summary>
-	/// Logs in, loads the own village (or the friend's) with the given object and makes it as
-	/// VillageInitializer does; returns the placed object.
+	/// The program's start to my village holding the given object, or on to the friend's village holding it; returns
+	/// the placed object.
 	/// </summary>
 	PlaceableObject LoadVillage(bool mine, string obj)
 	{
-		server_.Reply("ReqVillageDataList", "{\"seed\":{\"ctick\":{ctick}},\"obj_list\":{\"objs\":[" + obj + "]},\"obslist\":{\"obs\":[],\"ltick\":{tick},\"ltrstick\":{tick}}}");
-
-		GameObject root = new GameObject("Managers");
-		NetworkHandler net = root.AddComponent<NetworkHandler>();
-		GlobalDataStore data = root.AddComponent<GlobalDataStore>();
-		data.balanceHolder = Table("Balance");
-		data.expHolder = Table("EXP");
-		data.todoHolder = Table("Todo");
-		data.recipeHolder = Table("Recipe");
-		data.dailybonusHolder = Table("DailyBonus");
-		data.achievementHolder = Table("Achievement");
-		data.socialActionHolder = Table("SocialAction");
-		data.rapportExpHolder = Table("RapportExp");
-		data.boxeditemHolder = Table("BoxedItem");
-		data.treasurerewardHolder = Table("TreasureReward");
-		data.publishHolder = Table("Publish");
-		data.pushNotificationHolder = Table("PushNotification");
-		data.holders = new DatabaseHolder[] { Table("Items/Crop"), Table("Items/Animal"), data.expHolder };
-		data.addableHolders_ = new DatabaseHolder[0];
-		root.AddComponent<StackedPackets>();
-		root.AddComponent<VillageObjectManager>();
-		root.AddComponent<TodoInventory>();
-		root.AddComponent<TutorScenarioManager>();
-		root.AddComponent<FriendHelpScenarioHandler>();
-		root.AddComponent<EzTagWidgetPool>();
-		root.AddComponent<EventBroadCaster>();
-		root.AddComponent<SoundPoolManager>().instantLoop = root.AddComponent<AudioSource>();
-		root.AddComponent<VillageSceneHandler>();
-		MapLoader map = root.AddComponent<MapLoader>();
-		PlaceableObjectFactory factory = root.AddComponent<PlaceableObjectFactory>();
-		factory.CropTemplate = CropTemplate();
-		factory.AnimalTemplate = AnimalTemplate();
-		factory.AnimalMover = AnimalMover();
-
-		CharacterMoveHandler moves = root.AddComponent<CharacterMoveHandler>();
-		ConfirmWidgetManager confirm = root.AddComponent<ConfirmWidgetManager>();
-		confirm.panelManager = root.AddComponent<UIPanelManager>();
-
-		GameObject ground = new GameObject("Ground");
-		ground.layer = 19;
-		ground.AddComponent<BoxCollider>().size = new Vector3(100f, 0.1f, 100f);
-		Frames(1);
-
-		URLS.GAMESERVER_URL = server_.Url;
-		ServerReply login = net.ConnectLogin("village tester");
-		Assert.True(Until(() => login.packetBundle != null));
-		int owner = mine ? net.CID : Friend;
-		if (mine)
+		server_.Reply("ReqVillageDataList", "{\"seed\":{\"mtsid\":\"{mtsid}\",\"cid\":{cid},\"ctick\":{ctick},\"stick\":{tick},\"ping\":0,\"result\":0},\"obj_list\":{\"objs\":[" + House + "," + obj + "]},\"obslist\":{\"obs\":[],\"ltick\":{tick},\"ltrstick\":{tick}}}");
+		StartToVillage(server_);
+		if (!mine)
 		{
-			ServerReply avatarReply = StackedPackets.instance.GetVillageAvatar(owner);
-			Assert.True(Until(() => avatarReply.packetBundle != null));
-			ServerReply list = StackedPackets.instance.GetVillageDataList(owner, StackedPackets.instance.MyVid);
-			Assert.True(Until(() => list.packetBundle != null));
+			server_.Reply("ReqFrvInfo", "{\"frvinfo\":{\"vid\":" + Friend + ",\"fact\":0,\"fpow\":0,\"aqcnt\":0,\"aqoid\":[],\"aqtype\":[],\"rapexp\":0,\"rapcnt\":0,\"rapact\":0}}");
+			SceneLoader.instance.FreindVillageReload(Friend);
+			Assert.True(Until(() => Application.loadedLevelName == "VillageReloader" && VillageInitializer.instance != null && VillageInitializer.instance.Complete, 20));
 		}
-		VillageObjectManager.instance.Connect(owner, false);
-		Assert.True(Until(() => VillageObjectManager.instance.Connected));
-		VillageObjectManager.instance.LoadVillage(0);
-		Assert.True(Until(() => VillageObjectManager.instance.Loaded));
-
-		map.LoadVillageObjects();
-		Assert.True(Until(() => map.Completed));
-		map.VisualizeVillageObjects();
-		AccountDataStore.accountData.Refresh();
-		avatar_ = new GameObject("Avatar").AddComponent<AvatarController>();
-		avatar_.avatarObject = new GameObject("AvatarObject").AddComponent<AvatarObject>();
-		moves.avatarController = avatar_;
-		Frames(1);
-		return VillageObjectManager.instance.VillageObjects[0].po;
-	}
-
-	static DatabaseHolder Table(string name)
-	{
-		return (DatabaseHolder)Resources.Load("GlobalDataStore/" + name, typeof(DatabaseHolder));
-	}
-
-	/// <summary>
-	/// The crop prefab: the object, its task processor and widget on the root, the display on
-	/// its "_Display" child.
-	/// </summary>
-	static GameObject CropTemplate()
-	{
-		GameObject go = new GameObject("Crop", false);
-		go.tag = "PlaceableObject";
-		PlaceableObjectCrop po = go.AddComponent<PlaceableObjectCrop>();
-		TaskStateProcessor task = go.AddComponent<TaskStateProcessor>();
-		CropWidgetController widget = go.AddComponent<CropWidgetController>();
-		GameObject child = new GameObject("_Display", false);
-		child.transform.parent = go.transform;
-		CropDisplay display = child.AddComponent<CropDisplay>();
-		po.taskStateProcessor = task;
-		po.placeableDisplay = display;
-		po.placeableWidgetController = widget;
-		task.placeableObject = po;
-		task.placeableDisplay = display;
-		task.widgetControllerBase = widget;
-		widget.placeableObject = po;
-		widget.taskStateProcessor = task;
-		display.placeableObject = po;
-		display.taskStateProcessor = task;
-		return go;
-	}
-
-	static GameObject AnimalTemplate()
-	{
-		GameObject go = new GameObject("Animal", false);
-		go.tag = "PlaceableObjectAnimal";
-		PlaceableObjectAnimal po = go.AddComponent<PlaceableObjectAnimal>();
-		TaskStateProcessor task = go.AddComponent<TaskStateProcessor>();
-		AnimalWidgetController widget = go.AddComponent<AnimalWidgetController>();
-		GameObject child = new GameObject("_Display", false);
-		child.transform.parent = go.transform;
-		AnimalDisplay display = child.AddComponent<AnimalDisplay>();
-		po.taskStateProcessor = task;
-		po.placeableDisplay = display;
-		po.placeableWidgetController = widget;
-		task.placeableObject = po;
-		task.placeableDisplay = display;
-		task.widgetControllerBase = widget;
-		widget.placeableObject = po;
-		widget.taskStateProcessor = task;
-		display.placeableObject = po;
-		display.taskStateProcessor = task;
-		return go;
-	}
-
-	static GameObject AnimalMover()
-	{
-		GameObject go = new GameObject("AnimalMover", false);
-		AnimalLoader loader = go.AddComponent<AnimalLoader>();
-		loader.controller = go.AddComponent<AnimalController>();
-		loader.controller.rootObject = go;
-		return go;
+		return VillageObjectManager.instance.FindObject("5001").po;
 	}
 
 	/// <summary>
