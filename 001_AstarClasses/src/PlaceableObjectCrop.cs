@@ -121,7 +121,7 @@ public class PlaceableObjectCrop : PlaceableObject
         SetColliderDetecter(false);
     }
 
-    IEnumerator OnCreateApply_()
+    protected virtual IEnumerator OnCreateApply_()
     {
         //calc costs
         if(item.type == MainType.Crop && PlaceableObject.IsMaximumPlaceableObjectCrop())
@@ -275,7 +275,7 @@ public class PlaceableObjectCrop : PlaceableObject
         StartCoroutine_Auto(SyncInstantGrowHelp(ac));
     }
 
-    IEnumerator SyncInstantGrowHelp(AvatarController ac)
+    protected IEnumerator SyncInstantGrowHelp(AvatarController ac)
     {
         var startTime = Time.realtimeSinceStartup;
 
@@ -480,7 +480,7 @@ public class PlaceableObjectCrop : PlaceableObject
         ac.WaterTreeDone();
     }
 
-    IEnumerator SyncWater(AvatarController ac)
+    protected virtual IEnumerator SyncWater(AvatarController ac)
     {
         var startTime = Time.realtimeSinceStartup;
 
@@ -531,7 +531,7 @@ public class PlaceableObjectCrop : PlaceableObject
         mode = Mode.Scheduled;
     }
 
-    IEnumerator SyncHarvest(AvatarController ac)
+    protected virtual IEnumerator SyncHarvest(AvatarController ac)
     {
         var startTime = Time.realtimeSinceStartup;
 
@@ -581,7 +581,7 @@ public class PlaceableObjectCrop : PlaceableObject
         yield break;
     }
 
-    IEnumerator SyncClean(AvatarController ac)
+    protected virtual IEnumerator SyncClean(AvatarController ac)
     {
         var startTime = Time.realtimeSinceStartup;
         mode = Mode.Tasking;
@@ -779,7 +779,7 @@ public class PlaceableObjectCrop : PlaceableObject
         RewardProcessing();
     }
 
-    IEnumerator SyncRemove(AvatarController ac)
+    protected virtual IEnumerator SyncRemove(AvatarController ac)
     {
         var startTime = Time.realtimeSinceStartup;
 

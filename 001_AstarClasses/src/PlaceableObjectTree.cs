@@ -2,20 +2,12 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Tree or magic tree on the village grid. It is watered for each grow, then bears fruit that is
-/// harvested again and again until its harvests run out and it can only be cut down; rotten fruit is
-/// cleaned by the owner or revived by a friend. Each server request runs in a coroutine that moves the
-/// mode through Tasking, Pending and then Scheduled.
+/// Tree or magic tree on the village grid: a crop that counts against the tree limit and stays after each
+/// harvest and clean, bearing again until its harvests run out and it can only be cut down. A visitor's help
+/// also speeds up its coming fruit.
 /// </summary>
-public class PlaceableObjectTree : PlaceableObject
+public class PlaceableObjectTree : PlaceableObjectCrop
 {
-	public TaskStateProcessor taskStateProcessor;
-
-	public override int GetTaskState()
-	{
-		return (int)taskStateProcessor.state_;
-	}
-
 	public override bool CanReserve
 	{
 		get
@@ -51,37 +43,7 @@ public class PlaceableObjectTree : PlaceableObject
 		}
 	}
 
-	public override void OnLoad(VilObject _vilObject, GeneralItem item)
-	{
-		base.OnLoad(_vilObject, item);
-
-		taskStateProcessor.Initialize();
-		taskStateProcessor.Item = Item;
-
-		if (vilObject.friendAction != 0)
-		{
-			OnFriendAction(vilObject.friendAction);
-		}
-	}
-
-	public override void OnCreate(GeneralItem _item)
-	{
-		taskStateProcessor.Initialize();
-		taskStateProcessor.Item = _item;
-
-		base.OnCreate(_item);
-	}
-
-	public override void OnCreateApply()
-	{
-		base.OnCreateApply();
-		StartCoroutine_Auto(OnCreateApply_());
-
-		// Clicks stay blocked until the widget enables the collider again.
-		SetColliderDetecter(false);
-	}
-
-	IEnumerator OnCreateApply_()
+	protected override IEnumerator OnCreateApply_()
 	{
 		// Copies placed one after another are checked here, since only the first passed the market
 		// or bag check.
@@ -144,84 +106,19 @@ public class PlaceableObjectTree : PlaceableObject
 		RewardProcessing();
 	}
 
-	public override void SetPause(bool b)
-	{
-		taskStateProcessor.Pause = b;
-	}
-
 	public override void OnRedesignCancel()
 	{
 		placeableDisplay.SetCombine(true);
-		placeableWidgetController.OnMode_RedesignWait();
-
-		SetColliderDetecter(false);
-	}
-
-	public override void RefreshState()
-	{
-		// A preview that has not been placed has no server object, so only the display is reset.
-		if (mode == Mode.Create)
-		{
-			placeableDisplay.OnState_None();
-			return;
-		}
-
-		taskStateProcessor.SetState((TaskHelper.State)vilObject.obj_stat.cur_st, vilObject.RemainTick, vilObject.obj_stat.rgw, vilObject.obj_stat.rhv);
-	}
-
-	public override void InstantGrowHelp()
-	{
-		AvatarController ac = CharacterMoveHandler.instance.avatarController;
-		StartCoroutine_Auto(SyncInstantGrowHelp(ac));
-	}
-
-	public override void InstantGrow(int starPrice)
-	{
-		StartCoroutine_Auto(SyncInstantGrow(starPrice));
+		base.OnRedesignCancel();
 	}
 
 	public override bool OnTask(AvatarController ac)
 	{
-		if (mode != Mode.Scheduled)
-			return false;
-
-		if (reserveEffect != null)
-		{
-			Destroy(reserveEffect);
-			reserveEffect = null;
-		}
-
-		if (taskStateProcessor.state_ == TaskHelper.State.Ready && Fatigue <= AccountDataStore.accountData.Stamina)
-		{
-			StartCoroutine_Auto(SyncWater(ac));
+		if (base.OnTask(ac))
 			return true;
-		}
-		else if (taskStateProcessor.state_ == TaskHelper.State.Fruition && Fatigue <= AccountDataStore.accountData.Stamina)
-		{
-			StartCoroutine_Auto(SyncHarvest(ac));
-			return true;
-		}
-		else if (taskStateProcessor.state_ == TaskHelper.State.Rot)
-		{
-			// The owner cleans the rotten fruit away; a visitor revives it for the friend.
-			if (VillageObjectManager.instance.IsMyVillage)
-				StartCoroutine_Auto(SyncClean(ac));
-			else
-				StartCoroutine_Auto(SyncRevive(ac));
-			return true;
-		}
-		else if (taskStateProcessor.state_ == TaskHelper.State.Removable && Fatigue <= AccountDataStore.accountData.Stamina)
-		{
-			StartCoroutine_Auto(SyncRemove(ac));
-			return true;
-		}
 
-		// Only a visitor speeds up a growing tree or its coming fruit.
-		if (VillageObjectManager.instance.IsMyVillage)
-			return false;
-
-		if ((taskStateProcessor.state_ == TaskHelper.State.Growing || taskStateProcessor.state_ == TaskHelper.State.Harvesting)
-			&& Fatigue <= AccountDataStore.accountData.Stamina)
+		if (mode == Mode.Scheduled && !VillageObjectManager.instance.IsMyVillage &&
+			taskStateProcessor.state_ == TaskHelper.State.Harvesting && Fatigue <= AccountDataStore.accountData.Stamina)
 		{
 			StartCoroutine_Auto(SyncInstantGrowHelp(ac));
 			return true;
@@ -232,63 +129,14 @@ public class PlaceableObjectTree : PlaceableObject
 
 	public override void OnTouch(AvatarController ac)
 	{
-		if (ObjectInCreating != null)
-			return;
-
-		if (mode == Mode.Create)
-		{
-			placeableWidgetController.OnMode_Create();
-			return;
-		}
-
-		if (IsRedesignMode && mode == Mode.Redesign && !Disturbed)
-		{
-			// Touching another object first applies the one already being redesigned.
-			if (inRedesignObject != null)
-			{
-				if (inRedesignObject == this)
-					return;
-				inRedesignObject.OnRedesignApply();
-			}
-			inRedesignObject = this;
-
-			// The tree leaves the combined mesh so it can be moved.
+		// The tree leaves the combined mesh while it is redesigned, so it can be moved.
+		if (ObjectInCreating == null && IsRedesignMode && mode == Mode.Redesign && !Disturbed && inRedesignObject != this)
 			placeableDisplay.SetCombine(false);
-			placeableWidgetController.OnMode_Redesign();
 
-			SetColliderDetecter(true);
-		}
-		else
-		{
-			if (!VillageObjectManager.instance.IsMyVillage && taskStateProcessor.FriendActionFlag)
-				return;
-
-			if (mode == Mode.Scheduled)
-				placeableWidgetController.StartTimedWidget();
-		}
+		base.OnTouch(ac);
 	}
 
-	public override void OnReserve()
-	{
-		reserveEffect = EffectBucket.Effect_Reserve_Task(this);
-
-		// Help stamina is reserved once, and only on a friend's tree.
-		if (!VillageObjectManager.instance.IsMyVillage && !PowderReserved)
-			ReserveHelp();
-	}
-
-	public override void OnReserveCancel()
-	{
-		if (reserveEffect != null)
-		{
-			Destroy(reserveEffect);
-			reserveEffect = null;
-		}
-
-		CancelHelpPowder();
-	}
-
-	IEnumerator SyncWater(AvatarController ac)
+	protected override IEnumerator SyncWater(AvatarController ac)
 	{
 		float startTime = Time.realtimeSinceStartup;
 
@@ -333,7 +181,7 @@ public class PlaceableObjectTree : PlaceableObject
 		RewardProcessing();
 	}
 
-	IEnumerator SyncHarvest(AvatarController ac)
+	protected override IEnumerator SyncHarvest(AvatarController ac)
 	{
 		float startTime = Time.realtimeSinceStartup;
 
@@ -377,7 +225,7 @@ public class PlaceableObjectTree : PlaceableObject
 		RewardProcessing();
 	}
 
-	IEnumerator SyncClean(AvatarController ac)
+	protected override IEnumerator SyncClean(AvatarController ac)
 	{
 		float startTime = Time.realtimeSinceStartup;
 
@@ -419,49 +267,7 @@ public class PlaceableObjectTree : PlaceableObject
 		RewardProcessing();
 	}
 
-	IEnumerator SyncRevive(AvatarController ac)
-	{
-		float startTime = Time.realtimeSinceStartup;
-
-		mode = Mode.Tasking;
-		placeableWidgetController.OnSync_Revive();
-
-		taskStateProcessor.Pause = true;
-
-		ac.Revive();
-
-		VillageObjectManager.instance.ReqObjRevive(vilObject);
-
-		while (Time.realtimeSinceStartup - startTime < MagicConstants.SYNC_DELAY)
-		{
-			yield return 0;
-		}
-
-		mode = Mode.Pending;
-		while (!vilObject.IsValid)
-		{
-			yield return 0;
-		}
-
-		taskStateProcessor.Pause = false;
-		ac.JobDone();
-
-		if (vilObject.reply.errorReported)
-		{
-			ErrorReportedProcess();
-			yield break;
-		}
-
-		OnFriendAction(FriendAction_Type.Revive);
-
-		mode = Mode.Scheduled;
-
-		EffectBucket.Effect_Revive(this.transform.position);
-
-		RewardProcessing();
-	}
-
-	IEnumerator SyncRemove(AvatarController ac)
+	protected override IEnumerator SyncRemove(AvatarController ac)
 	{
 		float startTime = Time.realtimeSinceStartup;
 
@@ -505,83 +311,6 @@ public class PlaceableObjectTree : PlaceableObject
 		RewardProcessing();
 	}
 
-	IEnumerator SyncInstantGrowHelp(AvatarController ac)
-	{
-		float startTime = Time.realtimeSinceStartup;
-
-		mode = Mode.Tasking;
-
-		ac.Powder();
-		placeableWidgetController.OnSync_Powder();
-
-		taskStateProcessor.Pause = true;
-
-		VillageObjectManager.instance.ReqObjHelp(vilObject);
-
-		while (Time.realtimeSinceStartup - startTime < MagicConstants.SYNC_DELAY)
-		{
-			yield return 0;
-		}
-
-		mode = Mode.Pending;
-		while (!vilObject.IsValid)
-		{
-			yield return 0;
-		}
-
-		taskStateProcessor.Pause = false;
-
-		OnFriendAction(FriendAction_Type.InstantHelp);
-
-		mode = Mode.Scheduled;
-
-		RewardProcessing();
-
-		ac.JobDone();
-
-		EffectBucket.Effect_Powder(this.transform.position);
-	}
-
-	IEnumerator SyncInstantGrow(int starPrice)
-	{
-		float startTime = Time.realtimeSinceStartup;
-
-		mode = Mode.Tasking;
-		placeableWidgetController.OnSync_Powder();
-
-		taskStateProcessor.Pause = true;
-
-		VillageObjectManager.instance.ReqObjInstantGrow(vilObject, starPrice);
-
-		while (Time.realtimeSinceStartup - startTime < MagicConstants.SYNC_DELAY)
-		{
-			yield return 0;
-		}
-
-		mode = Mode.Pending;
-		while (!vilObject.IsValid)
-		{
-			yield return 0;
-		}
-
-		taskStateProcessor.Pause = false;
-
-		if (vilObject.reply.errorReported)
-		{
-			ErrorReportedProcess();
-			yield break;
-		}
-
-		mode = Mode.Scheduled;
-
-		RefreshState();
-		RewardProcessing();
-
-		SoundPoolManager.instance.SoundOneShot("FriendVillage_MagicPowder");
-
-		EffectBucket.Effect_Powder(this.transform.position);
-	}
-
 	/// <summary>
 	/// A planted magic tree used up by a bind leaves the village with the server's list of deleted objects.
 	/// </summary>
@@ -593,30 +322,5 @@ public class PlaceableObjectTree : PlaceableObject
 		VillageObjectManager.instance.RemoveObject(vilObject);
 		Destroy(this.gameObject);
 		return true;
-	}
-
-	/// <summary>
-	/// Friend actions change only a visitor's view; the owner's state always comes from the server.
-	/// The widget is switched off first, so no buttons are offered for a tree already helped.
-	/// </summary>
-	public override void OnFriendAction(int actionType)
-	{
-		if (VillageObjectManager.instance.IsMyVillage)
-			return;
-
-		placeableWidgetController.SetDisable();
-
-		FriendAction_Type type = (FriendAction_Type)actionType;
-
-		if (type == FriendAction_Type.Grow)
-			taskStateProcessor.DoWater();
-
-		if (type == FriendAction_Type.Harvest)
-			taskStateProcessor.DoHarvest();
-
-		if (type == FriendAction_Type.Revive)
-			taskStateProcessor.DoRevive();
-
-		base.OnFriendAction(actionType);
 	}
 }
