@@ -70,6 +70,27 @@ public partial class VillageJobsTests
 		}
 	}
 
+	/// <summary>A tap on the magic tree itself cleans it, so its rot widget's own button brings in the choice panel.</summary>
+	[Fact]
+	public void ARottenMagicTreeIsRevivedForStars()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("2", 420, 4, 6, (int)TaskHelper.State.Rot, 0), ""));
+			StartToVillage(server);
+			PlaceableObjectTree rotten = (PlaceableObjectTree)Placed("2");
+			server.Reply("ReqObjRevive", "{\"seed\":{\"ctick\":{ctick}},\"obj_stat\":" + Obj("2", 420, 4, 6, (int)TaskHelper.State.Fruition, 3600) + "," + Clinfo(30, 1000).Replace("\"cs\":10", "\"cs\":8") + "}");
+			StateRotSelectWidget_handler select = rotten.placeableWidgetController.CurrentWidget.RefGameObject.GetComponent<StateRotSelectWidget_handler>();
+			Assert.True(select.mainPanel.transform.Find("SelectBtn").GetComponent<UIButton>().Click());
+			Assert.Equal("2", select.needStar.Text);
+			Assert.True(select.selectPanel.transform.Find("ReviveBtn").GetComponent<UIButton>().Click());
+			Assert.True(Until(() => rotten.mode == PlaceableObject.Mode.Scheduled && server.Requests("ReqObjRevive", 0).Length == 1, 10));
+			Assert.Contains("objid=2 vid=" + NetworkHandler.instance.CID + " iid=420", Sent(server, "ReqObjRevive"));
+			Assert.Equal(TaskHelper.State.Fruition, rotten.taskStateProcessor.state_);
+			Assert.Equal(8, AccountDataStore.accountData.Star);
+		}
+	}
+
 	[Fact]
 	public void AMissingSeedOfTheRecipeIsBoughtWithStarsAndTheNextRefusedWhenTheyRunShort()
 	{
