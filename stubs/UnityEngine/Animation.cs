@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2 }
 
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 
@@ -19,9 +19,7 @@ namespace UnityEngine
 		public string name { get; internal set; }
 		public WrapMode wrapMode { get; set; }
 		public float speed { get; set; } = 1f;
-		public float time { get; set; }
 		public float length { get { return clip != null ? clip.length : 0f; } }
-		public bool enabled { get; set; }
 	}
 
 	public class Animation : Behaviour
@@ -32,7 +30,6 @@ namespace UnityEngine
 
 		public AnimationClip clip { get; set; }
 		public WrapMode wrapMode { get; set; }
-		public bool playAutomatically { get; set; } = true;
 		public bool animateOnlyIfVisible { get; set; } = true;
 		public bool isPlaying { get { return Current_() != null; } }
 
@@ -44,7 +41,6 @@ namespace UnityEngine
 		}
 		public void RemoveClip(string clipName) { states_.Remove(clipName); }
 		public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s != null ? s.clip : null; }
-		public int GetClipCount() { return states_.Count; }
 
 		public bool Play() { return Play(clip != null ? clip.name : null, PlayMode.StopSameLayer); }
 		public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
@@ -87,22 +83,15 @@ namespace UnityEngine
 
 	public class AudioClip : Object
 	{
-		public float length { get; set; }
 	}
 
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
-		public float pitch { get; set; } = 1f;
-		public bool loop { get; set; }
-		public bool mute { get; set; }
-		public bool playOnAwake { get; set; } = true;
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = clip != null; }
 		public void Stop() { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
 		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 	}
 }

@@ -24,12 +24,11 @@ namespace UnityEngine
 		}
 	}
 
-	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android }
+	public enum RuntimePlatform { OSXEditor, OSXPlayer, IPhonePlayer, Android }
 
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1f : 0f; } }
 	}
 
 	public static class Application
@@ -37,10 +36,6 @@ namespace UnityEngine
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static string loadedLevelName { get; private set; } = "";
 		public static int loadedLevel { get; private set; }
-		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
-		public static int targetFrameRate { get; set; }
-		public static bool runInBackground { get; set; }
 
 		public static string persistentDataPath
 		{
@@ -51,20 +46,12 @@ namespace UnityEngine
 				return path;
 			}
 		}
-		public static string temporaryCachePath { get { return persistentDataPath; } }
 		public static string dataPath { get { return AppContext.BaseDirectory; } }
 
 		public static void LoadLevel(string name) { Runtime.LoadLevel(() => Load(name, -1)); }
-		public static void LoadLevel(int index) { Runtime.LoadLevel(() => Load(null, index)); }
 		public static void LoadLevelAdditive(string name)
 		{
 			Runtime.LoadLevel(() => loadedLevelName = name);
-		}
-		public static AsyncOperation LoadLevelAsync(string name)
-		{
-			AsyncOperation op = new AsyncOperation();
-			Runtime.LoadLevel(() => { Load(name, -1); op.isDone = true; });
-			return op;
 		}
 
 		static void Load(string name, int index)
@@ -81,8 +68,6 @@ namespace UnityEngine
 			foreach (Object o in Object.FindObjectsOfType(typeof(MonoBehaviour)))
 				Runtime.Invoke((MonoBehaviour)o, "OnApplicationQuit", null);
 		}
-
-		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 	}
 
 	public static class Caching
@@ -97,7 +82,7 @@ namespace UnityEngine
 		public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes >> 20); } }
 	}
 
-	public enum iPhoneGeneration { Unknown, iPhone, iPhone3G, iPhone3GS, iPodTouch1Gen, iPodTouch2Gen, iPodTouch3Gen, iPad1Gen, iPhone4 }
+	public enum iPhoneGeneration { Unknown, iPhone3G, iPhone3GS, iPad1Gen }
 
 	public static class iPhoneSettings
 	{
@@ -138,17 +123,10 @@ namespace UnityEngine
 		static void Set(string key, string value) { Prefs[key] = value; Save(); }
 		public static void SetString(string key, string value) { Set(key, value); }
 		public static void SetInt(string key, int value) { Set(key, value.ToString()); }
-		public static void SetFloat(string key, float value) { Set(key, value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { string v; return Prefs.TryGetValue(key, out v) ? v : defaultValue; }
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { int v; return int.TryParse(GetString(key, null), out v) ? v : defaultValue; }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue)
-		{
-			float v;
-			return float.TryParse(GetString(key, null), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out v) ? v : defaultValue;
-		}
 		public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
 		public static void DeleteKey(string key) { Prefs.Remove(key); Save(); }
 		public static void DeleteAll() { Prefs.Clear(); Save(); }
@@ -157,18 +135,11 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Console.WriteLine(message); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception exception) { Console.Error.WriteLine("Exception: " + exception); }
 		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void Break() { }
-		public static bool isDebugBuild { get { return true; } }
 	}
 
 	public class TextAsset : Object
@@ -302,7 +273,6 @@ namespace UnityEngine
 			return o;
 		}
 
-		public static Object[] LoadAll(string path) { return new Object[0]; }
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
 	}
 }

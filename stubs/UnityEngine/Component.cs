@@ -15,32 +15,22 @@ namespace UnityEngine
 		public string tag { get { return gameObject_.tag; } set { gameObject_.tag = value; } }
 		public bool CompareTag(string tag) { return gameObject_.tag == tag; }
 		public Camera camera { get { return gameObject_.camera; } }
-		public AudioSource audio { get { return gameObject_.audio; } }
-		public Animation animation { get { return gameObject_.animation; } }
 		public Renderer renderer { get { return gameObject_.renderer; } }
-		public Collider collider { get { return gameObject_.collider; } }
-		public Rigidbody rigidbody { get { return gameObject_.rigidbody; } }
 
 		public T GetComponent<T>() where T : Component { return gameObject_.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return gameObject_.GetComponent(type); }
 		public Component GetComponent(string type) { return gameObject_.GetComponent(type); }
 		public T[] GetComponents<T>() where T : Component { return gameObject_.GetComponents<T>(); }
-		public Component[] GetComponents(Type type) { return gameObject_.GetComponents(type); }
 		public T GetComponentInChildren<T>() where T : Component { return gameObject_.GetComponentInChildren<T>(); }
-		public Component GetComponentInChildren(Type type) { return gameObject_.GetComponentInChildren(type); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return gameObject_.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return gameObject_.GetComponentsInChildren<T>(includeInactive); }
-		public Component[] GetComponentsInChildren(Type type) { return gameObject_.GetComponentsInChildren(type); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return gameObject_.GetComponentsInChildren(type, includeInactive); }
 
 		public void SendMessage(string methodName) { gameObject_.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { gameObject_.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, SendMessageOptions options) { gameObject_.SendMessage(methodName, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObject_.SendMessage(methodName, value, options); }
 		public void BroadcastMessage(string methodName) { gameObject_.BroadcastMessage(methodName); }
 		public void BroadcastMessage(string methodName, object parameter) { gameObject_.BroadcastMessage(methodName, parameter); }
 		public void BroadcastMessage(string methodName, SendMessageOptions options) { gameObject_.BroadcastMessage(methodName, options); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { gameObject_.BroadcastMessage(methodName, parameter, options); }
 
 		internal override void DestroyNow()
 		{
@@ -123,12 +113,6 @@ namespace UnityEngine
 			foreach (Coroutine c in coroutines_.ToArray())
 				if (c.methodName_ == methodName) c.Stop();
 		}
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine c in coroutines_.ToArray())
-				if (c.Runs(routine)) c.Stop();
-		}
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine c in coroutines_.ToArray()) c.Stop();
@@ -140,8 +124,6 @@ namespace UnityEngine
 			invokes_.Add(new Runtime.Invocation { method = methodName, at = Time.time + time, repeat = repeatRate });
 		}
 		public void CancelInvoke() { invokes_.Clear(); }
-		public void CancelInvoke(string methodName) { invokes_.RemoveAll(i => i.method == methodName); }
-		public bool IsInvoking(string methodName) { return invokes_.Exists(i => i.method == methodName); }
 	}
 
 	public class YieldInstruction { }
@@ -171,8 +153,6 @@ namespace UnityEngine
 			stack_.Push(routine);
 			methodName_ = methodName;
 		}
-
-		internal bool Runs(IEnumerator routine) { return stack_.Contains(routine); }
 
 		internal void Stop()
 		{

@@ -3,7 +3,7 @@ namespace UnityEngine
 {
 	public class GUIStyle { }
 
-	public enum EventType { MouseDown, MouseUp, MouseDrag, KeyDown, KeyUp, Repaint, Layout }
+	public enum EventType { MouseDown, MouseUp, Layout }
 
 	public class Event
 	{
@@ -20,22 +20,15 @@ namespace UnityEngine
 	public static class GUI
 	{
 		public static GUISkin skin { get; set; }
-		public static Color color { get; set; } = Color.white;
 		public static Color contentColor { get; set; } = Color.white;
-		public static int depth { get; set; }
 		public static void Label(Rect position, string text) { }
-		public static void Label(Rect position, string text, GUIStyle style) { }
-		public static void Box(Rect position, string text) { }
 		public static bool Button(Rect position, string text) { return Event.current.type == EventType.MouseUp && position.Contains(Event.current.mousePosition); }
-		public static string TextField(Rect position, string text) { return text; }
-		public static void DrawTexture(Rect position, Texture image) { }
 		public delegate void WindowFunction(int id);
 		public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) { return clientRect; }
 	}
 
 	public static class GUILayout
 	{
-		public static void Label(string text, params GUILayoutOption[] options) { }
 		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
 		public static bool Button(string text, params GUILayoutOption[] options) { return false; }
 		public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
@@ -52,10 +45,7 @@ namespace UnityEngine
 	public static class Gizmos
 	{
 		public static Color color { get; set; }
-		public static void DrawLine(Vector3 from, Vector3 to) { }
 		public static void DrawWireSphere(Vector3 center, float radius) { }
 		public static void DrawSphere(Vector3 center, float radius) { }
-		public static void DrawWireCube(Vector3 center, Vector3 size) { }
-		public static void DrawCube(Vector3 center, Vector3 size) { }
 	}
 }

@@ -3,26 +3,21 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Ended, Canceled }
 
-	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Menu = 319, Home = 278 }
+	public enum KeyCode { None = 0, Escape = 27 }
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
 	public static class Input
 	{
-		static readonly HashSet<KeyCode> keys_ = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> keysDown_ = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> keysUp_ = new HashSet<KeyCode>();
-		static readonly HashSet<int> buttons_ = new HashSet<int>();
 		static readonly HashSet<int> buttonsDown_ = new HashSet<int>();
 		static readonly HashSet<int> buttonsUp_ = new HashSet<int>();
 
@@ -30,28 +25,11 @@ namespace UnityEngine
 		public static int touchCount { get { return touches.Length; } }
 		public static Touch GetTouch(int index) { return touches[index]; }
 		public static Vector3 mousePosition { get; set; }
-		public static bool multiTouchEnabled { get; set; }
 
-		public static bool GetMouseButton(int button) { return buttons_.Contains(button); }
 		public static bool GetMouseButtonDown(int button) { return buttonsDown_.Contains(button); }
 		public static bool GetMouseButtonUp(int button) { return buttonsUp_.Contains(button); }
-		public static bool GetKey(KeyCode key) { return keys_.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return keysDown_.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return keysUp_.Contains(key); }
-
-		/// <summary>Sets a mouse button's state for the next frame, as the device would.</summary>
-		public static void SetMouseButton(int button, bool pressed)
-		{
-			if (pressed && buttons_.Add(button)) buttonsDown_.Add(button);
-			if (!pressed && buttons_.Remove(button)) buttonsUp_.Add(button);
-		}
-
-		/// <summary>Sets a key's state for the next frame, as the device would.</summary>
-		public static void SetKey(KeyCode key, bool pressed)
-		{
-			if (pressed && keys_.Add(key)) keysDown_.Add(key);
-			if (!pressed && keys_.Remove(key)) keysUp_.Add(key);
-		}
 
 		internal static void EndFrame()
 		{
@@ -74,7 +52,5 @@ namespace UnityEngine
 		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
 		public static int width { get; set; } = 800;
 		public static int height { get; set; } = 480;
-		public static int sleepTimeout { get; set; }
-		public static bool fullScreen { get; set; } = true;
 	}
 }

@@ -44,7 +44,6 @@ namespace UnityEngine
 			Runtime.QueueDestroy(obj, Time.time + t);
 		}
 		public static void DestroyObject(Object obj) { Destroy(obj); }
-		public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
 		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) obj.DestroyNow(); }
 
 		internal virtual void DestroyNow() { destroyed_ = true; }

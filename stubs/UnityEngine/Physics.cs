@@ -12,14 +12,13 @@ namespace UnityEngine
 		public static int NameToLayer(string layerName) { return -1; }
 	}
 
-	public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }
+	public enum CollisionDetectionMode { Discrete }
 
 	public class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
 		public bool isTrigger { get; set; }
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
-		public Rigidbody attachedRigidbody { get { return GetComponent<Rigidbody>(); } }
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
 		{
 			hitInfo = new RaycastHit();
@@ -42,12 +41,10 @@ namespace UnityEngine
 
 	public class Rigidbody : Component
 	{
-		public bool isKinematic { get; set; }
 		public bool useGravity { get; set; } = true;
 		public Vector3 velocity { get; set; }
 		public CollisionDetectionMode collisionDetectionMode { get; set; }
 		public bool freezeRotation { get; set; }
-		public bool IsSleeping() { return velocity == Vector3.zero; }
 		public void Sleep() { velocity = Vector3.zero; }
 
 		/// <summary>The colliders that this body's collider would touch moved along direction up to distance, nearest first.</summary>
@@ -73,7 +70,6 @@ namespace UnityEngine
 
 	public class CharacterController : Collider
 	{
-		public bool isGrounded { get { return true; } }
 		public void Move(Vector3 motion) { transform.position += motion; }
 		public void SimpleMove(Vector3 speed) { transform.position += new Vector3(speed.x, 0f, speed.z) * Time.deltaTime; }
 	}
@@ -126,15 +122,6 @@ namespace UnityEngine
 		{
 			RaycastHit hit;
 			return Raycast(ray, out hit, distance, layerMask);
-		}
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = -1)
-		{
-			return Raycast(new Ray(origin, direction), out hitInfo, distance, layerMask);
-		}
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance = Mathf.Infinity, int layerMask = -1)
-		{
-			RaycastHit hit;
-			return Raycast(new Ray(origin, direction), out hit, distance, layerMask);
 		}
 	}
 }

@@ -9,7 +9,7 @@ namespace UnityEngine
 		public int height { get; set; }
 	}
 
-	public enum TextureFormat { Alpha8, ARGB4444, RGB24, RGBA32, ARGB32 }
+	public enum TextureFormat { RGB24, RGBA32 }
 
 	public class Texture2D : Texture
 	{
@@ -19,7 +19,7 @@ namespace UnityEngine
 		public byte[] EncodeToPNG() { return new byte[0]; }
 	}
 
-	public enum RenderTextureFormat { ARGB32, Depth, ARGBHalf, Default }
+	public enum RenderTextureFormat { Default }
 
 	public class RenderTexture : Texture
 	{
@@ -39,9 +39,7 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Material(Shader shader) { this.shader = shader; }
-		public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; }
 		public Shader shader { get; set; }
-		public Color color { get; set; } = Color.white;
 		public Texture mainTexture { get; set; }
 		public Vector2 mainTextureScale { get; set; } = Vector2.one;
 		readonly System.Collections.Generic.Dictionary<string, object> properties_ = new System.Collections.Generic.Dictionary<string, object>();
@@ -58,13 +56,10 @@ namespace UnityEngine
 		/// <summary>As the engine, never null: a material is made for the renderer on first use.</summary>
 		public Material material { get { return material_ ?? (material_ = new Material((Shader)null)); } set { material_ = value; } }
 		public Material sharedMaterial { get { return material; } set { material = value; } }
-		public Material[] materials { get; set; } = new Material[0];
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 	}
 
 	public static class Graphics
 	{
-		public static void Blit(Texture source, RenderTexture dest) { }
 		public static void Blit(Texture source, RenderTexture dest, Material mat) { }
 	}
 
@@ -84,7 +79,6 @@ namespace UnityEngine
 		public float near { get { return nearClipPlane; } set { nearClipPlane = value; } }
 		public float far { get { return farClipPlane; } set { farClipPlane = value; } }
 		public bool isOrthoGraphic { get { return orthographic; } set { orthographic = value; } }
-		public float pixelWidth { get { return Screen.width; } }
 		public float pixelHeight { get { return Screen.height; } }
 		public float GetScreenWidth() { return Screen.width; }
 		public float GetScreenHeight() { return Screen.height; }
@@ -94,7 +88,6 @@ namespace UnityEngine
 		public float orthographicSize { get; set; } = 5f;
 		public int cullingMask { get; set; } = -1;
 		public float depth { get; set; }
-		public RenderTexture targetTexture { get; set; }
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
 
 		Vector2 HalfExtent(float depth)

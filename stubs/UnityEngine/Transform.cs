@@ -37,7 +37,6 @@ namespace UnityEngine
 		public int GetChildCount() { return children_.Count; }
 		public Transform GetChild(int index) { return children_[index]; }
 		public IEnumerator GetEnumerator() { return children_.ToArray().GetEnumerator(); }
-		public void DetachChildren() { foreach (Transform c in children_.ToArray()) c.parent = null; }
 		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parent_) if (t == p) return true; return false; }
 
 		public Transform Find(string name)
@@ -55,7 +54,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return localPosition_; } set { localPosition_ = value; } }
 		public Quaternion localRotation { get { return localRotation_; } set { localRotation_ = value; } }
 		public Vector3 localScale { get { return localScale_; } set { localScale_ = value; } }
-		public Vector3 localEulerAngles { get { return localRotation_.eulerAngles; } set { localRotation_ = Quaternion.Euler(value); } }
 
 		public Quaternion rotation
 		{
@@ -73,7 +71,6 @@ namespace UnityEngine
 		}
 
 		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(localScale_, p); }
-		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			Vector3 v = Quaternion.Inverse(rotation) * (p - position);
@@ -81,7 +78,6 @@ namespace UnityEngine
 		}
 		static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
 		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
@@ -94,7 +90,6 @@ namespace UnityEngine
 			position += relativeTo == Space.World ? translation : TransformDirection(translation);
 		}
 
-		public void Rotate(Vector3 eulerAngles) { Rotate(eulerAngles, Space.Self); }
 		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
 		public void Rotate(Vector3 eulerAngles, Space relativeTo)
 		{

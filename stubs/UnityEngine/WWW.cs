@@ -11,28 +11,13 @@ namespace UnityEngine
 	public sealed class WWWForm
 	{
 		internal readonly List<KeyValuePair<string, string>> fields_ = new List<KeyValuePair<string, string>>();
-		internal readonly List<Tuple<string, byte[], string, string>> files_ = new List<Tuple<string, byte[], string, string>>();
 
 		public void AddField(string fieldName, string value) { fields_.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
 		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-		public void AddBinaryData(string fieldName, byte[] contents) { AddBinaryData(fieldName, contents, "file.dat", "application/octet-stream"); }
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
-		{
-			files_.Add(Tuple.Create(fieldName, contents, fileName, mimeType));
-		}
 
 		internal HttpContent Content()
 		{
-			if (files_.Count == 0) return new FormUrlEncodedContent(fields_);
-			MultipartFormDataContent multipart = new MultipartFormDataContent();
-			foreach (KeyValuePair<string, string> f in fields_) multipart.Add(new StringContent(f.Value, Encoding.UTF8), f.Key);
-			foreach (Tuple<string, byte[], string, string> f in files_)
-			{
-				ByteArrayContent bytes = new ByteArrayContent(f.Item2);
-				bytes.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue(f.Item4);
-				multipart.Add(bytes, f.Item1, f.Item3);
-			}
-			return multipart;
+			return new FormUrlEncodedContent(fields_);
 		}
 	}
 
@@ -58,7 +43,6 @@ namespace UnityEngine
 		public string error { get { Wait(); return error_; } }
 		public byte[] bytes { get { Wait(); return bytes_ ?? new byte[0]; } }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
-		public int size { get { return bytes.Length; } }
 		public AssetBundle assetBundle
 		{
 			get
@@ -89,9 +73,6 @@ namespace UnityEngine
 				error_ = e.GetBaseException().Message;
 			}
 		}
-
-		public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
-		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s); }
 
 		public void Dispose() { }
 	}
