@@ -20,8 +20,6 @@ public class AutoSpriteControlBase : MonoBehaviour, IUIObject
 
 	public void Hide(bool tf) { hidden_ = tf; }
 
-	internal bool IsHidden { get { return hidden_; } }
-
 	public void SetValueChangedDelegate(EZValueChangedDelegate del) { changeDelegate_ = del; }
 	public void AddValueChangedDelegate(EZValueChangedDelegate del) { changeDelegate_ += del; }
 	public void RemoveValueChangedDelegate(EZValueChangedDelegate del) { changeDelegate_ -= del; }

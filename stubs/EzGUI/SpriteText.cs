@@ -13,6 +13,4 @@ public class SpriteText : MonoBehaviour
 	public void SetColor(Color c) { color = c; }
 
 	public void Hide(bool tf) { hidden_ = tf; }
-
-	internal bool IsHidden { get { return hidden_; } }
 }

@@ -32,6 +32,4 @@ public class UIButton : AutoSpriteControlBase
 	public string Text { get { return spriteText.Text; } set { spriteText.Text = value; } }
 
 	public void SetControlState(CONTROL_STATE s) { controlState_ = s; }
-
-	internal CONTROL_STATE ControlState { get { return controlState_; } }
 }

@@ -32,6 +32,4 @@ public class UIListItemContainer : MonoBehaviour, IUIObject
 	}
 
 	public void RemoveChild(GameObject go) { children_.Remove(go); }
-
-	internal IList<GameObject> Children { get { children_.RemoveAll(go => go == null); return children_.AsReadOnly(); } }
 }

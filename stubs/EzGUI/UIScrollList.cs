@@ -103,8 +103,6 @@ public class UIScrollList : MonoBehaviour
 
 	public void SetViewableAreaPixelDimensionsFuck(int width, int height) { viewableArea = new Vector2(width, height); }
 
-	internal int FakedLength { get { return fakedLength_; } }
-
 	internal int IndexOf(IUIObject item) { Prune(); return items_.IndexOf(item); }
 
 	void TakeOut(IUIObject item, bool destroy)
