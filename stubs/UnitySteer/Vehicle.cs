@@ -17,8 +17,6 @@ namespace UnitySteer
 		public Vector3 Position { get { return transform.position; } }
 		public Vector3 Velocity { get { return velocity_; } }
 		public float Speed { get { return velocity_.magnitude; } }
-		public float MaxSpeed { get { return maxSpeed_; } set { maxSpeed_ = value; } }
-		public float MaxForce { get { return maxForce_; } set { maxForce_ = value; } }
 		/// <summary>Size of the vehicle; a seek target within it counts as reached.</summary>
 		public float Radius { get { return radius_; } set { radius_ = value; } }
 		public Radar Radar { get { return GetComponent<Radar>(); } }
