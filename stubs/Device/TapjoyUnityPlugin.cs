@@ -14,7 +14,6 @@ namespace Device
 		internal string userId_;
 		internal string notifyObject_;
 		internal string notifyMethod_;
-		internal int points_;
 
 		public TapjoyUnityPlugin(MainActivity activity) { }
 
