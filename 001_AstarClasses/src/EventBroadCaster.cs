@@ -217,7 +217,7 @@ public class EventBroadCaster : MonoBehaviour
 		int medium = int.Parse(item.database("BuildingMediumSizeID"));
 		int target = expand ? (item.iid == small ? medium : parent) : (item.iid == parent ? medium : small);
 		GeneralItem resize = MarketDataInterface.GetGeneralItem(target);
-		if (house == null || house.vilObject == null || resize == null || target == item.iid)
+		if (resize == null || target == item.iid)
 			return;
 		resizingItem_ = item;
 		resizingExpand_ = expand;
