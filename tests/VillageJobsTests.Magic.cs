@@ -29,6 +29,7 @@ public partial class VillageJobsTests
 			Assert.Contains(" from=1 ", Sent(server, "ReqObjCreate"));
 			Assert.Same(planted, Placed("56"));
 			Assert.Equal(TaskHelper.State.Ready, ((PlaceableObjectTree)planted).taskStateProcessor.state_);
+			Assert.Equal(0, MagicsInventory.instance.RefBudget(420));
 		}
 	}
 

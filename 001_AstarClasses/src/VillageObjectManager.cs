@@ -629,6 +629,8 @@ public class VillageObjectManager : MonoBehaviour {
 		{
 			BagsInventory.instance.Pop(item.iid);
 		}
+		else if (item.space == InvSpace.Magic)
+			MagicsInventory.instance.Pop(item.iid);
 		
 		TodoInvenItem todoInvenItem = null;
 		if (item.type == MainType.Decoration || item.type == MainType.FunctionalityDeco)
