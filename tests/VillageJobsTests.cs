@@ -410,7 +410,7 @@ public partial class VillageJobsTests : EngineTestBase
 	}
 
 	/// <summary>A tap on the object's display (its model's collider on the placeable layer, as its art carries) where the village camera shows it.</summary>
-	static void Tap(PlaceableObject po)
+	internal static void Tap(PlaceableObject po)
 	{
 		GameObject display = po.placeableDisplay.gameObject;
 		display.layer = (int)LayerType.PlaceableIndicator;

@@ -131,12 +131,14 @@ public class VillageTaskTests : EngineTestBase, IClassFixture<StandInServer>
 	/* ---------- the village as the program builds it ---------- */
 
 	/// <summary>
-	/// The avatar has reached the object and works on it until the server's answer is taken.
+	/// A tap on the object: the avatar walks to it and works on it until the server's answer is taken.
 	/// </summary>
 	static void DoTask(PlaceableObject po)
 	{
-		Assert.True(po.OnTask(CharacterMoveHandler.instance.avatarController));
-		Assert.True(Until(() => po == null || po.mode == PlaceableObject.Mode.Scheduled));
+		AvatarController avatar = CharacterMoveHandler.instance.avatarController;
+		VillageJobsTests.Tap(po);
+		Assert.True(avatar.IsReserved);
+		Assert.True(Until(() => po == null || (!avatar.IsReserved && po.mode == PlaceableObject.Mode.Scheduled)));
 		Frames(1);
 	}
 
@@ -157,7 +159,7 @@ public class VillageTaskTests : EngineTestBase, IClassFixture<StandInServer>
 		StartToVillage(server_);
 		if (!mine)
 		{
-			server_.Reply("ReqFrvInfo", "{\"frvinfo\":{\"vid\":" + Friend + ",\"fact\":0,\"fpow\":0,\"aqcnt\":0,\"aqoid\":[],\"aqtype\":[],\"rapexp\":0,\"rapcnt\":0,\"rapact\":0}}");
+			server_.Reply("ReqFrvInfo", "{\"frvinfo\":{\"vid\":" + Friend + ",\"fact\":5,\"fpow\":0,\"aqcnt\":0,\"aqoid\":[],\"aqtype\":[],\"rapexp\":0,\"rapcnt\":0,\"rapact\":0}}");
 			SceneLoader.instance.FreindVillageReload(Friend);
 			Assert.True(Until(() => Application.loadedLevelName == "VillageReloader" && VillageInitializer.instance != null && VillageInitializer.instance.Complete, 20));
 		}

@@ -48,7 +48,7 @@ public class DailyBonusHandler : MonoBehaviour
     }
 	
 	public bool DayFirstTimeFlag { get { return dayFirstTimeFlag_; } }
-  	public bool Completed { get { return completed_; } }
+  	public bool Completed { get { return completed_ || !VillageObjectManager.instance.IsMyVillage; } }
 	
 	public void Close()
 	{
