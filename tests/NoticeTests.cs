@@ -29,6 +29,18 @@ public class NoticeTests : EngineTestBase
 	}
 
 	[Fact]
+	public void ABrokenNoticeListIsSkippedAndTheLoginGoesOn()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Serve("patch/Notice.txt", "<html><body>Internal Server Error</body></html>");
+			GalrarexHub.setNoticeStr(null);
+			StartToVillage(server);
+			Assert.Null(GalrarexHub.noticeStr);
+		}
+	}
+
+	[Fact]
 	public void AlertFromThePatcherStopsTheLoginAndItsButtonOpensTheAlertsAddress()
 	{
 		using (StandInServer server = new StandInServer())

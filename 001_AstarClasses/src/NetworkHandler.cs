@@ -334,6 +334,7 @@ public class NetworkHandler : MonoBehaviour
             GalrarexHub.DeviceStopIndicator();
             www.Dispose();
             www = null;
+            reply.errorReported = true;
             yield break;
         }
         #endregion
@@ -353,6 +354,7 @@ public class NetworkHandler : MonoBehaviour
             GalrarexHub.DeviceStopIndicator();
 			www.Dispose();
 			www = null;
+			reply.errorReported = true;
 			yield break;
         }
 		PacketBundle pbundle = null;
