@@ -193,10 +193,15 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		CaseController pack = Row(market.mainScrollList, 0);
 		Assert.Equal(902, pack.Item.iid);
 
+		System.IO.TextWriter stderr = Console.Error;
+		System.IO.StringWriter errors = new System.IO.StringWriter();
+		Console.SetError(errors);
 		pack.mainBtn.Click();
 		Dialog("Confirm_Buy").yesBtn.Click();
 		Assert.True(Until(() => PlayerPrefs.GetString("InAppTid") == "T77", 5));
 		Frames(5);
+		Console.SetError(stderr);
+		Assert.DoesNotContain("NullReferenceException", errors.ToString());
 		Assert.Contains("\"type\":\"gettid\"", PurchaseData(Sent("ReqProcPurchaseAndroid").Single()));
 		Assert.Equal(10, AccountDataStore.accountData.Star);
 		Assert.Equal(902, PlayerPrefs.GetInt("InAppIid"));

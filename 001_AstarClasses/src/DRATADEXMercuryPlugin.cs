@@ -4,7 +4,7 @@ using UnityEngine;
 /// Bridge to the Java Mercury module, which shows the operator's notices for a player. createPlugin
 /// must run before any other member, since every call goes through the Java plugin object.
 /// </summary>
-public class DRATADEXMercuryPlugin : MonoBehaviour
+public class DRATADEXMercuryPlugin
 {
 	private AndroidJavaObject mercury_;
 
