@@ -44,6 +44,13 @@ public abstract class EngineTestBase : IDisposable
 		PlayerPrefs.SetString("LastCheckedDailyBonus" + NetworkHandler.instance.CID, day[0] + "_" + day[1] + "_" + day[2]);
 	}
 
+	/// <summary>The named dialog once the confirm manager has brought it in as the one shown (its controller, whose buttons a test presses).</summary>
+	protected static T Shown<T>(string name) where T : ConfirmControllerBase
+	{
+		Xunit.Assert.True(Until(() => ConfirmWidgetManager.instance != null && ConfirmWidgetManager.instance.IsShowing && ConfirmWidgetManager.instance.panelManager.CurrentPanel.name == name, 5));
+		return ConfirmWidgetManager.instance.panelManager.CurrentPanel.GetComponent<T>();
+	}
+
 	/// <summary>Runs frames as the host does (scenes the code loads get their root scripts) until done, or until the limit has passed both on the wall clock and in game time (a busy machine runs fewer frames).</summary>
 	protected static bool Until(Func<bool> done, double wallSeconds = 30)
 	{

@@ -141,10 +141,10 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 
 	const string Clinfo950 = "\"clinfo\":{\"lv\":1,\"ex\":0,\"sc\":30,\"sm\":30,\"st\":0,\"gd\":950,\"cs\":10,\"sa\":0,\"srt\":300}";
 
-	static ConfirmController Dialog(string name) { return GameObject.Find(name).GetComponent<ConfirmController>(); }
+	static ConfirmController Dialog(string name) { return Shown<ConfirmController>(name); }
 
 	[Fact]
-	public void AToolBoughtGoesIntoTheBagWithTheCoinTheServerLeaves()
+	public void ToolsBoughtOneAfterTheOtherGoIntoTheBagWithTheCoinTheServerLeaves()
 	{
 		server_.Reply("ReqBuyItemBag", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[],\"stamina\":0,\"star\":0}," + Clinfo950 + "}");
 		MarketUICallbacks market = OpenMarket();
@@ -158,6 +158,12 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		Assert.Equal(1, BagsInventory.instance.IsAmountItem(17000));
 		Assert.Equal(950, AccountDataStore.accountData.Coin);
 		Assert.Equal(8, axe.purchasedMark.layer);
+		Assert.False(ConfirmWidgetManager.instance.IsShowing);
+
+		Row(market.mainScrollList, 2).mainBtn.Click();
+		Dialog("Confirm_Buy").yesBtn.Click();
+		Assert.True(Until(() => BagsInventory.instance.IsPurchased(17006) && !ConfirmWidgetManager.instance.IsShowing, 5));
+		Assert.Contains(" itemid=17006 ", Sent("ReqBuyItemBag")[1]);
 	}
 
 	[Fact]
@@ -333,7 +339,7 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		server_.Reply("ReqItemBoxUse", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[1002],\"stamina\":0,\"star\":0}}");
 		box.mainBtn.Click();
 		Frames(2);
-		UnityEngine.Object.FindObjectsOfType(typeof(ConfirmController)).Cast<ConfirmController>().Last(c => c.name == "Confirm_Ok").yesBtn.Click();
+		Dialog("Confirm_Ok").yesBtn.Click();
 		Assert.True(Until(() => bag.RouletteSpinning, 5));
 		Assert.True(Until(() => !bag.RouletteSpinning, 5));
 		Frames(2);

@@ -115,8 +115,8 @@ public partial class VillageJobsTests : EngineTestBase
 
 			PlaceableObject crop = Placed("2");
 			TouchInRedesign(crop).RedesignSell();
-			ConfirmController sell = GameObject.Find("Confirm_RedesignSell").GetComponent<ConfirmController>();
-			Assert.True(sell.yesBtn.Click());
+			Assert.True(Shown<ConfirmController>("Confirm_RedesignSell").yesBtn.Click());
+			Assert.False(ConfirmWidgetManager.instance.IsShowing);
 			Frames(2);
 			Assert.True(crop == null);
 			Assert.Null(VillageObjectManager.instance.FindObject("2"));
@@ -400,11 +400,11 @@ public partial class VillageJobsTests : EngineTestBase
 		return po;
 	}
 
-	/// <summary>A tap on an object in redesign mode opens its redesign widget.</summary>
+	/// <summary>A tap on an object in redesign mode (through the village's tap) opens its redesign widget.</summary>
 	static VillageRedesignWidget_handler TouchInRedesign(PlaceableObject po)
 	{
 		Assert.True(Until(() => po.mode == PlaceableObject.Mode.Redesign, 5));
-		po.OnTouch(CharacterMoveHandler.instance.avatarController);
+		Tap(po);
 		Frames(1);
 		return (VillageRedesignWidget_handler)UnityEngine.Object.FindObjectOfType(typeof(VillageRedesignWidget_handler));
 	}
