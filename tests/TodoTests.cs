@@ -37,7 +37,7 @@ public class TodoTests : EngineTestBase, IClassFixture<StandInServer>
 	[Fact]
 	public void ATodoIsListedCountsAHarvestAndCompletesWithItsReward()
 	{
-		server_.Reply("ReqTodoList", "{\"tdlist\":{\"todos\":[{\"tid\":\"t2\",\"todoid\":2,\"seq1\":1,\"seq2\":1,\"seq3\":1}]}}");
+		server_.Reply("ReqTodoList", "{\"tdlist\":{\"todos\":[{\"tid\":\"t2\",\"todoid\":2,\"seq1\":1,\"seq2\":1,\"seq3\":1,\"tv1\":2,\"tv2\":1}]}}");
 		OpenTodo();
 		Assert.Equal(1, page_.todo_scroll.Count);
 		TodoInvenItem todo = Assert.Single(TodoInventory.instance.DoingList);
@@ -45,10 +45,10 @@ public class TodoTests : EngineTestBase, IClassFixture<StandInServer>
 		TodoInventory.instance.CheckProgress(TodoCompleteType.HarvestObject, MarketDataInterface.GetGeneralItem(1001));
 		Assert.True(Until(() => server_.Requests("ReqTodoProgress", 0).Length == 1 && !TodoInventory.instance.IsProcessingTodoid(2, 1), 5));
 		Assert.Contains("tid=t2", server_.Requests("ReqTodoProgress")[0]);
-		Assert.Equal(1, todo.info.tv1);
+		Assert.Equal(3, todo.info.tv1);
 
 		server_.Reply("ReqTodoComplete", "{\"tdinfo\":{\"tid\":\"t2\",\"todoid\":2},\"rewards\":{\"exp\":0,\"money\":0,\"items\":[5101],\"stamina\":0,\"star\":0},\"nexttds\":{\"todoids\":[]}}");
-		TodoInventory.instance.CompleteTodo(todo);
+		Assert.True(Shown<TodoConfirmController>("Todo_CompletePopup").yesBtn.Click());
 		Assert.True(Until(() => BagsInventory.instance.GetBagItem(5101) != null, 5));
 		Assert.Contains("tid=t2", server_.Requests("ReqTodoComplete").Single());
 		Assert.Empty(TodoInventory.instance.DoingList);
@@ -76,24 +76,24 @@ public class TodoTests : EngineTestBase, IClassFixture<StandInServer>
 	void Unlock(int step)
 	{
 		page_.todo_scroll.GetItem(0).gameObject.GetComponent<TodoSlot>().mainBtn.Click();
-		Frames(2);
-		TodoConfirmController detail = GameObject.Find("Todo_DetailPopup").GetComponent<TodoConfirmController>();
+		TodoConfirmController detail = Shown<TodoConfirmController>("Todo_DetailPopup");
 		(step == 1 ? detail.unlockBtn1 : step == 2 ? detail.unlockBtn2 : detail.unlockBtn3).Click();
-		Frames(2);
-		GameObject.Find("Confirm_TodoUnlock").GetComponent<TodoUnlockConfirmController>().yesBtn.Click();
+		Shown<TodoUnlockConfirmController>("Confirm_TodoUnlock").yesBtn.Click();
 		Frames(2);
 	}
 
 	[Fact]
 	public void TheQuickSlotsShowTheVillagesTodosAndACompletedOneLeaves()
 	{
-		server_.Reply("ReqTodoList", "{\"tdlist\":{\"todos\":[{\"tid\":\"t2\",\"todoid\":2,\"seq1\":1,\"seq2\":1,\"seq3\":1}]}}");
+		server_.Reply("ReqTodoList", "{\"tdlist\":{\"todos\":[{\"tid\":\"t2\",\"todoid\":2,\"seq1\":1,\"seq2\":1,\"seq3\":1,\"tv1\":3,\"tv2\":1}]}}");
 		StartToVillage(server_);
 		TodoQuickSlotHandler slots = (TodoQuickSlotHandler)Object.FindObjectOfType(typeof(TodoQuickSlotHandler));
 		Assert.True(Until(() => slots.mainScroll.Count == 1, 5));
-		Assert.Equal(2, slots.mainScroll.GetItem(0).gameObject.GetComponent<TodoQuickSlot>().Item.todoid);
+		TodoQuickSlot slot = slots.mainScroll.GetItem(0).gameObject.GetComponent<TodoQuickSlot>();
+		Assert.Equal(2, slot.Item.todoid);
 
-		TodoInventory.instance.CompleteTodo(TodoInventory.instance.DoingList.Single());
+		slot.mainBtn.Click();
+		Assert.True(Shown<TodoConfirmController>("Todo_CompletePopup").yesBtn.Click());
 		Assert.Equal(0, slots.mainScroll.Count);
 		Assert.True(Until(() => server_.Requests("ReqTodoComplete", 0).Length == 1, 5));
 	}
