@@ -155,8 +155,14 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 	[Fact]
 	public void AGiftBoughtInTheMarketIsSentToTheChosenFriend()
 	{
-		Open(ui => ui.OnClick_Msg(MarketDataInterface.GetGeneralItem(5101), 1));
-		Assert.Equal(5101, page_.iSelectItem.iid);
+		Open(ui =>
+		{
+			ui.OnClick_Market();
+			Frames(10);
+			ui.Market_loader.loadedPage.GetComponent<MarketUICallbacks>().mainScrollList.GetItem(1).gameObject.GetComponent<CaseController>().giftBtn.Click();
+			Shown<ConfirmController>("Confirm_Gift").yesBtn.Click();
+		});
+		Assert.Equal(17000, page_.iSelectItem.iid);
 		Assert.Equal("Friend Id", page_.Send_FriendName.Text);
 		page_.OnClick_Friends();
 		Assert.True(Until(() => page_.Send_FriendScroll.Count == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
@@ -164,9 +170,9 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 		SendTyped("enjoy");
 		Assert.True(Until(() => server_.Requests("ReqMsgSendGift", 0).Length == 1, 5));
 		Assert.Equal("777", Sent("ReqMsgSendGift", "recvcid"));
-		Assert.Equal("5101", Sent("ReqMsgSendGift", "itemid"));
+		Assert.Equal("17000", Sent("ReqMsgSendGift", "itemid"));
 		Assert.Equal("enjoy", Sent("ReqMsgSendGift", "msg"));
-		Assert.Equal(2, Bag(5101));
+		Assert.Equal(0, Bag(17000));
 	}
 
 	[Fact]
