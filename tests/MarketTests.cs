@@ -526,9 +526,10 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 
 		server_.Reply("ReqRunCollection", "{\"collect\":{\"id\":1,\"col\":[0,1,0,0,0],\"tp\":1},\"rewards\":{\"exp\":10,\"money\":100,\"items\":[15001],\"stamina\":0,\"star\":0}}");
 		page.transform.Find("TradeBtn").GetComponent<UIButton>().Click();
-		Assert.True(Until(() => GameObject.Find("Trade_CompletePopup") != null, 5));
+		ConfirmController trade = Dialog("Trade_CompletePopup");
 		Assert.Contains(" collectionid=1 clinfo=1", Sent("ReqRunCollection").Single());
 		CollectTable table = InvenInterface.GetCollectList().Single();
+		Assert.Equal(new[] { table.iid, 15001 }, trade.groups.Select(g => g.GetComponentInChildren<UILabelItemLinker>().Item.iid));
 		Assert.Equal(new[] { 0, 1, 0, 0, 0 }, table.slotBudget);
 		Assert.Equal(1, table.trophy);
 		Assert.Equal(1, BagsInventory.instance.IsAmountItem(15001));

@@ -108,8 +108,7 @@ public partial class VillageJobsTests
 
 			Assert.True(recipe.seedBtns[2].Click());
 			Assert.True(recipe.seedBuyBtn.Click());
-			Assert.True(Until(() => GameObject.Find("Confirm_Ok") != null, 5));
-			Assert.True(GameObject.Find("Confirm_Ok").GetComponent<ConfirmController>().yesBtn.Click());
+			Assert.True(Shown<ConfirmController>("Confirm_Ok").yesBtn.Click());
 			Assert.True(Until(() => MagicsInventory.instance.RefBudget(412) == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
 			Assert.Contains(" mcategory=10 itemid=412 count=1 clinfo=1", Sent(server, "ReqBuyItemBag"));
 			Assert.Equal("1/1", recipe.seedBudget[2].Text);
@@ -143,7 +142,7 @@ public partial class VillageJobsTests
 			Assert.Equal(UIConstant.ClickableButtonLayer, page.bindButton.gameObject.layer);
 
 			Assert.True(page.bindButton.Click());
-			Assert.True(GameObject.Find("Confirm_Ok").GetComponent<ConfirmController>().yesBtn.Click());
+			Assert.True(Shown<ConfirmController>("Confirm_Ok").yesBtn.Click());
 			Assert.True(Until(() => GameObject.Find("Confirm_ResultMixMagicTree") != null, 5));
 			Assert.Contains("vid=" + NetworkHandler.instance.CID + " itemid1=420 itemid2=420 objid1=0 objid2=2", Sent(server, "ReqRunMagictreeMix"));
 			Assert.Equal(1, MagicsInventory.instance.RefBudget(421));
@@ -191,7 +190,7 @@ public partial class VillageJobsTests
 			Assert.True(mix.transform.Find("ToolPanels/ToolPanel/BasicSewingBtn").GetComponent<UIButton>().Click());
 			Assert.Equal(8, mix.MakeBtn.gameObject.layer);
 			Assert.True(mix.MakeBtn.Click());
-			Assert.True(GameObject.Find("Confirm_Ok").GetComponent<ConfirmController>().yesBtn.Click());
+			Assert.True(Shown<ConfirmController>("Confirm_Ok").yesBtn.Click());
 			Assert.True(Until(() => GameObject.Find("Confirm_ResultMixMaterial") != null && !InputDataManagerReal.instance.IsBlocked, 5));
 			Assert.Contains("vid=" + NetworkHandler.instance.CID + " reciperef=8002 toolref=400", Sent(server, "ReqMagicMaterialMix"));
 			Assert.Equal(1, ClothesInventory.instance.IsHaveItem(7511));
@@ -199,6 +198,29 @@ public partial class VillageJobsTests
 			Assert.False(BagsInventory.instance.IsHaveItem(15001));
 			Assert.Equal(8, mix.Mix3_MaterialLinkers[2].MaterialCover.gameObject.layer);
 			Assert.Equal(0, mix.MakeBtn.gameObject.layer);
+		}
+	}
+
+	[Fact]
+	public void AFailedMagicClothMixShowsTheBrokenMaterialsAndTakesThemWithTheTool()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqMyAllInventory", Magics("", "400,1;5101,1;402,1;15001,1"));
+			server.Reply("ReqMagicMaterialMix", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[],\"stamina\":0,\"star\":0},\"magicmaterialmix\":{\"mixresult\":0,\"useditems\":[5101,402]}}");
+			StartToVillage(server);
+			MagicClothMixController mix = MixStep(OpenMagicCloth(), 7501);
+			Assert.True(mix.transform.Find("ToolPanels/ToolPanel/BasicSewingBtn").GetComponent<UIButton>().Click());
+			Assert.True(mix.MakeBtn.Click());
+			Assert.True(Shown<ConfirmController>("Confirm_Ok").yesBtn.Click());
+			MagicClothRewardConfirmController result = Shown<MagicClothRewardConfirmController>("Confirm_ResultMixMaterial");
+			Assert.True(Until(() => !InputDataManagerReal.instance.IsBlocked, 5));
+			Assert.Equal(new[] { 5101, 402 }, result.refreshs_Broken.Take(2).Select(b => ((UILabelItemLinker)b).Item.iid));
+			Assert.False(BagsInventory.instance.IsHaveItem(400));
+			Assert.False(BagsInventory.instance.IsHaveItem(402));
+			Assert.True(BagsInventory.instance.IsHaveItem(15001));
+			Assert.True(result.yesBtn.Click());
+			Assert.False(ConfirmWidgetManager.instance.IsShowing);
 		}
 	}
 
