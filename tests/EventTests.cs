@@ -38,10 +38,8 @@ public class EventTests : EngineTestBase, IDisposable
 		Assert.True(Until(() => GameObject.Find("Confirm_LevelupBonus") != null, 10));
 		Frames(5);
 		Assert.Equal(EventSequenceManager.EventSeqType.LevelUp, EventSequenceManager.instance.CurrentEvent.type);
-		UIButton yes = GameObject.Find("Confirm_LevelupBonus").GetComponent<GeneralRewardConfirmController>().yesBtn;
-		yes.scriptWithMethodToInvoke = ConfirmWidgetManager.instance;
-		yes.methodToInvoke = "ProcessCloseConfirm";
-		Assert.True(yes.Click());
+		Assert.True(Shown<GeneralRewardConfirmController>("Confirm_LevelupBonus").yesBtn.Click());
+		Assert.False(ConfirmWidgetManager.instance.IsShowing);
 		Assert.True(Until(() => !EventSequenceManager.instance.IsActive, 10));
 
 		Assert.True(tutor.Completed);

@@ -70,8 +70,7 @@ public partial class VillageJobsTests
 				+ ",\"clinfo\":{\"lv\":1,\"ex\":0,\"sc\":30,\"sm\":30,\"st\":0,\"gd\":1000,\"cs\":7,\"sa\":0,\"srt\":300}}");
 			PlaceableObjectCrop growing = (PlaceableObjectCrop)Placed("2");
 			InstantGrowButton(growing, "3").Click();
-			Frames(1);
-			GameObject.Find("Confirm_Unlock").GetComponent<ConfirmController>().yesBtn.Click();
+			Shown<ConfirmController>("Confirm_Unlock").yesBtn.Click();
 			Assert.True(Until(() => growing.mode == PlaceableObject.Mode.Scheduled && server.Requests("ReqObjInstant", 0).Length == 1, 10));
 			Assert.Contains("objid=2 vid=" + NetworkHandler.instance.CID + " star=3", Sent(server, "ReqObjInstant"));
 			Assert.Equal(TaskHelper.State.Fruition, growing.taskStateProcessor.state_);
@@ -91,7 +90,7 @@ public partial class VillageJobsTests
 			InstantGrowButton(growing, "3").Click();
 			Frames(1);
 			Assert.Null(GameObject.Find("Confirm_Unlock"));
-			GameObject.Find("Confirm_UnlockWarning").GetComponent<ConfirmController>().yesBtn.Click();
+			Shown<ConfirmController>("Confirm_UnlockWarning").yesBtn.Click();
 			Assert.True(Until(() => EventBroadCaster.instance.RefMainUI.Market_loader.loadedPage != null, 5));
 			Assert.Empty(server.Requests("ReqObjInstant", 0));
 			Assert.Equal(TaskHelper.State.Growing, growing.taskStateProcessor.state_);
