@@ -48,7 +48,10 @@ public partial class VillageJobsTests : EngineTestBase
 				+ "," + Clinfo(30, 990) + "}");
 			PlaceableObject crop = MarketItemToVillage(1001);
 			Assert.Equal(PlaceableObject.Mode.Create, crop.mode);
-			crop.transform.position = new Vector3(3f, 0f, 4f);
+			Vector3 placed = crop.transform.position;
+			Drag(crop, Placed("1").transform.position);
+			Assert.Equal(placed, crop.transform.position);
+			Drag(crop, new Vector3(3f, 0f, 4f));
 			CreateApply();
 			Assert.True(Until(() => crop.mode == PlaceableObject.Mode.Scheduled, 10));
 			Assert.Contains("vid=" + NetworkHandler.instance.CID + " iid=1001 x=6 z=8 r=0 from=0 clinfo=1", Sent(server, "ReqObjCreate"));
@@ -312,7 +315,7 @@ public partial class VillageJobsTests : EngineTestBase
 			Assert.True(TreasureObjectManager.instance.IsCreated);
 			server.Reply("ReqTreasureFound", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[19001],\"stamina\":0,\"star\":0}}");
 			Vector3 box = TreasureObjectManager.instance.TreasureObjPos;
-			TapGround(box);
+			TapGround(box + new Vector3(0.6f, 0f, 0f));
 			Assert.True(Until(() => !TreasureObjectManager.instance.IsCreated && server.Requests("ReqTreasureFound", 0).Length == 1, 20));
 			Assert.Contains("iid=18006", Sent(server, "ReqTreasureFound"));
 			Assert.True(Until(() => BagsInventory.instance.IsAmountItem(19001) == 1, 5));
@@ -409,14 +412,20 @@ public partial class VillageJobsTests : EngineTestBase
 		return (VillageRedesignWidget_handler)UnityEngine.Object.FindObjectOfType(typeof(VillageRedesignWidget_handler));
 	}
 
-	/// <summary>A tap on the object's display (its model's collider on the placeable layer, as its art carries) where the village camera shows it.</summary>
+	/// <summary>A tap on the object where the village camera shows it.</summary>
 	static void Tap(PlaceableObject po)
 	{
-		GameObject display = po.placeableDisplay.gameObject;
-		display.layer = (int)LayerType.PlaceableIndicator;
-		if (display.GetComponent<BoxCollider>() == null) display.AddComponent<BoxCollider>().size = new Vector3(1f, 1f, 1f);
 		Vector3 screen = GlobalCameraReference.instance.SpaceCamera.WorldToScreenPoint(po.transform.position);
 		PlaceableTouchManager.instance.OnTap(1, new Vector2(screen.x, screen.y));
+	}
+
+	/// <summary>The object dragged from where the village camera shows it to a point of the village.</summary>
+	static void Drag(PlaceableObject po, Vector3 to)
+	{
+		Vector3 from = GlobalCameraReference.instance.SpaceCamera.WorldToScreenPoint(po.transform.position), at = GlobalCameraReference.instance.SpaceCamera.WorldToScreenPoint(to);
+		PlaceableTouchManager.instance.OnDragStart(new Vector2(from.x, from.y));
+		PlaceableTouchManager.instance.OnDrag(new Vector2(at.x, at.y));
+		PlaceableTouchManager.instance.OnDragEnd(new Vector2(at.x, at.y));
 	}
 
 	/// <summary>The view moved to a point of the village and a tap on the ground there.</summary>

@@ -170,9 +170,9 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// A prefab file, the plainest form of a view: JSON of a blank object tree, each object with its name, tag, the
+		/// A prefab file, the plainest form of a view: JSON of a blank object tree, each object with its name, tag, layer, the
 		/// scripts it carries, its scripts' inspector values (set last; null for none), the clips of its Animation and its
-		/// children ({"tag": "...", "components": ["AudioSource"], "fields": {"prefabName": "Market_page", "panels": ["Tab1"]},
+		/// children ({"tag": "...", "layer": 14, "components": ["AudioSource"], "fields": {"prefabName": "Market_page", "panels": ["Tab1"]},
 		/// "clips": ["idle"], "children": [{"name": ...}]}).
 		/// A script's inspector reference points at the object named after the field in the prefab file's tree, else at the
 		/// object's own component of that type, else at one in the prefab's tree, else, for engine and UI kit parts, at a
@@ -226,6 +226,7 @@ namespace UnityEngine
 			System.Text.Json.JsonElement value;
 			GameObject go = new GameObject(e.TryGetProperty("name", out value) ? value.GetString() : name, false);
 			if (e.TryGetProperty("tag", out value)) go.tag = value.GetString();
+			if (e.TryGetProperty("layer", out value)) go.layer = value.GetInt32();
 			if (parent != null) { go.transform.parent_ = parent; parent.children_.Add(go.transform); }
 			if (e.TryGetProperty("components", out value))
 				foreach (System.Text.Json.JsonElement c in value.EnumerateArray()) go.AddComponent(c.GetString());
