@@ -223,6 +223,10 @@ public partial class VillageJobsTests : EngineTestBase
 			Assert.Contains("objid=6 ", Sent(server, "ReqObjDestroy"));
 			Assert.Equal(TaskHelper.State.Growing, hungry.taskStateProcessor.state_);
 			Assert.Equal(TaskHelper.State.Harvesting, ripe.taskStateProcessor.state_);
+
+			AnimalController[] chickens = UnityEngine.Object.FindObjectsOfType(typeof(AnimalController)).Cast<AnimalController>().ToArray();
+			Vector3[] at = chickens.Select(c => c.transform.position).ToArray();
+			Assert.True(Until(() => Enumerable.Range(0, chickens.Length).Any(i => chickens[i].IsMoving && Flat(chickens[i].transform.position - at[i]) > 0.1f), 20));
 		}
 	}
 
