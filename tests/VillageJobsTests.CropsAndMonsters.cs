@@ -84,7 +84,7 @@ public partial class VillageJobsTests
 	{
 		using (StandInServer server = new StandInServer())
 		{
-			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("2", 1001, 4, 6, (int)TaskHelper.State.Growing, 7300), ""));
+			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("2", 1002, 4, 6, (int)TaskHelper.State.Growing, 7300), ""));
 			StartToVillage(server);
 			AccountDataStore.accountData.Star = 2;
 			PlaceableObjectCrop growing = (PlaceableObjectCrop)Placed("2");
