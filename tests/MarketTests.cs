@@ -481,6 +481,7 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 	{
 		Inventory("", clothes: "7050,1");
 		CostumeInvenCallbacks wardrobe = OpenWardrobe();
+		Assert.True(wardrobe.avatar.previewAvatar.AvatarGameObject.animation.IsPlaying("Stand"));
 		CaseController shirt = Row(wardrobe.mainScrollList, 0);
 		Assert.Equal(7050, shirt.Item.iid);
 

@@ -107,6 +107,8 @@ public class AvatarObject : MonoBehaviour
 	{
 		loading_ = true;
 		buildSeq_++;
+		if (PetusCharacterGenerator.ReadyToUse)
+			MakeBase_();
 		StartCoroutine_Auto(Build_(buildSeq_, atlas));
 	}
 
@@ -140,20 +142,7 @@ public class AvatarObject : MonoBehaviour
 		if (seq != buildSeq_)
 			yield break;
 
-		string gender = type_ == AvatarType.A_Female ? "female" : "male";
-		if (avatarGameObject_ != null && avatarGameObject_.name != gender)
-		{
-			avatarGameObject_.transform.parent = null;
-			Destroy(avatarGameObject_);
-			avatarGameObject_ = null;
-		}
-		if (avatarGameObject_ == null)
-		{
-			avatarGameObject_ = PetusCharacterGenerator.CreateBase(gender);
-			avatarGameObject_.transform.parent = transform;
-			avatarGameObject_.transform.localPosition = Vector3.zero;
-			avatarGameObject_.transform.localRotation = Quaternion.identity;
-		}
+		MakeBase_();
 
 		List<string> elementNames = new List<string>();
 		foreach (string category in categories_)
@@ -173,6 +162,27 @@ public class AvatarObject : MonoBehaviour
 		}
 
 		loading_ = false;
+	}
+
+	/// <summary>
+	/// The gender's base model stands at once, so its motions can be played while its parts load.
+	/// </summary>
+	void MakeBase_()
+	{
+		string gender = type_ == AvatarType.A_Female ? "female" : "male";
+		if (avatarGameObject_ != null && avatarGameObject_.name != gender)
+		{
+			avatarGameObject_.transform.parent = null;
+			Destroy(avatarGameObject_);
+			avatarGameObject_ = null;
+		}
+		if (avatarGameObject_ == null)
+		{
+			avatarGameObject_ = PetusCharacterGenerator.CreateBase(gender);
+			avatarGameObject_.transform.parent = transform;
+			avatarGameObject_.transform.localPosition = Vector3.zero;
+			avatarGameObject_.transform.localRotation = Quaternion.identity;
+		}
 	}
 
 	void SetConfig_(string config)
