@@ -118,20 +118,30 @@ public partial class VillageJobsTests
 	}
 
 	[Fact]
-	public void ABuildingIsNotContractedToASizeNotBought()
+	public void ABuildingIsNotContractedToASizeNotBoughtButExpandedToOneBought()
 	{
 		using (StandInServer server = new StandInServer())
 		{
 			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("7", 5011, 4, 6, (int)HouseHelper.State.Complete, 0), ""));
+			server.Reply("ReqBldResizeList", "{\"bld_resize_list\":{\"itemids\":[5010]}}");
 			StartToVillage(server);
 			EventBroadCaster.instance.RefMainUI.Redesign();
 			Frames(2);
 			PlaceableObject bakery = Placed("7");
-			TouchInRedesign(bakery).ResizeContract();
+			VillageRedesignWidget_handler widget = TouchInRedesign(bakery);
+			widget.ResizeContract();
 			Frames(2);
 			Assert.Null(PlaceableObject.ObjectInCreating);
 			Assert.Equal(new Vector3(2f, 0f, 3f), bakery.transform.position);
 			Assert.Empty(server.Requests("ReqBldResize", 0));
+
+			widget.ResizeExpand();
+			PlaceableObjectHouse larger = (PlaceableObjectHouse)PlaceableObject.ObjectInCreating;
+			Assert.Equal(5010, larger.Item.iid);
+			Assert.True(Until(() => !VillageSceneHandler.instance.IsAutoPlacing, 5));
+			((VillageCreateWidget_handler)UnityEngine.Object.FindObjectOfType(typeof(VillageCreateWidget_handler))).ResizingApply();
+			Assert.True(Until(() => larger.mode == PlaceableObject.Mode.Scheduled, 10));
+			Assert.Contains("objid=7 itemid=5011 resizeid=5010 ", Sent(server, "ReqBldResize"));
 			EventBroadCaster.instance.RefMainUI.RedesignComplete();
 			Seconds(1);
 		}
