@@ -4,13 +4,12 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// SoundPoolManager's music and looped sounds as the options set them, from the program's start (the music prefab's
-/// clip given as the prefab holds it).
+/// SoundPoolManager's music and looped sounds as the options set them, from the program's start.
 /// LoopSound and SoundPlayer are BehaviourFrameTests'; one-shots leave nothing the engine stand-in keeps.
 /// </summary>
 public class SoundTests : EngineTestBase
 {
-	static AudioSource Bgm()
+	internal static AudioSource Bgm()
 	{
 		GameObject bgm = (GameObject)typeof(SoundPoolManager).GetField("bgm_", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(SoundPoolManager.instance);
 		return bgm == null ? null : bgm.audio;
@@ -23,8 +22,6 @@ public class SoundTests : EngineTestBase
 		{
 			StartToVillage(server);
 			SoundPoolManager sound = SoundPoolManager.instance;
-			Bgm().clip = new AudioClip();
-			sound.PlayBGM();
 			Assert.True(Bgm().isPlaying);
 
 			sound.PauseBgm(true);

@@ -171,7 +171,7 @@ namespace UnityEngine
 
 		/// <summary>
 		/// A prefab file, the plainest form of a view: JSON of a blank object tree, each object with its name, tag, the
-		/// scripts it carries, its scripts' inspector values (set last; null for none), the clips of its Animation and its
+		/// scripts it carries, their inspector values (fields, else properties; set last; null for none), the clips of its Animation and its
 		/// children ({"tag": "...", "components": ["AudioSource"], "fields": {"prefabName": "Market_page", "panels": ["Tab1"]},
 		/// "clips": ["idle"], "children": [{"name": ...}]}).
 		/// A script's inspector reference points at the object named after the field in the prefab file's tree, else at the
@@ -193,13 +193,15 @@ namespace UnityEngine
 						foreach (Component c in set.Key.components_)
 						{
 							System.Reflection.FieldInfo f = c.GetType().GetField(p.Name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+							System.Reflection.PropertyInfo pi = f == null ? c.GetType().GetProperty(p.Name) : null;
 							if (f != null) f.SetValue(c, Value(f.FieldType, p.Value, root));
+							else if (pi != null && pi.CanWrite) pi.SetValue(c, Value(pi.PropertyType, p.Value, root));
 						}
 				return root;
 			}
 		}
 
-		/// <summary>A field's inspector value: text, number or flag as such; an object or component by the name of its object in the prefab; an array of these; null.</summary>
+		/// <summary>A field's inspector value: text, number or flag as such; an object or component by the name of its object in the prefab; another asset (a clip) as a blank one of that name; an array of these; null.</summary>
 		static object Value(Type type, System.Text.Json.JsonElement v, GameObject root)
 		{
 			if (v.ValueKind == System.Text.Json.JsonValueKind.Null) return null;
@@ -215,6 +217,7 @@ namespace UnityEngine
 				GameObject go = root.SelfAndDescendants().First(g => g.name == v.GetString());
 				return type == typeof(GameObject) ? (object)go : go.GetComponent(type);
 			}
+			if (typeof(Object).IsAssignableFrom(type)) return Placeholder(v.GetString(), type);
 			if (type.IsEnum) return v.ValueKind == System.Text.Json.JsonValueKind.String ? Enum.Parse(type, v.GetString()) : Enum.ToObject(type, v.GetInt32());
 			if (type == typeof(string)) return v.GetString();
 			if (type == typeof(bool)) return v.GetBoolean();
