@@ -70,42 +70,6 @@ public class DataTests : EngineTestBase, IDisposable
 	}
 
 	[Fact]
-	public void TheLanguagePickedInTheOptionsNamesTheItemsOnceTheOptionsClose()
-	{
-		GlobalOptions.Select_Language(LanguageType.KO);
-		try
-		{
-			using (StandInServer server = new StandInServer())
-			{
-				StartRoot();
-				OptionPanelCallbacks options = new GameObject("Option_page").AddComponent<OptionPanelCallbacks>();
-				EzPageLoader loader = new GameObject("OptionLoader").AddComponent<EzPageLoader>();
-				loader.prefabName = "Option_page";
-				options.EzLoaderOpen(loader);
-				UIRadioBtn french = new GameObject("lang_fr").AddComponent<UIRadioBtn>();
-				french.scriptWithMethodToInvoke = options;
-				french.methodToInvoke = "OnClick_LangFr";
-				UIButton close = new GameObject("close").AddComponent<UIButton>();
-				close.scriptWithMethodToInvoke = options;
-				close.methodToInvoke = "OnClick_Close";
-				Frames(1);
-
-				french.Click();
-				Assert.Equal("당근", MarketDataInterface.GetGeneralItem(1001).name);
-				close.Click();
-
-				Assert.Equal(LanguageType.FR, GlobalOptions.SelectedLanguage);
-				Assert.Equal("Carotte", MarketDataInterface.GetGeneralItem(1001).name);
-				Assert.Equal("Pas assez de pièces.", Lang.MsgString(37));
-			}
-		}
-		finally
-		{
-			GlobalOptions.Select_Language(LanguageType.KO);
-		}
-	}
-
-	[Fact]
 	public void ALevelUpCountsTheTodosLevelStepAndReportsItToTheServer()
 	{
 		using (StandInServer server = new StandInServer())

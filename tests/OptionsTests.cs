@@ -1,11 +1,12 @@
 using System;
 using System.Linq;
+using LanguagePack;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The options page opened from the village's main UI: music, sound and push switches, the account reset with the
-/// retyped name (ReqAccountReset, then the logout back to the base scene). The language applied on close is DataTests'.
+/// The options page opened from the village's main UI: music, sound and push switches, the language applied on close,
+/// the account reset with the retyped name (ReqAccountReset, then the logout back to the base scene).
 /// </summary>
 public class OptionsTests : EngineTestBase, IDisposable
 {
@@ -18,32 +19,13 @@ public class OptionsTests : EngineTestBase, IDisposable
 		base.Dispose();
 	}
 
-	// The village, then the main UI's option button; the page's loader under its panel and each of the page's controls its own, as the scenes hold them.
+	// The village, then the main UI's option button.
 	OptionPanelCallbacks OpenOptions()
 	{
 		StartToVillage(server_);
-		VillageMainUICallbacks main = (VillageMainUICallbacks)UnityEngine.Object.FindObjectOfType(typeof(VillageMainUICallbacks));
-		main.Option_loader = new GameObject("Option_loader").AddComponent<EzPageLoader>();
-		main.Option_loader.prefabName = "Option_page";
-		main.Option_loader.transform.parent = main.Option_panel.transform;
-		main.OnClick_Option();
+		Assert.True(GameObject.Find("OptionBtn").GetComponent<UIButton>().Click());
 		Frames(3);
-		OptionPanelCallbacks options = main.Option_loader.loadedPage.GetComponent<OptionPanelCallbacks>();
-		foreach (System.Reflection.FieldInfo f in typeof(OptionPanelCallbacks).GetFields())
-			if (f.FieldType.Assembly == typeof(UIButton).Assembly && typeof(MonoBehaviour).IsAssignableFrom(f.FieldType) && f.FieldType != typeof(UIPanelManager))
-			{
-				GameObject control = new GameObject(f.Name);
-				control.transform.parent = options.transform;
-				f.SetValue(options, control.AddComponent(f.FieldType));
-			}
-		return options;
-	}
-
-	static void Click(AutoSpriteControlBase control, MonoBehaviour page, string method)
-	{
-		control.scriptWithMethodToInvoke = page;
-		control.methodToInvoke = method;
-		control.Click();
+		return EventBroadCaster.instance.RefMainUI.Option_loader.loadedPage.GetComponent<OptionPanelCallbacks>();
 	}
 
 	static int JavaCalls(string call)
@@ -56,11 +38,13 @@ public class OptionsTests : EngineTestBase, IDisposable
 	{
 		OptionPanelCallbacks options = OpenOptions();
 		int pushOff = JavaCalls(".setPush(2)");
+		Assert.True(SoundTests.Bgm().isPlaying);
 
-		Click(options.music_off, options, "OnClick_MusicOff");
-		Click(options.sounds_off, options, "OnClick_SoundsOff");
-		Click(options.push_off, options, "OnClick_PushOff");
+		Assert.True(options.music_off.Click());
+		Assert.True(options.sounds_off.Click());
+		Assert.True(options.push_off.Click());
 
+		Assert.False(SoundTests.Bgm().isPlaying);
 		Assert.False(GlobalOptions.MusicOption);
 		Assert.False(GlobalOptions.SoundsOption);
 		Assert.False(GlobalOptions.PushOption);
@@ -71,11 +55,34 @@ public class OptionsTests : EngineTestBase, IDisposable
 	// The reset: the warning's yes, then the name retyped in the native field.
 	static void RetypeForReset(OptionPanelCallbacks options, string typed)
 	{
-		options.OnClick_Reset();
+		Assert.True(options.reset_button.Click());
 		Frames(3);
 		ConfirmController warning = GameObject.Find("Confirm_Ok").GetComponent<ConfirmController>();
 		Assert.True(warning.yesBtn.Click());
 		options.ResetText_changed(typed);
+	}
+
+	[Fact]
+	public void TheLanguagePickedInTheOptionsNamesTheItemsOnceTheOptionsClose()
+	{
+		GlobalOptions.Select_Language(LanguageType.KO);
+		server_.Reply("ReqGetCommonConf", "{\"config\":{\"idx\":3,\"data\":\"on\"}}");
+		try
+		{
+			OptionPanelCallbacks options = OpenOptions();
+			Assert.True(options.lang_tab.Click());
+			Assert.True(options.lang_fr.Click());
+			Assert.Equal("당근", MarketDataInterface.GetGeneralItem(1001).name);
+			Assert.True(options.transform.Find("option_panelmanager/option_gameoption/CloseBtn").GetComponent<UIButton>().Click());
+
+			Assert.Equal(LanguageType.FR, GlobalOptions.SelectedLanguage);
+			Assert.Equal("Carotte", MarketDataInterface.GetGeneralItem(1001).name);
+			Assert.Equal("Pas assez de pièces.", Lang.MsgString(37));
+		}
+		finally
+		{
+			GlobalOptions.Select_Language(LanguageType.KO);
+		}
 	}
 
 	[Fact]
@@ -86,7 +93,7 @@ public class OptionsTests : EngineTestBase, IDisposable
 		RetypeForReset(options, name);
 		Assert.Equal(8, options.reset_run.gameObject.layer);
 
-		Click(options.reset_run, options, "OnClick_ResetCompleted");
+		Assert.True(options.reset_run.Click());
 		Assert.True(Until(() => Application.loadedLevelName == "Scene_Base" && !SceneLoadFunctions.LoadStarted, 10));
 
 		Assert.Contains("=" + name, Assert.Single(server_.Requests("ReqAccountReset")));
@@ -103,7 +110,7 @@ public class OptionsTests : EngineTestBase, IDisposable
 
 		server_.Reply("ReqAccountReset", "{\"answer\":{\"val\":0,\"str\":\"\"}}");
 		options.ResetText_changed(AccountDataStore.accountData.Name);
-		Click(options.reset_run, options, "OnClick_ResetCompleted");
+		Assert.True(options.reset_run.Click());
 		Assert.True(Until(() => GameObject.Find("Confirm_Information") != null, 10));
 		Frames(10);
 
