@@ -5,7 +5,7 @@ using Xunit;
 /// <summary>
 /// The village's events: the event queue (EventSequenceManager) holding a level-up until its bonus is taken, the tutor
 /// message box paging through a mission's explanation for the tutorial, and the event button's address (ReqGetEventInfo)
-/// at the village start and on resume.
+/// at the village start and on resume, the event button opening it.
 /// </summary>
 public class EventTests : EngineTestBase, IDisposable
 {
@@ -21,9 +21,13 @@ public class EventTests : EngineTestBase, IDisposable
 	// The tutor message box as the main UI holds it.
 	static TutorMessegeHandler TutorBox()
 	{
-		TutorMessegeHandler tutor = Host.Scene("TutorMessege", typeof(TutorMessegeHandler)).GetComponent<TutorMessegeHandler>();
-		Frames(1);
-		return tutor;
+		Assert.NotNull(TutorMessegeHandler.instance);
+		return TutorMessegeHandler.instance;
+	}
+
+	static void Next(TutorMessegeHandler tutor)
+	{
+		Assert.True(tutor.transform.Find("TutorPanels/TutorPanel/TutorNextBtn").GetComponent<UIButton>().Click());
 	}
 
 	[Fact]
@@ -58,10 +62,10 @@ public class EventTests : EngineTestBase, IDisposable
 		TutorialSequenceManager.instance.StartTutorial(todo);
 		Frames(2);
 		string first = tutor.msg.Text;
-		tutor.ClickNext();
+		Next(tutor);
 		Assert.NotEqual(first, tutor.msg.Text);
 		Assert.True(TutorialSequenceManager.instance.IsActive);
-		tutor.ClickNext();
+		Next(tutor);
 		Frames(2);
 
 		Assert.True(tutor.Completed);
@@ -70,7 +74,7 @@ public class EventTests : EngineTestBase, IDisposable
 	}
 
 	[Fact]
-	public void EventAddressShowsTheEventButtonAndAnEmptyOneOnResumeHidesIt()
+	public void EventAddressShowsTheEventButtonThatOpensItAndAnEmptyOneOnResumeHidesIt()
 	{
 		server_.Reply("ReqGetEventInfo", "{\"event_info\":{\"url\":\"http:\\\\/\\\\/event.example\\\\/spring\"}}");
 		StartToVillage(server_);
@@ -78,6 +82,10 @@ public class EventTests : EngineTestBase, IDisposable
 		Assert.True(Until(() => main.Url != string.Empty, 5));
 		Assert.Equal("http://event.example/spring", main.Url);
 		Assert.Equal(8, main.webViewBtn.gameObject.layer);
+		Assert.True(main.webViewBtn.Click());
+		WebViewObject page = (WebViewObject)UnityEngine.Object.FindObjectOfType(typeof(WebViewObject));
+		Assert.Equal("http://event.example/spring", page.url);
+		Assert.True(page.visible);
 
 		server_.Reply("ReqGetEventInfo", "{\"event_info\":{\"url\":\"\"}}");
 		main.SendMessage("OnApplicationPause", false);
