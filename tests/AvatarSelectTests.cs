@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// A new account's avatar screen, reached from the program's start: the choices on AvatarSelectCallbacks, the name
+/// A new account's avatar screen, reached from the program's start: the choices by its buttons, the name
 /// check and ReqSetAvatar to the village, where AvatarLoader and AvatarMaker build the avatar from AvatarDataStore;
 /// another player's avatar loaded through ReqAvatar.
 /// </summary>
@@ -29,27 +29,34 @@ public class AvatarSelectTests : EngineTestBase
 
 	static bool VillageLoaded() { return VillageInitializer.instance != null && VillageInitializer.instance.Complete; }
 
+	/// <summary>The screen's control of that name, pressed once the avatar's last change has loaded.</summary>
+	static void Press(AvatarSelectCallbacks ui, string control)
+	{
+		Assert.True(Until(() => !InputDataManagerReal.instance.IsBlocked, 10));
+		Assert.True(System.Linq.Enumerable.First(ui.GetComponentsInChildren<AutoSpriteControlBase>(), c => c.name == control).Click());
+	}
+
 	[Fact]
 	public void ChosenFemaleAvatarIsSavedAndBuiltInTheVillage()
 	{
 		using (StandInServer server = new StandInServer())
 		{
 			AvatarSelectCallbacks ui = AvatarScreen(server);
-			ui.SendMessage("female");
-			ui.SendMessage("F_Gender_Apply");
-			ui.SendMessage("part_7010");
-			ui.SendMessage("F_Hair_Apply");
-			ui.SendMessage("part_7026");
-			Frames(5);
+			Press(ui, "id_changeGenderBtn_male");
+			Press(ui, "F_Gender_ApplyBtn");
+			Press(ui, "part_7010");
+			Press(ui, "opt_2");
+			Press(ui, "F_Hair_ApplyBtn");
+			Press(ui, "part_7026");
 			ui.id_field_female.Text = "Marla";
-			ui.SendMessage("Female_Confirm");
+			Press(ui, "Female_ConfirmBtn");
 			Assert.True(Until(VillageLoaded, 30));
 
 			string request = Assert.Single(server.Requests("ReqSetAvatar"));
-			foreach (string field in new[] { "name=Marla", "sex=2", "hair=7010", "face=7026", "body=7058" }) Assert.Contains(field, request);
+			foreach (string field in new[] { "name=Marla", "sex=2", "hair=7010", "hair_opt=2", "face=7026", "body=7058" }) Assert.Contains(field, request);
 			Assert.Equal(Gender.Female, AvatarDataStore.SelectedAvatar.gender);
 			Assert.Equal(7010, AvatarDataStore.SelectedAvatar.hair);
-			Assert.Contains("hair|F_hair_b_1", VillageInitializer.instance.avatarLoader.avatar.GetConfig());
+			Assert.Contains("hair|F_hair_b_2", VillageInitializer.instance.avatarLoader.avatar.GetConfig());
 		}
 	}
 
@@ -60,11 +67,11 @@ public class AvatarSelectTests : EngineTestBase
 		{
 			AvatarSelectCallbacks ui = AvatarScreen(server);
 			ui.id_field_male.Text = "Mo";
-			ui.SendMessage("Male_Confirm");
+			Press(ui, "Male_ConfirmBtn");
 			Assert.Equal(" Too Short ", ui.id_warning_message_male.Text);
 
 			ui.id_field_male.Text = new string('m', 27);
-			ui.SendMessage("Male_Confirm");
+			Press(ui, "Male_ConfirmBtn");
 			Assert.Equal(" Too Long ", ui.id_warning_message_male.Text);
 
 			Frames(10);
