@@ -125,6 +125,34 @@ public partial class VillageJobsTests
 		}
 	}
 
+	/// <summary>The recipe tab's shake mixes its three seeds, then three seeds picked in the mix tab; each tree shows in the illustrated book.</summary>
+	[Fact]
+	public void SeedsAreMixedIntoMagicTreesByTheRecipesShakeAndByTheMixTab()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqMyAllInventory", Magics("410,2;411,2;412,3"));
+			server.Reply("ReqRunMix", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[420],\"stamina\":0,\"star\":0}}");
+			StartToVillage(server);
+			MagicTreeUICallbacks page = OpenMagicTree();
+			Assert.True(page.recipeTabCallbacks.shakeBtn.Click());
+			Assert.True(Until(() => MagicsInventory.instance.RefBudget(420) == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
+			Assert.Contains("seed1=410 seed2=411 seed3=412", Sent(server, "ReqRunMix"));
+			Assert.Equal(420, page.illtab_callbacks.currentSelectedMagictree_.Item.iid);
+
+			Assert.True(page.mix_tabButton.Click());
+			for (int i = 0; i < 3; i++) Assert.True(page.mix_list.GetItem(i).gameObject.GetComponent<CaseController>().mainBtn.Click());
+			Assert.Equal(new[] { 410, 411, 412 }, page.seedLinkers.Select(s => s.Item.iid));
+			Assert.True(page.shakeButton.Click());
+			Assert.True(Until(() => MagicsInventory.instance.RefBudget(420) == 2 && !InputDataManagerReal.instance.IsBlocked, 5));
+			Assert.Equal(2, server.Requests("ReqRunMix").Length);
+			Assert.Equal(0, MagicsInventory.instance.RefBudget(410));
+			Assert.Equal(1, MagicsInventory.instance.RefBudget(412));
+			Assert.Equal(1, page.mix_list.Count);
+			Assert.Null(page.seedLinkers[0].Item);
+		}
+	}
+
 	[Fact]
 	public void AMagicTreeInTheInventoryAndAPlantedOneAreBoundWithAMagicCube()
 	{

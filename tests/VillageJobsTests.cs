@@ -368,25 +368,6 @@ public partial class VillageJobsTests : EngineTestBase
 		}
 	}
 
-	[Fact]
-	public void ThreeSeedsAreMixedIntoAMagicTree()
-	{
-		using (StandInServer server = new StandInServer())
-		{
-			server.Reply("ReqMyAllInventory", "{\"bags\":{\"items\":[]},\"clothes\":{\"items\":[]},\"collects\":{\"cols\":[]},\"inventory\":{\"slot\":3,\"items\":[]},"
-				+ "\"magics\":{\"items\":[{\"id\":410,\"ct\":1},{\"id\":411,\"ct\":1},{\"id\":412,\"ct\":2}]}}");
-			server.Reply("ReqRunMix", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[420],\"stamina\":0,\"star\":0}}");
-			StartToVillage(server);
-			InvenInterface.RunMix(410, 411, 412);
-			Assert.True(MagicsInventory.instance.Blocked);
-			Assert.True(Until(() => !MagicsInventory.instance.Blocked, 5));
-			Assert.Contains("seed1=410 seed2=411 seed3=412", Sent(server, "ReqRunMix"));
-			Assert.Equal(0, MagicsInventory.instance.RefBudget(410));
-			Assert.Equal(1, MagicsInventory.instance.RefBudget(412));
-			Assert.Equal(1, MagicsInventory.instance.RefBudget(420));
-		}
-	}
-
 	/* ---------- the player's part ---------- */
 
 	/// <summary>An item bought in the market goes to the village (the market page's handler) and is auto-placed.</summary>
