@@ -1,8 +1,7 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The wish list as the pages hold it (WishListManager over BagsInventory's five slots), sent to the stand-in game server.</summary>
+/// <summary>The wish list as the collection page holds it (WishListManager over BagsInventory's five slots), sent to the stand-in game server.</summary>
 public class WishListTests : EngineTestBase, IClassFixture<StandInServer>
 {
 	readonly StandInServer server_;
@@ -14,22 +13,37 @@ public class WishListTests : EngineTestBase, IClassFixture<StandInServer>
 		server_.ClearRequests();
 	}
 
+	/// <summary>The village with the server's wish list, then the collection page opened by the main UI's button.</summary>
+	CollectionUICallbacks CollectionPage(string wishes)
+	{
+		server_.Reply("ReqWishGet", "{\"wishlist\":{\"cid\":{ownercid},\"list\":[" + wishes + "]}}");
+		StartToVillage(server_);
+		Assert.True(GameObject.Find("CollectionBtn").GetComponent<UIButton>().Click());
+		CollectionUICallbacks page = null;
+		Assert.True(Until(() => (page = (CollectionUICallbacks)Object.FindObjectOfType(typeof(CollectionUICallbacks))) != null && !InputDataManagerReal.instance.IsBlocked, 5));
+		Frames(3);
+		return page;
+	}
+
+	static UIButton RemoveButton(CollectionUICallbacks page, int slot)
+	{
+		return page.wishListManager.transform.Find("ColWishDel" + slot).GetComponent<UIButton>();
+	}
+
 	[Fact]
 	public void AWishTakesTheFirstFreeSlotAndItsRemoveButtonClearsIt()
 	{
-		server_.Reply("ReqWishGet", "{\"wishlist\":{\"cid\":{ownercid},\"list\":[1001,0,0,0,0]}}");
-		StartToVillage(server_);
-		WishListManager wishes = WishList();
-		wishes.Initialize(BagsInventory.instance.WishList);
+		CollectionUICallbacks page = CollectionPage("1001,0,0,0,0");
+		WishListManager wishes = page.wishListManager;
 		Assert.Equal(1001, wishes.slots[0].Item.iid);
 
-		wishes.AddWish(MarketDataInterface.GetGeneralItem(5101));
+		Assert.True(page.wishBtns[1].Click());
 		Assert.True(Until(() => server_.Requests("ReqWishSet", 0).Length == 1, 5));
-		Assert.Contains("sidx=2 iid=5101", server_.Requests("ReqWishSet")[0]);
-		Assert.Equal(new[] { 1001, 5101, 0, 0, 0 }, BagsInventory.instance.WishList);
-		Assert.Equal(5101, wishes.slots[1].Item.iid);
+		Assert.Contains("sidx=2 iid=16102", server_.Requests("ReqWishSet")[0]);
+		Assert.Equal(new[] { 1001, 16102, 0, 0, 0 }, BagsInventory.instance.WishList);
+		Assert.Equal(16102, wishes.slots[1].Item.iid);
 
-		RemoveButton(wishes, 1).Click();
+		Assert.True(RemoveButton(page, 1).Click());
 		Assert.True(Until(() => server_.Requests("ReqWishSet", 0).Length == 2, 5));
 		Assert.Contains("sidx=2 iid=0", server_.Requests("ReqWishSet")[1]);
 		Assert.Null(wishes.slots[1].Item);
@@ -39,31 +53,11 @@ public class WishListTests : EngineTestBase, IClassFixture<StandInServer>
 	[Fact]
 	public void AnItemAlreadyWishedForIsNotSentAgainNorAnEmptySlotRemoved()
 	{
-		server_.Reply("ReqWishGet", "{\"wishlist\":{\"cid\":{ownercid},\"list\":[1001,0,0,0,0]}}");
-		StartToVillage(server_);
-		WishListManager wishes = WishList();
-		wishes.Initialize(BagsInventory.instance.WishList);
-		wishes.AddWish(MarketDataInterface.GetGeneralItem(1001));
-		RemoveButton(wishes, 3).Click();
+		CollectionUICallbacks page = CollectionPage("16101,0,0,0,0");
+		Assert.True(page.wishBtns[0].Click());
+		Assert.True(RemoveButton(page, 3).Click());
 		Until(() => false, 0.3);
 		Assert.Empty(server_.Requests("ReqWishSet"));
-		Assert.Equal(new[] { 1001, 0, 0, 0, 0 }, BagsInventory.instance.WishList);
-	}
-
-	/// <summary>The wish list view a page holds: five slots.</summary>
-	static WishListManager WishList()
-	{
-		WishListManager wishes = new GameObject("WishList").AddComponent<WishListManager>();
-		wishes.slots = Enumerable.Range(0, 5).Select(i => new GameObject("slot" + i).AddComponent<UILabelItemLinker>()).ToArray();
-		return wishes;
-	}
-
-	/// <summary>A slot's remove button, wired to the manager's remover as the page's inspector wires it.</summary>
-	static UIButton RemoveButton(WishListManager wishes, int slot)
-	{
-		UIButton button = new GameObject("remove" + slot).AddComponent<UIButton>();
-		button.scriptWithMethodToInvoke = wishes;
-		button.methodToInvoke = "remove" + slot;
-		return button;
+		Assert.Equal(new[] { 16101, 0, 0, 0, 0 }, BagsInventory.instance.WishList);
 	}
 }
