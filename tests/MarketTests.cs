@@ -64,7 +64,7 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 	MarketUICallbacks OpenMarket()
 	{
 		Village();
-		MainUI.OnClick_Market();
+		Assert.True(GameObject.Find("MarketBtn").GetComponent<UIButton>().Click());
 		Frames(10);
 		return MainUI.Market_loader.loadedPage.GetComponent<MarketUICallbacks>();
 	}
@@ -99,6 +99,13 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		market.ClothTab();
 		Frames(3);
 		Assert.Equal(8, market.body_disable.layer);
+
+		Assert.True(market.transform.Find("CategoryTabs/DecoTabBtn").GetComponent<UIPanelTab>().Click());
+		Frames(3);
+		Assert.True(market.func_tab.Click());
+		Frames(3);
+		Assert.Equal(4101, Row(market.mainScrollList, 0).Item.iid);
+		Assert.False(InputDataManagerReal.instance.IsBlocked);
 		Assert.Empty(Sent("ReqBuyItemBag"));
 	}
 
@@ -548,7 +555,7 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 	}
 
 	[Fact]
-	public void ClothesBoughtInTheCostumeShopGoIntoTheWardrobe()
+	public void ADefaultBodyIsTriedOnTheHatTabListsItsHatAndClothesBoughtInTheCostumeShopGoIntoTheWardrobe()
 	{
 		Inventory("", "13006,1");
 		server_.Reply("ReqBuyItemBag", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[],\"stamina\":0,\"star\":0},"
@@ -557,12 +564,25 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		market.ClothTab();
 		Frames(3);
 		Assert.Equal(0, market.body_disable.layer);
-		CaseController shirt = Enumerable.Range(0, market.clothScrollList.Count).Select(i => Row(market.clothScrollList, i)).First(r => r.Item != null && r.Item.iid == 7050);
+		Assert.True(ClothRow(market, 7049).mainBtn.Click());
+		Assert.True(Until(() => !InputDataManagerReal.instance.IsBlocked, 5));
+		Assert.Contains("body|male_body-1", market.clothAvatarPreview.previewAvatar.GetConfig());
+		Assert.True(market.hat_tab.Click());
+		Frames(3);
+		Assert.Equal(7070, Row(market.clothScrollList, 0).Item.iid);
+		Assert.True(market.body_tab.Click());
+		Frames(3);
+		CaseController shirt = ClothRow(market, 7050);
 
 		shirt.buyBtn.Click();
 		Dialog("Confirm_Buy").yesBtn.Click();
 		Assert.True(Until(() => ClothesInventory.instance.GetItem(7050) != null, 5));
 		Assert.Contains(" mcategory=8 itemid=7050 count=1 clinfo=3", Sent("ReqBuyItemBag").Single());
 		Assert.Equal(920, AccountDataStore.accountData.Coin);
+	}
+
+	static CaseController ClothRow(MarketUICallbacks market, int iid)
+	{
+		return Enumerable.Range(0, market.clothScrollList.Count).Select(i => Row(market.clothScrollList, i)).First(r => r.Item != null && r.Item.iid == iid);
 	}
 }

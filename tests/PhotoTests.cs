@@ -59,7 +59,7 @@ public class PhotoTests : EngineTestBase
 			Assert.True(Until(() => System.IO.Directory.GetFiles(icons).Length >= 3, 10));
 			UnityEngine.Object.Destroy(maker.gameObject);
 			Frames(1);
-			Assert.Equal(new[] { "7001_1_7017_1_7049_0_0_0.png", "7001_1_7017_1_7050_0_0_0.png", "7001_1_7017_2_7049_0_0_0.png" },
+			Assert.Equal(new[] { "7001_1_7017_1_7049_0_0_0.png", "7001_1_7017_1_7049_0_0_7070.png", "7001_1_7017_1_7050_0_0_0.png" },
 				System.IO.Directory.GetFiles(icons).Select(System.IO.Path.GetFileName).OrderBy(f => f).Take(3));
 		}
 	}

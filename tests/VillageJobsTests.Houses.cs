@@ -77,10 +77,11 @@ public partial class VillageJobsTests
 	{
 		using (StandInServer server = new StandInServer())
 		{
+			server.Reply("ReqUnlockMarketList", "{\"unlocklist\":{\"itemids\":[13001]}}");
 			StartToVillage(server);
 			PlaceableObjectHouse home = (PlaceableObjectHouse)Placed("1");
 			server.Reply("ReqBldCreate", "{\"seed\":{\"ctick\":{ctick}},\"obj_stat\":" + House.Replace("13000", "13001") + "}");
-			MarketItemToVillage(13001);
+			MarketItemToVillage(13001, "BuildingTabBtn");
 			Assert.True(Until(() => home.mode == PlaceableObject.Mode.Scheduled && server.Requests("ReqObstacleList", 0).Length == 2, 10));
 			Assert.Contains("vid=" + NetworkHandler.instance.CID + " iid=13001 x=20 z=20 r=0 from=0 clinfo=1", Sent(server, "ReqBldCreate"));
 			Assert.Equal(13001, home.Item.iid);

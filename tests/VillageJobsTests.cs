@@ -46,7 +46,7 @@ public partial class VillageJobsTests : EngineTestBase
 			StartToVillage(server);
 			server.Reply("ReqObjCreate", "{\"seed\":{\"ctick\":{ctick}},\"obj_stat\":" + Obj("55", 1001, 0, 0, 0, 0).Replace("\"x\":0,\"z\":0", "\"x\":{x},\"z\":{z}")
 				+ "," + Clinfo(30, 990) + "}");
-			PlaceableObject crop = MarketItemToVillage(1001);
+			PlaceableObject crop = MarketItemToVillage(1001, "CropTabBtn");
 			Assert.Equal(PlaceableObject.Mode.Create, crop.mode);
 			crop.transform.position = new Vector3(3f, 0f, 4f);
 			CreateApply();
@@ -66,8 +66,7 @@ public partial class VillageJobsTests : EngineTestBase
 			server.Reply("ReqVillageDataList", VillageData(House + string.Concat(Enumerable.Range(0, 11).Select(i => "," + Obj("" + (2 + i), 1001, 2 * i, 6, 1, 60))), ""));
 			StartToVillage(server);
 			Assert.Equal(11, PlaceableObject.MaximumPlaceableObjectCrop);
-			PlaceableObject crop = MarketItemToVillage(1001);
-			CreateApply();
+			PlaceableObject crop = MarketItemToVillage(1001, "CropTabBtn");
 			Frames(3);
 			Assert.True(crop == null);
 			Assert.Empty(server.Requests("ReqObjCreate"));
@@ -370,12 +369,16 @@ public partial class VillageJobsTests : EngineTestBase
 
 	/* ---------- the player's part ---------- */
 
-	/// <summary>An item bought in the market goes to the village (the market page's handler) and is auto-placed.</summary>
-	static PlaceableObject MarketItemToVillage(int iid)
+	/// <summary>An item's row pressed on its tab of the market opened by the main UI's button: the page's handler takes it to the village, auto-placed.</summary>
+	static PlaceableObject MarketItemToVillage(int iid, string tab)
 	{
-		GeneralItem item = MarketDataInterface.GetGeneralItem(iid);
-		item.space = InvSpace.Market;
-		new GameObject("MarketHandler").AddComponent<MarketHandler>().MarketItemToVillage(item);
+		Assert.True(GameObject.Find("MarketBtn").GetComponent<UIButton>().Click());
+		Assert.True(Until(() => MainUI.Market_loader.loadedPage != null && !InputDataManagerReal.instance.IsBlocked, 5));
+		MarketUICallbacks market = MainUI.Market_loader.loadedPage.GetComponent<MarketUICallbacks>();
+		Assert.True(market.transform.Find("CategoryTabs/" + tab).GetComponent<UIPanelTab>().Click());
+		Assert.True(Until(() => !InputDataManagerReal.instance.IsBlocked, 5));
+		UIScrollList list = market.mainScrollList;
+		Assert.True(Enumerable.Range(0, list.Count).Select(i => list.GetItem(i).gameObject.GetComponent<CaseController>()).First(r => r.Item != null && r.Item.iid == iid).mainBtn.Click());
 		PlaceableObject po = PlaceableObject.ObjectInCreating;
 		Assert.True(Until(() => !VillageSceneHandler.instance.IsAutoPlacing, 5));
 		return po;
