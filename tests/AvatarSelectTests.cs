@@ -42,6 +42,7 @@ public class AvatarSelectTests : EngineTestBase
 		using (StandInServer server = new StandInServer())
 		{
 			AvatarSelectCallbacks ui = AvatarScreen(server);
+			Assert.NotEmpty(GameObject.Find("Confirm_Information").GetComponent<ConfirmController>().msg_.Text);
 			Press(ui, "id_changeGenderBtn_male");
 			Press(ui, "F_Gender_ApplyBtn");
 			Press(ui, "part_7010");

@@ -62,12 +62,14 @@ public class HubLoginTests : EngineTestBase, IDisposable
 			login.ConnectHub();
 			Assert.True(On(login, login.errPopUp_Invalid));
 			Assert.Equal(LanguagePack.Lang.MsgString(41), login.messageErr.Text);
+			Assert.NotEmpty(login.messageErr.Text);
 
 			login.PressId();
 			Device.MainActivity.TypeText(0, string.Empty);
 			Device.MainActivity.TypeText(1, "secret");
 			login.ConnectHub();
 			Assert.True(Until(() => On(login, login.errPopUp_Invalid) && login.messageErr.Text == LanguagePack.Lang.MsgString(42), 20));
+			Assert.NotEmpty(login.messageErr.Text);
 			Frames(10);
 
 			Assert.Empty(server.Requests("ReqLoginNew"));
