@@ -296,7 +296,7 @@ public partial class VillageJobsTests
 	/// <summary>The magic tree button of the main UI opens its page.</summary>
 	static MagicTreeUICallbacks OpenMagicTree()
 	{
-		MainUI.OnClick_MagicTree();
+		Assert.True(GameObject.Find("MagicTreeBtn").GetComponent<UIButton>().Click());
 		MagicTreeUICallbacks page = MainUI.Magictree_loader.loadedPage.GetComponent<MagicTreeUICallbacks>();
 		Assert.True(Until(() => !InputDataManagerReal.instance.IsBlocked, 5));
 		Frames(3);
