@@ -69,6 +69,14 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		return MainUI.Market_loader.loadedPage.GetComponent<MarketUICallbacks>();
 	}
 
+	/// <summary>The item the spinning roulette (made away from the page, at x 2000) stops on in its middle slot.</summary>
+	static int Reeled()
+	{
+		RulletMachine reel = UnityEngine.Object.FindObjectsOfType(typeof(RulletMachine)).Cast<RulletMachine>().Single(r => r.transform.position.x == 2000f);
+		Assert.True(Until(() => reel.IsComplete, 5));
+		return reel.slots[reel.slots.Length / 2].Item.iid;
+	}
+
 	static CaseController Row(UIScrollList list, int i) { return list.GetItem(i).gameObject.GetComponent<CaseController>(); }
 
 	static T Linker<T>(CaseController row) where T : ItemLinkerBase { return row.GetComponentInChildren<T>(); }
@@ -185,6 +193,7 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		Dialog("Confirm_Buy").yesBtn.Click();
 		Assert.True(Until(() => market.RouletteSpinning, 5));
 		Assert.Equal(0, BagsInventory.instance.IsAmountItem(1002));
+		Assert.Equal(1002, Reeled());
 		Assert.True(Until(() => !market.RouletteSpinning, 5));
 		Assert.Contains(" mcategory=2 itemid=12010 count=1 clinfo=1", Sent("ReqBuyItemBag").Single());
 		Assert.Equal(1, BagsInventory.instance.IsAmountItem(1002));
@@ -353,6 +362,7 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		Frames(2);
 		Dialog("Confirm_Ok").yesBtn.Click();
 		Assert.True(Until(() => bag.RouletteSpinning, 5));
+		Assert.Equal(1002, Reeled());
 		Assert.True(Until(() => !bag.RouletteSpinning, 5));
 		Frames(2);
 		Assert.Contains(" itemid=12010 clinfo=1", Sent("ReqItemBoxUse").Single());

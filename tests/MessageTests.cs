@@ -97,7 +97,6 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 		Assert.Equal(0, page_.AcceptBtn.gameObject.layer);
 		Assert.Equal(carrots + 1, Bag(1001));
 
-		page_.roulette_prefab.spinTime = page_.roulette_prefab.resultTime = 0.1f;
 		server_.Reply("ReqMsgRecvItem", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[1001],\"stamina\":0,\"star\":0}}");
 		Row(2).mainBtn.Click();
 		page_.OnClick_Accept();
