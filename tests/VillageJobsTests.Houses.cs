@@ -99,21 +99,21 @@ public partial class VillageJobsTests
 			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("7", 5011, 4, 6, (int)HouseHelper.State.Complete, 0), ""));
 			server.Reply("ReqBldResizeList", "{\"bld_resize_list\":{\"itemids\":[5012]}}");
 			StartToVillage(server);
-			EventBroadCaster.instance.RefMainUI.Redesign();
+			Press("RedesignBtn");
 			Frames(2);
 			PlaceableObject bakery = Placed("7");
-			TouchInRedesign(bakery).ResizeContract();
+			Press(TouchInRedesign(bakery), "ResizeContractBtn");
 			PlaceableObjectHouse smaller = (PlaceableObjectHouse)PlaceableObject.ObjectInCreating;
 			Assert.Equal(5012, smaller.Item.iid);
 			Assert.True(Until(() => !VillageSceneHandler.instance.IsAutoPlacing, 5));
-			((VillageCreateWidget_handler)UnityEngine.Object.FindObjectOfType(typeof(VillageCreateWidget_handler))).ResizingApply();
+			Press((VillageCreateWidget_handler)UnityEngine.Object.FindObjectOfType(typeof(VillageCreateWidget_handler)), "ResizingApplyBtn");
 			Assert.True(Until(() => smaller.mode == PlaceableObject.Mode.Scheduled, 10));
 			Assert.Contains("vid=" + NetworkHandler.instance.CID + " objid=7 itemid=5011 resizeid=5012 x=4 z=6 r=0", Sent(server, "ReqBldResize"));
 			Frames(1);
 			Assert.True(bakery == null);
 			Assert.Same(smaller, Placed("7"));
 			Assert.Equal(HouseHelper.State.Complete, smaller.taskStateProcessor.state_);
-			EventBroadCaster.instance.RefMainUI.RedesignComplete();
+			Press("RedesignCompleteBtn");
 			Seconds(1);
 		}
 	}
@@ -126,24 +126,24 @@ public partial class VillageJobsTests
 			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("7", 5011, 4, 6, (int)HouseHelper.State.Complete, 0), ""));
 			server.Reply("ReqBldResizeList", "{\"bld_resize_list\":{\"itemids\":[5010]}}");
 			StartToVillage(server);
-			EventBroadCaster.instance.RefMainUI.Redesign();
+			Press("RedesignBtn");
 			Frames(2);
 			PlaceableObject bakery = Placed("7");
 			VillageRedesignWidget_handler widget = TouchInRedesign(bakery);
-			widget.ResizeContract();
+			Press(widget, "ResizeContractBtn");
 			Frames(2);
 			Assert.Null(PlaceableObject.ObjectInCreating);
 			Assert.Equal(new Vector3(2f, 0f, 3f), bakery.transform.position);
 			Assert.Empty(server.Requests("ReqBldResize", 0));
 
-			widget.ResizeExpand();
+			Press(widget, "ResizeExpandBtn");
 			PlaceableObjectHouse larger = (PlaceableObjectHouse)PlaceableObject.ObjectInCreating;
 			Assert.Equal(5010, larger.Item.iid);
 			Assert.True(Until(() => !VillageSceneHandler.instance.IsAutoPlacing, 5));
-			((VillageCreateWidget_handler)UnityEngine.Object.FindObjectOfType(typeof(VillageCreateWidget_handler))).ResizingApply();
+			Press((VillageCreateWidget_handler)UnityEngine.Object.FindObjectOfType(typeof(VillageCreateWidget_handler)), "ResizingApplyBtn");
 			Assert.True(Until(() => larger.mode == PlaceableObject.Mode.Scheduled, 10));
 			Assert.Contains("objid=7 itemid=5011 resizeid=5010 ", Sent(server, "ReqBldResize"));
-			EventBroadCaster.instance.RefMainUI.RedesignComplete();
+			Press("RedesignCompleteBtn");
 			Seconds(1);
 		}
 	}

@@ -104,7 +104,6 @@ public partial class VillageJobsTests
 			StartToVillage(server);
 			StateFriendActionWidget_handler widget = VisitFriend(server, 1, 1);
 			Assert.False(widget.action_1.GetComponent<UIButton>().Click());
-			widget.SocialAction_1();
 			Frames(5);
 			Assert.Empty(server.Requests("ReqFrvSocialact", 0));
 			Assert.False(SocialActionManager.instance.InProgress);

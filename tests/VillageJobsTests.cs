@@ -86,17 +86,17 @@ public partial class VillageJobsTests : EngineTestBase
 			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("3", 4001, 4, 6, 0, 0), ""));
 			StartToVillage(server);
 			PlaceableObject fence = Placed("3");
-			EventBroadCaster.instance.RefMainUI.Redesign();
+			Press("RedesignBtn");
 			Frames(2);
 			Assert.True(EventBroadCaster.instance.RedesignMode);
 			Assert.Equal(PlaceableObject.Mode.Redesign, fence.mode);
 
 			VillageRedesignWidget_handler widget = TouchInRedesign(fence);
-			widget.RedesignRotate();
+			Press(widget, "RedesignRotateBtn");
 			Assert.True(Until(() => fence.RotateNum == 1, 5));
 			fence.transform.position = new Vector3(5f, 0f, 1f);
-			widget.RedesignApply();
-			EventBroadCaster.instance.RefMainUI.RedesignComplete();
+			Press(widget, "RedesignApplyBtn");
+			Press("RedesignCompleteBtn");
 			Assert.True(Until(() => server.Requests("ReqObjMoves", 0).Length == 1, 5));
 			Assert.Contains("ojct=1 objs=3,10,2,1 ", Sent(server, "ReqObjMoves"));
 			Assert.False(EventBroadCaster.instance.RedesignMode);
@@ -112,11 +112,11 @@ public partial class VillageJobsTests : EngineTestBase
 		{
 			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("2", 1001, 0, 6, 1, 60) + "," + Obj("3", 4001, 4, 6, 0, 0), ""));
 			StartToVillage(server);
-			EventBroadCaster.instance.RefMainUI.Redesign();
+			Press("RedesignBtn");
 			Frames(2);
 
 			PlaceableObject crop = Placed("2");
-			TouchInRedesign(crop).RedesignSell();
+			Press(TouchInRedesign(crop), "RedesignSellBtn");
 			Assert.True(Shown<ConfirmController>("Confirm_RedesignSell").yesBtn.Click());
 			Assert.False(ConfirmWidgetManager.instance.IsShowing);
 			Frames(2);
@@ -126,12 +126,12 @@ public partial class VillageJobsTests : EngineTestBase
 			Assert.Contains("objid=2", Sent(server, "ReqSellItemField"));
 
 			PlaceableObject fence = Placed("3");
-			TouchInRedesign(fence).RedesignStore();
+			Press(TouchInRedesign(fence), "RedesignStoreBtn");
 			Assert.True(Until(() => fence == null, 5));
 			Assert.Contains("objid=3", Sent(server, "ReqObjToInventory"));
 			Assert.Null(VillageObjectManager.instance.FindObject("3"));
 			Assert.True(BagsInventory.instance.IsSavedStoreItem(4001));
-			EventBroadCaster.instance.RefMainUI.RedesignComplete();
+			Press("RedesignCompleteBtn");
 			Seconds(1);
 		}
 	}
@@ -145,17 +145,17 @@ public partial class VillageJobsTests : EngineTestBase
 				+ "\"inventory\":{\"slot\":3,\"items\":[{\"id\":1001,\"ct\":1},{\"id\":1002,\"ct\":1},{\"id\":2001,\"ct\":1}]}}");
 			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("3", 4001, 4, 6, 0, 0), ""));
 			StartToVillage(server);
-			EventBroadCaster.instance.RefMainUI.Redesign();
+			Press("RedesignBtn");
 			Frames(2);
 			PlaceableObject fence = Placed("3");
-			TouchInRedesign(fence).RedesignStore();
+			Press(TouchInRedesign(fence), "RedesignStoreBtn");
 			Frames(2);
 			Assert.Empty(server.Requests("ReqObjToInventory"));
 			Assert.True(GameObject.Find("Confirm_GeneralPopup").GetComponent<ConfirmController>().yesBtn.Click());
 			Assert.True(Until(() => BagsInventory.instance.Slot_Max_Count == 4, 5));
 			Assert.Single(server.Requests("ReqInventoryBuySlot"));
 			Assert.False(fence == null);
-			EventBroadCaster.instance.RefMainUI.RedesignComplete();
+			Press("RedesignCompleteBtn");
 			Seconds(1);
 		}
 	}
@@ -427,7 +427,19 @@ public partial class VillageJobsTests : EngineTestBase
 	/// <summary>The create widget's apply button.</summary>
 	static void CreateApply()
 	{
-		((VillageCreateWidget_handler)UnityEngine.Object.FindObjectOfType(typeof(VillageCreateWidget_handler))).CreateApply();
+		Press((VillageCreateWidget_handler)UnityEngine.Object.FindObjectOfType(typeof(VillageCreateWidget_handler)), "CreateApplyBtn");
+	}
+
+	/// <summary>A press on the named button of the main UI.</summary>
+	static void Press(string button)
+	{
+		Assert.True(GameObject.Find(button).GetComponent<UIButton>().Click());
+	}
+
+	/// <summary>A press on the named button of a floating widget shown.</summary>
+	static void Press(Component widget, string button)
+	{
+		Assert.True(widget.transform.Find(button).GetComponent<UIButton>().Click());
 	}
 
 	/* ---------- the server's village data ---------- */

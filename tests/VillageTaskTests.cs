@@ -56,13 +56,13 @@ public class VillageTaskTests : EngineTestBase, IClassFixture<StandInServer>
 		PlaceableObjectCrop crop = (PlaceableObjectCrop)LoadVillage(true, Obj(Carrot, TaskHelper.State.Growing, 60, 0, 1));
 		TaskStateProcessor task = crop.taskStateProcessor;
 
-		Assert.True(EventBroadCaster.instance.OnRedesign());
+		Assert.True(GameObject.Find("RedesignBtn").GetComponent<UIButton>().Click());
 		Frames(1);
 		Assert.Equal(PlaceableObject.Mode.Redesign, crop.mode);
 		After(65);
 		Assert.Equal(TaskHelper.State.Growing, task.state_);
 
-		EventBroadCaster.instance.RedesignMode = false;
+		Assert.True(GameObject.Find("RedesignCompleteBtn").GetComponent<UIButton>().Click());
 		Frames(5);
 		Assert.Equal(PlaceableObject.Mode.Scheduled, crop.mode);
 		Assert.Equal(TaskHelper.State.Fruition, task.state_);
