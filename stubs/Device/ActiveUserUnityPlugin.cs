@@ -6,26 +6,14 @@ namespace Device
 	[JavaClass("com.galrarex.module.activeuser.unityplugin.ActiveUserUnityPlugin")]
 	public class ActiveUserUnityPlugin
 	{
-		internal bool logged_;
-		internal bool agreeUI_;
-		internal bool started_;
-		internal string callbackObject_;
-		internal string callbackMethod_;
-
 		public ActiveUserUnityPlugin(MainActivity activity) { }
 
 		public string getVersion() { return "stand-in"; }
 
-		public void setLogged(bool b) { logged_ = b; }
-		public void setEnableUserAgreeUI() { agreeUI_ = true; }
-
-		public void setUserAgreeCallback(string unityObjName, string unityFuncName)
-		{
-			callbackObject_ = unityObjName;
-			callbackMethod_ = unityFuncName;
-		}
-
-		public void start() { started_ = true; }
+		public void setLogged(bool b) { }
+		public void setEnableUserAgreeUI() { }
+		public void setUserAgreeCallback(string unityObjName, string unityFuncName) { }
+		public void start() { }
 
 		public string getDID()
 		{

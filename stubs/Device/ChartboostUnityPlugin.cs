@@ -6,34 +6,20 @@ namespace Device
 	[JavaClass("com.galrarex.cpi.chartboost.plugin.ChartboostUnityPlugin")]
 	public class ChartboostUnityPlugin
 	{
-		internal bool log_;
-		internal bool enabled_;
-		internal bool paused_;
-		internal bool loaded_;
-		internal string appId_;
-		internal string notifyObject_;
-		internal string notifyMethod_;
-
 		public ChartboostUnityPlugin(MainActivity activity) { }
 
-		public void setLog(bool isLog) { log_ = isLog; }
-		public void setEnable(bool isEnable) { enabled_ = isEnable; }
-		public void install(string appID, string appSignature) { appId_ = appID; }
-
-		public void setNotifier(string unityObjName, string unityFuncName)
-		{
-			notifyObject_ = unityObjName;
-			notifyMethod_ = unityFuncName;
-		}
-
-		public void loadInterstitial() { loaded_ = enabled_; }
+		public void setLog(bool isLog) { }
+		public void setEnable(bool isEnable) { }
+		public void install(string appID, string appSignature) { }
+		public void setNotifier(string unityObjName, string unityFuncName) { }
+		public void loadInterstitial() { }
 
 		public void showInterstitial()
 		{
 			Debug.Log("Chartboost stand-in: interstitial not shown");
 		}
 
-		public void pause() { paused_ = true; }
-		public void resume() { paused_ = false; }
+		public void pause() { }
+		public void resume() { }
 	}
 }

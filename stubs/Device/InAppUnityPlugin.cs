@@ -13,31 +13,19 @@ namespace Device
 		const int GOOGLEPLAY_SIGNATURE = 36;
 
 		readonly string objectName_;
-		internal int billingTarget_;
-		internal string[] pids_ = new string[0];
-		internal string appId_;
-		internal bool testServer_;
-		internal bool storeOpen_;
-		internal bool paused_;
 
 		public InAppUnityPlugin(MainActivity activity, string objectName)
 		{
 			objectName_ = objectName;
 		}
 
-		public int iapInitialize(int billingTarget, string[] pids, string appid, bool autoVerify)
-		{
-			billingTarget_ = billingTarget;
-			pids_ = pids ?? new string[0];
-			appId_ = appid;
-			return 0;
-		}
+		public int iapInitialize(int billingTarget, string[] pids, string appid, bool autoVerify) { return 0; }
 
-		public void iapUseTestServer() { testServer_ = true; }
-		public void iapStoreStart() { storeOpen_ = true; }
-		public void iapStoreEnd() { storeOpen_ = false; }
-		public void onActivityPaused() { paused_ = true; }
-		public void onActivityResumed() { paused_ = false; }
+		public void iapUseTestServer() { }
+		public void iapStoreStart() { }
+		public void iapStoreEnd() { }
+		public void onActivityPaused() { }
+		public void onActivityResumed() { }
 
 		/// <summary>No chooser is shown: the build's own store, Google Play, is taken as the target.</summary>
 		public void iapSelectTarget()

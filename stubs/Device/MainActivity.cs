@@ -1,4 +1,4 @@
-// Stand-in for com.galrarex.magictree.MainActivity, the game's Android activity: device facts, the native text fields and dialogs (state kept, nothing shown), the progress bar, the clock and the hub controller it holds.
+// Stand-in for com.galrarex.magictree.MainActivity, the game's Android activity: device facts, the native text fields and dialogs (state kept, nothing shown), the clock and the hub controller it holds.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -31,11 +31,6 @@ namespace Device
 			public int x, y, width, height, keyboardType, lineType;
 			public string text = string.Empty;
 			public string hint = string.Empty;
-			public int textColor = -16777216;
-			public int hintColor = -7829368;
-			public int backColor = -1;
-			public int textSize;
-			public int alignmentVertical;
 			public bool secure;
 			public bool visible = true;
 			public bool touchable = true;
@@ -53,7 +48,6 @@ namespace Device
 		static readonly List<Dialog> dialogs_ = new List<Dialog>();
 		static string exitTitle_ = string.Empty;
 		static string exitMessage_ = string.Empty;
-		internal static bool progressShown_;
 		internal static string lastUrl_;
 
 		public string getPackageName() { return packageName_; }
@@ -155,11 +149,11 @@ namespace Device
 
 		public static int UicSetTextInputProperty_TEXT(int index, string text) { return Set(index, t => t.text = text ?? string.Empty); }
 		public static int UicSetTextInputProperty_HINT(int index, string hint) { return Set(index, t => t.hint = hint ?? string.Empty); }
-		public static int UicSetTextInputProperty_TEXT_COLOR(int index, int color) { return Set(index, t => t.textColor = color); }
-		public static int UicSetTextInputProperty_HINT_COLOR(int index, int color) { return Set(index, t => t.hintColor = color); }
-		public static int UicSetTextInputProperty_BACK_COLOR(int index, int color) { return Set(index, t => t.backColor = color); }
-		public static int UicSetTextInputProperty_TEXT_SIZE(int index, int size) { return Set(index, t => t.textSize = size); }
-		public static int UicSetTextInputProperty_TEXT_ALIGNMENT_VERTICAL(int index, int alignment) { return Set(index, t => t.alignmentVertical = alignment); }
+		public static int UicSetTextInputProperty_TEXT_COLOR(int index, int color) { return Set(index, t => { }); }
+		public static int UicSetTextInputProperty_HINT_COLOR(int index, int color) { return Set(index, t => { }); }
+		public static int UicSetTextInputProperty_BACK_COLOR(int index, int color) { return Set(index, t => { }); }
+		public static int UicSetTextInputProperty_TEXT_SIZE(int index, int size) { return Set(index, t => { }); }
+		public static int UicSetTextInputProperty_TEXT_ALIGNMENT_VERTICAL(int index, int alignment) { return Set(index, t => { }); }
 		public static int UicSetTextInputProperty_SECURE(int index, bool secure) { return Set(index, t => t.secure = secure); }
 		public static int UicSetTextInputProperty_VISIBLE(int index, bool visible) { return Set(index, t => t.visible = visible); }
 		public static int UicSetTextInputProperty_TOUCHABLE(int index, bool touchable) { return Set(index, t => t.touchable = touchable); }
@@ -269,8 +263,8 @@ namespace Device
 			Debug.Log("MainActivity.GotoChargeLebi (no page shown) for uid " + uid);
 		}
 
-		public static void showProgressBar() { progressShown_ = true; }
-		public static void hideProgressBar() { progressShown_ = false; }
+		public static void showProgressBar() { }
+		public static void hideProgressBar() { }
 
 		public static void printRemainMemory()
 		{

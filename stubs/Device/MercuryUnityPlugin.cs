@@ -6,18 +6,13 @@ namespace Device
 	[JavaClass("com.galrarex.module.mercury.unityplugin.MercuryUnityPlugin")]
 	public class MercuryUnityPlugin
 	{
-		internal bool log_;
-		internal bool staging_;
-		internal bool paused_;
-		internal string uid_;
-
 		public MercuryUnityPlugin(MainActivity activity) { }
 
-		public void setLog(bool isLog) { log_ = isLog; }
-		public void setIsUsingStaging(bool isStaging) { staging_ = isStaging; }
-		public void setUid(string uid) { uid_ = uid; }
-		public void setPaused() { paused_ = true; }
-		public void setResumed() { paused_ = false; }
+		public void setLog(bool isLog) { }
+		public void setIsUsingStaging(bool isStaging) { }
+		public void setUid(string uid) { }
+		public void setPaused() { }
+		public void setResumed() { }
 
 		public void showForNotice(string uid)
 		{
