@@ -1,14 +1,11 @@
 using UnityEngine;
 
 /// <summary>
-/// Bridge to the Java offerwall module. createPlugin must run before any other member. The Java side
-/// reports the wall's result codes by a Unity message to this GameObject, so its name must stay
-/// unique and unchanged; the codes go to the callback given to initialize.
+/// Bridge to the Java offerwall module. createPlugin must run before any other member.
 /// </summary>
 public class DRATADEXOfferwallPlugin : MonoBehaviour
 {
 	private AndroidJavaObject offerwall_;
-	private DRATADEXOfferwallCallback offerwallCB_;
 
 	/// <summary>
 	/// Builds the Java plugin around the current Unity activity.
@@ -35,7 +32,6 @@ public class DRATADEXOfferwallPlugin : MonoBehaviour
 	/// </summary>
 	public void initialize(string uid, bool useTestServer, DRATADEXOfferwallCallback callback)
 	{
-		offerwallCB_ = callback;
 		offerwall_.Call("initialize", uid, useTestServer, gameObject.name);
 	}
 
@@ -52,16 +48,5 @@ public class DRATADEXOfferwallPlugin : MonoBehaviour
 	public void onActivityResumed()
 	{
 		offerwall_.Call("onActivityResumed");
-	}
-
-	/// <summary>
-	/// Called from Java by this name with the result code as text, e.g. "-12".
-	/// </summary>
-	public void setOnOfferwallCallback(string result)
-	{
-		if (offerwallCB_ != null)
-		{
-			offerwallCB_.onOfferwallCallback(int.Parse(result));
-		}
 	}
 }

@@ -31,13 +31,8 @@ public class EventBroadCaster : MonoBehaviour
 	public MainUIHandler mainui_handler = new MainUIHandler();
 
 	bool redesignMode_ = false;
-	int remainTasks_ = 0;
-	bool friendRequestMarked_ = false;
-	GeneralItem resizingItem_ = null;
-	bool resizingExpand_ = false;
 	PlaceableObject resizingHouse_ = null;
 	string resizingObjid_ = null;
-	PlaceableObjectHouse openedFuncBuilding_ = null;
 	int lastLevel_ = 0;
 
 	void Awake()
@@ -196,12 +191,10 @@ public class EventBroadCaster : MonoBehaviour
 	/// </summary>
 	public void RemainSet(int remain)
 	{
-		remainTasks_ = remain;
 	}
 
 	public void DisplayFriendRequestMark(bool show)
 	{
-		friendRequestMarked_ = show;
 	}
 
 	/// <summary>
@@ -219,8 +212,6 @@ public class EventBroadCaster : MonoBehaviour
 		GeneralItem resize = MarketDataInterface.GetGeneralItem(target);
 		if (resize == null || target == item.iid)
 			return;
-		resizingItem_ = item;
-		resizingExpand_ = expand;
 		resizingHouse_ = house;
 		resizingObjid_ = house.vilObject.obj_stat.objid;
 		Debug.Log("Resizing building : " + item.iid + (expand ? " expand" : " contract") + " to " + target);
@@ -248,7 +239,6 @@ public class EventBroadCaster : MonoBehaviour
 			else
 				resizingHouse_.FindObjectAndMoving(resizingObjid_, false);
 		}
-		resizingItem_ = null;
 		resizingHouse_ = null;
 		if (RefMainUI != null)
 			RefMainUI.OnClick_BuildingDropPanelBtn_Dismiss();
@@ -273,7 +263,6 @@ public class EventBroadCaster : MonoBehaviour
 	{
 		if (RefMainUI == null)
 			return;
-		openedFuncBuilding_ = house;
 		switch (iid)
 		{
 			case 13004:
@@ -297,15 +286,11 @@ public class EventBroadCaster : MonoBehaviour
 			case 13026:
 				RefMainUI.OpenEvenPage_market(MarketCategory.Animal);
 				break;
-			default:
-				openedFuncBuilding_ = null;
-				break;
 		}
 	}
 
 	public void ClosedFuncBuilding()
 	{
-		openedFuncBuilding_ = null;
 	}
 
 	/// <summary>
