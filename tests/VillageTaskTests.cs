@@ -31,6 +31,10 @@ public class VillageTaskTests : EngineTestBase, IClassFixture<StandInServer>
 		Assert.Equal(TaskHelper.State.Growing, task.state_);
 		Assert.Equal(0, task.GrowingStep);
 		Assert.False(Shown(display, "step1"));
+		VillageJobsTests.Tap(crop);
+		Assert.True(Until(() => crop.placeableWidgetController.CurrentTimedWidget != null, 5));
+		Frames(1);
+		Assert.Matches(@"^0:0[01]:\d\d$", crop.placeableWidgetController.CurrentTimedWidget.RefGameObject.GetComponent<StateHarvestingWidget_handler>().remainTime.Text);
 
 		After(20);
 		Assert.Equal(1, task.GrowingStep);
