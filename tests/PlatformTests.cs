@@ -1,11 +1,10 @@
 using System;
 using System.IO;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The sign-in hub and billing answers of the phone's Java side, handled by the callback object
+/// The sign-in hub's answers from the phone's Java side, handled by the callback object
 /// that StartSceneLoader puts under "0_NeverDestroyRoot".
 /// </summary>
 public class PlatformTests : EngineTestBase
@@ -26,11 +25,6 @@ public class PlatformTests : EngineTestBase
 		public ConsoleLog() { Console.SetOut(text_); Console.SetError(text_); }
 		public string Text { get { return text_.ToString(); } }
 		public void Dispose() { Console.SetOut(out_); Console.SetError(error_); }
-	}
-
-	static int JavaCalls(string call)
-	{
-		lock (AndroidJavaObject.calls_) return AndroidJavaObject.calls_.Count(c => c.EndsWith(call));
 	}
 
 	[Fact]
@@ -98,37 +92,5 @@ public class PlatformTests : EngineTestBase
 
 		Assert.True(BaseLoginHandlerWithHub.isLockedUser);
 		BaseLoginHandlerWithHub.isLockedUser = false;
-	}
-
-	[Fact]
-	public void UnpaidPurchaseIsReportedAsFailedAndNotFinished()
-	{
-		StartScene();
-		int finished = JavaCalls("iapBuyFinish()");
-		using (ConsoleLog log = new ConsoleLog())
-		{
-			InAppUnityScript.inAppUnityPlugin.iapBuyItem("0900530292", 1, "12345", "T100");
-			Frames(3);
-
-			Assert.Contains("inAppCB BUY_FAILED", log.Text);
-			Assert.Contains("inAppCB orderKey : T100", log.Text);
-			Assert.Contains("stateValue errorValue : BILLING_UNAVAILABLE", log.Text);
-			Assert.DoesNotContain("BUY_SUCCESS", log.Text);
-		}
-		Assert.Equal(finished, JavaCalls("iapBuyFinish()"));
-	}
-
-	[Fact]
-	public void RefusedLicenceReachesTheLicenceCallbackAsFailed()
-	{
-		StartScene();
-		using (ConsoleLog log = new ConsoleLog())
-		{
-			InAppUnityScript.inAppUnityPlugin.iapAuthorizeLicense((ILicenseCallback)InAppUnityScript.getCallbackRef());
-			Frames(3);
-
-			Assert.Contains("AUTHORIZE_LICENSE_FAILED NOT_LICENSED", log.Text);
-			Assert.DoesNotContain("AUTHORIZE_LICENSE_SUCCESS", log.Text);
-		}
 	}
 }

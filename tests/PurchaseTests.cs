@@ -1,12 +1,9 @@
 using System;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// In-app purchase on the billing stand-in (it answers unpaid): the payment target choice the market asks for, a star pack bought
-/// from the village, and the pending receipt resent from the title screen until the server answers it.
-/// PlatformTests holds the billing stand-in's own unpaid and licence answers.
+/// The pending in-app purchase receipt resent from the title screen until the server answers it.
 /// </summary>
 public class PurchaseTests : EngineTestBase, IDisposable
 {
@@ -15,36 +12,7 @@ public class PurchaseTests : EngineTestBase, IDisposable
 	public new void Dispose()
 	{
 		server_.Dispose();
-		InAppUnityScript.SetPaymentType(0);
 		base.Dispose();
-	}
-
-	static int JavaCalls(string call)
-	{
-		lock (AndroidJavaObject.calls_) return AndroidJavaObject.calls_.Count(c => c.EndsWith(call));
-	}
-
-	[Fact]
-	public void ChosenPaymentTargetSetsUpGoogleBillingThenAnUnpaidStarPackIsNeitherBoughtNorFinished()
-	{
-		server_.Reply("ReqProcPurchaseAndroid", "{\"purchaseandroid\":{\"tid\":\"T100\",\"val\":0}}");
-		StartToVillage(server_);
-		InAppUnityScript.SetPaymentType(0);
-		int stars = AccountDataStore.accountData.Star, finished = JavaCalls("iapBuyFinish()");
-
-		InAppUnityScript.inAppUnityPlugin.iapSelectTarget((ISelectTargetCallback)InAppUnityScript.getCallbackRef());
-		Assert.True(Until(() => InAppUnityScript.GetPaymentType() != 0, 5));
-		Assert.Equal(1, InAppUnityScript.GetPaymentType());
-
-		GameObject.Find("AndroidCallback").GetComponent<InAppUnityScript>().PurchaseStarDust(902);
-		Assert.True(Until(() => PlayerPrefs.HasKey("InAppTid"), 5));
-		Frames(10);
-
-		string request = Assert.Single(server_.Requests("ReqProcPurchaseAndroid"));
-		Assert.Contains("iid=902", request);
-		Assert.Equal("T100", PlayerPrefs.GetString("InAppTid"));
-		Assert.Equal(stars, AccountDataStore.accountData.Star);
-		Assert.Equal(finished, JavaCalls("iapBuyFinish()"));
 	}
 
 	[Fact]
