@@ -82,7 +82,7 @@ public class FriendsTests : EngineTestBase, IClassFixture<StandInServer>
 		Assert.Equal(1, invite.RecommendScroll.Count);
 
 		Device.MainActivity.UicSetTextInputProperty_TEXT(4, "Eve");
-		invite.OnClick_Search();
+		Assert.True(invite.UserSearchBtn.Click());
 		Assert.True(Until(() => invite.MagicScroll.Count == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
 		Assert.Contains("searchKey=Eve", server_.Requests("ReqFriSearch").Single());
 		Assert.Equal(0, invite.RecommendScroll.Count);
@@ -92,10 +92,10 @@ public class FriendsTests : EngineTestBase, IClassFixture<StandInServer>
 		Assert.NotNull(GameObject.Find("Confirm_NeedHub"));
 		Assert.Empty(server_.Requests("ReqFriAdd"));
 
-		invite.GalrarexHubTab_Click();
+		Assert.True(invite.transform.Find("GalrarexHubTab").GetComponent<UIPanelTab>().Click());
 		Assert.True(Until(() => server_.Requests("ReqFriExtList", 0).Length == 1 && invite.MagicScroll.Count == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
 
-		invite.FacebookTab_Click();
+		Assert.True(invite.transform.Find("FacebookTab").GetComponent<UIPanelTab>().Click());
 		Until(() => false, 0.3);
 		Assert.False(invite.SnsFacebookIsConnect);
 		Assert.Single(server_.Requests("ReqFriExtList"));
@@ -108,7 +108,7 @@ public class FriendsTests : EngineTestBase, IClassFixture<StandInServer>
 		InviteUICallbacks invite = OpenInvite();
 		BaseLoginHandlerWithHub.instance.iTypeTempUserLogin = 1;
 		Device.MainActivity.UicSetTextInputProperty_TEXT(4, "Eve");
-		invite.OnClick_Search();
+		Assert.True(invite.UserSearchBtn.Click());
 		Assert.True(Until(() => invite.MagicScroll.Count == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
 		Item(invite.MagicScroll, 0).addBtn.Click();
 		Assert.True(Until(() => server_.Requests("ReqFriAdd", 0).Length == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
@@ -122,7 +122,7 @@ public class FriendsTests : EngineTestBase, IClassFixture<StandInServer>
 		server_.Reply("ReqFriExtList", "{\"account_titles\":{\"accounts\":[" + Account(903, "Hub", 0) + "]}}");
 		StartToVillage(server_);
 		ui_ = (VillageMainUICallbacks)UnityEngine.Object.FindObjectOfType(typeof(VillageMainUICallbacks));
-		ui_.OnClick_Invite();
+		Assert.True(GameObject.Find("InviteBtn").GetComponent<UIButton>().Click());
 		InviteUICallbacks invite = ui_.Invite_loader.loadedPage.GetComponent<InviteUICallbacks>();
 		Frames(2);
 		Assert.True(Until(() => !InputDataManagerReal.instance.IsBlocked, 5));
@@ -169,7 +169,7 @@ public class FriendsTests : EngineTestBase, IClassFixture<StandInServer>
 		server_.Reply("ReqFriFollow", "{\"account_titles\":{\"accounts\":[" + Account(801, "Cat", 1) + "]}}");
 		StartToVillage(server_);
 		ui_ = (VillageMainUICallbacks)UnityEngine.Object.FindObjectOfType(typeof(VillageMainUICallbacks));
-		ui_.OnClick_Friends();
+		Assert.True(GameObject.Find("FriendsBtn").GetComponent<UIButton>().Click());
 		page_ = ui_.Friends_loader.loadedPage.GetComponent<FriendsUICallbacks>();
 		Frames(2);
 		Assert.True(Until(() => !InputDataManagerReal.instance.IsBlocked, 5));

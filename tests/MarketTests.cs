@@ -40,6 +40,15 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		if (TutorScenarioManager.instance == null) Host.Scene("TutorScenarioManager", typeof(TutorScenarioManager));
 	}
 
+	/// <summary>The village with a finished shop building of this item beside the main house, tapped.</summary>
+	void TapShop(int iid)
+	{
+		server_.Reply("ReqVillageDataList", System.IO.File.ReadAllText(StandInServer.RepoFile("host/replies/ReqVillageDataList.json"))
+			.Replace("}]}", "},{\"objid\":\"7\",\"vid\":{cid},\"iid\":" + iid + ",\"x\":4,\"z\":6,\"r\":0,\"cur_st\":3,\"ctick\":{tick},\"rtick\":0,\"rgw\":0,\"rhv\":0}]}"));
+		Village();
+		VillageJobsTests.Tap(VillageObjectManager.instance.FindObject("7").po);
+	}
+
 	/// <summary>The player's own inventory as the server holds it: bag items and stored items as "{id},{count}" pairs.</summary>
 	void Inventory(string bags, string store = "", int slots = 3, string clothes = "")
 	{
@@ -55,7 +64,7 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 	BagPanelCallbacks OpenBag()
 	{
 		Village();
-		MainUI.OpenEvenPage_bag();
+		Assert.True(GameObject.Find("BagBtn").GetComponent<UIButton>().Click());
 		Assert.True(Until(() => Bag != null && !InputDataManagerReal.instance.IsBlocked, 5));
 		Frames(3);
 		return Bag;
@@ -77,6 +86,9 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		return reel.slots[reel.slots.Length / 2].Item.iid;
 	}
 
+	/// <summary>A touch on a control of a page, by its path in the page.</summary>
+	static void Press(Component page, string control) { Assert.True(page.transform.Find(control).GetComponent<AutoSpriteControlBase>().Click()); }
+
 	static CaseController Row(UIScrollList list, int i) { return list.GetItem(i).gameObject.GetComponent<CaseController>(); }
 
 	static T Linker<T>(CaseController row) where T : ItemLinkerBase { return row.GetComponentInChildren<T>(); }
@@ -85,7 +97,7 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 	public void MarketTabsListTheirItemsInOrderWithPricesBadgesAndLocks()
 	{
 		MarketUICallbacks market = OpenMarket();
-		market.CropTab();
+		Press(market, "CategoryTabs/CropTabBtn");
 		Frames(3);
 
 		CaseController carrot = Row(market.mainScrollList, 0), pumpkin = Row(market.mainScrollList, 1);
@@ -101,14 +113,14 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		Assert.Equal(8, pumpkin.lockMark.layer);
 		Assert.Equal(0, pumpkin.buyBtn.gameObject.layer);
 
-		market.AnimalTab();
+		Press(market, "CategoryTabs/AnimalTabBtn");
 		Frames(3);
 		Assert.Equal(8, market.animal_disable.layer);
-		market.ClothTab();
+		Press(market, "CategoryTabs/ClothTabBtn");
 		Frames(3);
 		Assert.Equal(8, market.body_disable.layer);
 
-		Assert.True(market.transform.Find("CategoryTabs/DecoTabBtn").GetComponent<UIPanelTab>().Click());
+		Press(market, "CategoryTabs/DecoTabBtn");
 		Frames(3);
 		Assert.True(market.func_tab.Click());
 		Frames(3);
@@ -123,7 +135,7 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 	{
 		MarketUICallbacks market = OpenMarket();
 		PlaceableObjectFactory.instance.CropTemplate = (GameObject)Resources.Load("Village/Templates/Crop");
-		market.CropTab();
+		Press(market, "CategoryTabs/CropTabBtn");
 		Frames(3);
 
 		Row(market.mainScrollList, 0).mainBtn.Click();
@@ -141,13 +153,13 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		server_.Reply("ReqMyAccountInfo2", "{\"account_info\":{\"cid\":{cid},\"avatarName\":\"poor\",\"exp\":0,\"lev\":1,\"coin\":5,\"star\":0,\"stamina\":30,\"neighbors\":0,\"lastfgtick\":0},"
 			+ "\"clinfo\":{\"lv\":1,\"ex\":0,\"sc\":30,\"sm\":30,\"st\":0,\"gd\":5,\"cs\":0,\"sa\":0,\"srt\":300}}");
 		MarketUICallbacks market = OpenMarket();
-		market.CropTab();
+		Press(market, "CategoryTabs/CropTabBtn");
 		Frames(3);
 		Row(market.mainScrollList, 0).mainBtn.Click();
 		Assert.NotNull(GameObject.Find("Confirm_NotEnoughCoin"));
 		Assert.Null(PlaceableObject.ObjectInCreating);
 
-		market.SpecialTab();
+		Press(market, "CategoryTabs/SpecialTabBtn");
 		Frames(3);
 		Row(market.mainScrollList, 2).mainBtn.Click();
 		Assert.Equal(17006, Row(market.mainScrollList, 2).Item.iid);
@@ -256,10 +268,10 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		Assert.Equal(1, Bag.ScrollList_Bag.Count);
 	}
 
-	static string AccountWithStar(int star)
+	static string AccountWithStar(int star, int exp = 0)
 	{
-		return "{\"account_info\":{\"cid\":{cid},\"avatarName\":\"p\",\"exp\":0,\"lev\":1,\"coin\":1000,\"star\":" + star + ",\"stamina\":30,\"neighbors\":0,\"lastfgtick\":0},"
-			+ "\"clinfo\":{\"lv\":1,\"ex\":0,\"sc\":30,\"sm\":30,\"st\":0,\"gd\":1000,\"cs\":" + star + ",\"sa\":0,\"srt\":300}}";
+		return "{\"account_info\":{\"cid\":{cid},\"avatarName\":\"p\",\"exp\":" + exp + ",\"lev\":1,\"coin\":1000,\"star\":" + star + ",\"stamina\":30,\"neighbors\":0,\"lastfgtick\":0},"
+			+ "\"clinfo\":{\"lv\":1,\"ex\":" + exp + ",\"sc\":30,\"sm\":30,\"st\":0,\"gd\":1000,\"cs\":" + star + ",\"sa\":0,\"srt\":300}}";
 	}
 
 	[Fact]
@@ -267,7 +279,7 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 	{
 		server_.Reply("ReqUnlockMarketItem", "{\"clinfo\":{\"lv\":1,\"ex\":0,\"sc\":30,\"sm\":30,\"st\":0,\"gd\":1000,\"cs\":9,\"sa\":0,\"srt\":300}}");
 		MarketUICallbacks market = OpenMarket();
-		market.CropTab();
+		Press(market, "CategoryTabs/CropTabBtn");
 		Frames(3);
 		CaseController pumpkin = Row(market.mainScrollList, 1);
 
@@ -285,7 +297,7 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 	{
 		server_.Reply("ReqMyAccountInfo2", AccountWithStar(0));
 		MarketUICallbacks market = OpenMarket();
-		market.CropTab();
+		Press(market, "CategoryTabs/CropTabBtn");
 		Frames(3);
 
 		Row(market.mainScrollList, 1).unlockBtn.Click();
@@ -300,7 +312,7 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 	public void StarsSpentBeforeTheUnlockIsConfirmedSendNothingAndLeaveInputFree()
 	{
 		MarketUICallbacks market = OpenMarket();
-		market.CropTab();
+		Press(market, "CategoryTabs/CropTabBtn");
 		Frames(3);
 		CaseController pumpkin = Row(market.mainScrollList, 1);
 		pumpkin.unlockBtn.Click();
@@ -377,10 +389,10 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		Inventory("", "1001,1");
 		BagPanelCallbacks bag = OpenBag();
 		PlaceableObjectFactory.instance.CropTemplate = (GameObject)Resources.Load("Village/Templates/Crop");
-		bag.OnClick_StorePanel();
+		Press(bag, "StoreTabBtn");
 		Assert.True(Until(() => bag.ScrollList_Store.Count == 3 && !InputDataManagerReal.instance.IsBlocked, 5));
 
-		bag.OnClick_BuySlot();
+		Press(bag, "BagPanels/StorePanel/BuySlotBtn");
 		Dialog("Confirm_GeneralPopup").yesBtn.Click();
 		Assert.True(Until(() => bag.ScrollList_Store.Count == 4, 5));
 		Assert.Single(Sent("ReqInventoryBuySlot"));
@@ -400,10 +412,10 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 	{
 		server_.Reply("ReqInventoryBuySlot", "{\"answer\":{\"val\":-1,\"str\":\"\"}}");
 		BagPanelCallbacks bag = OpenBag();
-		bag.OnClick_StorePanel();
+		Press(bag, "StoreTabBtn");
 		Assert.True(Until(() => bag.ScrollList_Store.Count == 3 && !InputDataManagerReal.instance.IsBlocked, 5));
 
-		bag.OnClick_BuySlot();
+		Press(bag, "BagPanels/StorePanel/BuySlotBtn");
 		Dialog("Confirm_GeneralPopup").yesBtn.Click();
 		Assert.True(Until(() => Sent("ReqInventoryBuySlot").Length == 1, 5));
 		Frames(5);
@@ -415,8 +427,9 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 	public void TreasureNotesAreTradedForAPlainRewardThatStaysInTheBag()
 	{
 		Inventory("19001,1");
+		server_.Reply("ReqMyAccountInfo2", AccountWithStar(10, 300));
 		Village();
-		MainUI.OnClick_TreasureHunt(0);
+		Assert.True(GameObject.Find("StateMootaWidget").GetComponent<UIButton>().Click());
 		TreasureHuntUICallbacks page = null;
 		Assert.True(Until(() => (page = (TreasureHuntUICallbacks)UnityEngine.Object.FindObjectOfType(typeof(TreasureHuntUICallbacks))) != null && !InputDataManagerReal.instance.IsBlocked, 5));
 		Frames(3);
@@ -453,8 +466,7 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 	[Fact]
 	public void AHairStyleAndColourPreviewedInTheSalonAreAppliedAndSent()
 	{
-		Village();
-		MainUI.OpenEvenPage_hairsalon();
+		TapShop(13004);
 		HairSalonCallbacks salon = null;
 		Assert.True(Until(() => (salon = (HairSalonCallbacks)UnityEngine.Object.FindObjectOfType(typeof(HairSalonCallbacks))) != null && !salon.avatarLoader.IsLoading, 5));
 		Frames(5);
@@ -477,8 +489,7 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 	[Fact]
 	public void AFacePreviewedInTheBeautySalonIsAppliedAndSent()
 	{
-		Village();
-		MainUI.OpenEvenPage_beautysalon();
+		TapShop(13005);
 		BeautySalonCallbacks salon = null;
 		Assert.True(Until(() => (salon = (BeautySalonCallbacks)UnityEngine.Object.FindObjectOfType(typeof(BeautySalonCallbacks))) != null && !salon.avatarLoader.IsLoading && !InputDataManagerReal.instance.IsBlocked, 5));
 		Frames(5);
@@ -497,7 +508,7 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 	CostumeInvenCallbacks OpenWardrobe()
 	{
 		Village();
-		MainUI.OpenEvenPage_costume();
+		Assert.True(GameObject.Find("CostumeBtn").GetComponent<UIButton>().Click());
 		CostumeInvenCallbacks wardrobe = null;
 		Assert.True(Until(() => (wardrobe = (CostumeInvenCallbacks)UnityEngine.Object.FindObjectOfType(typeof(CostumeInvenCallbacks))) != null && !InputDataManagerReal.instance.IsBlocked, 5));
 		Frames(5);
@@ -518,7 +529,7 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		Assert.Equal(7050, wardrobe.BodyEquip.Item.iid);
 		Assert.Contains("male_body-2", wardrobe.avatar.previewAvatar.GetConfig());
 
-		wardrobe.OnClick_Close();
+		Press(wardrobe, "CloseBtn");
 		Assert.True(Until(() => MainUI.somethingOpened == null, 5));
 		Assert.Contains(" body=7050 ", Sent("ReqSetAvatar").Single());
 		Assert.Equal(7050, AvatarDataStore.SelectedAvatar.body);
@@ -529,7 +540,7 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 	{
 		Inventory("", clothes: "7050,1");
 		CostumeInvenCallbacks wardrobe = OpenWardrobe();
-		wardrobe.OnClick_Close();
+		Press(wardrobe, "CloseBtn");
 		Assert.True(Until(() => MainUI.somethingOpened == null, 5));
 		Assert.Empty(Sent("ReqSetAvatar"));
 	}
@@ -540,7 +551,7 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		server_.Reply("ReqMyAllInventory", "{\"bags\":{\"items\":[]},\"clothes\":{\"items\":[]},\"magics\":{\"items\":[]},"
 			+ "\"collects\":{\"cols\":[{\"id\":1,\"col\":[1,2,1,1,1],\"tp\":0}]},\"inventory\":{\"slot\":3,\"items\":[]}}");
 		Village();
-		MainUI.OpenEvenPage_collection();
+		Assert.True(GameObject.Find("CollectionBtn").GetComponent<UIButton>().Click());
 		CollectionUICallbacks page = null;
 		Assert.True(Until(() => (page = (CollectionUICallbacks)UnityEngine.Object.FindObjectOfType(typeof(CollectionUICallbacks))) != null && !InputDataManagerReal.instance.IsBlocked, 5));
 		Frames(3);
@@ -584,7 +595,7 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		server_.Reply("ReqBuyItemBag", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[],\"stamina\":0,\"star\":0},"
 			+ "\"clinfo\":{\"lv\":1,\"ex\":0,\"sc\":30,\"sm\":30,\"st\":0,\"gd\":920,\"cs\":10,\"sa\":0,\"srt\":300}}");
 		MarketUICallbacks market = OpenMarket();
-		market.ClothTab();
+		Press(market, "CategoryTabs/ClothTabBtn");
 		Frames(3);
 		Assert.Equal(0, market.body_disable.layer);
 		Assert.True(ClothRow(market, 7049).mainBtn.Click());

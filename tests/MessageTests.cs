@@ -90,7 +90,7 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 		OpenInbox(Inbox.Replace("]}}", ",{\"msgid\":\"14\",\"date\":1000,\"snid\":778,\"snname\":\"Bob\",\"iid\":12007,\"rcv\":0,\"read\":1,\"msg\":\"box\",\"type\":2}]}}"));
 		int carrots = Bag(1001);
 		Row(2).mainBtn.Click();
-		page_.OnClick_Accept();
+		Assert.True(page_.AcceptBtn.Click());
 		Assert.True(Until(() => page_.Inbox_scroll.Count == 3, 5));
 		Assert.Equal("13", Sent("ReqMsgRecvItem", "msgid"));
 		Assert.Equal("1001", Sent("ReqMsgRecvItem", "itemid"));
@@ -99,7 +99,7 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 
 		server_.Reply("ReqMsgRecvItem", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[1001],\"stamina\":0,\"star\":0}}");
 		Row(2).mainBtn.Click();
-		page_.OnClick_Accept();
+		Assert.True(page_.AcceptBtn.Click());
 		Assert.True(Until(() => page_.Inbox_scroll.Count == 2, 5));
 		Assert.Equal("12007", Sent("ReqMsgRecvItem", "itemid"));
 		Assert.Equal(carrots + 2, Bag(1001));
@@ -110,19 +110,19 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 	public void SendingAMessageWithABagItemGoesToTheChosenFriend()
 	{
 		OpenInbox();
-		page_.OnClick_Tab_SendBox();
-		page_.OnClick_Friends();
+		Assert.True(page_.SendPanelTab.Click());
+		Press("SelectFriendBtn");
 		Assert.True(Until(() => page_.Send_FriendScroll.Count == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
 		page_.Send_FriendScroll.GetItem(0).gameObject.GetComponent<FriendItemController>().mainBtn.Click();
 		Assert.Equal("Ann", page_.Send_FriendName.Text);
 
-		page_.OnClick_SelectItem();
+		Assert.True(page_.SelectItemBtn.Click());
 		Assert.True(Until(() => page_.Send_SelectItemScroll.Count == 1, 5));
 		page_.Send_SelectItemScroll.GetItem(0).gameObject.GetComponent<CaseController>().mainBtn.Click();
 		Assert.Equal(5101, page_.iSelectItem.iid);
 
 		GalrarexHub.DeviceSetTextFieldString("thanks");
-		page_.SendBtn_HideMessage();
+		Assert.True(page_.SendBtn.Click());
 		Frames(2);
 		GameObject.Find("Confirm_Ok").GetComponent<ConfirmController>().yesBtn.Click();
 		Assert.True(Until(() => Bag(5101) == 1, 5));
@@ -135,17 +135,17 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 	public void AMessageWithNoFriendChosenOrOverTwoHundredCharactersIsNotSent()
 	{
 		OpenInbox();
-		page_.OnClick_Tab_SendBox();
+		Assert.True(page_.SendPanelTab.Click());
 		GalrarexHub.DeviceSetTextFieldString("thanks");
-		page_.SendBtn_HideMessage();
+		Assert.True(page_.SendBtn.Click());
 		Frames(2);
 		Assert.Null(GameObject.Find("Confirm_Ok"));
 
-		page_.OnClick_Friends();
+		Press("SelectFriendBtn");
 		Assert.True(Until(() => page_.Send_FriendScroll.Count == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
 		page_.Send_FriendScroll.GetItem(0).gameObject.GetComponent<FriendItemController>().mainBtn.Click();
 		GalrarexHub.DeviceSetTextFieldString(new string('a', 201));
-		page_.SendBtn_HideMessage();
+		Assert.True(page_.SendBtn.Click());
 		Frames(2);
 		Assert.Null(GameObject.Find("Confirm_Ok"));
 		Assert.Empty(server_.Requests("ReqMsgSend"));
@@ -156,14 +156,14 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 	{
 		Open(ui =>
 		{
-			ui.OnClick_Market();
+			Assert.True(GameObject.Find("MarketBtn").GetComponent<UIButton>().Click());
 			Frames(10);
 			ui.Market_loader.loadedPage.GetComponent<MarketUICallbacks>().mainScrollList.GetItem(1).gameObject.GetComponent<CaseController>().giftBtn.Click();
 			Shown<ConfirmController>("Confirm_Gift").yesBtn.Click();
 		});
 		Assert.Equal(17000, page_.iSelectItem.iid);
 		Assert.Equal("Friend Id", page_.Send_FriendName.Text);
-		page_.OnClick_Friends();
+		Press("SelectFriendBtn");
 		Assert.True(Until(() => page_.Send_FriendScroll.Count == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
 		page_.Send_FriendScroll.GetItem(0).gameObject.GetComponent<FriendItemController>().mainBtn.Click();
 		SendTyped("enjoy");
@@ -183,10 +183,10 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 		Frames(5);
 		Assert.NotEqual(0, page_.FreeGift_SendBtn.gameObject.layer);
 
-		page_.OnClick_Tab_FreeGift();
+		Press("FreeGiftTab");
 		Assert.True(Until(() => page_.FreeGift_scroll.Count == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
 		page_.FreeGift_scroll.GetItem(0).gameObject.GetComponent<CaseController>().mainBtn.Click();
-		page_.OnClick_EventType(page_.SendBtn);
+		Assert.True(page_.FreeGift_SendBtn.Click());
 		Assert.Equal("1001", Sent("ReqMsgFreeGift", "itemid"));
 		Assert.Equal(0, page_.FreeGift_SendBtn.gameObject.layer);
 	}
@@ -223,11 +223,11 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 	public void TheBuildingPageAsksAFriendForAMaterialOnce()
 	{
 		server_.Reply("ReqFriTitles", Friends);
+		server_.Reply("ReqVillageDataList", System.IO.File.ReadAllText(StandInServer.RepoFile("host/replies/ReqVillageDataList.json")).Replace("\"cur_st\":3", "\"cur_st\":2"));
 		StartToVillage(server_);
 		BaseLoginHandlerWithHub.instance.iTypeTempUserLogin = 1;
-		VillageMainUICallbacks ui = (VillageMainUICallbacks)UnityEngine.Object.FindObjectOfType(typeof(VillageMainUICallbacks));
-		ui.OpenEvenPage_buildingcomplete((PlaceableObjectHouse)VillageObjectManager.instance.FindObject("1").po);
-		BuildingCompleteCallbacks building = ui.BuildingComplete_loader.loadedPage.GetComponent<BuildingCompleteCallbacks>();
+		VillageJobsTests.Tap(VillageObjectManager.instance.FindObject("1").po);
+		BuildingCompleteCallbacks building = EventBroadCaster.instance.RefMainUI.BuildingComplete_loader.loadedPage.GetComponent<BuildingCompleteCallbacks>();
 		Assert.True(Until(() => building.scrollbase.Count == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
 
 		building.scrollbase.GetItem(0).gameObject.GetComponent<CaseController_BldComplete>().requestBtn.Click();
@@ -251,7 +251,7 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 	void SendTyped(string text)
 	{
 		GalrarexHub.DeviceSetTextFieldString(text);
-		page_.SendBtn_HideMessage();
+		Assert.True(page_.SendBtn.Click());
 		Frames(2);
 		GameObject.Find("Confirm_Ok").GetComponent<ConfirmController>().yesBtn.Click();
 	}
@@ -261,6 +261,8 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 		InvItem item = BagsInventory.instance.GetBagItem(iid);
 		return item == null ? 0 : item.budget;
 	}
+
+	void Press(string control) { Assert.True(page_.transform.Find(control).GetComponent<AutoSpriteControlBase>().Click()); }
 
 	MsgItemController Row(int index) { return page_.Inbox_scroll.GetItem(index).gameObject.GetComponent<MsgItemController>(); }
 
@@ -272,7 +274,7 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 		return token == null ? null : token.Substring(field.Length + 1);
 	}
 
-	void OpenInbox(string inbox = Inbox) { Open(ui => ui.OnClick_Msg(), inbox); }
+	void OpenInbox(string inbox = Inbox) { Open(ui => Assert.True(GameObject.Find("MsgBtn").GetComponent<UIButton>().Click()), inbox); }
 
 	void Open(Action<VillageMainUICallbacks> open, string inbox = Inbox)
 	{

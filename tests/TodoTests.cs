@@ -20,7 +20,7 @@ public class TodoTests : EngineTestBase, IClassFixture<StandInServer>
 	{
 		server_.Reply("ReqAchieveList", "{\"aclist\":{\"acs\":[{\"acid\":1,\"cur\":10,\"max\":10,\"status\":0},{\"acid\":2,\"cur\":3,\"max\":5,\"status\":0}]}}");
 		OpenTodo();
-		page_.OnClick_TabAchieve();
+		Assert.True(page_.transform.Find("AchieveTab").GetComponent<UIPanelTab>().Click());
 		Assert.True(Until(() => page_.achieve_scroll.Count == 3 && !InputDataManagerReal.instance.IsBlocked, 5));
 		AchieveController reached = Row(0), open = Row(1);
 		Assert.Equal("10/10", reached.count.Text);
@@ -104,7 +104,7 @@ public class TodoTests : EngineTestBase, IClassFixture<StandInServer>
 	{
 		StartToVillage(server_);
 		VillageMainUICallbacks ui = (VillageMainUICallbacks)Object.FindObjectOfType(typeof(VillageMainUICallbacks));
-		ui.OnClick_Todo();
+		Assert.True(GameObject.Find("TodoBtn").GetComponent<UIButton>().Click());
 		page_ = ui.Todo_loader.loadedPage.GetComponent<TodoUICallbacks>();
 		Frames(2);
 		Assert.True(Until(() => !InputDataManagerReal.instance.IsBlocked, 5));

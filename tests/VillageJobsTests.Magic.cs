@@ -338,7 +338,7 @@ public partial class VillageJobsTests
 	/// <summary>The magic cloth button of the main UI opens its page on the sets of the avatar's gender, the preview standing in the avatar's look.</summary>
 	static MagicClothUICallbacks OpenMagicCloth()
 	{
-		MainUI.OnClick_MagicCloth();
+		Assert.True(GameObject.Find("MagicClothBtn").GetComponent<UIButton>().Click());
 		MagicClothUICallbacks page = MainUI.MagicCloth_loader.loadedPage.GetComponent<MagicClothUICallbacks>();
 		AvatarObject preview = page.avatarObject.previewAvatar;
 		Assert.True(Until(() => !InputDataManagerReal.instance.IsBlocked && preview.AvatarGameObject != null && !preview.Loading, 5));
