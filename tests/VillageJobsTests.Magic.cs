@@ -182,6 +182,10 @@ public partial class VillageJobsTests
 			Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(PlaceableObjectTree)));
 			Assert.Equal(421, page.binding_list.GetItem(0).gameObject.GetComponent<CaseController>().Item.iid);
 			Assert.Equal(1, page.binding_list.Count);
+
+			Assert.True(Shown<MagicClothRewardConfirmController>("Confirm_ResultMixMagicTree").yesBtn.Click());
+			Assert.True(Until(() => !ConfirmWidgetManager.instance.IsShowing, 5));
+			Assert.Same(page.ill_tab, page.tabManager.CurrentPanel);
 		}
 	}
 
