@@ -44,6 +44,12 @@ public abstract class EngineTestBase : IDisposable
 		PlayerPrefs.SetString("LastCheckedDailyBonus" + NetworkHandler.instance.CID, day[0] + "_" + day[1] + "_" + day[2]);
 	}
 
+	/// <summary>A press on the named control under a page or widget.</summary>
+	protected static void Press(Component parent, string control)
+	{
+		Xunit.Assert.True(parent.transform.Find(control).GetComponent<AutoSpriteControlBase>().Click());
+	}
+
 	/// <summary>The named dialog once the confirm manager has brought it in as the one shown (its controller, whose buttons a test presses).</summary>
 	protected static T Shown<T>(string name) where T : ConfirmControllerBase
 	{

@@ -87,8 +87,6 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 	}
 
 	/// <summary>A touch on a control of a page, by its path in the page.</summary>
-	static void Press(Component page, string control) { Assert.True(page.transform.Find(control).GetComponent<AutoSpriteControlBase>().Click()); }
-
 	static CaseController Row(UIScrollList list, int i) { return list.GetItem(i).gameObject.GetComponent<CaseController>(); }
 
 	static T Linker<T>(CaseController row) where T : ItemLinkerBase { return row.GetComponentInChildren<T>(); }

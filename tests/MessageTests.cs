@@ -111,7 +111,7 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 	{
 		OpenInbox();
 		Assert.True(page_.SendPanelTab.Click());
-		Press("SelectFriendBtn");
+		Press(page_, "SelectFriendBtn");
 		Assert.True(Until(() => page_.Send_FriendScroll.Count == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
 		page_.Send_FriendScroll.GetItem(0).gameObject.GetComponent<FriendItemController>().mainBtn.Click();
 		Assert.Equal("Ann", page_.Send_FriendName.Text);
@@ -141,7 +141,7 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 		Frames(2);
 		Assert.Null(GameObject.Find("Confirm_Ok"));
 
-		Press("SelectFriendBtn");
+		Press(page_, "SelectFriendBtn");
 		Assert.True(Until(() => page_.Send_FriendScroll.Count == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
 		page_.Send_FriendScroll.GetItem(0).gameObject.GetComponent<FriendItemController>().mainBtn.Click();
 		GalrarexHub.DeviceSetTextFieldString(new string('a', 201));
@@ -163,7 +163,7 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 		});
 		Assert.Equal(17000, page_.iSelectItem.iid);
 		Assert.Equal("Friend Id", page_.Send_FriendName.Text);
-		Press("SelectFriendBtn");
+		Press(page_, "SelectFriendBtn");
 		Assert.True(Until(() => page_.Send_FriendScroll.Count == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
 		page_.Send_FriendScroll.GetItem(0).gameObject.GetComponent<FriendItemController>().mainBtn.Click();
 		SendTyped("enjoy");
@@ -183,7 +183,7 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 		Frames(5);
 		Assert.NotEqual(0, page_.FreeGift_SendBtn.gameObject.layer);
 
-		Press("FreeGiftTab");
+		Press(page_, "FreeGiftTab");
 		Assert.True(Until(() => page_.FreeGift_scroll.Count == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
 		page_.FreeGift_scroll.GetItem(0).gameObject.GetComponent<CaseController>().mainBtn.Click();
 		Assert.True(page_.FreeGift_SendBtn.Click());
@@ -262,7 +262,6 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 		return item == null ? 0 : item.budget;
 	}
 
-	void Press(string control) { Assert.True(page_.transform.Find(control).GetComponent<AutoSpriteControlBase>().Click()); }
 
 	MsgItemController Row(int index) { return page_.Inbox_scroll.GetItem(index).gameObject.GetComponent<MsgItemController>(); }
 

@@ -92,34 +92,7 @@ public partial class VillageJobsTests
 	}
 
 	[Fact]
-	public void ABuildingInRedesignIsContractedToItsBoughtSmallSizeInPlace()
-	{
-		using (StandInServer server = new StandInServer())
-		{
-			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("7", 5011, 4, 6, (int)HouseHelper.State.Complete, 0), ""));
-			server.Reply("ReqBldResizeList", "{\"bld_resize_list\":{\"itemids\":[5012]}}");
-			StartToVillage(server);
-			Press("RedesignBtn");
-			Frames(2);
-			PlaceableObject bakery = Placed("7");
-			Press(TouchInRedesign(bakery), "ResizeContractBtn");
-			PlaceableObjectHouse smaller = (PlaceableObjectHouse)PlaceableObject.ObjectInCreating;
-			Assert.Equal(5012, smaller.Item.iid);
-			Assert.True(Until(() => !VillageSceneHandler.instance.IsAutoPlacing, 5));
-			Press((VillageCreateWidget_handler)UnityEngine.Object.FindObjectOfType(typeof(VillageCreateWidget_handler)), "ResizingApplyBtn");
-			Assert.True(Until(() => smaller.mode == PlaceableObject.Mode.Scheduled, 10));
-			Assert.Contains("vid=" + NetworkHandler.instance.CID + " objid=7 itemid=5011 resizeid=5012 x=4 z=6 r=0", Sent(server, "ReqBldResize"));
-			Frames(1);
-			Assert.True(bakery == null);
-			Assert.Same(smaller, Placed("7"));
-			Assert.Equal(HouseHelper.State.Complete, smaller.taskStateProcessor.state_);
-			Press("RedesignCompleteBtn");
-			Seconds(1);
-		}
-	}
-
-	[Fact]
-	public void ABuildingIsNotContractedToASizeNotBoughtButExpandedToOneBought()
+	public void ABuildingIsNotContractedToASizeNotBoughtButExpandedInPlaceToOneBought()
 	{
 		using (StandInServer server = new StandInServer())
 		{
@@ -142,7 +115,11 @@ public partial class VillageJobsTests
 			Assert.True(Until(() => !VillageSceneHandler.instance.IsAutoPlacing, 5));
 			Press((VillageCreateWidget_handler)UnityEngine.Object.FindObjectOfType(typeof(VillageCreateWidget_handler)), "ResizingApplyBtn");
 			Assert.True(Until(() => larger.mode == PlaceableObject.Mode.Scheduled, 10));
-			Assert.Contains("objid=7 itemid=5011 resizeid=5010 ", Sent(server, "ReqBldResize"));
+			Assert.Contains("vid=" + NetworkHandler.instance.CID + " objid=7 itemid=5011 resizeid=5010 x=4 z=6 r=0", Sent(server, "ReqBldResize"));
+			Frames(1);
+			Assert.True(bakery == null);
+			Assert.Same(larger, Placed("7"));
+			Assert.Equal(HouseHelper.State.Complete, larger.taskStateProcessor.state_);
 			Press("RedesignCompleteBtn");
 			Seconds(1);
 		}

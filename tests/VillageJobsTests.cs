@@ -436,12 +436,6 @@ public partial class VillageJobsTests : EngineTestBase
 		Assert.True(GameObject.Find(button).GetComponent<UIButton>().Click());
 	}
 
-	/// <summary>A press on the named button of a floating widget shown.</summary>
-	static void Press(Component widget, string button)
-	{
-		Assert.True(widget.transform.Find(button).GetComponent<UIButton>().Click());
-	}
-
 	/* ---------- the server's village data ---------- */
 
 	const string AxeInTheBag = "{\"bags\":{\"items\":[{\"id\":17000,\"ct\":1}]},\"clothes\":{\"items\":[]},\"magics\":{\"items\":[]},\"collects\":{\"cols\":[]},\"inventory\":{\"slot\":3,\"items\":[]}}";
