@@ -4,8 +4,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Hub logins from the title screen (BaseLoginHandlerWithHub: the typed member login, a refused one, the guest account
-/// resumed at start) and the two other hub login screens, TouchLoginHandler and LoginHandler_hub.
+/// Hub logins from the title screen's controls (BaseLoginHandlerWithHub: the typed member login and the logout, a refused
+/// one, the guest account resumed at start) and the two other hub login screens, TouchLoginHandler and LoginHandler_hub.
 /// The guest tap to the village is ProgramStartTests' path.
 /// </summary>
 public class HubLoginTests : EngineTestBase, IDisposable
@@ -17,29 +17,46 @@ public class HubLoginTests : EngineTestBase, IDisposable
 		base.Dispose();
 	}
 
-	// The program's start up to the title screen, the host's guest tap withheld so the test's own taps decide.
+	// The program's start up to the title screen, the host's guest and start taps withheld so the test's own presses decide.
 	static BaseLoginHandlerWithHub TitleScreen()
 	{
 		Host.Start();
 		Assert.True(Until(() => BaseLoginHandlerWithHub.instance != null, 20));
 		typeof(Host).GetField("guest_", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		typeof(Host).GetField("start_", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		return BaseLoginHandlerWithHub.instance;
+	}
+
+	/// <summary>The program's start through the title's member login: the ID login pressed, a hub ID and password typed into the phone's fields, the login pressed.</summary>
+	static BaseLoginHandlerWithHub MemberLogin(string id)
+	{
+		BaseLoginHandlerWithHub login = TitleScreen();
+		Assert.True(Until(() => On(login, login.touchTheScreenPanel), 20));
+		Press(login.touchTheScreenPanel, "PressId");
+		Assert.True(Device.MainActivity.TypeText(0, id));
+		Assert.True(Device.MainActivity.TypeText(1, "secret"));
+		Press(login.galrarexHubLoginPanel, "ConnectHub");
+		return login;
+	}
+
+	/// <summary>The member login's start pressed once connected, up to the loaded village of that account.</summary>
+	internal static void MemberToVillage(string id)
+	{
+		BaseLoginHandlerWithHub login = MemberLogin(id);
+		Assert.True(Until(() => NetworkHandler.instance.Connected && !UIManager.InputLocked, 20));
+		TodaysBonusSeen();
+		Press(login.gameStartPanel, "Join");
+		Assert.True(Until(() => VillageInitializer.instance != null && VillageInitializer.instance.Complete, 60));
 	}
 
 	static bool On(BaseLoginHandlerWithHub login, UIPanel panel) { return login.mainPanelManager.CurrentPanel == panel; }
 
 	[Fact]
-	public void TypedMemberLoginConnectsAsAMemberAndIsRememberedForTheNextStart()
+	public void TypedMemberLoginConnectsAsAMemberAndTheStartPanelsLogoutReturnsToTheAccessPanel()
 	{
 		using (StandInServer server = new StandInServer())
 		{
-			BaseLoginHandlerWithHub login = TitleScreen();
-			Assert.True(Until(() => On(login, login.touchTheScreenPanel), 20));
-
-			login.PressId();
-			Device.MainActivity.TypeText(0, "mira");
-			Device.MainActivity.TypeText(1, "secret");
-			login.ConnectHub();
+			BaseLoginHandlerWithHub login = MemberLogin("mira");
 			Assert.True(Until(() => NetworkHandler.instance.Connected, 20));
 
 			string request = Assert.Single(server.Requests("ReqLoginNew"));
@@ -48,29 +65,29 @@ public class HubLoginTests : EngineTestBase, IDisposable
 			Assert.Equal("mira", DRATADEXHubAndroid.currentUser.user_name);
 			Assert.Equal(1, PlayerPrefs.GetInt("Last_Login"));
 			Assert.True(On(login, login.gameStartPanel));
+
+			Assert.True(Until(() => !UIManager.InputLocked, 20));
+			Press(login.gameStartPanel, "UserLogout");
+			Assert.True(Until(() => On(login, login.selectAccessPanel), 20));
+			Assert.False(GalrarexHub.HubIsLogin());
 		}
 	}
 
 	[Fact]
-	public void MemberLoginWithoutFieldsOrRefusedByTheHubShowsItsErrorAndSendsNothing()
+	public void ARefusedIdShowsItsMessageAndThePopupsOkBringsBackTheIdFields()
 	{
 		using (StandInServer server = new StandInServer())
 		{
-			BaseLoginHandlerWithHub login = TitleScreen();
-			Assert.True(Until(() => On(login, login.touchTheScreenPanel), 20));
-
-			login.ConnectHub();
-			Assert.True(On(login, login.errPopUp_Invalid));
-			Assert.Equal(LanguagePack.Lang.MsgString(41), login.messageErr.Text);
-			Assert.NotEmpty(login.messageErr.Text);
-
-			login.PressId();
-			Device.MainActivity.TypeText(0, string.Empty);
-			Device.MainActivity.TypeText(1, "secret");
-			login.ConnectHub();
+			BaseLoginHandlerWithHub login = MemberLogin(string.Empty);
 			Assert.True(Until(() => On(login, login.errPopUp_Invalid) && login.messageErr.Text == LanguagePack.Lang.MsgString(42), 20));
 			Assert.NotEmpty(login.messageErr.Text);
-			Frames(10);
+			Assert.False(Device.MainActivity.TypeText(0, "mira"));
+
+			Press(login.errPopUp_Invalid, "PopUp_Err_Invalid_Btn");
+			Assert.True(Until(() => On(login, login.galrarexHubLoginPanel) && Device.MainActivity.TypeText(0, "mira"), 20));
+			Press(login.galrarexHubLoginPanel, "Closed_PressId");
+			Assert.True(On(login, login.selectAccessPanel));
+			Assert.False(Device.MainActivity.TypeText(0, "mira"));
 
 			Assert.Empty(server.Requests("ReqLoginNew"));
 			Assert.False(PlayerPrefs.HasKey("Last_Login"));

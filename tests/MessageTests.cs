@@ -220,12 +220,11 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 	}
 
 	[Fact]
-	public void TheBuildingPageAsksAFriendForAMaterialOnce()
+	public void AMemberAsksAFriendForAMaterialFromTheBuildingPageOnce()
 	{
 		server_.Reply("ReqFriTitles", Friends);
 		server_.Reply("ReqVillageDataList", System.IO.File.ReadAllText(StandInServer.RepoFile("host/replies/ReqVillageDataList.json")).Replace("\"cur_st\":3", "\"cur_st\":2"));
-		StartToVillage(server_);
-		BaseLoginHandlerWithHub.instance.iTypeTempUserLogin = 1;
+		HubLoginTests.MemberToVillage("mira");
 		VillageJobsTests.Tap(VillageObjectManager.instance.FindObject("1").po);
 		BuildingCompleteCallbacks building = EventBroadCaster.instance.RefMainUI.BuildingComplete_loader.loadedPage.GetComponent<BuildingCompleteCallbacks>();
 		Assert.True(Until(() => building.scrollbase.Count == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
