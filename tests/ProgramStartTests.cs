@@ -31,4 +31,24 @@ public class ProgramStartTests : EngineTestBase
 			Assert.Equal("Scene_Base", Application.loadedLevelName);
 		}
 	}
+
+	[Fact]
+	public void AMaintenanceNoticeOnTheTitleStartsItAgainOnYesAndTheLoginGoesOnToTheVillage()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqLoginNew", "{\"notibundle\":{\"noti\":[{\"errlv\":2,\"num\":3,\"msg\":\"maintenance\"}]}}");
+			server.Serve("ReqVillageDataList.json", System.IO.File.ReadAllText(StandInServer.RepoFile("host/replies/ReqVillageDataList.json")));
+			Host.Start();
+			ConfirmController dialog = Shown<ConfirmController>("Confirm_GeneralError");
+			Assert.Equal(LanguagePack.Lang.MsgString(MessageNumber.kNOTIC_SERVER_MAINTENANCE), dialog.msg_.Text);
+			System.IO.File.Delete(System.IO.Path.Combine(server.RepliesDir, "ReqLoginNew.json"));
+
+			Assert.True(dialog.yesBtn.Click());
+			Assert.True(Until(() => NetworkHandler.instance != null && NetworkHandler.instance.Connected, 60));
+			TodaysBonusSeen();
+			Assert.True(Until(() => VillageInitializer.instance != null && VillageInitializer.instance.Complete, 60));
+			Assert.Equal(2, server.Requests("ReqLoginNew").Length);
+		}
+	}
 }

@@ -69,6 +69,7 @@ public class DontDestroyRoot : MonoBehaviour
 		gameObject.AddComponent<DetectTouchMovement>();
 		gameObject.AddComponent<EventSequenceManager>();
 		gameObject.AddComponent<TutorialSequenceManager>();
+		gameObject.AddComponent<TreasureObjectManager>();
 
 		SoundPoolManager sound = gameObject.AddComponent<SoundPoolManager>();
 		sound.instantLoop = gameObject.AddComponent<AudioSource>();
