@@ -406,6 +406,25 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 	}
 
 	[Fact]
+	public void TheStoreIsSortedByKindFromItsCategoryMenu()
+	{
+		Inventory("", "1001,1;4001,1");
+		BagPanelCallbacks bag = OpenBag();
+		Press(bag, "StoreTabBtn");
+		Assert.True(Until(() => bag.ScrollList_Store.Count == 3 && !InputDataManagerReal.instance.IsBlocked, 5));
+
+		Press(bag, "BagPanels/StorePanel/CategoryBtn");
+		Assert.Equal(8, bag.caterogy_obj.layer);
+		Press(bag, "BagPanels/StorePanel/SortMenu/SortDecorationBtn");
+		Assert.True(Until(() => bag.ScrollList_Store.Count == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
+		Assert.Equal(4001, Row(bag.ScrollList_Store, 0).Item.iid);
+		Assert.Equal(0, bag.caterogy_obj.layer);
+
+		Press(bag, "BagTabBtn");
+		Assert.Same(bag.bag_panel, bag.panelManager.CurrentPanel);
+	}
+
+	[Fact]
 	public void ARefusedSlotPurchaseAddsNoSlot()
 	{
 		server_.Reply("ReqInventoryBuySlot", "{\"answer\":{\"val\":-1,\"str\":\"\"}}");
