@@ -535,7 +535,7 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 	[Fact]
 	public void ClothesWornInTheWardrobeAreSavedAsTheLookOnClose()
 	{
-		Inventory("", clothes: "7050,1");
+		Inventory("", clothes: "7050,1;7070,1");
 		CostumeInvenCallbacks wardrobe = OpenWardrobe();
 		Assert.True(wardrobe.avatar.previewAvatar.AvatarGameObject.animation.IsPlaying("Stand"));
 		CaseController shirt = Row(wardrobe.mainScrollList, 0);
@@ -546,10 +546,22 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		Assert.Equal(7050, wardrobe.BodyEquip.Item.iid);
 		Assert.Contains("male_body-2", wardrobe.avatar.previewAvatar.GetConfig());
 
+		Press(wardrobe, "hat_tab");
+		Assert.True(Until(() => wardrobe.mainScrollList.Count == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
+		Row(wardrobe.mainScrollList, 0).mainBtn.Click();
+		Assert.True(Until(() => !InputDataManagerReal.instance.IsBlocked, 5));
+		Assert.Equal(7070, wardrobe.HatEquip.Item.iid);
+		Assert.Contains("male_hat-2", wardrobe.avatar.previewAvatar.GetConfig());
+		Press(wardrobe, "HatUnEquipBtn");
+		Assert.True(Until(() => !InputDataManagerReal.instance.IsBlocked, 5));
+		Assert.Null(wardrobe.HatEquip.Item);
+		Assert.Contains("male_hat-0", wardrobe.avatar.previewAvatar.GetConfig());
+
 		Press(wardrobe, "CloseBtn");
 		Assert.True(Until(() => MainUI.somethingOpened == null, 5));
 		Assert.Contains(" body=7050 ", Sent("ReqSetAvatar").Single());
 		Assert.Equal(7050, AvatarDataStore.SelectedAvatar.body);
+		Assert.Equal(0, AvatarDataStore.SelectedAvatar.hat);
 	}
 
 	[Fact]
