@@ -153,6 +153,15 @@ public class FriendsTests : EngineTestBase, IClassFixture<StandInServer>
 		Assert.Equal(1001, page_.wishslots[0].Item.iid);
 		Assert.NotEqual(0, page_.WishItemCover[0].gameObject.layer);
 		Assert.False(page_.wishslots[1].gameObject.activeSelf);
+
+		Press(page_, "wishBtn0");
+		MsgUICallbacks msg = null;
+		Assert.True(Until(() => (msg = (MsgUICallbacks)UnityEngine.Object.FindObjectOfType(typeof(MsgUICallbacks))) != null && msg.iSelectItem != null && !InputDataManagerReal.instance.IsBlocked, 5));
+		Assert.Equal("Friend0", msg.Send_FriendName.Text);
+		Press(msg, "SendBtn");
+		Shown<ConfirmController>("Confirm_Ok").yesBtn.Click();
+		Assert.True(Until(() => server_.Requests("ReqMsgSendGift", 0).Length == 1, 5));
+		Assert.Contains("recvcid=701 itemid=1001 ", server_.Requests("ReqMsgSendGift").Single());
 	}
 
 	static FriendItemController Item(UIScrollList list, int index) { return list.GetItem(index).gameObject.GetComponent<FriendItemController>(); }
