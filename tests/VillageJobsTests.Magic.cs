@@ -15,6 +15,12 @@ public partial class VillageJobsTests
 			StartToVillage(server);
 			MagicTreeUICallbacks page = OpenMagicTree();
 			CaseController tree = page.recipeTabCallbacks.magic_container;
+			Press(page.recipeTabCallbacks, "RecipeNextBtn");
+			Assert.Equal("2/2", page.recipeTabCallbacks.page_label.Text);
+			Assert.Equal(412, page.recipeTabCallbacks.seed_container.Item.iid);
+			Assert.False(tree.gameObject.activeSelf);
+			Press(page.recipeTabCallbacks, "RecipePreBtn");
+			Assert.Equal("1/2", page.recipeTabCallbacks.page_label.Text);
 			Assert.Equal(420, tree.Item.iid);
 			Assert.Equal(8, tree.plantBtn.gameObject.layer);
 
