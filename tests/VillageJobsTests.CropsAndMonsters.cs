@@ -13,6 +13,7 @@ public partial class VillageJobsTests
 			PlaceableObjectCrop rotten = (PlaceableObjectCrop)Placed("2");
 			StateRotSelectWidget_handler select = RotSelect(rotten);
 			select.panelManager.transform.Find("SelectPanel/CleanBtn").GetComponent<UIButton>().Click();
+			WidgetOver<SyncCleanWidget_handler>(rotten);
 			Assert.True(Until(() => rotten == null, 10));
 			Assert.Contains("objid=2 vid=" + NetworkHandler.instance.CID + " iid=1001", Sent(server, "ReqObjClean"));
 			Assert.Equal(0, PlaceableObject.TotalPlaceableObjectCrop);
@@ -112,6 +113,7 @@ public partial class VillageJobsTests
 			Tap(fox);
 			Assert.True(Until(() => server.Requests("ReqMonsterAct", 0).Length == 1 && fox.mode == PlaceableObject.Mode.Scheduled && !CharacterMoveHandler.instance.avatarController.IsReserved, 10));
 			Assert.False(((MonsterDisplay)fox.placeableDisplay).MonsterScriptRef.toDie);
+			Assert.Equal(1f / 3f, WidgetOver<StateMonsterWidget_handler>(fox).progressbar.Value);
 			Assert.Equal(1, fox.taskStateProcessor.RemainHarvest);
 
 			BagsInventory.instance.Pop(17003);

@@ -16,6 +16,7 @@ public partial class VillageJobsTests
 			server.Reply("ReqBldCondition", "{\"bldcond\":{\"objid\":\"7\",\"cond\":[2,0,0,0]}}");
 			StartToVillage(server);
 			PlaceableObjectHouse cottage = (PlaceableObjectHouse)Placed("7");
+			WidgetOver<StateConfirmWidget_handler>(cottage);
 			Tap(cottage);
 			BuildingCompleteCallbacks page = CompletionPage();
 			Assert.Contains("vid=" + NetworkHandler.instance.CID + " objid=7", Sent(server, "ReqBldCondition"));
@@ -23,7 +24,9 @@ public partial class VillageJobsTests
 
 			server.Reply("ReqBldComplete", "{\"seed\":{\"ctick\":{ctick}},\"obj_stat\":" + Obj("7", 5001, 4, 6, (int)HouseHelper.State.Complete, 0) + "}");
 			Assert.True(page.completeButton.Click());
+			WidgetOver<SyncConfirmWidget_handler>(cottage);
 			Assert.True(Until(() => server.Requests("ReqBldComplete", 0).Length == 1 && cottage.mode == PlaceableObject.Mode.Scheduled, 10));
+			Assert.Null(cottage.placeableWidgetController.CurrentWidget);
 			Assert.Contains("objid=7 vid=" + NetworkHandler.instance.CID, Sent(server, "ReqBldComplete"));
 			Assert.Equal(HouseHelper.State.Complete, cottage.taskStateProcessor.state_);
 			Assert.Equal(0, BagsInventory.instance.IsAmountItem(5101));

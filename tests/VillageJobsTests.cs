@@ -24,7 +24,7 @@ public partial class VillageJobsTests : EngineTestBase
 			Assert.IsType<PlaceableObjectObstacle>(VillageObjectManager.instance.VillageObstacles.Single().po);
 			Assert.Equal(new Vector3(4f, 0f, 5f), VillageObjectManager.instance.VillageObstacles.Single().po.transform.position);
 
-			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("5", 1002, 10, 12, 1, 600), ""));
+			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("5", 1002, 10, 12, 1, 600) + "," + Obj("6", 1001, 14, 12, (int)TaskHelper.State.Rot, 0), ""));
 			server.Reply("ReqFrvInfo", "{\"frvinfo\":{\"vid\":777,\"fact\":0,\"fpow\":0,\"aqcnt\":1,\"aqoid\":[\"5\"],\"aqtype\":[2],\"rapexp\":0,\"rapcnt\":0,\"rapact\":0}}");
 			SceneLoader.instance.FreindVillageReload(777);
 			Assert.True(Until(() => Application.loadedLevelName == "VillageReloader" && VillageInitializer.instance != null && VillageInitializer.instance.Complete, 20));
@@ -33,6 +33,7 @@ public partial class VillageJobsTests : EngineTestBase
 			Assert.Contains("ownercid=777 vid=777", server.Requests("ReqVillageDataList")[1]);
 			Assert.Equal(new Vector3(5f, 0f, 6f), Placed("5").transform.position);
 			Assert.Equal(2, VillageObjectManager.instance.FindObject("5").friendAction);
+			WidgetOver<StateRotWidget_handler>(Placed("6"));
 			Assert.Null(VillageObjectManager.instance.FindObject("2"));
 			Assert.Empty(VillageObjectManager.instance.VillageObstacles);
 		}
@@ -44,7 +45,7 @@ public partial class VillageJobsTests : EngineTestBase
 		using (StandInServer server = new StandInServer())
 		{
 			StartToVillage(server);
-			server.Reply("ReqObjCreate", "{\"seed\":{\"ctick\":{ctick}},\"obj_stat\":" + Obj("55", 1001, 0, 0, 0, 0).Replace("\"x\":0,\"z\":0", "\"x\":{x},\"z\":{z}")
+			server.Reply("ReqObjCreate", "{\"seed\":{\"ctick\":{ctick}},\"obj_stat\":" + Obj("55", 1001, 0, 0, (int)TaskHelper.State.Ready, 0).Replace("\"x\":0,\"z\":0", "\"x\":{x},\"z\":{z}")
 				+ "," + Clinfo(30, 990) + "}");
 			PlaceableObject crop = MarketItemToVillage(1001, "CropTabBtn");
 			Assert.Equal(PlaceableObject.Mode.Create, crop.mode);
@@ -53,7 +54,9 @@ public partial class VillageJobsTests : EngineTestBase
 			Assert.Equal(placed, crop.transform.position);
 			Drag(crop, new Vector3(3f, 0f, 4f));
 			CreateApply();
+			WidgetOver<SyncCreateWidget_handler>(crop);
 			Assert.True(Until(() => crop.mode == PlaceableObject.Mode.Scheduled, 10));
+			Assert.IsType<StateReadyWidget_handler>(crop.placeableWidgetController.CurrentWidget);
 			Assert.Contains("vid=" + NetworkHandler.instance.CID + " iid=1001 x=6 z=8 r=0 from=0 clinfo=1", Sent(server, "ReqObjCreate"));
 			Assert.Same(crop, Placed("55"));
 			Assert.Equal(1, PlaceableObject.TotalPlaceableObjectCrop);
@@ -169,10 +172,15 @@ public partial class VillageJobsTests : EngineTestBase
 				+ "," + Obj("3", 1001, 8, 6, (int)TaskHelper.State.Fruition, 3600), ""));
 			StartToVillage(server);
 			PlaceableObjectCrop dry = (PlaceableObjectCrop)Placed("2"), ripe = (PlaceableObjectCrop)Placed("3");
+			WidgetOver<StateReadyWidget_handler>(dry);
+			WidgetOver<StateFruitionWidget_handler>(ripe);
 			server.Reply("ReqObjGrow", "{\"seed\":{\"ctick\":{ctick}},\"obj_stat\":" + Obj("2", 1001, 4, 6, (int)TaskHelper.State.Growing, 60) + "}");
 			Tap(dry);
 			Tap(ripe);
+			WidgetOver<SyncWaterWidget_handler>(dry);
+			WidgetOver<SyncHarvestWidget_handler>(ripe);
 			Assert.True(Until(() => ripe == null && dry.mode == PlaceableObject.Mode.Scheduled, 10));
+			Assert.Null(dry.placeableWidgetController.CurrentWidget);
 			Assert.Contains("objid=2 vid=" + NetworkHandler.instance.CID + " iid=1001", Sent(server, "ReqObjGrow"));
 			Assert.Contains("objid=3 ", Sent(server, "ReqObjHarvest"));
 			Assert.Equal(TaskHelper.State.Growing, dry.taskStateProcessor.state_);
@@ -211,17 +219,27 @@ public partial class VillageJobsTests : EngineTestBase
 				+ "," + Obj("5", 3001, 8, 6, (int)TaskHelper.State.Fruition, 7200) + "," + Obj("6", 3001, 12, 6, (int)TaskHelper.State.Removable, 0), ""));
 			StartToVillage(server);
 			PlaceableObjectAnimal hungry = (PlaceableObjectAnimal)Placed("4"), ripe = (PlaceableObjectAnimal)Placed("5"), old = (PlaceableObjectAnimal)Placed("6");
+			WidgetOver<StateRemovableWidget_handler>(old);
 			server.Reply("ReqObjGrow", "{\"seed\":{\"ctick\":{ctick}},\"obj_stat\":" + Obj("4", 3001, 4, 6, (int)TaskHelper.State.Growing, 120) + "}");
 			server.Reply("ReqObjHarvest", "{\"seed\":{\"ctick\":{ctick}},\"obj_stat\":" + Obj("5", 3001, 8, 6, (int)TaskHelper.State.Harvesting, 300) + "}");
 			Tap(hungry);
 			Tap(ripe);
 			Tap(old);
+			WidgetOver<SyncGroomingWidget_handler>(ripe);
+			WidgetOver<SyncRemoveWidget_handler>(old);
 			Assert.True(Until(() => old == null && hungry.mode == PlaceableObject.Mode.Scheduled && ripe.mode == PlaceableObject.Mode.Scheduled && server.Requests("ReqObjHarvest", 0).Length == 1, 15));
 			Assert.Contains("objid=4 ", Sent(server, "ReqObjGrow"));
 			Assert.Contains("objid=5 ", Sent(server, "ReqObjHarvest"));
 			Assert.Contains("objid=6 ", Sent(server, "ReqObjDestroy"));
 			Assert.Equal(TaskHelper.State.Growing, hungry.taskStateProcessor.state_);
 			Assert.Equal(TaskHelper.State.Harvesting, ripe.taskStateProcessor.state_);
+			Assert.Null(ripe.placeableWidgetController.CurrentWidget);
+			NetworkHandler.instance.Tick += 60;
+			Tap(hungry);
+			StateGrowWidget_handler grow = WidgetOver<StateGrowWidget_handler>(hungry, true);
+			Frames(1);
+			Assert.Equal(0.5f, grow.progressbar.Value, 1);
+			Assert.Matches(@"^0:0[01]:\d\d$", grow.remainTime.Text);
 
 			AnimalController[] chickens = UnityEngine.Object.FindObjectsOfType(typeof(AnimalController)).Cast<AnimalController>().ToArray();
 			Vector3[] at = chickens.Select(c => c.transform.position).ToArray();
@@ -237,9 +255,12 @@ public partial class VillageJobsTests : EngineTestBase
 			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("7", 5001, 4, 6, (int)HouseHelper.State.Building, 0).Replace("\"rgw\":0", "\"rgw\":2"), ""));
 			StartToVillage(server);
 			PlaceableObjectHouse cottage = (PlaceableObjectHouse)Placed("7");
+			WidgetOver<StateBuildWidget_handler>(cottage);
 			server.Reply("ReqBldWork", "{\"seed\":{\"ctick\":{ctick}},\"obj_stat\":" + Obj("7", 5001, 4, 6, (int)HouseHelper.State.Building, 0).Replace("\"rgw\":0", "\"rgw\":1") + "}");
 			Tap(cottage);
+			WidgetOver<SyncBuildWidget_handler>(cottage);
 			Assert.True(Until(() => server.Requests("ReqBldWork", 0).Length == 1 && cottage.mode == PlaceableObject.Mode.Scheduled, 10));
+			Assert.IsType<StateBuildWidget_handler>(cottage.placeableWidgetController.CurrentWidget);
 			Assert.Contains("objid=7 ", Sent(server, "ReqBldWork"));
 			Assert.Equal(HouseHelper.State.Building, cottage.taskStateProcessor.state_);
 			Assert.Equal(1, cottage.vilObject.obj_stat.rgw);
@@ -260,6 +281,10 @@ public partial class VillageJobsTests : EngineTestBase
 			Assert.True(Until(() => server.Requests("ReqDecUse", 0).Length == 1 && swing.mode == PlaceableObject.Mode.Scheduled, 10));
 			Assert.Contains("objid=8 ", Sent(server, "ReqDecUse"));
 			Assert.Equal(FDecoHelper.State.Recharging, swing.taskStateProcessor.state_);
+			Tap(swing);
+			StateRechargingWidget_handler recharging = WidgetOver<StateRechargingWidget_handler>(swing, true);
+			Frames(1);
+			Assert.Matches(@"^0:(09:[0-5]\d|10:00)$", recharging.remainTime.Text);
 		}
 	}
 
@@ -316,6 +341,7 @@ public partial class VillageJobsTests : EngineTestBase
 			StartToVillage(server);
 			Assert.Contains("iid=18006", Sent(server, "ReqTreasureCreate"));
 			Assert.True(TreasureObjectManager.instance.IsCreated);
+			WidgetOver<StateTreasureBoxWidget_handler>(TreasureObjectManager.instance.TreasureObj.GetComponent<PlaceableObject>());
 			server.Reply("ReqTreasureFound", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[19001],\"stamina\":0,\"star\":0}}");
 			Vector3 box = TreasureObjectManager.instance.TreasureObjPos;
 			TapGround(box + new Vector3(0.6f, 0f, 0f));
@@ -398,6 +424,13 @@ public partial class VillageJobsTests : EngineTestBase
 		Tap(po);
 		Frames(1);
 		return (VillageRedesignWidget_handler)UnityEngine.Object.FindObjectOfType(typeof(VillageRedesignWidget_handler));
+	}
+
+	/// <summary>The object's widget (or the timed one a tap shows) once it is the prefab of that handler.</summary>
+	static T WidgetOver<T>(PlaceableObject po, bool timed = false) where T : class, IWidgetHandler
+	{
+		Assert.True(Until(() => (timed ? po.placeableWidgetController.CurrentTimedWidget : po.placeableWidgetController.CurrentWidget) is T, 10));
+		return (T)(timed ? po.placeableWidgetController.CurrentTimedWidget : po.placeableWidgetController.CurrentWidget);
 	}
 
 	/// <summary>A tap on the object where the village camera shows it.</summary>
