@@ -90,6 +90,7 @@ public partial class VillageJobsTests
 			Assert.Equal(13001, home.Item.iid);
 			Assert.Equal("MainHouse_2", home.gameObject.name);
 			Assert.Equal(3, VillageObjectManager.instance.VillageGrounds[0].type);
+			Assert.True(Until(() => GameObject.Find("map_green_3(Clone)/MootaWidget/StateMootaWidget") != null, 5));
 			Assert.True(BagsInventory.instance.IsPurchased(13001));
 		}
 	}
