@@ -50,18 +50,19 @@ public class EventTests : EngineTestBase, IDisposable
 	}
 
 	[Fact]
-	public void TutorialPagesThroughTheMissionsExplanationBeforeItEnds()
+	public void ARunningTutorialMissionShowsTheTutorWhoPagesThroughItsExplanationBeforeItEnds()
 	{
-		server_.Reply("ReqTodoList", "{\"tdlist\":{\"todos\":[{\"tid\":\"t2\",\"todoid\":2,\"seq1\":0,\"seq2\":0,\"seq3\":0}]}}");
+		server_.Reply("ReqTodoList", "{\"tdlist\":{\"todos\":[{\"tid\":\"t4\",\"todoid\":4,\"seq1\":0,\"seq2\":0,\"seq3\":0}]}}");
 		StartToVillage(server_);
 		TutorMessegeHandler tutor = TutorBox();
-		TodoInvenItem todo = Assert.Single(TodoInventory.instance.DoingList);
-
-		TutorialSequenceManager.instance.StartTutorial(todo);
-		Frames(2);
-		string first = tutor.msg.Text;
+		Assert.True(Until(() => TutorialSequenceManager.instance.IsActive && tutor.panelManager.CurrentPanel == tutor.panel, 10));
+		Assert.Equal("마을에 온 걸 환영해!", tutor.msg.Text);
+		Assert.Equal(8, tutor.faceRoot.layer);
 		Next(tutor);
-		Assert.NotEqual(first, tutor.msg.Text);
+		Assert.Equal("밭과 동물을 눌러서 돌봐 줘.", tutor.msg.Text);
+		Assert.Equal(8, tutor.happyRoot.layer);
+		Next(tutor);
+		Assert.Equal("먼저 당근부터 심어 보자!", tutor.msg.Text);
 		Assert.True(TutorialSequenceManager.instance.IsActive);
 		Next(tutor);
 		Frames(2);
@@ -69,6 +70,8 @@ public class EventTests : EngineTestBase, IDisposable
 		Assert.True(tutor.Completed);
 		Assert.False(TutorialSequenceManager.instance.IsActive);
 		Assert.Equal(1001, TutorialSequenceManager.instance.WaitingConBaseNumber);
+		Assert.True(Until(() => server_.Requests("ReqTodoProgress", 0).Length == 1, 5));
+		Assert.Contains("tid=t4", server_.Requests("ReqTodoProgress")[0]);
 	}
 
 	[Fact]
