@@ -118,13 +118,15 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 
 		Assert.True(page_.SelectItemBtn.Click());
 		Assert.True(Until(() => page_.Send_SelectItemScroll.Count == 1, 5));
+		Press(page_, "SelectItemCloseBtn");
+		Assert.Equal(0, page_.Send_SelectItemScroll.Count);
+		Assert.NotEqual(0, page_.SendBtn.gameObject.layer);
+		Assert.True(page_.SelectItemBtn.Click());
+		Assert.True(Until(() => page_.Send_SelectItemScroll.Count == 1, 5));
 		page_.Send_SelectItemScroll.GetItem(0).gameObject.GetComponent<CaseController>().mainBtn.Click();
 		Assert.Equal(5101, page_.iSelectItem.iid);
 
-		GalrarexHub.DeviceSetTextFieldString("thanks");
-		Assert.True(page_.SendBtn.Click());
-		Frames(2);
-		GameObject.Find("Confirm_Ok").GetComponent<ConfirmController>().yesBtn.Click();
+		SendTyped("thanks");
 		Assert.True(Until(() => Bag(5101) == 1, 5));
 		Assert.Equal("777", Sent("ReqMsgSend", "recvcid"));
 		Assert.Equal("5101", Sent("ReqMsgSend", "itemid"));
@@ -136,7 +138,7 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 	{
 		OpenInbox();
 		Assert.True(page_.SendPanelTab.Click());
-		GalrarexHub.DeviceSetTextFieldString("thanks");
+		Type("thanks");
 		Assert.True(page_.SendBtn.Click());
 		Frames(2);
 		Assert.Null(GameObject.Find("Confirm_Ok"));
@@ -144,11 +146,40 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 		Press(page_, "SelectFriendBtn");
 		Assert.True(Until(() => page_.Send_FriendScroll.Count == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
 		page_.Send_FriendScroll.GetItem(0).gameObject.GetComponent<FriendItemController>().mainBtn.Click();
-		GalrarexHub.DeviceSetTextFieldString(new string('a', 201));
+		Type(new string('a', 201));
+		Assert.Equal("201", page_.Message_TextLength.Text);
+		Assert.Equal(Color.red, page_.Message_TextLength.color);
+		Assert.Equal(0, page_.SendBtn.gameObject.layer);
 		Assert.True(page_.SendBtn.Click());
 		Frames(2);
 		Assert.Null(GameObject.Find("Confirm_Ok"));
 		Assert.Empty(server_.Requests("ReqMsgSend"));
+
+		Press(page_, "InboxTab");
+		Assert.Equal("0", page_.Message_TextLength.Text);
+		Assert.False(Device.MainActivity.TypeText(2, "more"));
+	}
+
+	[Fact]
+	public void AnItemOffAFriendsWishListIsSentToThem()
+	{
+		server_.Reply("ReqWishGet", "{\"wishlist\":{\"cid\":{ownercid},\"list\":[0,5101,0,0,0]}}");
+		OpenInbox();
+		Assert.True(page_.SendPanelTab.Click());
+		Press(page_, "SelectFriendBtn");
+		Assert.True(Until(() => page_.Send_FriendScroll.Count == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
+		page_.Send_FriendScroll.GetItem(0).gameObject.GetComponent<FriendItemController>().wishlistBtn.Click();
+		Assert.True(Until(() => page_.WishItemPos[1].Item != null && !InputDataManagerReal.instance.IsBlocked, 5));
+		Assert.Contains("ownercid=777", server_.Requests("ReqWishGet").Last());
+		Assert.Equal(0, page_.wishList[0].gameObject.layer);
+
+		Press(page_, "WishBtn2");
+		Assert.Equal(5101, page_.iSelectItem.iid);
+		Assert.Equal("Ann", page_.Send_FriendName.Text);
+		SendTyped("for you");
+		Assert.True(Until(() => Bag(5101) == 1, 5));
+		Assert.Equal("777", Sent("ReqMsgSend", "recvcid"));
+		Assert.Equal("5101", Sent("ReqMsgSend", "itemid"));
 	}
 
 	[Fact]
@@ -205,6 +236,8 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 	public void AcceptingAFriendsRequestAndReceivingARequestedItemClearTheirRows()
 	{
 		OpenInbox();
+		Press(page_, "RequestTab");
+		Assert.Equal("0", page_.Message_TextLength.Text);
 		MsgItemController receive = page_.Request_scroll.GetItem(1).gameObject.GetComponent<MsgItemController>();
 		page_.Request_scroll.GetItem(0).gameObject.GetComponent<MsgItemController>().AcceptBtn.Click();
 		Assert.True(Until(() => page_.Request_scroll.Count == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
@@ -248,9 +281,16 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 		return "{\"account_info\":{\"cid\":{cid},\"avatarName\":\"Me\",\"exp\":0,\"lev\":1,\"coin\":1000,\"star\":10,\"stamina\":30,\"neighbors\":0,\"lastfgtick\":" + lastFreeGiftTick + "}}";
 	}
 
+	/// <summary>Typing in the message page's native field (slot 2), its watcher's answer delivered.</summary>
+	static void Type(string text)
+	{
+		Assert.True(Device.MainActivity.TypeText(2, text));
+		Frames(2);
+	}
+
 	void SendTyped(string text)
 	{
-		GalrarexHub.DeviceSetTextFieldString(text);
+		Type(text);
 		Assert.True(page_.SendBtn.Click());
 		Frames(2);
 		GameObject.Find("Confirm_Ok").GetComponent<ConfirmController>().yesBtn.Click();

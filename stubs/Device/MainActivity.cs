@@ -172,14 +172,18 @@ namespace Device
 		}
 
 		/// <summary>
-		/// What the player's typing does: replaces the text of the field in that slot. A field that is
-		/// missing, hidden or not touchable takes no typing (false). Called by host/ and tests, never by the game.
+		/// What the player's typing does: replaces the text of the field in that slot, and the field's text watcher
+		/// tells the page that reads it (the message field, slot 2, its length counter; the reset field, slot 5, its
+		/// name check). A field that is missing, hidden or not touchable takes no typing (false). Called by host/ and
+		/// tests, never by the game.
 		/// </summary>
 		public static bool TypeText(int index, string text)
 		{
 			TextInput input;
 			if (!inputs_.TryGetValue(index, out input) || !input.visible || !input.touchable) return false;
 			input.text = text ?? string.Empty;
+			if (index == 2) UnityPlayer.Post("Msg_page(Clone)", "MessageText_Length", input.text);
+			if (index == 5) UnityPlayer.Post("Option_page(Clone)", "ResetText_changed", input.text);
 			return true;
 		}
 
