@@ -52,14 +52,15 @@ public class OptionsTests : EngineTestBase, IDisposable
 		Assert.Equal(pushOff + 1, JavaCalls(".setPush(2)"));
 	}
 
-	// The reset: the warning's yes, then the name retyped in the native field.
+	// The reset: the warning's yes, then the name retyped in the native field (slot 5), its watcher's answer delivered.
 	static void RetypeForReset(OptionPanelCallbacks options, string typed)
 	{
 		Assert.True(options.reset_button.Click());
 		Frames(3);
 		ConfirmController warning = GameObject.Find("Confirm_Ok").GetComponent<ConfirmController>();
 		Assert.True(warning.yesBtn.Click());
-		options.ResetText_changed(typed);
+		Assert.True(Device.MainActivity.TypeText(5, typed));
+		Frames(2);
 	}
 
 	[Fact]
@@ -86,6 +87,19 @@ public class OptionsTests : EngineTestBase, IDisposable
 	}
 
 	[Fact]
+	public void TheHelpTabShowsTheSupportAddressAndOpensTheHelpPageAndTheTerms()
+	{
+		OptionPanelCallbacks options = OpenOptions();
+		int terms = JavaCalls(".showUserAgreeTerms()");
+		Press(options, "option_panelmanager/option_gameoption/help_tab");
+		Assert.Equal("CS : support@help.example", options.CS_MailText.Text);
+		Press(options, "option_panelmanager/option_gameoption/help_button");
+		Assert.Equal("http://help.example/r?c=3278", Device.MainActivity.lastUrl_);
+		Press(options, "option_panelmanager/option_gameoption/terms_button");
+		Assert.Equal(terms + 1, JavaCalls(".showUserAgreeTerms()"));
+	}
+
+	[Fact]
 	public void AccountResetWithTheRetypedNameIsSentAndLogsOutToTheBaseScene()
 	{
 		OptionPanelCallbacks options = OpenOptions();
@@ -102,14 +116,17 @@ public class OptionsTests : EngineTestBase, IDisposable
 	}
 
 	[Fact]
-	public void WrongNameKeepsTheResetButtonOffAndARefusedResetKeepsTheAccount()
+	public void AWrongNameKeepsResetOffItsCancelClosesTheFieldAndARefusedResetKeepsTheAccount()
 	{
 		OptionPanelCallbacks options = OpenOptions();
 		RetypeForReset(options, "not the name");
 		Assert.Equal(0, options.reset_run.gameObject.layer);
+		Press(options, "option_panelmanager/reset_panel/reset_cancel");
+		Assert.Same(options.option_gameoption, options.option_panelmanager.CurrentPanel);
+		Assert.False(Device.MainActivity.TypeText(5, AccountDataStore.accountData.Name));
 
 		server_.Reply("ReqAccountReset", "{\"answer\":{\"val\":0,\"str\":\"\"}}");
-		options.ResetText_changed(AccountDataStore.accountData.Name);
+		RetypeForReset(options, AccountDataStore.accountData.Name);
 		Assert.True(options.reset_run.Click());
 		Assert.True(Until(() => GameObject.Find("Confirm_Information") != null, 10));
 		Frames(10);
