@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The options page opened from the village's main UI: music, sound and push switches, the language applied on close,
+/// The options page opened from the village's main UI: music, sound and push switches, the language applied on close, the help tab (support address, help page, terms),
 /// the account reset with the retyped name (ReqAccountReset, then the logout back to the base scene).
 /// </summary>
 public class OptionsTests : EngineTestBase, IDisposable
