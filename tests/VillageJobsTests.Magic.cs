@@ -207,11 +207,11 @@ public partial class VillageJobsTests
 	}
 
 	[Fact]
-	public void APieceOfAMagicClothSetIsMixedFromItsMaterialsWithASewingKit()
+	public void AChosenSetsPieceIsMixedFromItsMaterialsWithTheGoldenSewingKitAndThePageGoesBackToTheSets()
 	{
 		using (StandInServer server = new StandInServer())
 		{
-			server.Reply("ReqMyAllInventory", Magics("", "400,1;5101,1;402,1;15001,1"));
+			server.Reply("ReqMyAllInventory", Magics("", "401,1;5101,1;402,1;15001,1"));
 			server.Reply("ReqMagicMaterialMix", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[7511],\"stamina\":0,\"star\":0},\"magicmaterialmix\":{\"mixresult\":1,\"useditems\":[5101,402,15001]}}");
 			StartToVillage(server);
 			MagicClothUICallbacks page = OpenMagicCloth();
@@ -220,17 +220,21 @@ public partial class VillageJobsTests
 			Assert.Equal(0, mix.Mix3_MaterialLinkers[2].MaterialCover.gameObject.layer);
 			Assert.Equal("50%", mix.SelectedProbability1.Text);
 
-			Assert.True(mix.transform.Find("ToolPanels/ToolPanel/BasicSewingBtn").GetComponent<UIButton>().Click());
+			SewingKit(mix, "GoldenSewingBtn");
 			Assert.Equal(8, mix.MakeBtn.gameObject.layer);
 			Assert.True(mix.MakeBtn.Click());
 			Assert.True(Shown<ConfirmController>("Confirm_Ok").yesBtn.Click());
 			Assert.True(Until(() => GameObject.Find("Confirm_ResultMixMaterial") != null && !InputDataManagerReal.instance.IsBlocked, 5));
-			Assert.Contains("vid=" + NetworkHandler.instance.CID + " reciperef=8002 toolref=400", Sent(server, "ReqMagicMaterialMix"));
+			Assert.Contains("vid=" + NetworkHandler.instance.CID + " reciperef=8002 toolref=401", Sent(server, "ReqMagicMaterialMix"));
 			Assert.Equal(1, ClothesInventory.instance.IsHaveItem(7511));
-			Assert.False(BagsInventory.instance.IsHaveItem(400));
+			Assert.False(BagsInventory.instance.IsHaveItem(401));
 			Assert.False(BagsInventory.instance.IsHaveItem(15001));
 			Assert.Equal(8, mix.Mix3_MaterialLinkers[2].MaterialCover.gameObject.layer);
 			Assert.Equal(0, mix.MakeBtn.gameObject.layer);
+
+			Press(page, "BackBtn");
+			Assert.Same(page.Set_panel, page.panelmanager.CurrentPanel);
+			Assert.Equal(0, page.backBtn.gameObject.layer);
 		}
 	}
 
@@ -243,7 +247,7 @@ public partial class VillageJobsTests
 			server.Reply("ReqMagicMaterialMix", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[],\"stamina\":0,\"star\":0},\"magicmaterialmix\":{\"mixresult\":0,\"useditems\":[5101,402]}}");
 			StartToVillage(server);
 			MagicClothMixController mix = MixStep(OpenMagicCloth(), 7501);
-			Assert.True(mix.transform.Find("ToolPanels/ToolPanel/BasicSewingBtn").GetComponent<UIButton>().Click());
+			SewingKit(mix, "BasicSewingBtn");
 			Assert.True(mix.MakeBtn.Click());
 			Assert.True(Shown<ConfirmController>("Confirm_Ok").yesBtn.Click());
 			MagicClothRewardConfirmController result = Shown<MagicClothRewardConfirmController>("Confirm_ResultMixMaterial");
@@ -258,7 +262,7 @@ public partial class VillageJobsTests
 	}
 
 	[Fact]
-	public void AMagicClothMixMissingAMaterialIsRefused()
+	public void AMagicClothMixMissingAMaterialIsRefusedUntilTheMaterialIsBoughtFromItsSlot()
 	{
 		using (StandInServer server = new StandInServer())
 		{
@@ -266,13 +270,23 @@ public partial class VillageJobsTests
 			StartToVillage(server);
 			MagicClothMixController mix = MixStep(OpenMagicCloth(), 7501);
 			Assert.Equal(8, mix.Mix3_MaterialLinkers[2].MaterialCover.gameObject.layer);
-			Assert.True(mix.transform.Find("ToolPanels/ToolPanel/BasicSewingBtn").GetComponent<UIButton>().Click());
+			SewingKit(mix, "BasicSewingBtn");
 			Assert.Equal(0, mix.MakeBtn.gameObject.layer);
-			Assert.True(mix.MakeBtn.Click());
-			Assert.True(Until(() => GameObject.Find("Confirm_Information") != null, 5));
+			Press(mix, "MakeDownBtn");
+			ConfirmController refused = Shown<ConfirmController>("Confirm_Information");
 			Seconds(1);
 			Assert.Empty(server.Requests("ReqMagicMaterialMix"));
 			Assert.True(BagsInventory.instance.IsHaveItem(400));
+
+			Assert.True(refused.yesBtn.Click());
+			Press(mix, "MixPanels/Mix3Panel/Material3/Material3Btn");
+			Assert.True(Shown<ConfirmController>("Confirm_UnlockMagicMaterial").noBtn.Click());
+			Assert.True(Shown<ConfirmController>("Confirm_Unlock").yesBtn.Click());
+			Assert.True(Until(() => BagsInventory.instance.IsHaveItem(15001) && !InputDataManagerReal.instance.IsBlocked, 5));
+			Assert.Contains(" mcategory=10 itemid=15001 ", Sent(server, "ReqBuyItemBag"));
+			Assert.Equal(0, mix.Mix3_MaterialLinkers[2].MaterialCover.gameObject.layer);
+			SewingKit(mix, "BasicSewingBtn");
+			Assert.Equal(8, mix.MakeBtn.gameObject.layer);
 		}
 	}
 
@@ -355,13 +369,22 @@ public partial class VillageJobsTests
 		return Enumerable.Range(0, page.magicClothsScroll.Count).Select(i => page.magicClothsScroll.GetItem(i).gameObject.GetComponent<CaseController>()).Single(r => r.Item.iid == set);
 	}
 
-	/// <summary>A set chosen on the page and its mix step shown, as the coverflow's make button (its script is not here) hands the page the set in front.</summary>
+	/// <summary>A set chosen on the page and its mix step shown by the set panel's next step button.</summary>
 	static MagicClothMixController MixStep(MagicClothUICallbacks page, int set)
 	{
-		CaseController row = SetRow(page, set);
-		Assert.True(row.mainBtn.Click());
-		page.Next_Step((MagicClothItem)row.mainBtn.Data);
+		Assert.True(SetRow(page, set).mainBtn.Click());
+		Press(page, "ClothPanels/SetPanel/NextStepBtn");
+		Assert.Same(page.Mix_panel, page.panelmanager.CurrentPanel);
 		return page.MixController;
+	}
+
+	/// <summary>The mix step's sewing slot opens the tool panel, where the named kit is taken.</summary>
+	static void SewingKit(MagicClothMixController mix, string kit)
+	{
+		Press(mix, "SelectToolBtn");
+		Assert.True(mix.IsSelectToolOpened);
+		Press(mix, "ToolPanels/ToolPanel/" + kit);
+		Assert.False(mix.IsSelectToolOpened);
 	}
 
 	/// <summary>The player's inventory as the server holds it, with magic trees and seeds as "{id},{count}" pairs and bag items so.</summary>

@@ -188,6 +188,11 @@ public class MagicClothUICallbacks : MonoBehaviour
 		yield break;
 	}
 
+	public void OnClick_NextStep()
+	{
+		Next_Step(item_);
+	}
+
 	public void Next_Step(MagicClothItem item)
 	{
 		// Previous_Step swaps these layers back.
