@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -77,12 +78,16 @@ public class VillageTaskTests : EngineTestBase, IClassFixture<StandInServer>
 	{
 		PlaceableObjectCrop crop = (PlaceableObjectCrop)LoadVillage(false, Obj(Carrot, TaskHelper.State.Ready, 0, 1, 1));
 		TaskStateProcessor task = crop.taskStateProcessor;
+		server_.Reply("ReqObjGrow", "{\"seed\":{\"ctick\":{ctick}},\"bonusrewards\":{\"exp\":0,\"money\":0,\"items\":[5101],\"stamina\":0,\"star\":0}}");
 
 		DoTask(crop);
+		Assert.Contains("vid=" + Friend, server_.Requests("ReqObjGrow").Single());
 		Assert.Equal(TaskHelper.State.Growing, task.state_);
 		Assert.Equal(1, task.GrowCount);
 		Assert.True(task.FriendActionFlag);
 		Assert.False(crop.CanReserve);
+		Assert.NotNull(Shown<GeneralRewardConfirmController>("Confirm_VisitBonus"));
+		Assert.Equal(1, BagsInventory.instance.IsAmountItem(5101));
 	}
 
 	[Fact]

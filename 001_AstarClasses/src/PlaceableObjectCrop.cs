@@ -529,6 +529,7 @@ public class PlaceableObjectCrop : PlaceableObject
         }
 
         mode = Mode.Scheduled;
+        RewardProcessing();
     }
 
     protected virtual IEnumerator SyncHarvest(AvatarController ac)
