@@ -264,24 +264,28 @@ public partial class VillageJobsTests : EngineTestBase
 	}
 
 	[Fact]
-	public void ARockIsRemovedWithTheAxeInTheBagAndRefusedWithout()
+	public void ARockAndAWeedAreRemovedWithTheAxeInTheBagAndRefusedWithout()
 	{
 		using (StandInServer server = new StandInServer())
 		{
-			server.Reply("ReqVillageDataList", VillageData(House, Obstacle("9", 18001, 8, 10) + "," + Obstacle("10", 18001, 12, 10)));
+			server.Reply("ReqVillageDataList", VillageData(House, Obstacle("9", 18001, 8, 10) + "," + Obstacle("10", 18001, 12, 10) + "," + Obstacle("11", 18002, 4, 10)));
 			server.Reply("ReqMyAllInventory", AxeInTheBag);
 			StartToVillage(server);
-			PlaceableObject rock = VillageObjectManager.instance.FindObject("9").po, other = VillageObjectManager.instance.FindObject("10").po;
+			PlaceableObject rock = VillageObjectManager.instance.FindObject("9").po, other = VillageObjectManager.instance.FindObject("10").po, weed = VillageObjectManager.instance.FindObject("11").po;
 			server.Reply("ReqObstacleAct", "{\"seed\":{\"ctick\":{ctick}},\"os\":{\"osid\":\"9\",\"iid\":18001,\"rcnt\":0}}");
 			Tap(rock);
 			Assert.True(Until(() => rock == null, 10));
 			Assert.Contains("osid=9", Sent(server, "ReqObstacleAct"));
+			server.Reply("ReqObstacleAct", "{\"seed\":{\"ctick\":{ctick}},\"os\":{\"osid\":\"11\",\"iid\":18002,\"rcnt\":0}}");
+			Tap(weed);
+			Assert.True(Until(() => weed == null, 10));
+			Assert.Contains("osid=11", server.Requests("ReqObstacleAct")[1]);
 
 			BagsInventory.instance.Pop(17000);
 			Tap(other);
 			Assert.False(CharacterMoveHandler.instance.avatarController.IsAlreadyReserved(other));
 			Seconds(2);
-			Assert.Single(server.Requests("ReqObstacleAct"));
+			Assert.Equal(2, server.Requests("ReqObstacleAct").Length);
 			Assert.False(other == null);
 		}
 	}
@@ -297,8 +301,14 @@ public partial class VillageJobsTests : EngineTestBase
 			string add = Sent(server, "ReqObstacleAdd");
 			int count = int.Parse(add.Substring(add.IndexOf("osct=") + 5).Split(' ')[0]);
 			Assert.True(count > 0);
-			Assert.Contains("data=18001,", add);
-			Assert.Equal(count, UnityEngine.Object.FindObjectsOfType(typeof(PlaceableObjectObstacle)).Length);
+			Assert.Matches("data=1800[12],", add);
+			PlaceableObjectObstacle[] grown = UnityEngine.Object.FindObjectsOfType(typeof(PlaceableObjectObstacle)).Cast<PlaceableObjectObstacle>().ToArray();
+			Assert.Equal(count, grown.Length);
+			Vector3 avatar = CharacterMoveHandler.instance.avatarController.transform.position;
+			PlaceableObject rock = grown.Where(o => o.Item.iid == 18001).OrderBy(o => Flat(o.transform.position - avatar)).First();
+			TapGround(rock.transform.position);
+			Assert.True(Until(() => server.Requests("ReqObstacleAct", 0).Length == 1, 20));
+			Assert.Contains("osid=" + rock.vilObject.obj_stat.objid + " ", server.Requests("ReqObstacleAct").Single());
 		}
 	}
 

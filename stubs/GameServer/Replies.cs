@@ -567,7 +567,7 @@ public static class Replies
 
 	static JsonObject Obstacle(int iid, int x, int z, int r)
 	{
-		return new JsonObject { ["osid"] = Records.NewId(), ["iid"] = iid, ["x"] = x, ["z"] = z, ["r"] = r, ["rcnt"] = 0 };
+		return new JsonObject { ["osid"] = Records.NewId(), ["iid"] = iid, ["x"] = x, ["z"] = z, ["r"] = r, ["rcnt"] = 1 };
 	}
 
 	static IEnumerable<string[]> Entries(string text)
