@@ -317,6 +317,7 @@ public partial class VillageJobsTests : EngineTestBase
 	{
 		using (StandInServer server = new StandInServer())
 		{
+			server.Reply("ReqMyAllInventory", AxeInTheBag);
 			server.Reply("ReqLoginNew", "{\"seed\":{\"mtsid\":\"sid{uid}\",\"cid\":{uid},\"ctick\":{tick},\"stick\":{tick},\"ping\":0,\"result\":0},\"login\":{\"tick\":{tick},\"resType\":0,\"resStr\":\"\"},"
 				+ "\"avatar\":{\"name\":\"Player{uid}\",\"ownercid\":{uid},\"sex\":1,\"hair\":7001,\"hair_opt\":1,\"face\":7017,\"face_opt\":1,\"body\":7049,\"acc1\":0,\"acc2\":0,\"hat\":0},"
 				+ "\"clinfo\":{\"lv\":7,\"ex\":300,\"sc\":30,\"sm\":30,\"st\":0,\"gd\":1000,\"cs\":10,\"sa\":0,\"srt\":300}}");
@@ -327,8 +328,8 @@ public partial class VillageJobsTests : EngineTestBase
 			Assert.Contains("iid=18006", Sent(server, "ReqTreasureCreate"));
 			Assert.True(TreasureObjectManager.instance.IsCreated);
 			server.Reply("ReqTreasureFound", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[19001],\"stamina\":0,\"star\":0}}");
-			Vector3 box = TreasureObjectManager.instance.TreasureObjPos;
-			TapGround(box + new Vector3(0.6f, 0f, 0f));
+			TapGround(TreasureObjectManager.instance.TreasureObjPos);
+			Assert.True(CharacterMoveHandler.instance.avatarController.IsAlreadyReserved(TreasureObjectManager.instance.TreasureObj.GetComponent<PlaceableObject>()));
 			Assert.True(Until(() => !TreasureObjectManager.instance.IsCreated && server.Requests("ReqTreasureFound", 0).Length == 1, 20));
 			Assert.Contains("iid=18006", Sent(server, "ReqTreasureFound"));
 			Assert.True(Until(() => BagsInventory.instance.IsAmountItem(19001) == 1, 5));
