@@ -94,7 +94,7 @@ public partial class VillageJobsTests : EngineTestBase
 			VillageRedesignWidget_handler widget = TouchInRedesign(fence);
 			Press(widget, "RedesignRotateBtn");
 			Assert.True(Until(() => fence.RotateNum == 1, 5));
-			fence.transform.position = new Vector3(5f, 0f, 1f);
+			Drag(fence, new Vector3(5f, 0f, 1f));
 			Press(widget, "RedesignApplyBtn");
 			Press("RedesignCompleteBtn");
 			Assert.True(Until(() => server.Requests("ReqObjMoves", 0).Length == 1, 5));
@@ -347,12 +347,11 @@ public partial class VillageJobsTests : EngineTestBase
 			Camera camera = GlobalCameraReference.instance.SpaceCamera;
 			view.FocusOnPosition(Vector3.zero);
 			Vector3 from = camera.WorldToScreenPoint(Vector3.zero), to = camera.WorldToScreenPoint(new Vector3(1f, 0f, 0f));
-			view.DragHere(new Vector2(from.x, from.y));
-			view.DragHere(new Vector2(to.x, to.y));
+			Finger(from, (from + to) / 2f, to, to);
 			Assert.Equal(-1f, view.lookatObject.transform.position.x, 3);
 			Assert.Equal(0f, view.lookatObject.transform.position.z, 3);
 			Vector3 far = camera.WorldToScreenPoint(view.lookatObject.transform.position + new Vector3(20f, 0f, 0f));
-			view.DragHere(new Vector2(far.x, far.y));
+			Finger(to, far);
 			Assert.Equal(4f, new Vector2(view.lookatObject.transform.position.x, view.lookatObject.transform.position.z).magnitude, 3);
 
 			VillageCameraController zoom = view.villCameraController;
@@ -418,13 +417,26 @@ public partial class VillageJobsTests : EngineTestBase
 		PlaceableTouchManager.instance.OnTap(1, new Vector2(screen.x, screen.y));
 	}
 
-	/// <summary>The object dragged from where the village camera shows it to a point of the village.</summary>
+	/// <summary>The object dragged by a finger from where the village camera shows it to a point of the village, over several frames.</summary>
 	static void Drag(PlaceableObject po, Vector3 to)
 	{
-		Vector3 from = GlobalCameraReference.instance.SpaceCamera.WorldToScreenPoint(po.transform.position), at = GlobalCameraReference.instance.SpaceCamera.WorldToScreenPoint(to);
-		PlaceableTouchManager.instance.OnDragStart(new Vector2(from.x, from.y));
-		PlaceableTouchManager.instance.OnDrag(new Vector2(at.x, at.y));
-		PlaceableTouchManager.instance.OnDragEnd(new Vector2(at.x, at.y));
+		Camera camera = GlobalCameraReference.instance.SpaceCamera;
+		Vector3 from = camera.WorldToScreenPoint(po.transform.position), at = camera.WorldToScreenPoint(to);
+		Finger(from, at, at);
+	}
+
+	/// <summary>A finger put down on the screen at the first point, moved to the next ones a frame each (held still where a point repeats) and lifted at the last, as the phone's touches come.</summary>
+	static void Finger(params Vector3[] points)
+	{
+		for (int i = 0; i < points.Length; i++)
+		{
+			TouchPhase phase = i == 0 ? TouchPhase.Began : points[i] == points[i - 1] ? TouchPhase.Stationary : TouchPhase.Moved;
+			Input.touches = new Touch[] { new Touch { position = new Vector2(points[i].x, points[i].y), phase = phase } };
+			Frames(1);
+		}
+		Input.touches = new Touch[] { new Touch { position = new Vector2(points[points.Length - 1].x, points[points.Length - 1].y), phase = TouchPhase.Ended } };
+		Frames(1);
+		Input.touches = new Touch[0];
 	}
 
 	/// <summary>The view moved to a point of the village and a tap on the ground there.</summary>

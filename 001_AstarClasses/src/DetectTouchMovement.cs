@@ -1,10 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// Reads the phone's touches into one gesture per frame: one finger is a drag (its start point and
-/// how far it has moved since), two fingers a pinch (the change of their distance, their centre and
-/// how far the centre moved). The values are static so the touch handlers read them directly after
-/// Calculate; Started says the component is running.
+/// Reads the phone's touches into one gesture per frame: one finger is a drag (its point on the last
+/// frame and how far it has moved since), two fingers a pinch (the change of their distance, their
+/// centre and how far the centre moved). The values are static so the touch handlers read them
+/// directly after Calculate; Started says the component is running.
 /// </summary>
 public class DetectTouchMovement : MonoBehaviour
 {
@@ -58,6 +58,7 @@ public class DetectTouchMovement : MonoBehaviour
 			}
 			else
 			{
+				dragStartPos += dragDelta;
 				dragDelta = touch.position - dragStartPos;
 			}
 			dragging_ = true;

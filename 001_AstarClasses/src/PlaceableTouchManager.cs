@@ -167,8 +167,8 @@ public class PlaceableTouchManager : MonoBehaviour
 				if (EventBroadCaster.instance.RefMainUI.somethingOpened) return;
 				if (ConfirmWidgetManager.instance.IsShowing) return;
 				
-				// Current finger position, found from the gesture start plus the accumulated
-				// delta.
+				// Current finger position, found from its point on the last frame plus this
+				// frame's move.
 				Vector2 vec = DetectTouchMovement.dragStartPos + DetectTouchMovement.dragDelta;
 				
 				if(this.placeableDragHandler.IsDragging && DetectTouchMovement.dragDelta.magnitude > 0f)
