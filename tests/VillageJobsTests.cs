@@ -97,7 +97,7 @@ public partial class VillageJobsTests : EngineTestBase
 			VillageRedesignWidget_handler widget = TouchInRedesign(fence);
 			Press(widget, "RedesignRotateBtn");
 			Assert.True(Until(() => fence.RotateNum == 1, 5));
-			fence.transform.position = new Vector3(5f, 0f, 1f);
+			Drag(fence, new Vector3(5f, 0f, 1f));
 			Press(widget, "RedesignApplyBtn");
 			Press("RedesignCompleteBtn");
 			Assert.True(Until(() => server.Requests("ReqObjMoves", 0).Length == 1, 5));
@@ -289,24 +289,28 @@ public partial class VillageJobsTests : EngineTestBase
 	}
 
 	[Fact]
-	public void ARockIsRemovedWithTheAxeInTheBagAndRefusedWithout()
+	public void ARockAndAWeedAreRemovedWithTheAxeInTheBagAndRefusedWithout()
 	{
 		using (StandInServer server = new StandInServer())
 		{
-			server.Reply("ReqVillageDataList", VillageData(House, Obstacle("9", 18001, 8, 10) + "," + Obstacle("10", 18001, 12, 10)));
+			server.Reply("ReqVillageDataList", VillageData(House, Obstacle("9", 18001, 8, 10) + "," + Obstacle("10", 18001, 12, 10) + "," + Obstacle("11", 18002, 4, 10)));
 			server.Reply("ReqMyAllInventory", AxeInTheBag);
 			StartToVillage(server);
-			PlaceableObject rock = VillageObjectManager.instance.FindObject("9").po, other = VillageObjectManager.instance.FindObject("10").po;
+			PlaceableObject rock = VillageObjectManager.instance.FindObject("9").po, other = VillageObjectManager.instance.FindObject("10").po, weed = VillageObjectManager.instance.FindObject("11").po;
 			server.Reply("ReqObstacleAct", "{\"seed\":{\"ctick\":{ctick}},\"os\":{\"osid\":\"9\",\"iid\":18001,\"rcnt\":0}}");
 			Tap(rock);
 			Assert.True(Until(() => rock == null, 10));
 			Assert.Contains("osid=9", Sent(server, "ReqObstacleAct"));
+			server.Reply("ReqObstacleAct", "{\"seed\":{\"ctick\":{ctick}},\"os\":{\"osid\":\"11\",\"iid\":18002,\"rcnt\":0}}");
+			Tap(weed);
+			Assert.True(Until(() => weed == null, 10));
+			Assert.Contains("osid=11", server.Requests("ReqObstacleAct")[1]);
 
 			BagsInventory.instance.Pop(17000);
 			Tap(other);
 			Assert.False(CharacterMoveHandler.instance.avatarController.IsAlreadyReserved(other));
 			Seconds(2);
-			Assert.Single(server.Requests("ReqObstacleAct"));
+			Assert.Equal(2, server.Requests("ReqObstacleAct").Length);
 			Assert.False(other == null);
 		}
 	}
@@ -322,8 +326,14 @@ public partial class VillageJobsTests : EngineTestBase
 			string add = Sent(server, "ReqObstacleAdd");
 			int count = int.Parse(add.Substring(add.IndexOf("osct=") + 5).Split(' ')[0]);
 			Assert.True(count > 0);
-			Assert.Contains("data=18001,", add);
-			Assert.Equal(count, UnityEngine.Object.FindObjectsOfType(typeof(PlaceableObjectObstacle)).Length);
+			Assert.Matches("data=1800[12],", add);
+			PlaceableObjectObstacle[] grown = UnityEngine.Object.FindObjectsOfType(typeof(PlaceableObjectObstacle)).Cast<PlaceableObjectObstacle>().ToArray();
+			Assert.Equal(count, grown.Length);
+			Vector3 avatar = CharacterMoveHandler.instance.avatarController.transform.position;
+			PlaceableObject rock = grown.Where(o => o.Item.iid == 18001).OrderBy(o => Flat(o.transform.position - avatar)).First();
+			TapGround(rock.transform.position);
+			Assert.True(Until(() => server.Requests("ReqObstacleAct", 0).Length == 1, 20));
+			Assert.Contains("osid=" + rock.vilObject.obj_stat.objid + " ", server.Requests("ReqObstacleAct").Single());
 		}
 	}
 
@@ -332,6 +342,7 @@ public partial class VillageJobsTests : EngineTestBase
 	{
 		using (StandInServer server = new StandInServer())
 		{
+			server.Reply("ReqMyAllInventory", AxeInTheBag);
 			server.Reply("ReqLoginNew", "{\"seed\":{\"mtsid\":\"sid{uid}\",\"cid\":{uid},\"ctick\":{tick},\"stick\":{tick},\"ping\":0,\"result\":0},\"login\":{\"tick\":{tick},\"resType\":0,\"resStr\":\"\"},"
 				+ "\"avatar\":{\"name\":\"Player{uid}\",\"ownercid\":{uid},\"sex\":1,\"hair\":7001,\"hair_opt\":1,\"face\":7017,\"face_opt\":1,\"body\":7049,\"acc1\":0,\"acc2\":0,\"hat\":0},"
 				+ "\"clinfo\":{\"lv\":7,\"ex\":300,\"sc\":30,\"sm\":30,\"st\":0,\"gd\":1000,\"cs\":10,\"sa\":0,\"srt\":300}}");
@@ -343,8 +354,8 @@ public partial class VillageJobsTests : EngineTestBase
 			Assert.True(TreasureObjectManager.instance.IsCreated);
 			WidgetOver<StateTreasureBoxWidget_handler>(TreasureObjectManager.instance.TreasureObj.GetComponent<PlaceableObject>());
 			server.Reply("ReqTreasureFound", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[19001],\"stamina\":0,\"star\":0}}");
-			Vector3 box = TreasureObjectManager.instance.TreasureObjPos;
-			TapGround(box + new Vector3(0.6f, 0f, 0f));
+			TapGround(TreasureObjectManager.instance.TreasureObjPos);
+			Assert.True(CharacterMoveHandler.instance.avatarController.IsAlreadyReserved(TreasureObjectManager.instance.TreasureObj.GetComponent<PlaceableObject>()));
 			Assert.True(Until(() => !TreasureObjectManager.instance.IsCreated && server.Requests("ReqTreasureFound", 0).Length == 1, 20));
 			Assert.Contains("iid=18006", Sent(server, "ReqTreasureFound"));
 			Assert.True(Until(() => BagsInventory.instance.IsAmountItem(19001) == 1, 5));
@@ -362,12 +373,11 @@ public partial class VillageJobsTests : EngineTestBase
 			Camera camera = GlobalCameraReference.instance.SpaceCamera;
 			view.FocusOnPosition(Vector3.zero);
 			Vector3 from = camera.WorldToScreenPoint(Vector3.zero), to = camera.WorldToScreenPoint(new Vector3(1f, 0f, 0f));
-			view.DragHere(new Vector2(from.x, from.y));
-			view.DragHere(new Vector2(to.x, to.y));
+			Finger(from, (from + to) / 2f, to, to);
 			Assert.Equal(-1f, view.lookatObject.transform.position.x, 3);
 			Assert.Equal(0f, view.lookatObject.transform.position.z, 3);
 			Vector3 far = camera.WorldToScreenPoint(view.lookatObject.transform.position + new Vector3(20f, 0f, 0f));
-			view.DragHere(new Vector2(far.x, far.y));
+			Finger(to, far);
 			Assert.Equal(4f, new Vector2(view.lookatObject.transform.position.x, view.lookatObject.transform.position.z).magnitude, 3);
 
 			VillageCameraController zoom = view.villCameraController;
@@ -440,13 +450,26 @@ public partial class VillageJobsTests : EngineTestBase
 		PlaceableTouchManager.instance.OnTap(1, new Vector2(screen.x, screen.y));
 	}
 
-	/// <summary>The object dragged from where the village camera shows it to a point of the village.</summary>
+	/// <summary>The object dragged by a finger from where the village camera shows it to a point of the village, over several frames.</summary>
 	static void Drag(PlaceableObject po, Vector3 to)
 	{
-		Vector3 from = GlobalCameraReference.instance.SpaceCamera.WorldToScreenPoint(po.transform.position), at = GlobalCameraReference.instance.SpaceCamera.WorldToScreenPoint(to);
-		PlaceableTouchManager.instance.OnDragStart(new Vector2(from.x, from.y));
-		PlaceableTouchManager.instance.OnDrag(new Vector2(at.x, at.y));
-		PlaceableTouchManager.instance.OnDragEnd(new Vector2(at.x, at.y));
+		Camera camera = GlobalCameraReference.instance.SpaceCamera;
+		Vector3 from = camera.WorldToScreenPoint(po.transform.position), at = camera.WorldToScreenPoint(to);
+		Finger(from, at, at);
+	}
+
+	/// <summary>A finger put down on the screen at the first point, moved to the next ones a frame each (held still where a point repeats) and lifted at the last, as the phone's touches come.</summary>
+	static void Finger(params Vector3[] points)
+	{
+		for (int i = 0; i < points.Length; i++)
+		{
+			TouchPhase phase = i == 0 ? TouchPhase.Began : points[i] == points[i - 1] ? TouchPhase.Stationary : TouchPhase.Moved;
+			Input.touches = new Touch[] { new Touch { position = new Vector2(points[i].x, points[i].y), phase = phase } };
+			Frames(1);
+		}
+		Input.touches = new Touch[] { new Touch { position = new Vector2(points[points.Length - 1].x, points[points.Length - 1].y), phase = TouchPhase.Ended } };
+		Frames(1);
+		Input.touches = new Touch[0];
 	}
 
 	/// <summary>The view moved to a point of the village and a tap on the ground there.</summary>
