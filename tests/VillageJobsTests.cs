@@ -342,7 +342,7 @@ public partial class VillageJobsTests : EngineTestBase
 	{
 		using (StandInServer server = new StandInServer())
 		{
-			server.Reply("ReqMyAllInventory", AxeInTheBag);
+			server.Reply("ReqMyAllInventory", AxeInTheBag.Replace("17000", "17006"));
 			server.Reply("ReqLoginNew", "{\"seed\":{\"mtsid\":\"sid{uid}\",\"cid\":{uid},\"ctick\":{tick},\"stick\":{tick},\"ping\":0,\"result\":0},\"login\":{\"tick\":{tick},\"resType\":0,\"resStr\":\"\"},"
 				+ "\"avatar\":{\"name\":\"Player{uid}\",\"ownercid\":{uid},\"sex\":1,\"hair\":7001,\"hair_opt\":1,\"face\":7017,\"face_opt\":1,\"body\":7049,\"acc1\":0,\"acc2\":0,\"hat\":0},"
 				+ "\"clinfo\":{\"lv\":7,\"ex\":300,\"sc\":30,\"sm\":30,\"st\":0,\"gd\":1000,\"cs\":10,\"sa\":0,\"srt\":300}}");
@@ -352,7 +352,9 @@ public partial class VillageJobsTests : EngineTestBase
 			StartToVillage(server);
 			Assert.Contains("iid=18006", Sent(server, "ReqTreasureCreate"));
 			Assert.True(TreasureObjectManager.instance.IsCreated);
-			WidgetOver<StateTreasureBoxWidget_handler>(TreasureObjectManager.instance.TreasureObj.GetComponent<PlaceableObject>());
+			StateTreasureBoxWidget_handler box = WidgetOver<StateTreasureBoxWidget_handler>(TreasureObjectManager.instance.TreasureObj.GetComponent<PlaceableObject>());
+			Frames(1);
+			Assert.Equal(Vector3.zero, box.mark.transform.localPosition);
 			server.Reply("ReqTreasureFound", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[19001],\"stamina\":0,\"star\":0}}");
 			TapGround(TreasureObjectManager.instance.TreasureObjPos);
 			Assert.True(CharacterMoveHandler.instance.avatarController.IsAlreadyReserved(TreasureObjectManager.instance.TreasureObj.GetComponent<PlaceableObject>()));
