@@ -258,7 +258,9 @@ public partial class VillageJobsTests : EngineTestBase
 			WidgetOver<StateBuildWidget_handler>(cottage);
 			server.Reply("ReqBldWork", "{\"seed\":{\"ctick\":{ctick}},\"obj_stat\":" + Obj("7", 5001, 4, 6, (int)HouseHelper.State.Building, 0).Replace("\"rgw\":0", "\"rgw\":1") + "}");
 			Tap(cottage);
-			WidgetOver<SyncBuildWidget_handler>(cottage);
+			SyncBuildWidget_handler steps = WidgetOver<SyncBuildWidget_handler>(cottage);
+			Frames(1);
+			Assert.Equal("2/3", steps.stepinfo.Text);
 			Assert.True(Until(() => server.Requests("ReqBldWork", 0).Length == 1 && cottage.mode == PlaceableObject.Mode.Scheduled, 10));
 			Assert.IsType<StateBuildWidget_handler>(cottage.placeableWidgetController.CurrentWidget);
 			Assert.Contains("objid=7 ", Sent(server, "ReqBldWork"));
