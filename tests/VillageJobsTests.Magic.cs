@@ -209,6 +209,17 @@ public partial class VillageJobsTests
 			Assert.Equal(UIConstant.ClickableButtonLayer, page.bindButton_shadow.gameObject.layer);
 			Assert.Equal(UIConstant.DefaultButtonLayer, page.bindButton.gameObject.layer);
 			Assert.Equal("x0", page.MagicCube_budget.Text);
+
+			Press(page, "MagicTabs/BindingTab/GoBuyMagicCubeBtn");
+			Assert.True(Shown<ConfirmController>("Confirm_Ok").yesBtn.Click());
+			Assert.True(Until(() => MainUI.Market_loader.loadedPage != null && !InputDataManagerReal.instance.IsBlocked, 5));
+			Frames(3);
+			UIScrollList market = MainUI.Market_loader.loadedPage.GetComponent<MarketUICallbacks>().mainScrollList;
+			CaseController cube = Enumerable.Range(0, market.Count).Select(i => market.GetItem(i).gameObject.GetComponent<CaseController>()).Single(r => r.Item != null && r.Item.iid == 402);
+			Assert.True(cube.mainBtn.Click());
+			Assert.True(Shown<ConfirmController>("Confirm_Buy").yesBtn.Click());
+			Assert.True(Until(() => BagsInventory.instance.IsHaveItem(402), 5));
+			Assert.Contains(" mcategory=2 itemid=402 count=1 ", Sent(server, "ReqBuyItemBag"));
 		}
 	}
 
