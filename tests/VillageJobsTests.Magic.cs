@@ -283,10 +283,10 @@ public partial class VillageJobsTests
 	{
 		using (StandInServer server = new StandInServer())
 		{
-			server.Reply("ReqMyAllInventory", Magics("", "400,1;5101,1;402,1"));
+			server.Reply("ReqMyAllInventory", Magics("", "400,1;402,1;15001,1"));
 			StartToVillage(server);
 			MagicClothMixController mix = MixStep(OpenMagicCloth(), 7501);
-			Assert.Equal(8, mix.Mix3_MaterialLinkers[2].MaterialCover.gameObject.layer);
+			Assert.Equal(8, mix.Mix3_MaterialLinkers[0].MaterialCover.gameObject.layer);
 			SewingKit(mix, "BasicSewingBtn");
 			Assert.Equal(0, mix.MakeBtn.gameObject.layer);
 			Press(mix, "MakeDownBtn");
@@ -296,12 +296,14 @@ public partial class VillageJobsTests
 			Assert.True(BagsInventory.instance.IsHaveItem(400));
 
 			Assert.True(refused.yesBtn.Click());
-			Press(mix, "MixPanels/Mix3Panel/Material3/Material3Btn");
-			Assert.True(Shown<ConfirmController>("Confirm_UnlockMagicMaterial").noBtn.Click());
+			Press(mix, "MixPanels/Mix3Panel/Material1/Material1Btn");
+			ConfirmController offer = Shown<ConfirmController>("Confirm_UnlockMagicMaterial");
+			Assert.Contains(MarketDataInterface.GetGeneralItem(420).name, offer.msg_.Text);
+			Assert.True(offer.noBtn.Click());
 			Assert.True(Shown<ConfirmController>("Confirm_Unlock").yesBtn.Click());
-			Assert.True(Until(() => BagsInventory.instance.IsHaveItem(15001) && !InputDataManagerReal.instance.IsBlocked, 5));
-			Assert.Contains(" mcategory=10 itemid=15001 ", Sent(server, "ReqBuyItemBag"));
-			Assert.Equal(0, mix.Mix3_MaterialLinkers[2].MaterialCover.gameObject.layer);
+			Assert.True(Until(() => BagsInventory.instance.IsHaveItem(5101) && !InputDataManagerReal.instance.IsBlocked, 5));
+			Assert.Contains(" mcategory=10 itemid=5101 ", Sent(server, "ReqBuyItemBag"));
+			Assert.Equal(0, mix.Mix3_MaterialLinkers[0].MaterialCover.gameObject.layer);
 			SewingKit(mix, "BasicSewingBtn");
 			Assert.Equal(8, mix.MakeBtn.gameObject.layer);
 		}
