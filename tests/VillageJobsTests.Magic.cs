@@ -228,7 +228,7 @@ public partial class VillageJobsTests
 	{
 		using (StandInServer server = new StandInServer())
 		{
-			server.Reply("ReqMyAllInventory", Magics("", "401,1;5101,1;402,1;15001,1"));
+			server.Reply("ReqMyAllInventory", Magics("", "400,1;401,1;5101,2;402,2;15001,1;1002,1"));
 			server.Reply("ReqMagicMaterialMix", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[7511],\"stamina\":0,\"star\":0},\"magicmaterialmix\":{\"mixresult\":1,\"useditems\":[5101,402,15001]}}");
 			StartToVillage(server);
 			MagicClothUICallbacks page = OpenMagicCloth();
@@ -252,6 +252,17 @@ public partial class VillageJobsTests
 			Press(page, "BackBtn");
 			Assert.Same(page.Set_panel, page.panelmanager.CurrentPanel);
 			Assert.Equal(0, page.backBtn.gameObject.layer);
+
+			Assert.True(Shown<MagicClothRewardConfirmController>("Confirm_ResultMixMaterial").yesBtn.Click());
+			server.Reply("ReqMagicMaterialMix", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[7049],\"stamina\":0,\"star\":0},\"magicmaterialmix\":{\"mixresult\":1,\"useditems\":[5101,402,1002]}}");
+			mix = MixStep(page, 7500);
+			Assert.Equal(7049, mix.partsIcon.Item.iid);
+			Assert.Equal(1002, mix.Mix3_materials[2].Item.iid);
+			SewingKit(mix, "BasicSewingBtn");
+			Assert.True(mix.MakeBtn.Click());
+			Assert.True(Shown<ConfirmController>("Confirm_Ok").yesBtn.Click());
+			Assert.Equal(7049, ((GeneralItem)Shown<MagicClothRewardConfirmController>("Confirm_ResultMixMaterial").yesBtn.Data).iid);
+			Assert.Contains(" reciperef=8001 toolref=400", server.Requests("ReqMagicMaterialMix")[1]);
 		}
 	}
 
