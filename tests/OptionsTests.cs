@@ -52,13 +52,14 @@ public class OptionsTests : EngineTestBase, IDisposable
 		Assert.Equal(pushOff + 1, JavaCalls(".setPush(2)"));
 	}
 
-	// The reset: the warning's yes, then the name retyped in the native field (slot 5), its watcher's answer delivered.
+	// The reset: the warning's yes, then (unless null) the name retyped in the native field (slot 5), its watcher's answer delivered.
 	static void RetypeForReset(OptionPanelCallbacks options, string typed)
 	{
 		Assert.True(options.reset_button.Click());
 		Frames(3);
 		ConfirmController warning = GameObject.Find("Confirm_Ok").GetComponent<ConfirmController>();
 		Assert.True(warning.yesBtn.Click());
+		if (typed == null) return;
 		Assert.True(Device.MainActivity.TypeText(5, typed));
 		Frames(2);
 	}
@@ -119,7 +120,12 @@ public class OptionsTests : EngineTestBase, IDisposable
 	public void AWrongNameKeepsResetOffItsCancelClosesTheFieldAndARefusedResetKeepsTheAccount()
 	{
 		OptionPanelCallbacks options = OpenOptions();
-		RetypeForReset(options, "not the name");
+		RetypeForReset(options, AccountDataStore.accountData.Name);
+		Press(options, "option_panelmanager/reset_panel/reset_cancel");
+		RetypeForReset(options, null);
+		Assert.Equal(0, options.reset_run.gameObject.layer);
+		Assert.True(Device.MainActivity.TypeText(5, "not the name"));
+		Frames(2);
 		Assert.Equal(0, options.reset_run.gameObject.layer);
 		Press(options, "option_panelmanager/reset_panel/reset_cancel");
 		Assert.Same(options.option_gameoption, options.option_panelmanager.CurrentPanel);

@@ -479,7 +479,7 @@ public class OptionPanelCallbacks : MonoBehaviour
 		reset_description.Text = LanguagePack.Lang.MsgString(137);
 		option_panelmanager.BringInImmediate(reset_panel);
 		// Starts in layer 0, which matches the disabled state used in ResetText_changed.
-		reset_textfield.gameObject.layer = 0;
+		reset_run.gameObject.layer = 0;
 		GalrarexHub.DeviceShowOrHideResetConfirmTextview(true);
 	}
 
