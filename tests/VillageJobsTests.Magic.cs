@@ -11,7 +11,7 @@ public partial class VillageJobsTests
 	{
 		using (StandInServer server = new StandInServer())
 		{
-			server.Reply("ReqMyAllInventory", Magics("420,1"));
+			server.Reply("ReqMyAllInventory", Magics("420,1;410,1;411,1"));
 			StartToVillage(server);
 			MagicTreeUICallbacks page = OpenMagicTree();
 			CaseController tree = page.recipeTabCallbacks.magic_container;
@@ -19,6 +19,7 @@ public partial class VillageJobsTests
 			Assert.Equal("2/2", page.recipeTabCallbacks.page_label.Text);
 			Assert.Equal(412, page.recipeTabCallbacks.seed_container.Item.iid);
 			Assert.False(tree.gameObject.activeSelf);
+			Assert.False(page.recipeTabCallbacks.shakeBtn.Click());
 			Press(page.recipeTabCallbacks, "RecipePreBtn");
 			Assert.Equal("1/2", page.recipeTabCallbacks.page_label.Text);
 			Assert.Equal(420, tree.Item.iid);

@@ -31,7 +31,7 @@ public class MagicRecipe
                 return false;
             }
 
-            return true;
+            return MagicsInventory.instance.IsExistRecipe(productId);
 
         } }
 }
