@@ -11,7 +11,7 @@ public partial class VillageJobsTests
 	{
 		using (StandInServer server = new StandInServer())
 		{
-			server.Reply("ReqMyAllInventory", Magics("420,1"));
+			server.Reply("ReqMyAllInventory", Magics("420,1;410,1;411,1"));
 			StartToVillage(server);
 			MagicTreeUICallbacks page = OpenMagicTree();
 			CaseController tree = page.recipeTabCallbacks.magic_container;
@@ -19,6 +19,7 @@ public partial class VillageJobsTests
 			Assert.Equal("2/2", page.recipeTabCallbacks.page_label.Text);
 			Assert.Equal(412, page.recipeTabCallbacks.seed_container.Item.iid);
 			Assert.False(tree.gameObject.activeSelf);
+			Assert.False(page.recipeTabCallbacks.shakeBtn.Click());
 			Press(page.recipeTabCallbacks, "RecipePreBtn");
 			Assert.Equal("1/2", page.recipeTabCallbacks.page_label.Text);
 			Assert.Equal(420, tree.Item.iid);
@@ -209,6 +210,17 @@ public partial class VillageJobsTests
 			Assert.Equal(UIConstant.ClickableButtonLayer, page.bindButton_shadow.gameObject.layer);
 			Assert.Equal(UIConstant.DefaultButtonLayer, page.bindButton.gameObject.layer);
 			Assert.Equal("x0", page.MagicCube_budget.Text);
+
+			Press(page, "MagicTabs/BindingTab/GoBuyMagicCubeBtn");
+			Assert.True(Shown<ConfirmController>("Confirm_Ok").yesBtn.Click());
+			Assert.True(Until(() => MainUI.Market_loader.loadedPage != null && !InputDataManagerReal.instance.IsBlocked, 5));
+			Frames(3);
+			UIScrollList market = MainUI.Market_loader.loadedPage.GetComponent<MarketUICallbacks>().mainScrollList;
+			CaseController cube = Enumerable.Range(0, market.Count).Select(i => market.GetItem(i).gameObject.GetComponent<CaseController>()).Single(r => r.Item != null && r.Item.iid == 402);
+			Assert.True(cube.mainBtn.Click());
+			Assert.True(Shown<ConfirmController>("Confirm_Buy").yesBtn.Click());
+			Assert.True(Until(() => BagsInventory.instance.IsHaveItem(402), 5));
+			Assert.Contains(" mcategory=2 itemid=402 count=1 ", Sent(server, "ReqBuyItemBag"));
 		}
 	}
 
@@ -217,7 +229,7 @@ public partial class VillageJobsTests
 	{
 		using (StandInServer server = new StandInServer())
 		{
-			server.Reply("ReqMyAllInventory", Magics("", "401,1;5101,1;402,1;15001,1"));
+			server.Reply("ReqMyAllInventory", Magics("", "400,1;401,1;5101,2;402,2;15001,1;1002,1"));
 			server.Reply("ReqMagicMaterialMix", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[7511],\"stamina\":0,\"star\":0},\"magicmaterialmix\":{\"mixresult\":1,\"useditems\":[5101,402,15001]}}");
 			StartToVillage(server);
 			MagicClothUICallbacks page = OpenMagicCloth();
@@ -241,6 +253,17 @@ public partial class VillageJobsTests
 			Press(page, "BackBtn");
 			Assert.Same(page.Set_panel, page.panelmanager.CurrentPanel);
 			Assert.Equal(0, page.backBtn.gameObject.layer);
+
+			Assert.True(Shown<MagicClothRewardConfirmController>("Confirm_ResultMixMaterial").yesBtn.Click());
+			server.Reply("ReqMagicMaterialMix", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[7049],\"stamina\":0,\"star\":0},\"magicmaterialmix\":{\"mixresult\":1,\"useditems\":[5101,402,1002]}}");
+			mix = MixStep(page, 7500);
+			Assert.Equal(7049, mix.partsIcon.Item.iid);
+			Assert.Equal(1002, mix.Mix3_materials[2].Item.iid);
+			SewingKit(mix, "BasicSewingBtn");
+			Assert.True(mix.MakeBtn.Click());
+			Assert.True(Shown<ConfirmController>("Confirm_Ok").yesBtn.Click());
+			Assert.Equal(7049, ((GeneralItem)Shown<MagicClothRewardConfirmController>("Confirm_ResultMixMaterial").yesBtn.Data).iid);
+			Assert.Contains(" reciperef=8001 toolref=400", server.Requests("ReqMagicMaterialMix")[1]);
 		}
 	}
 
@@ -272,10 +295,10 @@ public partial class VillageJobsTests
 	{
 		using (StandInServer server = new StandInServer())
 		{
-			server.Reply("ReqMyAllInventory", Magics("", "400,1;5101,1;402,1"));
+			server.Reply("ReqMyAllInventory", Magics("", "400,1;402,1;15001,1"));
 			StartToVillage(server);
 			MagicClothMixController mix = MixStep(OpenMagicCloth(), 7501);
-			Assert.Equal(8, mix.Mix3_MaterialLinkers[2].MaterialCover.gameObject.layer);
+			Assert.Equal(8, mix.Mix3_MaterialLinkers[0].MaterialCover.gameObject.layer);
 			SewingKit(mix, "BasicSewingBtn");
 			Assert.Equal(0, mix.MakeBtn.gameObject.layer);
 			Press(mix, "MakeDownBtn");
@@ -285,12 +308,14 @@ public partial class VillageJobsTests
 			Assert.True(BagsInventory.instance.IsHaveItem(400));
 
 			Assert.True(refused.yesBtn.Click());
-			Press(mix, "MixPanels/Mix3Panel/Material3/Material3Btn");
-			Assert.True(Shown<ConfirmController>("Confirm_UnlockMagicMaterial").noBtn.Click());
+			Press(mix, "MixPanels/Mix3Panel/Material1/Material1Btn");
+			ConfirmController offer = Shown<ConfirmController>("Confirm_UnlockMagicMaterial");
+			Assert.Contains(MarketDataInterface.GetGeneralItem(420).name, offer.msg_.Text);
+			Assert.True(offer.noBtn.Click());
 			Assert.True(Shown<ConfirmController>("Confirm_Unlock").yesBtn.Click());
-			Assert.True(Until(() => BagsInventory.instance.IsHaveItem(15001) && !InputDataManagerReal.instance.IsBlocked, 5));
-			Assert.Contains(" mcategory=10 itemid=15001 ", Sent(server, "ReqBuyItemBag"));
-			Assert.Equal(0, mix.Mix3_MaterialLinkers[2].MaterialCover.gameObject.layer);
+			Assert.True(Until(() => BagsInventory.instance.IsHaveItem(5101) && !InputDataManagerReal.instance.IsBlocked, 5));
+			Assert.Contains(" mcategory=10 itemid=5101 ", Sent(server, "ReqBuyItemBag"));
+			Assert.Equal(0, mix.Mix3_MaterialLinkers[0].MaterialCover.gameObject.layer);
 			SewingKit(mix, "BasicSewingBtn");
 			Assert.Equal(8, mix.MakeBtn.gameObject.layer);
 		}
