@@ -57,6 +57,19 @@ public abstract class EngineTestBase : IDisposable
 		return ConfirmWidgetManager.instance.panelManager.CurrentPanel.GetComponent<T>();
 	}
 
+	/// <summary>Message id of the selected language pack as a dialog shows it: never blank, each placeholder in it and replaced by the value after it.</summary>
+	protected static string Msg(int id, params string[] placeholderThenValue)
+	{
+		string text = LanguagePack.Lang.MsgString(id);
+		Xunit.Assert.NotEmpty(text);
+		for (int i = 0; i + 1 < placeholderThenValue.Length; i += 2)
+		{
+			Xunit.Assert.Contains(placeholderThenValue[i], text);
+			text = text.Replace(placeholderThenValue[i], placeholderThenValue[i + 1]);
+		}
+		return text;
+	}
+
 	/// <summary>Runs frames as the host does (scenes the code loads get their root scripts) until done, or until the limit has passed both on the wall clock and in game time (a busy machine runs fewer frames).</summary>
 	protected static bool Until(Func<bool> done, double wallSeconds = 30)
 	{

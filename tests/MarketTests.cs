@@ -436,6 +436,7 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		Dialog("Confirm_GeneralPopup").yesBtn.Click();
 		Assert.True(Until(() => Sent("ReqInventoryBuySlot").Length == 1, 5));
 		Frames(5);
+		Assert.Equal(Msg(218), Dialog("Confirm_GeneralPopup").msg_.Text);
 		Assert.Equal(3, BagsInventory.instance.Slot_Max_Count);
 		Assert.Equal(3, bag.ScrollList_Store.Count);
 	}
@@ -456,6 +457,7 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 
 		server_.Reply("ReqTreasureTrade", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[1002],\"stamina\":0,\"star\":0}}");
 		page.RewardItemBtn[2].Click();
+		Assert.Equal(Msg(139, "[Reward Item Name]", MarketDataInterface.GetGeneralItem(1002).name), Dialog("Confirm_MootaShow").msg_.Text);
 		Dialog("Confirm_MootaShow").yesBtn.Click();
 		Assert.True(Until(() => page.RewardItemCover[2].gameObject.layer == 0, 5));
 		Assert.Contains(" traderef=9", Sent("ReqTreasureTrade").Single());

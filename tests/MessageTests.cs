@@ -58,7 +58,7 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 		Assert.Equal(2, MsgManager.instance.CountNewMessage);
 
 		Row(2).mainBtn.Click();
-		Assert.Equal(LanguagePack.Lang.MsgString(58), GalrarexHub.DeviceGetTextFieldString());
+		Assert.Equal(Msg(58), GalrarexHub.DeviceGetTextFieldString());
 		Assert.NotEqual(0, page_.AcceptBtn.gameObject.layer);
 		Assert.Equal(1001, page_.ReceiveItem.Item.iid);
 	}
@@ -77,7 +77,7 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 		Assert.Single(server_.Requests("ReqMsgDelete"));
 		Assert.Equal(2, page_.Inbox_scroll.Count);
 		ConfirmController confirm = GameObject.Find("Confirm_Ok").GetComponent<ConfirmController>();
-		Assert.Equal(LanguagePack.Lang.MsgString(20), confirm.msg_.Text);
+		Assert.Equal(Msg(20), confirm.msg_.Text);
 		confirm.yesBtn.Click();
 		Assert.True(Until(() => server_.Requests("ReqMsgDelete", 0).Length == 2, 5));
 		Assert.Equal("13", Sent("ReqMsgDelete", "msgid"));

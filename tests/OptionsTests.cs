@@ -58,7 +58,9 @@ public class OptionsTests : EngineTestBase, IDisposable
 		Assert.True(options.reset_button.Click());
 		Frames(3);
 		ConfirmController warning = GameObject.Find("Confirm_Ok").GetComponent<ConfirmController>();
+		Assert.Equal(Msg(138), warning.msg_.Text);
 		Assert.True(warning.yesBtn.Click());
+		Assert.Equal(Msg(137), options.reset_description.Text);
 		Assert.True(Device.MainActivity.TypeText(5, typed));
 		Frames(2);
 	}
@@ -79,6 +81,11 @@ public class OptionsTests : EngineTestBase, IDisposable
 			Assert.Equal(LanguageType.FR, GlobalOptions.SelectedLanguage);
 			Assert.Equal("Carotte", MarketDataInterface.GetGeneralItem(1001).name);
 			Assert.Equal("Pas assez de pièces.", Lang.MsgString(37));
+			Assert.True(GameObject.Find("OptionBtn").GetComponent<UIButton>().Click());
+			Frames(3);
+			Assert.True(EventBroadCaster.instance.RefMainUI.Option_loader.loadedPage.GetComponent<OptionPanelCallbacks>().reset_button.Click());
+			Frames(3);
+			Assert.StartsWith("La réinitialisation supprime", GameObject.Find("Confirm_Ok").GetComponent<ConfirmController>().msg_.Text);
 		}
 		finally
 		{

@@ -177,6 +177,7 @@ public partial class VillageJobsTests
 			Assert.Equal(UIConstant.ClickableButtonLayer, page.bindButton.gameObject.layer);
 
 			Assert.True(page.bindButton.Click());
+			Assert.Equal(Msg(178), Shown<ConfirmController>("Confirm_Ok").msg_.Text);
 			Assert.True(Shown<ConfirmController>("Confirm_Ok").yesBtn.Click());
 			Assert.True(Until(() => GameObject.Find("Confirm_ResultMixMagicTree") != null, 5));
 			Assert.Contains("vid=" + NetworkHandler.instance.CID + " itemid1=420 itemid2=420 objid1=0 objid2=2", Sent(server, "ReqRunMagictreeMix"));
@@ -229,8 +230,10 @@ public partial class VillageJobsTests
 			SewingKit(mix, "GoldenSewingBtn");
 			Assert.Equal(8, mix.MakeBtn.gameObject.layer);
 			Assert.True(mix.MakeBtn.Click());
+			Assert.Equal(Msg(154), Shown<ConfirmController>("Confirm_Ok").msg_.Text);
 			Assert.True(Shown<ConfirmController>("Confirm_Ok").yesBtn.Click());
 			Assert.True(Until(() => GameObject.Find("Confirm_ResultMixMaterial") != null && !InputDataManagerReal.instance.IsBlocked, 5));
+			Assert.Equal(Msg(157), Shown<MagicClothRewardConfirmController>("Confirm_ResultMixMaterial").msg_.Text);
 			Assert.Contains("vid=" + NetworkHandler.instance.CID + " reciperef=8002 toolref=401", Sent(server, "ReqMagicMaterialMix"));
 			Assert.Equal(1, ClothesInventory.instance.IsHaveItem(7511));
 			Assert.False(BagsInventory.instance.IsHaveItem(401));
@@ -255,9 +258,12 @@ public partial class VillageJobsTests
 			MagicClothMixController mix = MixStep(OpenMagicCloth(), 7501);
 			SewingKit(mix, "BasicSewingBtn");
 			Assert.True(mix.MakeBtn.Click());
+			Assert.Equal(Msg(152), Shown<ConfirmController>("Confirm_Ok").msg_.Text);
 			Assert.True(Shown<ConfirmController>("Confirm_Ok").yesBtn.Click());
 			MagicClothRewardConfirmController result = Shown<MagicClothRewardConfirmController>("Confirm_ResultMixMaterial");
 			Assert.True(Until(() => !InputDataManagerReal.instance.IsBlocked, 5));
+			Assert.Equal(Msg(158), result.msg_.Text);
+			Assert.Equal(Msg(187), result.BrokenMsg_.Text);
 			Assert.Equal(new[] { 5101, 402 }, result.refreshs_Broken.Take(2).Select(b => ((UILabelItemLinker)b).Item.iid));
 			Assert.False(BagsInventory.instance.IsHaveItem(400));
 			Assert.False(BagsInventory.instance.IsHaveItem(402));
@@ -280,12 +286,15 @@ public partial class VillageJobsTests
 			Assert.Equal(0, mix.MakeBtn.gameObject.layer);
 			Press(mix, "MakeDownBtn");
 			ConfirmController refused = Shown<ConfirmController>("Confirm_Information");
+			Assert.Equal(Msg(151), refused.msg_.Text);
 			Seconds(1);
 			Assert.Empty(server.Requests("ReqMagicMaterialMix"));
 			Assert.True(BagsInventory.instance.IsHaveItem(400));
 
 			Assert.True(refused.yesBtn.Click());
 			Press(mix, "MixPanels/Mix3Panel/Material3/Material3Btn");
+			Assert.Equal(Msg(161, "[Magic Material Name]", MarketDataInterface.GetGeneralItem(15001).name, "[Magic Tree Name]", MarketDataInterface.GetGeneralItem(420).name),
+				Shown<ConfirmController>("Confirm_UnlockMagicMaterial").msg_.Text);
 			Assert.True(Shown<ConfirmController>("Confirm_UnlockMagicMaterial").noBtn.Click());
 			Assert.True(Shown<ConfirmController>("Confirm_Unlock").yesBtn.Click());
 			Assert.True(Until(() => BagsInventory.instance.IsHaveItem(15001) && !InputDataManagerReal.instance.IsBlocked, 5));

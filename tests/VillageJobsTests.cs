@@ -77,7 +77,7 @@ public partial class VillageJobsTests : EngineTestBase
 			Assert.True(crop == null);
 			Assert.Empty(server.Requests("ReqObjCreate"));
 			Assert.Equal(11, PlaceableObject.TotalPlaceableObjectCrop);
-			Assert.NotNull(GameObject.Find("Confirm_NPCShow"));
+			Assert.Equal(Msg(133, "[Crop Count]", "11"), GameObject.Find("Confirm_NPCShow").GetComponent<ConfirmController>().msg_.Text);
 		}
 	}
 
@@ -134,6 +134,7 @@ public partial class VillageJobsTests : EngineTestBase
 			Assert.Contains("objid=3", Sent(server, "ReqObjToInventory"));
 			Assert.Null(VillageObjectManager.instance.FindObject("3"));
 			Assert.True(BagsInventory.instance.IsSavedStoreItem(4001));
+			Assert.Equal(Msg(206, "[Item Name]", MarketDataInterface.GetGeneralItem(4001).name), Shown<ConfirmController>("Confirm_GeneralPopup").msg_.Text);
 			Press("RedesignCompleteBtn");
 			Seconds(1);
 		}
@@ -157,6 +158,7 @@ public partial class VillageJobsTests : EngineTestBase
 			Assert.True(GameObject.Find("Confirm_GeneralPopup").GetComponent<ConfirmController>().yesBtn.Click());
 			Assert.True(Until(() => BagsInventory.instance.Slot_Max_Count == 4, 5));
 			Assert.Single(server.Requests("ReqInventoryBuySlot"));
+			Assert.Equal(Msg(208), Shown<ConfirmController>("Confirm_GeneralPopup").msg_.Text);
 			Assert.False(fence == null);
 			Press("RedesignCompleteBtn");
 			Seconds(1);
@@ -359,7 +361,7 @@ public partial class VillageJobsTests : EngineTestBase
 			Assert.True(Until(() => !TreasureObjectManager.instance.IsCreated && server.Requests("ReqTreasureFound", 0).Length == 1, 20));
 			Assert.Contains("iid=18006", Sent(server, "ReqTreasureFound"));
 			Assert.True(Until(() => BagsInventory.instance.IsAmountItem(19001) == 1, 5));
-			Assert.NotNull(GameObject.Find("Confirm_MootaShow"));
+			Assert.Equal(Msg(140, "[Treasure Note Name]", MarketDataInterface.GetGeneralItem(19001).name), GameObject.Find("Confirm_MootaShow").GetComponent<ConfirmController>().msg_.Text);
 		}
 	}
 
