@@ -178,6 +178,7 @@ public partial class VillageJobsTests
 			Assert.Equal(UIConstant.ClickableButtonLayer, page.bindButton.gameObject.layer);
 
 			Assert.True(page.bindButton.Click());
+			Assert.Equal(Msg(178), Shown<ConfirmController>("Confirm_Ok").msg_.Text);
 			Assert.True(Shown<ConfirmController>("Confirm_Ok").yesBtn.Click());
 			Assert.True(Until(() => GameObject.Find("Confirm_ResultMixMagicTree") != null, 5));
 			Assert.Contains("vid=" + NetworkHandler.instance.CID + " itemid1=420 itemid2=420 objid1=0 objid2=2", Sent(server, "ReqRunMagictreeMix"));
@@ -241,8 +242,10 @@ public partial class VillageJobsTests
 			SewingKit(mix, "GoldenSewingBtn");
 			Assert.Equal(8, mix.MakeBtn.gameObject.layer);
 			Assert.True(mix.MakeBtn.Click());
+			Assert.Equal(Msg(154), Shown<ConfirmController>("Confirm_Ok").msg_.Text);
 			Assert.True(Shown<ConfirmController>("Confirm_Ok").yesBtn.Click());
 			Assert.True(Until(() => GameObject.Find("Confirm_ResultMixMaterial") != null && !InputDataManagerReal.instance.IsBlocked, 5));
+			Assert.Equal(Msg(157), Shown<MagicClothRewardConfirmController>("Confirm_ResultMixMaterial").msg_.Text);
 			Assert.Contains("vid=" + NetworkHandler.instance.CID + " reciperef=8002 toolref=401", Sent(server, "ReqMagicMaterialMix"));
 			Assert.Equal(1, ClothesInventory.instance.IsHaveItem(7511));
 			Assert.False(BagsInventory.instance.IsHaveItem(401));
@@ -278,9 +281,12 @@ public partial class VillageJobsTests
 			MagicClothMixController mix = MixStep(OpenMagicCloth(), 7501);
 			SewingKit(mix, "BasicSewingBtn");
 			Assert.True(mix.MakeBtn.Click());
+			Assert.Equal(Msg(152), Shown<ConfirmController>("Confirm_Ok").msg_.Text);
 			Assert.True(Shown<ConfirmController>("Confirm_Ok").yesBtn.Click());
 			MagicClothRewardConfirmController result = Shown<MagicClothRewardConfirmController>("Confirm_ResultMixMaterial");
 			Assert.True(Until(() => !InputDataManagerReal.instance.IsBlocked, 5));
+			Assert.Equal(Msg(158), result.msg_.Text);
+			Assert.Equal(Msg(187), result.BrokenMsg_.Text);
 			Assert.Equal(new[] { 5101, 402 }, result.refreshs_Broken.Take(2).Select(b => ((UILabelItemLinker)b).Item.iid));
 			Assert.False(BagsInventory.instance.IsHaveItem(400));
 			Assert.False(BagsInventory.instance.IsHaveItem(402));
@@ -303,15 +309,16 @@ public partial class VillageJobsTests
 			Assert.Equal(0, mix.MakeBtn.gameObject.layer);
 			Press(mix, "MakeDownBtn");
 			ConfirmController refused = Shown<ConfirmController>("Confirm_Information");
+			Assert.Equal(Msg(151), refused.msg_.Text);
 			Seconds(1);
 			Assert.Empty(server.Requests("ReqMagicMaterialMix"));
 			Assert.True(BagsInventory.instance.IsHaveItem(400));
 
 			Assert.True(refused.yesBtn.Click());
 			Press(mix, "MixPanels/Mix3Panel/Material1/Material1Btn");
-			ConfirmController offer = Shown<ConfirmController>("Confirm_UnlockMagicMaterial");
-			Assert.Contains(MarketDataInterface.GetGeneralItem(420).name, offer.msg_.Text);
-			Assert.True(offer.noBtn.Click());
+			Assert.Equal(Msg(161, "[Magic Material Name]", MarketDataInterface.GetGeneralItem(5101).name, "[Magic Tree Name]", MarketDataInterface.GetGeneralItem(420).name),
+				Shown<ConfirmController>("Confirm_UnlockMagicMaterial").msg_.Text);
+			Assert.True(Shown<ConfirmController>("Confirm_UnlockMagicMaterial").noBtn.Click());
 			Assert.True(Shown<ConfirmController>("Confirm_Unlock").yesBtn.Click());
 			Assert.True(Until(() => BagsInventory.instance.IsHaveItem(5101) && !InputDataManagerReal.instance.IsBlocked, 5));
 			Assert.Contains(" mcategory=10 itemid=5101 ", Sent(server, "ReqBuyItemBag"));
