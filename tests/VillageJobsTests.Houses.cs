@@ -86,7 +86,7 @@ public partial class VillageJobsTests
 			server.Reply("ReqBldCreate", "{\"seed\":{\"ctick\":{ctick}},\"obj_stat\":" + House.Replace("13000", "13001") + "}");
 			MarketItemToVillage(13001, "BuildingTabBtn");
 			Assert.True(Until(() => home.mode == PlaceableObject.Mode.Scheduled && server.Requests("ReqObstacleList", 0).Length == 2, 10));
-			Assert.Contains("vid=" + NetworkHandler.instance.CID + " iid=13001 x=20 z=20 r=0 from=0 clinfo=1", Sent(server, "ReqBldCreate"));
+			Assert.Contains("vid=" + NetworkHandler.instance.CID + " iid=13001 x=0 z=0 r=0 from=0 clinfo=1", Sent(server, "ReqBldCreate"));
 			Assert.Equal(13001, home.Item.iid);
 			Assert.Equal("MainHouse_2", home.gameObject.name);
 			Assert.Equal(3, VillageObjectManager.instance.VillageGrounds[0].type);

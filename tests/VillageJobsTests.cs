@@ -6,7 +6,7 @@ using Xunit;
 /// <summary>The village's jobs run from their entry points after the program's own start to a loaded village.</summary>
 public partial class VillageJobsTests : EngineTestBase
 {
-	const string House = "{\"objid\":\"1\",\"vid\":{cid},\"iid\":13000,\"x\":20,\"z\":20,\"r\":0,\"cur_st\":3,\"ctick\":{tick},\"rtick\":0,\"rgw\":0,\"rhv\":0}";
+	const string House = "{\"objid\":\"1\",\"vid\":{cid},\"iid\":13000,\"x\":0,\"z\":0,\"r\":0,\"cur_st\":3,\"ctick\":{tick},\"rtick\":0,\"rgw\":0,\"rhv\":0}";
 
 	[Fact]
 	public void LoadsMyVillageAndAFriendsFromTheReplies()
@@ -168,13 +168,13 @@ public partial class VillageJobsTests : EngineTestBase
 	{
 		using (StandInServer server = new StandInServer())
 		{
-			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("2", 1001, 4, 6, (int)TaskHelper.State.Ready, 0)
-				+ "," + Obj("3", 1001, 8, 6, (int)TaskHelper.State.Fruition, 3600), ""));
+			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("2", 1001, -2, 2, (int)TaskHelper.State.Ready, 0)
+				+ "," + Obj("3", 1001, 2, 2, (int)TaskHelper.State.Fruition, 3600), ""));
 			StartToVillage(server);
 			PlaceableObjectCrop dry = (PlaceableObjectCrop)Placed("2"), ripe = (PlaceableObjectCrop)Placed("3");
 			WidgetOver<StateReadyWidget_handler>(dry);
 			WidgetOver<StateFruitionWidget_handler>(ripe);
-			server.Reply("ReqObjGrow", "{\"seed\":{\"ctick\":{ctick}},\"obj_stat\":" + Obj("2", 1001, 4, 6, (int)TaskHelper.State.Growing, 60) + "}");
+			server.Reply("ReqObjGrow", "{\"seed\":{\"ctick\":{ctick}},\"obj_stat\":" + Obj("2", 1001, -2, 2, (int)TaskHelper.State.Growing, 60) + "}");
 			Tap(dry);
 			Tap(ripe);
 			WidgetOver<SyncWaterWidget_handler>(dry);
@@ -371,7 +371,6 @@ public partial class VillageJobsTests : EngineTestBase
 			StartToVillage(server);
 			CameraMoveHandler view = PlaceableTouchManager.instance.cameraMoveHandler;
 			Camera camera = GlobalCameraReference.instance.SpaceCamera;
-			view.FocusOnPosition(Vector3.zero);
 			Vector3 from = camera.WorldToScreenPoint(Vector3.zero), to = camera.WorldToScreenPoint(new Vector3(1f, 0f, 0f));
 			Finger(from, (from + to) / 2f, to, to);
 			Assert.Equal(-1f, view.lookatObject.transform.position.x, 3);
@@ -379,6 +378,10 @@ public partial class VillageJobsTests : EngineTestBase
 			Vector3 far = camera.WorldToScreenPoint(view.lookatObject.transform.position + new Vector3(20f, 0f, 0f));
 			Finger(to, far);
 			Assert.Equal(4f, new Vector2(view.lookatObject.transform.position.x, view.lookatObject.transform.position.z).magnitude, 3);
+			Assert.False(OnScreen(Placed("1").transform.position));
+			Vector3 look = view.lookatObject.transform.position;
+			Finger(camera.WorldToScreenPoint(look + new Vector3(1.5f, 0f, 0f)), camera.WorldToScreenPoint(look - new Vector3(1.5f, 0f, 0f)));
+			Assert.True(OnScreen(Placed("1").transform.position));
 
 			VillageCameraController zoom = view.villCameraController;
 			for (int i = 0; i < 10; i++) zoom.SetZoom(true, view.lookatObject.transform, 100f);
@@ -393,20 +396,24 @@ public partial class VillageJobsTests : EngineTestBase
 	{
 		using (StandInServer server = new StandInServer())
 		{
-			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("2", 1001, -8, -6, (int)TaskHelper.State.Ready, 0), ""));
+			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("2", 1001, -2, 2, (int)TaskHelper.State.Ready, 0), ""));
 			StartToVillage(server);
 			AvatarController avatar = CharacterMoveHandler.instance.avatarController;
-			Vector3 point = new Vector3(3f, 0f, 2f);
-			TapGround(point);
+			Assert.True(Flat(avatar.transform.position - Placed("1").transform.position) < 0.5f);
+			Assert.InRange(avatar.transform.position.y, 0f, 0.1f);
+			Assert.True(OnScreen(Placed("1").transform.position));
+			Vector3 point = new Vector3(1f, 0f, -0.5f);
+			FingerTap(point);
 			Assert.True(Until(() => !avatar.IsMoving && Flat(avatar.transform.position - point) < 0.5f, 10));
 
 			PlaceableObject crop = Placed("2");
 			Tap(crop);
 			Assert.True(avatar.IsReserved);
-			Vector3 refused = new Vector3(6f, 0f, 6f);
-			TapGround(refused);
+			Vector3 refused = new Vector3(1f, 0f, 1f);
+			FingerTap(refused);
 			Assert.True(Until(() => server.Requests("ReqObjGrow", 0).Length == 1 && !avatar.IsReserved, 10));
-			Assert.True(Flat(avatar.transform.position - refused) > 3f);
+			Assert.True(Flat(avatar.transform.position - crop.transform.position) < 0.5f);
+			Assert.Equal(avatar.transform.parent.position, avatar.transform.position);
 		}
 	}
 
@@ -470,6 +477,19 @@ public partial class VillageJobsTests : EngineTestBase
 		Input.touches = new Touch[] { new Touch { position = new Vector2(points[points.Length - 1].x, points[points.Length - 1].y), phase = TouchPhase.Ended } };
 		Frames(1);
 		Input.touches = new Touch[0];
+	}
+
+	/// <summary>A finger's tap on a point of the village where the village camera shows it on the screen.</summary>
+	static void FingerTap(Vector3 point)
+	{
+		Assert.True(OnScreen(point));
+		Finger(GlobalCameraReference.instance.SpaceCamera.WorldToScreenPoint(point));
+	}
+
+	static bool OnScreen(Vector3 point)
+	{
+		Vector3 screen = GlobalCameraReference.instance.SpaceCamera.WorldToScreenPoint(point);
+		return screen.x > 0f && screen.y > 0f && screen.x < Screen.width && screen.y < Screen.height;
 	}
 
 	/// <summary>The view moved to a point of the village and a tap on the ground there.</summary>

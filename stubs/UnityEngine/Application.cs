@@ -201,7 +201,7 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>A field's inspector value: text, number or flag as such; an object or component by the name of its object in the prefab; another asset (a clip) as a blank one of that name; an array of these; null.</summary>
+		/// <summary>A field's inspector value: text, number, flag or vector ([x, y, z]) as such; an object or component by the name of its object in the prefab; another asset (a clip) as a blank one of that name; an array of these; null.</summary>
 		static object Value(Type type, System.Text.Json.JsonElement v, GameObject root)
 		{
 			if (v.ValueKind == System.Text.Json.JsonValueKind.Null) return null;
@@ -218,6 +218,7 @@ namespace UnityEngine
 				return type == typeof(GameObject) ? (object)go : go.GetComponent(type);
 			}
 			if (typeof(Object).IsAssignableFrom(type)) return Placeholder(v.GetString(), type);
+			if (type == typeof(Vector3)) { float[] xyz = v.EnumerateArray().Select(n => n.GetSingle()).ToArray(); return new Vector3(xyz[0], xyz[1], xyz[2]); }
 			if (type.IsEnum) return v.ValueKind == System.Text.Json.JsonValueKind.String ? Enum.Parse(type, v.GetString()) : Enum.ToObject(type, v.GetInt32());
 			if (type == typeof(string)) return v.GetString();
 			if (type == typeof(bool)) return v.GetBoolean();

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's physics: colliders keep their shape; a ray hits a collider only where it crosses the collider's world bounds. Nothing is simulated.
+// Stand-in for the Unity engine's physics: colliders keep their shape; a ray hits a collider only where it crosses the collider's world bounds, and a character controller's move stops at the first collider in its path. Nothing else is simulated.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -70,7 +70,21 @@ namespace UnityEngine
 
 	public class CharacterController : Collider
 	{
-		public void Move(Vector3 motion) { transform.position += motion; }
+		/// <summary>Moves along motion and stops where its bounds first meet another collider's.</summary>
+		public void Move(Vector3 motion)
+		{
+			Bounds b = bounds;
+			float distance = motion.magnitude;
+			foreach (Collider c in Object.FindObjectsOfType(typeof(Collider)).Cast<Collider>())
+			{
+				if (c == this || !c.enabled || c.isTrigger || c.transform.IsChildOf(transform)) continue;
+				Bounds grown = c.bounds;
+				grown.extents += b.extents;
+				float at;
+				if (grown.IntersectRay(new Ray(b.center, motion), out at) && at < distance) distance = at;
+			}
+			transform.position += motion.normalized * distance;
+		}
 		public void SimpleMove(Vector3 speed) { transform.position += new Vector3(speed.x, 0f, speed.z) * Time.deltaTime; }
 	}
 
