@@ -86,7 +86,7 @@ public partial class VillageJobsTests : EngineTestBase
 	{
 		using (StandInServer server = new StandInServer())
 		{
-			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("3", 4001, 4, 6, 0, 0), ""));
+			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("3", 4001, 2, -2, 0, 0), ""));
 			StartToVillage(server);
 			PlaceableObject fence = Placed("3");
 			Press("RedesignBtn");
@@ -97,14 +97,19 @@ public partial class VillageJobsTests : EngineTestBase
 			VillageRedesignWidget_handler widget = TouchInRedesign(fence);
 			Press(widget, "RedesignRotateBtn");
 			Assert.True(Until(() => fence.RotateNum == 1, 5));
-			Drag(fence, new Vector3(5f, 0f, 1f));
+			CameraMoveHandler view = PlaceableTouchManager.instance.cameraMoveHandler;
+			Vector3 edge = new Vector3(1.5f, 0f, -1f);
+			Assert.True(OnScreen(edge));
+			Drag(fence, edge);
+			Assert.True(Until(() => !view.IsFocusing, 5));
+			Assert.True(Flat(view.lookatObject.transform.position - edge) < 0.1f);
 			Press(widget, "RedesignApplyBtn");
 			Press("RedesignCompleteBtn");
 			Assert.True(Until(() => server.Requests("ReqObjMoves", 0).Length == 1, 5));
-			Assert.Contains("ojct=1 objs=3,10,2,1 ", Sent(server, "ReqObjMoves"));
+			Assert.Contains("ojct=1 objs=3,3,-2,1 ", Sent(server, "ReqObjMoves"));
 			Assert.False(EventBroadCaster.instance.RedesignMode);
 			Assert.Equal(PlaceableObject.Mode.Scheduled, fence.mode);
-			Assert.Equal(new Vector3(5f, 0f, 1f), fence.transform.position);
+			Assert.Equal(edge, fence.transform.position);
 		}
 	}
 
@@ -175,6 +180,7 @@ public partial class VillageJobsTests : EngineTestBase
 			WidgetOver<StateReadyWidget_handler>(dry);
 			WidgetOver<StateFruitionWidget_handler>(ripe);
 			server.Reply("ReqObjGrow", "{\"seed\":{\"ctick\":{ctick}},\"obj_stat\":" + Obj("2", 1001, -2, 2, (int)TaskHelper.State.Growing, 60) + "}");
+			server.Reply("ReqObjHarvest", "{\"seed\":{\"ctick\":{ctick}},\"rewards\":{\"exp\":2,\"money\":0,\"items\":[],\"stamina\":0,\"star\":0}}");
 			Tap(dry);
 			Tap(ripe);
 			WidgetOver<SyncWaterWidget_handler>(dry);
@@ -186,6 +192,11 @@ public partial class VillageJobsTests : EngineTestBase
 			Assert.Equal(TaskHelper.State.Growing, dry.taskStateProcessor.state_);
 			Assert.Equal(1, dry.taskStateProcessor.GrowCount);
 			Assert.Equal(1, PlaceableObject.TotalPlaceableObjectCrop);
+			Transform icon = null;
+			Assert.True(Until(() => (icon = RewardEffectHandler.instance.transform.Cast<Transform>().FirstOrDefault(t => t.name == "ExpImg(Clone)")) != null, 10));
+			Assert.InRange(icon.localPosition.x, AndroidDevice.SpaceWidthn, 480f + AndroidDevice.SpaceWidth);
+			Assert.InRange(icon.localPosition.y, 0f, 320f);
+			Assert.True(icon.localScale.x > 0f);
 		}
 	}
 

@@ -86,6 +86,7 @@ public class DontDestroyRoot : MonoBehaviour
 
 		GlobalCameraReference cameras = Child_("Cameras", transform).AddComponent<GlobalCameraReference>();
 		cameras.UICamera = Child_("UICamera", cameras.transform).AddComponent<Camera>();
+		cameras.UICamera.gameObject.AddComponent<SizeSelectorForUICamera>();
 		cameras.SpaceCamera = Child_("SpaceCamera", cameras.transform).AddComponent<Camera>();
 		cameras.SpaceCamera.orthographic = true;
 		cameras.IntroCamrea = Child_("IntroCamera", cameras.transform).AddComponent<Camera>();
