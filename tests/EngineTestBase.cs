@@ -50,6 +50,15 @@ public abstract class EngineTestBase : IDisposable
 		Xunit.Assert.True(parent.transform.Find(control).GetComponent<AutoSpriteControlBase>().Click());
 	}
 
+	/// <summary>A press on a page's close control once input is free: the main UI's village panel is back, no page is open and the page is gone (the market's is kept for the next open).</summary>
+	protected static void Close(Component page)
+	{
+		VillageMainUICallbacks ui = EventBroadCaster.instance.RefMainUI;
+		Xunit.Assert.True(Until(() => !InputDataManagerReal.instance.IsBlocked, 5));
+		Press(page, "CloseBtn");
+		Xunit.Assert.True(Until(() => ui.somethingOpened == null && ui.mainPanelManager.CurrentPanel == ui.MyVillage_panel && (page == null || page is MarketUICallbacks), 5));
+	}
+
 	/// <summary>The named dialog once the confirm manager has brought it in as the one shown (its controller, whose buttons a test presses).</summary>
 	protected static T Shown<T>(string name) where T : ConfirmControllerBase
 	{

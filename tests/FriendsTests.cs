@@ -32,6 +32,10 @@ public class FriendsTests : EngineTestBase, IClassFixture<StandInServer>
 		Item(page_.FriendsScroll, 5).MoreFriendBtn.Click();
 		Assert.True(Until(() => page_.FriendsScroll.Count == 7 && !InputDataManagerReal.instance.IsBlocked, 5));
 		Assert.Equal(7, Enumerable.Range(0, 7).Select(i => ((CommunityManager.account_title)Item(page_.FriendsScroll, i).mainBtn.Data).cid).Distinct().Count());
+
+		Close(page_);
+		Assert.True(GameObject.Find("InviteBtn").GetComponent<UIButton>().Click());
+		Assert.Same(ui_.Invite_loader, ui_.somethingOpened);
 	}
 
 	[Fact]
@@ -100,6 +104,7 @@ public class FriendsTests : EngineTestBase, IClassFixture<StandInServer>
 		Assert.False(invite.SnsFacebookIsConnect);
 		Assert.Single(server_.Requests("ReqFriExtList"));
 		Assert.False(InputDataManagerReal.instance.IsBlocked);
+		Close(invite);
 	}
 
 	[Fact]

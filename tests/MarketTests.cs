@@ -125,6 +125,10 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		Assert.Equal(4101, Row(market.mainScrollList, 0).Item.iid);
 		Assert.False(InputDataManagerReal.instance.IsBlocked);
 		Assert.Empty(Sent("ReqBuyItemBag"));
+
+		Close(market);
+		Assert.True(GameObject.Find("BagBtn").GetComponent<UIButton>().Click());
+		Assert.Same(MainUI.Bag_loader, MainUI.somethingOpened);
 	}
 
 	/// <summary>The placement and its ReqObjCreate (from=0) from here on are the village's placing job (VillageJobsTests).</summary>
@@ -379,6 +383,10 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		Assert.Equal(0, BagsInventory.instance.IsAmountItem(12010));
 		Assert.Equal(1, BagsInventory.instance.IsAmountItem(1002));
 		Assert.Equal(new[] { 15001, 1002 }, Enumerable.Range(0, bag.ScrollList_Bag.Count).Select(i => Row(bag.ScrollList_Bag, i).Item.iid));
+
+		Close(bag);
+		Assert.True(GameObject.Find("BagBtn").GetComponent<UIButton>().Click());
+		Assert.True(Until(() => Bag != null && Bag.ScrollList_Bag.Count == 2 && !InputDataManagerReal.instance.IsBlocked, 5));
 	}
 
 	[Fact]
@@ -463,6 +471,7 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		Assert.Equal(1, BagsInventory.instance.IsAmountItem(1002));
 		Assert.Empty(Sent("ReqItemBoxUse"));
 		Assert.Empty(Sent("ReqItemFoodUse"));
+		Close(page);
 	}
 
 	/// <summary>The call a harvest's RewardProcessing makes with the reply's rewards.</summary>
@@ -501,6 +510,10 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		Assert.Contains(" hair=7002 hair_opt=2 clinfo=1", Sent("ReqAvatarChangeHair").Single());
 		Assert.Equal(7002, AvatarDataStore.SelectedAvatar.hair);
 		Assert.Equal(2, AvatarDataStore.SelectedAvatar.hairOpt);
+
+		VillageJobsTests.Tap(VillageObjectManager.instance.FindObject("7").po);
+		Assert.True(Until(() => (salon = (HairSalonCallbacks)UnityEngine.Object.FindObjectOfType(typeof(HairSalonCallbacks))) != null && !InputDataManagerReal.instance.IsBlocked, 5));
+		Close(salon);
 	}
 
 	[Fact]
@@ -520,6 +533,10 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		Assert.True(Until(() => MainUI.somethingOpened == null, 5));
 		Assert.Contains(" face=7018 face_opt=1 clinfo=1", Sent("ReqAvatarChangeFace").Single());
 		Assert.Equal(7018, AvatarDataStore.SelectedAvatar.face);
+
+		VillageJobsTests.Tap(VillageObjectManager.instance.FindObject("7").po);
+		Assert.True(Until(() => (salon = (BeautySalonCallbacks)UnityEngine.Object.FindObjectOfType(typeof(BeautySalonCallbacks))) != null && !InputDataManagerReal.instance.IsBlocked, 5));
+		Close(salon);
 	}
 
 	CostumeInvenCallbacks OpenWardrobe()
@@ -557,8 +574,7 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		Assert.Null(wardrobe.HatEquip.Item);
 		Assert.Contains("male_hat-0", wardrobe.avatar.previewAvatar.GetConfig());
 
-		Press(wardrobe, "CloseBtn");
-		Assert.True(Until(() => MainUI.somethingOpened == null, 5));
+		Close(wardrobe);
 		Assert.Contains(" body=7050 ", Sent("ReqSetAvatar").Single());
 		Assert.Equal(7050, AvatarDataStore.SelectedAvatar.body);
 		Assert.Equal(0, AvatarDataStore.SelectedAvatar.hat);
@@ -569,8 +585,7 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 	{
 		Inventory("", clothes: "7050,1");
 		CostumeInvenCallbacks wardrobe = OpenWardrobe();
-		Press(wardrobe, "CloseBtn");
-		Assert.True(Until(() => MainUI.somethingOpened == null, 5));
+		Close(wardrobe);
 		Assert.Empty(Sent("ReqSetAvatar"));
 	}
 
@@ -599,6 +614,7 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		Assert.Equal("x1", page.budgets[1].Text);
 		Assert.Equal(0, page.budgets[0].gameObject.layer);
 		Assert.Equal(0, page.tradeButton.layer);
+		Close(page);
 	}
 
 	[Fact]

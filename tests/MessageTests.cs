@@ -38,6 +38,7 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 		Assert.True(MsgManager.instance.IsNewMessage);
 		Assert.Equal(3, page_.Inbox_scroll.Count);
 		Assert.Equal(2, page_.Request_scroll.Count);
+		Close(page_);
 	}
 
 	[Fact]

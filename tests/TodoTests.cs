@@ -52,6 +52,7 @@ public class TodoTests : EngineTestBase, IClassFixture<StandInServer>
 		Assert.True(Until(() => BagsInventory.instance.GetBagItem(5101) != null, 5));
 		Assert.Contains("tid=t2", server_.Requests("ReqTodoComplete").Single());
 		Assert.Empty(TodoInventory.instance.DoingList);
+		Close(page_);
 	}
 
 	[Fact]

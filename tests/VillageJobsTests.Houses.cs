@@ -53,6 +53,11 @@ public partial class VillageJobsTests
 			Assert.Contains("mcategory=10 itemid=5101 count=1", Sent(server, "ReqBuyItemBag"));
 			Assert.Equal(2, BagsInventory.instance.IsAmountItem(5101));
 			Assert.Equal(9, AccountDataStore.accountData.Star);
+
+			Close(page);
+			Assert.Empty(server.Requests("ReqBldComplete"));
+			Tap(Placed("7"));
+			Assert.Equal(1, CompletionPage().scrollbase.Count);
 		}
 	}
 

@@ -53,6 +53,8 @@ public partial class VillageJobsTests
 			Frames(3);
 			Assert.Null(PlaceableObject.ObjectInCreating);
 			Assert.Same(MainUI.Magictree_loader, MainUI.somethingOpened);
+			Close(page);
+			Close(OpenMagicCloth());
 		}
 	}
 
