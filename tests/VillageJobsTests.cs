@@ -139,6 +139,48 @@ public partial class VillageJobsTests : EngineTestBase
 		}
 	}
 
+	/// <summary>The main UI reads the phone's back key: an open page closes first, then a shown dialog, then redesign ends; with nothing open the device is asked for its exit popup.</summary>
+	[Fact]
+	public void ThePhonesBackKeyClosesThePageThenTheDialogThenRedesignThenAsksToExit()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("2", 1001, 0, 6, 1, 60), ""));
+			StartToVillage(server);
+			while (Device.MainActivity.PressDialogButton(false)) { }
+			VillageMainUICallbacks ui = EventBroadCaster.instance.RefMainUI;
+			Press("BagBtn");
+			GameObject bag = ui.Bag_loader.loadedPage;
+			Assert.True(Until(() => !InputDataManagerReal.instance.IsBlocked, 5));
+			BackKey();
+			Assert.True(bag == null);
+			Assert.Null(ui.somethingOpened);
+
+			Press("RedesignBtn");
+			Frames(2);
+			Press(TouchInRedesign(Placed("2")), "RedesignSellBtn");
+			Shown<ConfirmController>("Confirm_RedesignSell");
+			BackKey();
+			Assert.False(ConfirmWidgetManager.instance.IsShowing);
+			Assert.True(EventBroadCaster.instance.RedesignMode);
+			BackKey();
+			Assert.False(EventBroadCaster.instance.RedesignMode);
+			Assert.Equal(PlaceableObject.Mode.Scheduled, Placed("2").mode);
+			Assert.Empty(server.Requests("ReqSellItemField"));
+			Assert.False(Device.MainActivity.PressDialogButton(false));
+
+			BackKey();
+			Assert.True(Device.MainActivity.PressDialogButton(false));
+		}
+	}
+
+	/// <summary>A press on the phone's back key, down and up over the next two frames.</summary>
+	static void BackKey()
+	{
+		Device.MainActivity.PressBackKey();
+		Frames(3);
+	}
+
 	[Fact]
 	public void StoringIntoAFullInventoryOffersASlotInsteadAndBuysIt()
 	{

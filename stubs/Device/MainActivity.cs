@@ -1,4 +1,4 @@
-// Stand-in for com.galrarex.magictree.MainActivity, the game's Android activity: device facts, the native text fields and dialogs (state kept, nothing shown), the clock and the hub controller it holds.
+// Stand-in for com.galrarex.magictree.MainActivity, the game's Android activity: device facts, the native text fields and dialogs (state kept, nothing shown), the back key, the clock and the hub controller it holds.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -221,6 +221,16 @@ namespace Device
 		public static void openExitDialog()
 		{
 			dialogs_.Add(new Dialog { title = exitTitle_, message = exitMessage_, twoButtons = true, exit = true });
+		}
+
+		/// <summary>
+		/// What the player's press on the phone's back key does: the activity hands it to the player, and the engine
+		/// hears Escape go down on the next frame and up on the frame after. Called by host/ and tests, never by the game.
+		/// </summary>
+		public static void PressBackKey()
+		{
+			Input.QueueKey(KeyCode.Escape, true);
+			Input.QueueKey(KeyCode.Escape, false);
 		}
 
 		/// <summary>The back key closes the newest native dialog without choosing a button.</summary>

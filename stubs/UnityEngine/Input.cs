@@ -20,6 +20,7 @@ namespace UnityEngine
 		static readonly HashSet<KeyCode> keysUp_ = new HashSet<KeyCode>();
 		static readonly HashSet<int> buttonsDown_ = new HashSet<int>();
 		static readonly HashSet<int> buttonsUp_ = new HashSet<int>();
+		static readonly Queue<KeyValuePair<KeyCode, bool>> keyChanges_ = new Queue<KeyValuePair<KeyCode, bool>>();
 
 		public static Touch[] touches { get; set; } = new Touch[0];
 		public static int touchCount { get { return touches.Length; } }
@@ -30,6 +31,16 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int button) { return buttonsUp_.Contains(button); }
 		public static bool GetKeyDown(KeyCode key) { return keysDown_.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return keysUp_.Contains(key); }
+
+		/// <summary>A key the device hands the player going down (true) or up; the engine takes one change a frame, in order.</summary>
+		internal static void QueueKey(KeyCode key, bool down) { keyChanges_.Enqueue(new KeyValuePair<KeyCode, bool>(key, down)); }
+
+		internal static void BeginFrame()
+		{
+			if (keyChanges_.Count == 0) return;
+			KeyValuePair<KeyCode, bool> change = keyChanges_.Dequeue();
+			(change.Value ? keysDown_ : keysUp_).Add(change.Key);
+		}
 
 		internal static void EndFrame()
 		{

@@ -16,10 +16,11 @@ namespace UnityEngine
 		static readonly Dictionary<string, Type> types_ = new Dictionary<string, Type>();
 		internal static Action pendingLevel_;
 
-		/// <summary>Runs one frame: pending Starts, FixedUpdate, Update, Invokes, coroutines, pending Starts, LateUpdate, destroy queue, level load.</summary>
+		/// <summary>Runs one frame: the device's key change, pending Starts, FixedUpdate, Update, Invokes, coroutines, pending Starts, LateUpdate, destroy queue, OnGUI, level load.</summary>
 		public static void Frame(float deltaTime = 1f / 30f)
 		{
 			Time.Advance(deltaTime);
+			Input.BeginFrame();
 			StartPending();
 			List<MonoBehaviour> behaviours = Behaviours(true);
 			foreach (MonoBehaviour mb in behaviours)
@@ -45,6 +46,8 @@ namespace UnityEngine
 					destroyQueue_.Remove(d);
 					d.Key.DestroyNow();
 				}
+			foreach (MonoBehaviour mb in Behaviours(true))
+				if (mb.enabled_ && Alive(mb)) Invoke(mb, "OnGUI", null);
 			Input.EndFrame();
 			Action level = pendingLevel_;
 			pendingLevel_ = null;
