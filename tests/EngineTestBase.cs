@@ -26,12 +26,13 @@ public abstract class EngineTestBase : IDisposable
 
 	protected static void Seconds(float seconds) { Frames((int)Math.Ceiling(seconds * 30f) + 1); }
 
-	/// <summary>The program's start as the host runs it, up to a loaded village of the player's own (the server's reply files first).</summary>
-	protected static void StartToVillage(StandInServer server)
+	/// <summary>The program's start as the host runs it, up to a loaded village of the player's own (the server's reply files first; onTitle once the host has started).</summary>
+	protected static void StartToVillage(StandInServer server, Action onTitle = null)
 	{
 		if (!System.IO.File.Exists(System.IO.Path.Combine(server.RepliesDir, "ReqVillageDataList.json")))
 			server.Serve("ReqVillageDataList.json", System.IO.File.ReadAllText(StandInServer.RepoFile("host/replies/ReqVillageDataList.json")));
 		Host.Start();
+		if (onTitle != null) onTitle();
 		Xunit.Assert.True(Until(() => NetworkHandler.instance != null && NetworkHandler.instance.Connected, 60));
 		TodaysBonusSeen();
 		Xunit.Assert.True(Until(() => VillageInitializer.instance != null && VillageInitializer.instance.Complete, 60));

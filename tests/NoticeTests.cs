@@ -11,7 +11,7 @@ public class NoticeTests : EngineTestBase
 	}
 
 	[Fact]
-	public void NoticeListShowsAlwaysAndUnseenNoticesAndRemembersTheNewestId()
+	public void NoticeListShowsAlwaysAndUnseenNoticesOverTheTitleUntilClosedAndRemembersTheNewestId()
 	{
 		using (StandInServer server = new StandInServer())
 		{
@@ -21,7 +21,16 @@ public class NoticeTests : EngineTestBase
 			GalrarexHub.setNoticeStr(null);
 			PlayerPrefs.SetInt("Notice_ID", 4);
 
-			StartToVillage(server);
+			StartToVillage(server, () =>
+			{
+				NoticeCallbacks notice = null;
+				Assert.True(Until(() => (notice = (NoticeCallbacks)UnityEngine.Object.FindObjectOfType(typeof(NoticeCallbacks))) != null, 60));
+				Host.Step();
+				Assert.Equal("always\nnew\n", notice.noticeText.Text);
+				Press(notice, "CloseBtn");
+				Host.Step();
+				Assert.True(notice == null);
+			});
 
 			Assert.Equal("always\nnew\n", GalrarexHub.noticeStr);
 			Assert.Equal(5, PlayerPrefs.GetInt("Notice_ID"));
