@@ -83,6 +83,7 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 	{
 		RulletMachine reel = UnityEngine.Object.FindObjectsOfType(typeof(RulletMachine)).Cast<RulletMachine>().Single(r => r.transform.position.x == 2000f);
 		Assert.True(Until(() => reel.IsComplete, 5));
+		Assert.Equal(reel.slots[reel.slots.Length / 2].Item.name, reel.resultName.Text);
 		return reel.slots[reel.slots.Length / 2].Item.iid;
 	}
 
@@ -202,6 +203,7 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		MarketUICallbacks market = OpenMarket();
 		CaseController box = Row(market.mainScrollList, 3);
 		Assert.Equal(12010, box.Item.iid);
+		string[] prices = Enumerable.Range(0, market.mainScrollList.Count).Select(i => Linker<PaymentLinker>(Row(market.mainScrollList, i)).budgetText.Text).ToArray();
 
 		box.mainBtn.Click();
 		Dialog("Confirm_Buy").yesBtn.Click();
@@ -209,6 +211,7 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		Assert.Equal(0, BagsInventory.instance.IsAmountItem(1002));
 		Assert.Equal(1002, Reeled());
 		Assert.True(Until(() => !market.RouletteSpinning, 5));
+		Assert.Equal(prices, Enumerable.Range(0, market.mainScrollList.Count).Select(i => Linker<PaymentLinker>(Row(market.mainScrollList, i)).budgetText.Text));
 		Assert.Contains(" mcategory=2 itemid=12010 count=1 clinfo=1", Sent("ReqBuyItemBag").Single());
 		Assert.Equal(1, BagsInventory.instance.IsAmountItem(1002));
 		Assert.Equal(0, BagsInventory.instance.IsAmountItem(12010));

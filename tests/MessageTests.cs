@@ -132,6 +132,8 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 		Assert.Equal("777", Sent("ReqMsgSend", "recvcid"));
 		Assert.Equal("5101", Sent("ReqMsgSend", "itemid"));
 		Assert.Equal("thanks", Sent("ReqMsgSend", "msg"));
+		Close(page_);
+		NextPageOpens();
 	}
 
 	[Fact]
@@ -181,6 +183,13 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 		Assert.True(Until(() => Bag(5101) == 1, 5));
 		Assert.Equal("777", Sent("ReqMsgSend", "recvcid"));
 		Assert.Equal("5101", Sent("ReqMsgSend", "itemid"));
+		Assert.True(Until(() => !InputDataManagerReal.instance.IsBlocked, 5));
+		Device.MainActivity.PressBackKey();
+		Frames(3);
+		Assert.False(ConfirmWidgetManager.instance.IsShowing);
+		Device.MainActivity.PressBackKey();
+		Assert.True(Until(() => EventBroadCaster.instance.RefMainUI.somethingOpened == null, 5));
+		NextPageOpens();
 	}
 
 	[Fact]
@@ -311,6 +320,13 @@ public class MessageTests : EngineTestBase, IClassFixture<StandInServer>
 		Assert.True(Until(() => server_.Requests(protocol, 0).Length > 0, 5));
 		string token = server_.Requests(protocol).Last().Split(' ').FirstOrDefault(t => t.StartsWith(field + "="));
 		return token == null ? null : token.Substring(field.Length + 1);
+	}
+
+	/// <summary>Once the message page is closed, the main UI's bag button opens the bag.</summary>
+	static void NextPageOpens()
+	{
+		Assert.True(GameObject.Find("BagBtn").GetComponent<UIButton>().Click());
+		Assert.Same(EventBroadCaster.instance.RefMainUI.Bag_loader, EventBroadCaster.instance.RefMainUI.somethingOpened);
 	}
 
 	void OpenInbox(string inbox = Inbox) { Open(ui => Assert.True(GameObject.Find("MsgBtn").GetComponent<UIButton>().Click()), inbox); }

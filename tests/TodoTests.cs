@@ -73,11 +73,13 @@ public class TodoTests : EngineTestBase, IClassFixture<StandInServer>
 		Assert.Contains("tid=t2", server_.Requests("ReqTodoUnlock")[0]);
 	}
 
-	/// <summary>The todo row's detail popup, its unlock button for a step, then yes on the unlock confirm.</summary>
+	/// <summary>The todo row's detail popup (todo 2's mission title and finish message), its unlock button for a step, then yes on the unlock confirm.</summary>
 	void Unlock(int step)
 	{
 		page_.todo_scroll.GetItem(0).gameObject.GetComponent<TodoSlot>().mainBtn.Click();
 		TodoConfirmController detail = Shown<TodoConfirmController>("Todo_DetailPopup");
+		Assert.Equal("수확의 시간", detail.title_.Text);
+		Assert.Equal("풍성한 수확이에요!", detail.rewardMsg.Text);
 		(step == 1 ? detail.unlockBtn1 : step == 2 ? detail.unlockBtn2 : detail.unlockBtn3).Click();
 		Shown<TodoUnlockConfirmController>("Confirm_TodoUnlock").yesBtn.Click();
 		Frames(2);

@@ -48,6 +48,7 @@ public partial class VillageJobsTests
 
 			server.Reply("ReqBuyItemBag", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[],\"stamina\":0,\"star\":0}," + Clinfo(30, 1000).Replace("\"cs\":10", "\"cs\":9") + "}");
 			Assert.True(Row(page).unlockBtn.Click());
+			Assert.Equal("1", Shown<ConfirmController>("Confirm_Unlock_BuildingComplete").starPriceBuildingComplete.Text);
 			Assert.True(Shown<ConfirmController>("Confirm_Unlock_BuildingComplete").yesBtn.Click());
 			Assert.True(Until(() => page.completeButton.gameObject.layer == 8, 5));
 			Assert.Contains("mcategory=10 itemid=5101 count=1", Sent(server, "ReqBuyItemBag"));
