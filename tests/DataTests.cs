@@ -41,7 +41,7 @@ public class DataTests : EngineTestBase, IDisposable
 	}
 
 	[Fact]
-	public void PatchBuildsEveryShippedTableAndTheAccountLevelFollowsTheExpTable()
+	public void PatchBuildsEveryShippedTableWithEachItemNamedInEachPackAndTheAccountLevelFollowsTheExpTable()
 	{
 		using (StandInServer server = new StandInServer())
 		{
@@ -51,6 +51,22 @@ public class DataTests : EngineTestBase, IDisposable
 
 			foreach (string sheet in ItemSheets)
 				Assert.NotNull(data.GetDatabaseHolder(sheet));
+			try
+			{
+				// Every item of the tables (FreeGift's and MagicClothRecipe's rows are not items) is named in each pack.
+				for (LanguageType language = LanguageType.KO; language <= LanguageType.CHS; language++)
+				{
+					GlobalOptions.Select_Language(language);
+					foreach (string sheet in new List<string>(ItemSheets) { "Animal", "Collection" })
+						if (sheet != "FreeGift" && sheet != "MagicClothRecipe")
+							foreach (int iid in data.GetDatabaseHolder(sheet)._database.Keys)
+								Assert.False(string.IsNullOrEmpty(Lang.Item_Name(iid)), language + " " + iid);
+				}
+			}
+			finally
+			{
+				GlobalOptions.Select_Language(LanguageType.KO);
+			}
 			Assert.Equal(MainType.Crop, MarketDataInterface.GetGeneralItem(1001).type);
 			Assert.Equal(2, MarketDataInterface.GetGeneralItems("Obstacle").Length);
 			Assert.Equal(7049, MarketDataInterface.GetMagicClothItem(7500).Component_Cloth);

@@ -479,6 +479,27 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		Close(page);
 	}
 
+	[Fact]
+	public void TreasureNotesTradedForFoodEatItAndNameItInThePopup()
+	{
+		Inventory("19001,1");
+		server_.Reply("ReqMyAccountInfo2", AccountWithStar(10, 300));
+		Village();
+		Assert.True(GameObject.Find("StateMootaWidget").GetComponent<UIButton>().Click());
+		TreasureHuntUICallbacks page = null;
+		Assert.True(Until(() => (page = (TreasureHuntUICallbacks)UnityEngine.Object.FindObjectOfType(typeof(TreasureHuntUICallbacks))) != null && !InputDataManagerReal.instance.IsBlocked, 5));
+		Frames(3);
+
+		server_.Reply("ReqTreasureTrade", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[15001],\"stamina\":0,\"star\":0}}");
+		page.RewardItemBtn[2].Click();
+		Dialog("Confirm_MootaShow").yesBtn.Click();
+		ConfirmController popup = Dialog("Confirm_Information");
+		Assert.Equal("쿠키", popup.title_.Text);
+		Assert.Equal(Msg(142, "[Food Name]", "쿠키"), popup.msg_.Text);
+		Assert.Contains(" itemid=15001 ", Sent("ReqItemFoodUse").Single());
+		Assert.Equal(0, BagsInventory.instance.IsAmountItem(15001));
+	}
+
 	/// <summary>The call a harvest's RewardProcessing makes with the reply's rewards.</summary>
 	[Fact]
 	public void AHarvestRewardPopsUpItsExpMoneyAndItemsAndStoresTheItems()

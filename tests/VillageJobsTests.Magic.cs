@@ -318,7 +318,7 @@ public partial class VillageJobsTests
 
 			Assert.True(refused.yesBtn.Click());
 			Press(mix, "MixPanels/Mix3Panel/Material1/Material1Btn");
-			Assert.Equal(Msg(161, "[Magic Material Name]", MarketDataInterface.GetGeneralItem(5101).name, "[Magic Tree Name]", MarketDataInterface.GetGeneralItem(420).name),
+			Assert.Equal(Msg(161, "[Magic Material Name]", "벽돌", "[Magic Tree Name]", "무지개나무"),
 				Shown<ConfirmController>("Confirm_UnlockMagicMaterial").msg_.Text);
 			Assert.True(Shown<ConfirmController>("Confirm_UnlockMagicMaterial").noBtn.Click());
 			Assert.True(Shown<ConfirmController>("Confirm_Unlock").yesBtn.Click());
@@ -327,6 +327,39 @@ public partial class VillageJobsTests
 			Assert.Equal(0, mix.Mix3_MaterialLinkers[0].MaterialCover.gameObject.layer);
 			SewingKit(mix, "BasicSewingBtn");
 			Assert.Equal(8, mix.MakeBtn.gameObject.layer);
+		}
+	}
+
+	[Fact]
+	public void AMissingCookiesOfferNamesItAndItsTreeInTheLanguagePickedInTheOptions()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqMyAllInventory", Magics("", "400,1;402,1;5101,1"));
+			StartToVillage(server);
+			try
+			{
+				MagicClothUICallbacks page = OpenMagicCloth();
+				Press(MixStep(page, 7501), "MixPanels/Mix3Panel/Material3/Material3Btn");
+				Assert.Equal(Msg(161, "[Magic Material Name]", "쿠키", "[Magic Tree Name]", "무지개나무"), Shown<ConfirmController>("Confirm_UnlockMagicMaterial").msg_.Text);
+				Assert.True(Shown<ConfirmController>("Confirm_UnlockMagicMaterial").yesBtn.Click());
+				Close(page);
+
+				Assert.True(GameObject.Find("OptionBtn").GetComponent<UIButton>().Click());
+				Assert.True(Until(() => !InputDataManagerReal.instance.IsBlocked, 5));
+				OptionPanelCallbacks options = MainUI.Option_loader.loadedPage.GetComponent<OptionPanelCallbacks>();
+				Assert.True(options.lang_tab.Click());
+				Assert.True(options.lang_fr.Click());
+				Press(options, "option_panelmanager/option_gameoption/CloseBtn");
+				Assert.True(Until(() => MainUI.somethingOpened == null && !InputDataManagerReal.instance.IsBlocked, 5));
+
+				Press(MixStep(OpenMagicCloth(), 7501), "MixPanels/Mix3Panel/Material3/Material3Btn");
+				Assert.Equal(Msg(161, "[Magic Material Name]", "Biscuit", "[Magic Tree Name]", "Arbre arc-en-ciel"), Shown<ConfirmController>("Confirm_UnlockMagicMaterial").msg_.Text);
+			}
+			finally
+			{
+				GlobalOptions.Select_Language(LanguagePack.LanguageType.KO);
+			}
 		}
 	}
 
