@@ -82,13 +82,19 @@ public partial class VillageJobsTests
 	}
 
 	[Fact]
-	public void TheMainHouseBoughtOneLevelUpIsUpgradedInPlaceWithABiggerVillage()
+	public void TheMainHouseRefusedForTooFewCoinsAndBoughtOnceTheyAreThereIsUpgradedInPlaceWithABiggerVillage()
 	{
 		using (StandInServer server = new StandInServer())
 		{
 			server.Reply("ReqUnlockMarketList", "{\"unlocklist\":{\"itemids\":[13001]}}");
 			StartToVillage(server);
 			PlaceableObjectHouse home = (PlaceableObjectHouse)Placed("1");
+			AccountDataStore.accountData.Coin = 400;
+			Assert.True(MarketRow(13001, "BuildingTabBtn").mainBtn.Click());
+			Assert.True(Shown<ConfirmController>("Confirm_NotEnoughCoin").okBtn.Click());
+			Close(MainUI.Market_loader.loadedPage.GetComponent<MarketUICallbacks>());
+			AccountDataStore.accountData.Coin = 1000;
+
 			server.Reply("ReqBldCreate", "{\"seed\":{\"ctick\":{ctick}},\"obj_stat\":" + House.Replace("13000", "13001") + "}");
 			MarketItemToVillage(13001, "BuildingTabBtn");
 			Assert.True(Until(() => home.mode == PlaceableObject.Mode.Scheduled && server.Requests("ReqObstacleList", 0).Length == 2, 10));

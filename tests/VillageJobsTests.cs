@@ -481,16 +481,22 @@ public partial class VillageJobsTests : EngineTestBase
 	/// <summary>An item's row pressed on its tab of the market opened by the main UI's button: the page's handler takes it to the village, auto-placed.</summary>
 	static PlaceableObject MarketItemToVillage(int iid, string tab)
 	{
+		Assert.True(MarketRow(iid, tab).mainBtn.Click());
+		PlaceableObject po = PlaceableObject.ObjectInCreating;
+		Assert.True(Until(() => !VillageSceneHandler.instance.IsAutoPlacing, 5));
+		return po;
+	}
+
+	/// <summary>An item's row on its tab of the market opened by the main UI's button.</summary>
+	static CaseController MarketRow(int iid, string tab)
+	{
 		Assert.True(GameObject.Find("MarketBtn").GetComponent<UIButton>().Click());
 		Assert.True(Until(() => MainUI.Market_loader.loadedPage != null && !InputDataManagerReal.instance.IsBlocked, 5));
 		MarketUICallbacks market = MainUI.Market_loader.loadedPage.GetComponent<MarketUICallbacks>();
 		Assert.True(market.transform.Find("CategoryTabs/" + tab).GetComponent<UIPanelTab>().Click());
 		Assert.True(Until(() => !InputDataManagerReal.instance.IsBlocked, 5));
 		UIScrollList list = market.mainScrollList;
-		Assert.True(Enumerable.Range(0, list.Count).Select(i => list.GetItem(i).gameObject.GetComponent<CaseController>()).First(r => r.Item != null && r.Item.iid == iid).mainBtn.Click());
-		PlaceableObject po = PlaceableObject.ObjectInCreating;
-		Assert.True(Until(() => !VillageSceneHandler.instance.IsAutoPlacing, 5));
-		return po;
+		return Enumerable.Range(0, list.Count).Select(i => list.GetItem(i).gameObject.GetComponent<CaseController>()).First(r => r.Item != null && r.Item.iid == iid);
 	}
 
 	/// <summary>A tap on an object in redesign mode (through the village's tap) opens its redesign widget.</summary>

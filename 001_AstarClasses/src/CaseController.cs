@@ -219,9 +219,11 @@ public class CaseController : MonoBehaviour
 		SetButtonData_();
 		ShowMark_(emptySlotMark, false);
 
-		// A blank item (iid 0) has no data rows, so no rule can be asked about it.
+		// A blank item (iid 0) has no data rows, so no rule can be asked about it, and its
+		// linkers, which expect an item, are left as they are.
 		bool real = item_ != null && item_.iid != 0 && item_.database_ != null;
-		PushToLinkers_(real ? item_ : null);
+		if (real)
+			PushToLinkers_(item_);
 
 		bool hasItem = real || magicCloth_ != null;
 		ShowButton_(mainBtn, hasItem);
