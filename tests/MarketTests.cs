@@ -452,8 +452,8 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		Assert.Equal(3, bag.ScrollList_Store.Count);
 	}
 
-	[Fact]
-	public void TreasureNotesAreTradedForAPlainRewardThatStaysInTheBag()
+	/// <summary>The treasure page the Moota's widget opens, with one treasure note in the bag.</summary>
+	TreasureHuntUICallbacks TreasurePage()
 	{
 		Inventory("19001,1");
 		server_.Reply("ReqMyAccountInfo2", AccountWithStar(10, 300));
@@ -462,6 +462,13 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		TreasureHuntUICallbacks page = null;
 		Assert.True(Until(() => (page = (TreasureHuntUICallbacks)UnityEngine.Object.FindObjectOfType(typeof(TreasureHuntUICallbacks))) != null && !InputDataManagerReal.instance.IsBlocked, 5));
 		Frames(3);
+		return page;
+	}
+
+	[Fact]
+	public void TreasureNotesAreTradedForAPlainRewardThatStaysInTheBag()
+	{
+		TreasureHuntUICallbacks page = TreasurePage();
 		Assert.Equal(1002, ((GeneralItem)page.RewardItemBtn[2].Data).iid);
 		Assert.Equal(8, page.RewardItemCover[2].gameObject.layer);
 		Assert.Equal(0, page.RewardItemCover[0].gameObject.layer);
@@ -482,14 +489,7 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 	[Fact]
 	public void TreasureNotesTradedForFoodEatItAndNameItInThePopup()
 	{
-		Inventory("19001,1");
-		server_.Reply("ReqMyAccountInfo2", AccountWithStar(10, 300));
-		Village();
-		Assert.True(GameObject.Find("StateMootaWidget").GetComponent<UIButton>().Click());
-		TreasureHuntUICallbacks page = null;
-		Assert.True(Until(() => (page = (TreasureHuntUICallbacks)UnityEngine.Object.FindObjectOfType(typeof(TreasureHuntUICallbacks))) != null && !InputDataManagerReal.instance.IsBlocked, 5));
-		Frames(3);
-
+		TreasureHuntUICallbacks page = TreasurePage();
 		server_.Reply("ReqTreasureTrade", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[15001],\"stamina\":0,\"star\":0}}");
 		page.RewardItemBtn[2].Click();
 		Dialog("Confirm_MootaShow").yesBtn.Click();
