@@ -476,6 +476,7 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		server_.Reply("ReqTreasureTrade", "{\"rewards\":{\"exp\":0,\"money\":0,\"items\":[1002],\"stamina\":0,\"star\":0}}");
 		page.RewardItemBtn[2].Click();
 		Assert.Equal(Msg(139, "[Reward Item Name]", MarketDataInterface.GetGeneralItem(1002).name), Dialog("Confirm_MootaShow").msg_.Text);
+		Assert.Equal(MarketDataInterface.GetGeneralItem(1002).name, Dialog("Confirm_MootaShow").title_.Text);
 		Dialog("Confirm_MootaShow").yesBtn.Click();
 		Assert.True(Until(() => page.RewardItemCover[2].gameObject.layer == 0, 5));
 		Assert.Contains(" traderef=9", Sent("ReqTreasureTrade").Single());

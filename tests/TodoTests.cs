@@ -58,7 +58,7 @@ public class TodoTests : EngineTestBase, IClassFixture<StandInServer>
 	[Fact]
 	public void AStepIsUnlockedWithStarsAndNotWithTooFew()
 	{
-		server_.Reply("ReqTodoList", "{\"tdlist\":{\"todos\":[{\"tid\":\"t2\",\"todoid\":2,\"seq1\":1,\"seq2\":1,\"seq3\":1}]}}");
+		server_.Reply("ReqTodoList", "{\"tdlist\":{\"todos\":[{\"tid\":\"t2\",\"todoid\":2,\"seq1\":1,\"seq2\":1,\"seq3\":1,\"tv2\":1}]}}");
 		OpenTodo();
 		TodoInvenItem todo = TodoInventory.instance.DoingList.Single();
 		int price = todo.UnlockPrice(1);
@@ -73,13 +73,14 @@ public class TodoTests : EngineTestBase, IClassFixture<StandInServer>
 		Assert.Contains("tid=t2", server_.Requests("ReqTodoUnlock")[0]);
 	}
 
-	/// <summary>The todo row's detail popup (todo 2's mission title and finish message), its unlock button for a step, then yes on the unlock confirm.</summary>
+	/// <summary>The todo row's detail popup (todo 2's mission title, finish message and the check mark of its second goal, the one done), its unlock button for a step, then yes on the unlock confirm.</summary>
 	void Unlock(int step)
 	{
 		page_.todo_scroll.GetItem(0).gameObject.GetComponent<TodoSlot>().mainBtn.Click();
 		TodoConfirmController detail = Shown<TodoConfirmController>("Todo_DetailPopup");
 		Assert.Equal("수확의 시간", detail.title_.Text);
 		Assert.Equal("풍성한 수확이에요!", detail.rewardMsg.Text);
+		Assert.Equal(new[] { 0, 8, 0 }, new[] { detail.checkComplete1, detail.checkComplete2, detail.checkComplete3 }.Select(check => check.gameObject.layer));
 		(step == 1 ? detail.unlockBtn1 : step == 2 ? detail.unlockBtn2 : detail.unlockBtn3).Click();
 		Shown<TodoUnlockConfirmController>("Confirm_TodoUnlock").yesBtn.Click();
 		Frames(2);

@@ -71,7 +71,10 @@ public partial class VillageJobsTests
 				+ ",\"clinfo\":{\"lv\":1,\"ex\":0,\"sc\":30,\"sm\":30,\"st\":0,\"gd\":1000,\"cs\":7,\"sa\":0,\"srt\":300}}");
 			PlaceableObjectCrop growing = (PlaceableObjectCrop)Placed("2");
 			InstantGrowButton(growing, "3").Click();
-			Shown<ConfirmController>("Confirm_Unlock").yesBtn.Click();
+			ConfirmController unlock = Shown<ConfirmController>("Confirm_Unlock");
+			Assert.Equal("3", unlock.starPrice.Text);
+			Assert.Empty(unlock.title_.Text);
+			unlock.yesBtn.Click();
 			Assert.True(Until(() => growing.mode == PlaceableObject.Mode.Scheduled && server.Requests("ReqObjInstant", 0).Length == 1, 10));
 			Assert.Contains("objid=2 vid=" + NetworkHandler.instance.CID + " star=3", Sent(server, "ReqObjInstant"));
 			Assert.Equal(TaskHelper.State.Fruition, growing.taskStateProcessor.state_);
