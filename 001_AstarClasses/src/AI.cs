@@ -85,6 +85,7 @@ public class AI : MonoBehaviour {
 		while (true) {
             if (locked) {
                 yield return 0;
+                continue;
             }
             MoveTowards(waypointPosition);
             yield return 0;
