@@ -18,13 +18,15 @@ public class TodoTests : EngineTestBase, IClassFixture<StandInServer>
 	[Fact]
 	public void TheAchievementTabListsEveryAchievementAndCompletesAReachedOne()
 	{
-		server_.Reply("ReqAchieveList", "{\"aclist\":{\"acs\":[{\"acid\":1,\"cur\":10,\"max\":10,\"status\":0},{\"acid\":2,\"cur\":3,\"max\":5,\"status\":0}]}}");
+		server_.Reply("ReqAchieveList", "{\"aclist\":{\"acs\":[{\"acid\":1,\"cur\":10,\"max\":10,\"status\":0},{\"acid\":2,\"cur\":3,\"max\":5,\"status\":0},{\"acid\":3,\"cur\":23,\"max\":20,\"status\":0}]}}");
 		OpenTodo();
 		Assert.True(page_.transform.Find("AchieveTab").GetComponent<UIPanelTab>().Click());
 		Assert.True(Until(() => page_.achieve_scroll.Count == 3 && !InputDataManagerReal.instance.IsBlocked, 5));
 		AchieveController reached = Row(0), open = Row(1);
 		Assert.Equal("10/10", reached.count.Text);
 		Assert.True(reached.ActiveComplete);
+		Assert.Equal("23/20", Row(2).count.Text);
+		Assert.True(Row(2).ActiveComplete);
 
 		open.completeBtn.Click();
 		reached.completeBtn.Click();

@@ -79,9 +79,8 @@ public class AchieveController : MonoBehaviour
 			this.description.Text = record["description"];
 		
 		int max_value = int.Parse(record["EventValue"]);
-		// Claimable only on an exact match with the target value; a count above EventValue is not
-		// claimable.
-		if(cur == max_value && status == 0)
+		// Claimable once the count reaches or passes the target value.
+		if(cur >= max_value && status == 0)
 		{
 			activeComplete_ = true;
 		}
