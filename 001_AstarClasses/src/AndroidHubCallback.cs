@@ -151,14 +151,16 @@ public class AndroidHubCallback : MonoBehaviour {
 				
 				// Lock check: the first field's serialized text, skipping its first character (the
 				// opening quote for a string), is compared with the first nine characters of the
-				// localized lock message. Both strings must be long enough for these Substring
-				// calls.
+				// localized lock message. The localized message must be long enough for its
+				// Substring call; a first field too short to compare is not treated as a lock.
 				string strResult2 = jsonObject.list[0].ToString();				
 				string strLocked = LanguagePack.Lang.MsgString(MSG_LOCK_INFO);
-				strResult2 = strResult2.Substring(1,9);
-				strLocked = strLocked.Substring(0,9);
+				if(strResult2.Length >= 10) {
+					strResult2 = strResult2.Substring(1,9);
+					strLocked = strLocked.Substring(0,9);
+				}
 				
-				if(strResult2.Equals(strLocked)) {
+				if(strResult2.Length == 9 && strResult2.Equals(strLocked)) {
 					BaseLoginHandlerWithHub.setLockedUserFlag(true);
 				}
 				
