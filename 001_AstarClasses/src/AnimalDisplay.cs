@@ -55,7 +55,7 @@ public class AnimalDisplay : PlaceableDisplay {
 
 		// The stage is limited to 1..3 and counts up over the last growth counts. For example,
 		// with MaxGrowCount 5, GrowCount 3 gives 1, 4 gives 2 and 5 gives 3.
-		step = Mathf.Min(3, Mathf.Max(1, taskStateProcessor.GrowCount - (taskStateProcessor.MaxGrowCount - 2)));
+		step = Mathf.Min(3, Mathf.Max(1, taskStateProcessor.GrowCount - (taskStateProcessor.MaxGrowCount - 3)));
 		if (animalController != null) {
 			while (animalController.IsReturnWating) {
 				yield return 0;
