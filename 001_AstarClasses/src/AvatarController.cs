@@ -92,6 +92,10 @@ public class AvatarController : MonoBehaviour
 	}
 
 	bool SetFuckingWaitRefreshAvatar_;
+	bool waitReturnIdleBlocked;
+	int waitReturnIdleKey;
+	bool levelup_playing;
+	bool touchNonFuncDecoStarting;
 	public void SetFuckingWaitRefreshAvatar()
 	{
 		SetFuckingWaitRefreshAvatar_ = true;
@@ -118,6 +122,17 @@ public class AvatarController : MonoBehaviour
 	public void TestStopAllCoroutine()
 	{
 		StopAllCoroutines();
+		OnCoroutinesStopped();
+	}
+
+	private void OnCoroutinesStopped()
+	{
+		levelup_playing = false;
+		if (waitReturnIdleBlocked)
+		{
+			waitReturnIdleBlocked = false;
+			InputDataManagerReal.instance.UnBlockInput(waitReturnIdleKey);
+		}
 	}
 
 	public void ClearAllProcessing()
@@ -139,14 +154,17 @@ public class AvatarController : MonoBehaviour
 	IEnumerator WaitReturnIdle()
 	{
 		// Input stays blocked from the start of this coroutine until the refreshed parts have
-		// loaded and the motion has been reapplied one frame later.
+		// loaded and the motion has been reapplied one frame later, or until it is stopped.
 		int key = InputDataManagerReal.instance.BlockInput();
+		waitReturnIdleKey = key;
+		waitReturnIdleBlocked = true;
 		while (avatarObject.Loading)
 		{
 			yield return null;
 		}
 		yield return null;
 		RefreshMotion();
+		waitReturnIdleBlocked = false;
 		InputDataManagerReal.instance.UnBlockInput(key);
 	}
 
@@ -187,7 +205,11 @@ public class AvatarController : MonoBehaviour
 		{
 			if(levelup_reserved)
 			{
-				StartCoroutine("LevelUp_fuck");
+				if(!levelup_playing)
+				{
+					levelup_playing = true;
+					StartCoroutine("LevelUp_fuck");
+				}
 			}
 			else
 			{
@@ -203,6 +225,7 @@ public class AvatarController : MonoBehaviour
 					// StopAllCoroutines here also ends any leftover move or non-functional deco
 					// coroutine, so the new task starts from a clean state.
 					StopAllCoroutines();
+					OnCoroutinesStopped();
 					StartCoroutine("TaskHandling_", targetPO);
 				}
 			}
@@ -351,6 +374,7 @@ public class AvatarController : MonoBehaviour
 		EventBroadCaster.instance.RemainSet(0);
 		
 		StopAllCoroutines();
+		OnCoroutinesStopped();
 		AStarMoveState.CancelMove();
 		
 		currentDoing = null;
@@ -380,6 +404,7 @@ public class AvatarController : MonoBehaviour
 		if(moveFlag || goingFirstReserve)
 		{
 			StopAllCoroutines();
+			OnCoroutinesStopped();
 			goingFirstReserve = false;
 			AStarMoveState.CancelMove();
 			currentDoing = null;
@@ -417,6 +442,9 @@ public class AvatarController : MonoBehaviour
 		// inside JustMove_.
 		if(currentDoing.Item.iid == 18006)
 		{
+			goingFirstReserve = false;
+			lastDoing = currentDoing;
+			currentDoing = null;
 			EventBroadCaster.instance.RemainSet(reservedTasks.Count);
 			if(reservedTasks.Count == 0)
 			{
@@ -584,7 +612,8 @@ public class AvatarController : MonoBehaviour
 			Debug.Log("StopUse NonFumcDeco " + nonFuncDeco.Item.FileName);
 			nonFuncDeco = null;
 		}
-		StopCoroutine("TouchNonFuncDeco_");
+		if (!touchNonFuncDecoStarting)
+			StopCoroutine("TouchNonFuncDeco_");
 		
 		moveFlag = true;
 		
@@ -668,6 +697,7 @@ public class AvatarController : MonoBehaviour
 		{
 			return;
 		}
+		StopCoroutine("TouchNonFuncDeco_");
 		StartCoroutine("TouchNonFuncDeco_", po);
 	}
 
@@ -682,7 +712,9 @@ public class AvatarController : MonoBehaviour
 	}
 	IEnumerator TouchNonFuncDeco_(PlaceableObject po)
 	{
+		touchNonFuncDecoStarting = true;
 		DoMove(po);
+		touchNonFuncDecoStarting = false;
 		while(IsMoving)
 		{
 			yield return null; 
@@ -956,6 +988,7 @@ public class AvatarController : MonoBehaviour
 		{
 			StopCoroutine("LevelUp_fuck");
 			levelup_reserved = false;
+			levelup_playing = false;
 			avatarCamController.SetCamOff_MotionType(AvatarMotion.MotionType.Event_Levelup);
 		}
 	}
@@ -988,6 +1021,7 @@ public class AvatarController : MonoBehaviour
 		}
 
 		levelup_reserved = false;
+		levelup_playing = false;
 		ReturnIdle();
 	}
 
