@@ -386,7 +386,14 @@ public class AvatarMotion : MonoBehaviour
 
         // One-shot motions end by returning to the last looping base motion.
         motionState = BaseMotionName;
-        motionObject.animation.Play(motionState);
+        if (motionObject.animation[motionState] == null)
+        {
+            loadReservedMotions[motionState].Load(motionObject.animation);
+            motionObject.animation.Play(motionState);
+            StartCoroutine(ReservedMotionStoping(motionState));
+        }
+        else
+            motionObject.animation.Play(motionState);
 
         Debug.LogWarning("Play : " + motionState);
     }
