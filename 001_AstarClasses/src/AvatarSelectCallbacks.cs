@@ -174,9 +174,9 @@ public class AvatarSelectCallbacks : MonoBehaviour {
 		if( iNameCountNumber > 25 )
 			return;
 
-		// Gender 1 reads the male field and Gender 2 the female field. These values are set by
-		// male() and female() or read from the hub in Start.
-		if( Gender == 1 )			// 남자
+		// Gender 2 reads the female field and any other value, including 0, the male field. These
+		// values are set by male() and female() or read from the hub in Start.
+		if( Gender != 2 )			// 남자
 		{
 			charTemp = id_field_male.Text.ToCharArray();
 			sInputString = id_field_male.Text;
@@ -190,7 +190,7 @@ public class AvatarSelectCallbacks : MonoBehaviour {
 		}
 		
 		// 아스키 코드인지 판별하여 저장, 지우기
-		if( IsCorrect(charTemp[InputTextLength-1]) && (InputTextLength != iBeforeTextLength) && InputTextLength > iBeforeTextLength) // 타이핑 시 저장
+		if( InputTextLength > 0 && IsCorrect(charTemp[InputTextLength-1]) && (InputTextLength != iBeforeTextLength) && InputTextLength > iBeforeTextLength) // 타이핑 시 저장
 		{
 			Debug.Log("Save : "+sInputString.Substring(InputTextLength-1,1) + " Index : "+iNameCountNumber);
 			sArrayUserName[iNameCountNumber] = sInputString.Substring(InputTextLength-1,1);
