@@ -47,6 +47,7 @@ public class AvatarSelect_handler : MonoBehaviour {
 		if(NetworkHandler.instance == null)
 		{
 			while(!PetusCharacter.PetusCharacterGenerator.ReadyToUse )	yield return 0;
+			gender_ = "male";
 			SetGender("male");
 			while(avatar.Loading ) yield return 0;
 			yield break;
