@@ -213,17 +213,16 @@ public class BagPanelCallbacks : MonoBehaviour
 		if (autoFocusContainer != null) {
 			// Scroll position is normalised 0..1, so the container index is divided by the last
 			// index. Example: index 4 in a list of 9 gives 4/8 = 0.5. With a single entry the
-			// divisor is 0 and the float result is NaN or infinity, which the clamp below bounds
-			// or cannot bound; the clamp also keeps the value inside 0..1.
-			float targetPosition = (float)autoFocusContainer.Index / (ScrollList_Bag.Count - 1);
+			// position is 0; the clamp also keeps the value inside 0..1.
+			float targetPosition = ScrollList_Bag.Count > 1 ? (float)autoFocusContainer.Index / (ScrollList_Bag.Count - 1) : 0f;
 			targetPosition = Mathf.Clamp(targetPosition, 0f, 1f);
 			ScrollList_Bag.ScrollPosition = targetPosition;
 			UnityEngine.Debug.LogWarning("Tutorial scrolled : " + targetPosition);
 		}
 
 		// con is set only when iid 15001 is present in the bag. If it is absent, con stays null
-		// and reading con.Index fails.
-		if (GalrarexHub.ClickedReviewBtn) {
+		// and the scroll is skipped.
+		if (GalrarexHub.ClickedReviewBtn && con != null) {
 			int meetIndex = con.Index;
 			// Position is index / (Count - 3), capped at 1. Example: index 6 in a list of 12 gives
 			// 6/9 = 0.67. This reads con.Index, so it depends on iid 15001 having been added to
