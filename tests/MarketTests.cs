@@ -605,6 +605,11 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 		Assert.Contains(" body=7050 ", Sent("ReqSetAvatar").Single());
 		Assert.Equal(7050, AvatarDataStore.SelectedAvatar.body);
 		Assert.Equal(0, AvatarDataStore.SelectedAvatar.hat);
+
+		Assert.True(GameObject.Find("CostumeBtn").GetComponent<UIButton>().Click());
+		Assert.True(Until(() => (wardrobe = (CostumeInvenCallbacks)UnityEngine.Object.FindObjectOfType(typeof(CostumeInvenCallbacks))) != null && wardrobe.mainScrollList.Count == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
+		Row(wardrobe.mainScrollList, 0).sellBtn.Click();
+		Assert.Equal("0", Dialog("Confirm_Sell").GetComponentInChildren<BudgetCountLinker>().budgetText.Text);
 	}
 
 	[Fact]
@@ -647,7 +652,7 @@ public class MarketTests : EngineTestBase, IClassFixture<StandInServer>, IDispos
 	[Fact]
 	public void ClothesSoldFromTheWardrobeLeaveItsListAtTheServersZero()
 	{
-		Inventory("", clothes: "7050,1");
+		Inventory("", clothes: "7050,2");
 		CostumeInvenCallbacks wardrobe = OpenWardrobe();
 		CaseController shirt = Row(wardrobe.mainScrollList, 0);
 

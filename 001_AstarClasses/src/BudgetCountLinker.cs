@@ -53,8 +53,8 @@ public class BudgetCountLinker : ItemLinkerBase
 			}
 		}
 		
-		// Starts at 1 even when maxCount is 0, and the count is written straight back to the item.
-		currentCount = 1;
+		// Starts at 1, or 0 when maxCount is 0, and the count is written straight back to the item.
+		currentCount = Mathf.Min(1, maxCount);
 		item_.sellCount = currentCount;
 		
 		if(this.budgetText != null)
@@ -84,7 +84,7 @@ public class BudgetCountLinker : ItemLinkerBase
 		currentCount++;
 		if(currentCount > maxCount)
 		{
-			currentCount = 1;
+			currentCount = Mathf.Min(1, maxCount);
 		}
 		
 		item_.sellCount = currentCount;
