@@ -99,7 +99,9 @@ public void MakeCollider(Renderer renderer, PlaceableObject _po)
 
 public void MakeCollider(BoxCollider col_source, PlaceableObject _po)
 {
-	BoxCollider col = gameObject.AddComponent<BoxCollider>();
+	BoxCollider col = GetComponent<BoxCollider>();
+	if(col == null)
+		col = gameObject.AddComponent<BoxCollider>();
 	col.size = col_source.size;
 	col.center = col_source.center;
 	
@@ -123,7 +125,9 @@ public void MakeCollider(BoxCollider col_source, PlaceableObject _po)
 	rayPos[2].transform.localPosition = new Vector3(x, 5, -z) + col.center;
 	rayPos[3].transform.localPosition = new Vector3(-x, 5, -z) + col.center;
 	
-	rb = gameObject.AddComponent<Rigidbody>();
+	rb = GetComponent<Rigidbody>();
+	if(rb == null)
+		rb = gameObject.AddComponent<Rigidbody>();
 	rb.freezeRotation = true;
 	rb.useGravity = false;
 	rb.collisionDetectionMode = CollisionDetectionMode.Discrete;
