@@ -93,7 +93,7 @@ public class CombineRoot : MonoBehaviour
         }
 
         //while문 안돌리고 합쳐줌
-        if (this.waitFrameCnt == Time.renderedFrameCount) {
+        if (this.waitFrameCnt != 0 && Time.renderedFrameCount >= this.waitFrameCnt) {
             this.RefreshCombine();
             // This line reads the root's parent name and throws if the root has no parent.
             Debug.LogError("Combined : CombineRoot <<<<" + gameObject.transform.parent.name + "/" + gameObject.name);
