@@ -118,6 +118,7 @@ public class FriendsTests : EngineTestBase, IClassFixture<StandInServer>
 		Item(invite.MagicScroll, 0).addBtn.Click();
 		Assert.True(Until(() => server_.Requests("ReqFriAdd", 0).Length == 1 && !InputDataManagerReal.instance.IsBlocked, 5));
 		Assert.Contains("friendid=902", server_.Requests("ReqFriAdd").Single());
+		Assert.Contains(CommunityManager.instance.AccountTitlefriendList, friend => friend.cid == 902);
 	}
 
 	InviteUICallbacks OpenInvite()

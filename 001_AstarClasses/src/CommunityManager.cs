@@ -189,8 +189,7 @@ public class CommunityManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Comparer for friend sorting. It is not symmetric and never returns a positive value, so the
-    /// order List.Sort produces is not well defined and can change between runs.
+    /// Comparer for friend sorting.
     /// </summary>
     private int ZSort(account_title A, account_title B)
     {
@@ -203,7 +202,7 @@ public class CommunityManager : MonoBehaviour
                     if (A.lastlogin > B.lastlogin) {
                         return -2;
                     }
-                    return 0;
+                    return (A.lastlogin < B.lastlogin) ? 2 : 0;
                 }
             }
         }
@@ -212,7 +211,7 @@ public class CommunityManager : MonoBehaviour
         // comes first.
         if (A.bd == 1 && B.bd == 1) {
             if (A.rapexp < B.rapexp) {
-                return 0;
+                return 1;
             }
             if (A.rapexp > B.rapexp) {
                 return -1;
@@ -220,7 +219,7 @@ public class CommunityManager : MonoBehaviour
         }
         else if (A.bd == 0 && B.bd == 0) {
             if (A.rapexp < B.rapexp) {
-                return 0;
+                return 1;
             }
             if (A.rapexp > B.rapexp) {
                 return -1;
@@ -228,6 +227,8 @@ public class CommunityManager : MonoBehaviour
         } else if (A.bd > B.bd) {
 
             return -2;
+        } else if (A.bd < B.bd) {
+            return 2;
         }
 
         return 0;
@@ -427,6 +428,11 @@ public class CommunityManager : MonoBehaviour
             this.account_title_followlist.Remove(this.account_titles_map[cid]);
             this.account_title_friendlist.Add(this.account_titles_map[cid]);
             this.account_titles_map[cid].follow = 0;
+        }
+        if (acc != null && !this.account_titles_map.ContainsKey(cid)) {
+            this.account_title_list.Add(acc);
+            this.account_title_friendlist.Add(acc);
+            this.account_titles_map.Add(cid, acc);
         }
     }
 
