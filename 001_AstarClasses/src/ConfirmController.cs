@@ -56,6 +56,7 @@ public class ConfirmController : ConfirmControllerBase
 	/// </summary>
 	public void SetItem(GeneralItem item)
 	{
+		item_ = item;
 		Refresh(item);
 	}
 	
