@@ -341,9 +341,9 @@ public class CostumeInvenCallbacks : MonoBehaviour
     {
         // Restarting cancels a refresh still in progress for another tab, so its containers are
         // not mixed into the new list.
-        StopAllCoroutines();
+        StopCoroutine("RefreshScroll_coroutine");
 
-        StartCoroutine(RefreshScroll_coroutine());
+        StartCoroutine("RefreshScroll_coroutine");
     }
 
 
