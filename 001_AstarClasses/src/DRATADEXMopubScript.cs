@@ -260,7 +260,7 @@ public class DRATADEXMopubScript : MonoBehaviour
 			return;
 		}
 		
-		mopub.refreshAdBanner( DRATADEXMopubPlugin.AD_RECT_ID );
+		mopub.refreshAdBanner( DRATADEXMopubPlugin.AD_BANNER_ID );
 		// The pad ad is refreshed only on tablets, because only there is it created.
 		if ( AndroidDevice.IsPad )
 		{
