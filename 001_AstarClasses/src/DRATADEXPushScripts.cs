@@ -18,7 +18,7 @@ public class DRATADEXPushScripts : MonoBehaviour
 	
 	/// <summary>
 	/// This static list records registered keys for the whole run. DeviceDeleteLocalNotification
-	/// does not remove keys from it, so a deleted key is skipped until restart.
+	/// removes a key from it, so a deleted key can be scheduled again.
 	/// </summary>
 	public static ArrayList registeredList = new ArrayList();
 	
@@ -72,6 +72,7 @@ public class DRATADEXPushScripts : MonoBehaviour
 	
 	public static void DeviceDeleteLocalNotification( string _Key ){
 		
+		registeredList.Remove( _Key );
 		int key = int.Parse( _Key );
 		pushPlugin.unRegisterLocalpush( key );
 	}
