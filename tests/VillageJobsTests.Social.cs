@@ -13,7 +13,7 @@ public partial class VillageJobsTests
 			string[] day = GalrarexHub.GetDeviceDailyData().Split('_');
 			int today = int.Parse(day[2]), earlier = today == 1 ? 2 : 1;
 			server.Reply("ReqVillageDataList", VillageData(House, ""));
-			server.Reply("ReqDayBonusGet", "{\"calendar\":{\"attend\":[" + earlier + "," + today + "],\"recv\":[]},\"dayrewards\":{\"drs\":[{\"bid\":1},{\"bid\":2}]}}");
+			server.Reply("ReqDayBonusGet", "{\"calendar\":{\"attend\":[" + earlier + "," + today + "],\"recv\":[]},\"dayrewards\":{\"drs\":[{\"bid\":1},{\"bid\":2},{\"bid\":3}]}}");
 			Host.Start();
 			Assert.True(Until(() => GameObject.Find("Confirm_DailyBonus") != null, 60));
 			Assert.Contains("today=" + day[0] + day[1] + day[2] + day[3] + day[4] + " off=" + day[5], Sent(server, "ReqDayBonusGet"));
@@ -25,6 +25,10 @@ public partial class VillageJobsTests
 			Assert.True(GameObject.Find("Confirm_DailyBonus").GetComponent<BonusConfirmController>().yesBtn.Click());
 			Assert.True(Until(() => GameObject.Find("Confirm_DailyBingo") != null, 10));
 			Assert.Equal(8, calendar.bonusDisplays[0].receivedMark.layer);
+			Assert.True(GameObject.Find("Confirm_DailyBingo").GetComponent<BonusConfirmController>().yesBtn.Click());
+			Assert.True(Until(() => GameObject.Find("Confirm_DailyBingo") != null && calendar.bonusDisplays[1].receivedMark.layer == 8, 10));
+			Frames(30);
+			Assert.False(VillageInitializer.instance.Complete);
 			Assert.True(GameObject.Find("Confirm_DailyBingo").GetComponent<BonusConfirmController>().yesBtn.Click());
 			Assert.True(Until(() => VillageInitializer.instance != null && VillageInitializer.instance.Complete, 10));
 			Assert.True(calendar == null);

@@ -344,13 +344,14 @@ public class DailyBonusCallbacks : MonoBehaviour
 			}
 			
 			yield return new WaitForSeconds( 1 );
+			inConfirm = true;
 			BonusConfirmController con = ConfirmWidgetManager.instance.ShowConfirmBonus( "Confirm_DailyBingo");
 			con.SetDelegate_yes( new EZValueChangedDelegate( NextConfirm ) );
 			con.SetDelegate_publish( new EZValueChangedDelegate( OnClick_Publish ) );
 			con.SetBid( bid );
 
-			// Re-armed by the yes handler resetting only on the next dialog; inConfirm stays false
-			// here, so later dialogs do not wait.
+			// Re-armed before each dialog and cleared by the yes handler, so every dialog waits
+			// for the player.
 			while( inConfirm ) { yield return 0; }
 			
 		}
