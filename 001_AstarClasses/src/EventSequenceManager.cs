@@ -203,9 +203,13 @@ public class EventSequenceManager : MonoBehaviour
         VilObject vo = new VilObject(ms);
 
         PlaceableObject po = VillageSceneHandler.instance.InsertPlaceableObject(vo.obj_stat, false);
-        // Leaving here without clearing currentEvent_ keeps the queue stopped on this event.
+        // When the object cannot be placed the event ends here and the queue moves on.
         if (po == null)
+        {
+            currentEvent_ = null;
+            CheckNextSeq();
             yield break;
+        }
 
         GeneralItem item = MarketDataInterface.GetGeneralItem(vo.obj_stat.iid);
 
@@ -296,6 +300,10 @@ public class EventSequenceManager : MonoBehaviour
             con.SetDelegate_publish(OnClicl_Publish);
 
             GalrarexHub.DeviceSendScoreToGameCenter(AccountDataStore.accountData.Exp, LanguagePack.Lang.MsgString(25));
+        }
+        else {
+            currentEvent_ = null;
+            CheckNextSeq();
         }
 
 	    yield break;
