@@ -57,9 +57,11 @@ public class FriendItemController : MonoBehaviour
 	public void SetDelegate_add(EZValueChangedDelegate del, bool flag)
 	{
 		if (addBtn != null)
+		{
 			addBtn.SetValueChangedDelegate(del);
-		// Unlike the other setters, this writes Value even when addBtn is null.
-		addBtn.Value = flag;
+			// Unlike the other setters, this also writes Value.
+			addBtn.Value = flag;
+		}
 	}
 
 	public void SetDelegate_del(EZValueChangedDelegate del)
