@@ -450,9 +450,8 @@ public class FriendsUICallbacks : MonoBehaviour {
 		{
 			isMoreBtn = true;
 			containerMap.Remove(-1);
-			// Removed by position: index_more_friend is taken as the "more" row's index in the
-			// friends list.
-			FriendsScroll.RemoveItem(index_more_friend);
+			// Removed by position: the "more" row is always the last item in the friends list.
+			FriendsScroll.RemoveItem(FriendsScroll.Count-1);
 		}
 		
 		// Local state is switched from follower to friend, and the row moves between the lists.
