@@ -165,7 +165,7 @@ public class FuncDecoStateProcessor : PlaceableStateProcessor {
 
     /// <summary>
     /// The first step runs at once, so state_ and the broadcasts update on this call. The None
-    /// state leaves the routine null, and MoveNext then throws.
+    /// state leaves the routine null, and no step runs.
     /// </summary>
     public void SetState(FDecoHelper.State state, int remainTick)
     {
@@ -184,7 +184,7 @@ public class FuncDecoStateProcessor : PlaceableStateProcessor {
             currentRoutine = NoUse_();
         }
 
-        currentRoutine.MoveNext();
+        if (currentRoutine != null) currentRoutine.MoveNext();
     }
 
     /// <summary>
