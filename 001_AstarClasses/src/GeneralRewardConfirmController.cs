@@ -70,7 +70,7 @@ public class GeneralRewardConfirmController : ConfirmControllerBase
 		
 		// 보상 아이템
 		GeneralItem generalItem = null;
-		if (rewards.items != null) 
+		if (rewards.items != null && rewards.items.Length > 0) 
 			generalItem = MarketDataInterface.GetGeneralItem( rewards.items[0] );
 			
 		if(bonusItem != null) bonusItem.SetItem(generalItem);
