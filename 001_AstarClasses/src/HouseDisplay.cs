@@ -93,6 +93,7 @@ public class HouseDisplay : PlaceableDisplay {
 			Debug.LogError ("House OnRefreshState " + item_.iid);
 			SetCombine (false);
 			lastState = -1;
+			lastBuildCount = -1;
 			releaseInstance(complete);
 		}
 
