@@ -254,10 +254,11 @@ public class MagicsInventory : MonoBehaviour
         // this throws.
         int a = A.item.type == MainType.MagicSeed ? int.Parse(A.item.database("Grade")) : int.Parse(A.item.database("UIGrade"));
         int b = B.item.type == MainType.MagicSeed ? int.Parse(B.item.database("Grade")) : int.Parse(B.item.database("UIGrade"));
-        // Returns -2 for a lower grade and 0 otherwise, never a positive value, so the comparer is
-        // not symmetric and List.Sort's ordering of ties and reversed pairs is not guaranteed.
+        // Returns -2 for a lower grade, 2 for a higher grade and 0 for equal grades.
         if (a < b)
             return -2;
+        else if (a > b)
+            return 2;
         else return 0;
     }
     public InvItem[] GetList(MainType type)
@@ -318,11 +319,16 @@ public class MagicsInventory : MonoBehaviour
     IEnumerator RefreshSnapshot_()
     {
         // Connected reads false while the fresh snapshot is pending. Counts are cleared before the
-        // request, so readers see an empty inventory until the reply lands.
+        // request, so readers see only zero-count trees until the reply lands.
         connected_ = false;
 
         inven_.Clear();
         unlockedList.Clear();
+        if (allMagicTrees_ != null)
+        {
+            foreach (GeneralItem gitem in allMagicTrees_)
+                SetItem(gitem.iid, 0);
+        }
 
         ServerReply reply = RequestInterface.Req_MyMagics();
 
@@ -369,9 +375,9 @@ public class MagicsInventory : MonoBehaviour
 
         if (reply.packetBundle.rewards != null)
         {
-            if (reply.packetBundle.rewards.items != null)
+            if (reply.packetBundle.rewards.items != null && reply.packetBundle.rewards.items.Length > 0)
             {
-                // Only the first reward item is inserted, and an empty items array throws here.
+                // Only the first reward item is inserted.
                 Debug.LogWarning("Mix result " + reply.packetBundle.rewards.items[0]);
                 InvenInterface.InsertItem(reply.packetBundle.rewards.items[0]);
             }
