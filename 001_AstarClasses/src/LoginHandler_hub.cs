@@ -10,6 +10,7 @@ public class LoginHandler_hub : MonoBehaviour
     public UITextField idField;
     public UITextField pwField;
     bool joinning;
+    bool pollingHub;
 
     bool isLoginGalrarexHub;
     bool successConnectGalrarexHub;
@@ -46,7 +47,11 @@ public class LoginHandler_hub : MonoBehaviour
         GalrarexHub.HubLSendUserData(idField.Text, pwField.Text);// send user data to manager
         GalrarexHub.HubStartLogin();// start
 
-		StartCoroutine_Auto(ConnectedHub_()) ; 
+		if (!pollingHub)
+		{
+			pollingHub = true;
+			StartCoroutine_Auto(ConnectedHub_()) ; 
+		}
 		}
 
 		IEnumerator ConnectedHub_(){
@@ -57,6 +62,7 @@ public class LoginHandler_hub : MonoBehaviour
 				successConnectGalrarexHub = GalrarexHub.HubCallbackHandler();
 				yield return 0; // Waiting for Hub Login & Go Next Scene
 			}
+			pollingHub = false;
 			
 			// A finished callback can still mean failed login, so the session is checked again.
 			isLoginGalrarexHub = GalrarexHub.HubIsLogin();
