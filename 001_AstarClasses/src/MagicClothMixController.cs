@@ -154,8 +154,9 @@ public class MagicClothMixController : MonoBehaviour
     {
         DatabaseHolder recipe = GlobalDataStore.instance.GetDatabaseHolder("MagicClothRecipe");
 
-        // With no matching row, possible_, reciperef_ and rewarditemref_ keep their earlier
-        // values.
+        // With no matching row, possible_ stays false, and reciperef_ and rewarditemref_ keep
+        // their earlier values.
+        possible_ = false;
         foreach (System.Collections.Generic.KeyValuePair<int, System.Collections.Generic.Dictionary<string, string>> row in recipe._database)
         {
             if (gitem.iid == int.Parse(row.Value["RewardItemRef1"]) || gitem.iid == int.Parse(row.Value["RewardItemRef2"]))
@@ -441,12 +442,12 @@ public class MagicClothMixController : MonoBehaviour
 
     public void Selected_Basic()
     {
-        // toolref_ is set before the checks, so it stays 400 even when the method returns early.
-        toolref_ = 400;
-
         // A 0% chance leaves the panel open and changes nothing else.
         if (SelectedProbability1.Text.Equals("0%"))
             return;
+
+        // toolref_ is set before the ownership check, so it stays 400 even when that check returns early.
+        toolref_ = 400;
 
         Vector3 position;
 
