@@ -147,6 +147,7 @@ public class MagicClothUICallbacks : MonoBehaviour
 
 	IEnumerator Initialize(int block_key, MagicClothItem item)
 	{
+		containerMap.Clear();
 		MagicClothItem[] items = MarketDataInterface.GetMagicClothItems((Gender)AccountDataStore.accountData.AvatarGender, "Set");
 
 		foreach (MagicClothItem mcitem in items)
