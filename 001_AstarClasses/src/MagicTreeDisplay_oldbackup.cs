@@ -112,7 +112,9 @@ public class MagicTreeDisplay_oldbackup : PlaceableDisplay {
 	{
 		get {
 			if(treeRot__ == null) {
-				treeRot__ = (GameObject)Instantiate(PlaceableObjectFactory.instance.RefObject(fileName_ + "_tree_rot") );
+				GameObject treeRotRef = PlaceableObjectFactory.instance.RefObject(fileName_ + "_tree_rot");
+				if(treeRotRef == null) return null;
+				treeRot__ = (GameObject)Instantiate(treeRotRef);
 				// Unlike tree and fruit, a rot model may yield null here, so callers must allow
 				// for it.
 				if(treeRot__ == null) return null;
@@ -128,7 +130,9 @@ public class MagicTreeDisplay_oldbackup : PlaceableDisplay {
 	{
 		get {
 			if(fruitRot__ == null) {
-				fruitRot__ = (GameObject)Instantiate(PlaceableObjectFactory.instance.RefObject(fileName_ + "_fruit_rot") );
+				GameObject fruitRotRef = PlaceableObjectFactory.instance.RefObject(fileName_ + "_fruit_rot");
+				if(fruitRotRef == null) return null;
+				fruitRot__ = (GameObject)Instantiate(fruitRotRef);
 				if(fruitRot__ == null) return null;
 				fruitRot__.transform.parent = scaleBase.transform;
 				fruitRot__.transform.localPosition = Vector3.zero;
