@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 
 public static class MarketDataInterface
 {
@@ -163,9 +164,9 @@ public static class MarketDataInterface
 							item.paybudget = int.Parse (item.database ("LimitedStarDustPrice"));
 						}
 					} else if(item.purchaseType == PurchaseType.Cash || item.purchaseType == PurchaseType.Lebi) {
-						// double.Parse uses the current culture. "1.99" can fail or be misread on
-						// a device whose culture uses a comma as the decimal separator.
-						item.paybudget_double = double.Parse(item.database("UnlimitedCashPrice"));
+						// The cash price is parsed with the invariant culture, so "1.99" reads
+						// the same whatever the device's decimal separator.
+						item.paybudget_double = double.Parse(item.database("UnlimitedCashPrice"), CultureInfo.InvariantCulture);
 					}
 					item.type = ((MainType)(int.Parse (val.Value ["MainType"])));
 					marketTab [category].Add (item);
@@ -212,7 +213,7 @@ public static class MarketDataInterface
 				item.paybudget = int.Parse (item.database ("LimitedStarDustPrice"));
 			}
 		} else if(item.purchaseType == PurchaseType.Cash || item.purchaseType == PurchaseType.Lebi) {
-			item.paybudget_double = double.Parse(item.database("UnlimitedCashPrice"));
+			item.paybudget_double = double.Parse(item.database("UnlimitedCashPrice"), CultureInfo.InvariantCulture);
 		}
 		item.type = ((MainType)(int.Parse (fields ["MainType"])));
 		return item;
@@ -478,7 +479,7 @@ public static class MarketDataInterface
 	{
 		DatabaseHolder dbHolder = GlobalDataStore.instance.GetDatabaseHolder ("Set");
 		if (dbHolder._database.ContainsKey (iid)) {
-			Dictionary<string, string> fields = databaseHolder_._database [iid];
+			Dictionary<string, string> fields = dbHolder._database [iid];
 			MagicClothItem magicItem = new MagicClothItem {
 				iid = iid,
 				name = LanguagePack.Lang.Item_Name (iid),
@@ -511,6 +512,8 @@ public static class MarketDataInterface
 		DatabaseHolder dbHolder = GlobalDataStore.instance.GetDatabaseHolder (sheetname);
 		List<MagicClothItem> values = new List<MagicClothItem>();
 		foreach (KeyValuePair<int, Dictionary<string, string>> val in dbHolder._database) {
+				if ((Gender)(int.Parse (val.Value ["Gender"])) != gender)
+					continue;
 				MagicClothItem magicItem = new MagicClothItem {
 					iid = val.Key,
 					name = LanguagePack.Lang.Item_Name (val.Key),
