@@ -1227,7 +1227,7 @@ public class MarketUICallbacks_new : MonoBehaviour
     public void Confirm_UnlockWarning(IUIObject obj)
     {
         UIBtnChangePanel b = (UIBtnChangePanel)obj;
-        int uid = (int)b.data;
+        int uid = ((GeneralItem)b.data).iid;
 
         GeneralItem gitem = MarketDataInterface.GetGeneralItem(uid);
 
@@ -1265,7 +1265,7 @@ public class MarketUICallbacks_new : MonoBehaviour
         MarketItem mitem = MarketDataInterface.GetItem(lastTab, gitem.iid);
         // The category sent to the server comes from the item's own MarketCategory column, not
         // from lastTab.
-        StartCoroutine_Auto(Confirm_Buy_(int.Parse(gitem.database(@"MarketCategory")) , gitem.iid));
+        villageInitializer.StartCoroutine(Confirm_Buy_(int.Parse(gitem.database(@"MarketCategory")) , gitem.iid));
     }
 
     /// <summary>
