@@ -26,6 +26,7 @@ public class MonoUpdater : MonoBehaviour {
     {
         // The list is created in Start, so a Regist call before Start would find it null.
         Monos = new List<CUpdateInterface>();
+        s_Instance = this;
         DontDestroyOnLoad(this);
     }
 	
