@@ -24,7 +24,7 @@ public class MonsterWidgetController : WidgetControllerBase {
         else
         {
             CurrentWidget = null;
-            base.enabled = true;
+            enableFlag = true;
         }
     }
 
