@@ -226,6 +226,8 @@ public class MsgUICallbacks : MonoBehaviour
 		yield return 0;
 		containerMap.Clear();
 		Inbox_scroll.ClearList(true);
+		containerMap_Request.Clear();
+		Request_scroll.ClearList(true);
 		
 		// Friend and market data come from the village. Every loader waits for both the instance
 		// and Complete before reading it.
@@ -1007,6 +1009,8 @@ public class MsgUICallbacks : MonoBehaviour
 	{
 		int key = InputDataManagerReal.instance.BlockInput();
 		
+		if(item == null)	{	InputDataManagerReal.instance.UnBlockInput(key);	yield break;	}
+		
 		ServerReply reply = RequestInterface.Req_MsgSendGift(cid, item.iid, msg);
 		while(reply.packetBundle	== null)	{	yield return 0;	}
 		
@@ -1077,7 +1081,7 @@ public class MsgUICallbacks : MonoBehaviour
 		while(VillageInitializer.instance == null)	{	yield return 0;	}
 		while(VillageInitializer.instance.Complete == false)	{	yield return 0;	}
 		
-		if(items.Length == 0)	{	yield break;	}
+		if(items.Length == 0)	{	InputDataManagerReal.instance.UnBlockInput(key);	yield break;	}
 		
 		iSelectFreeGiftItemiid	= 0;
 		
