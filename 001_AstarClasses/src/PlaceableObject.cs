@@ -1433,7 +1433,7 @@ public class PlaceableObject : MonoBehaviour
 			vilObject.tdinfo = null;
 		}
 		EventBroadCaster.instance.CheckLevelUp();
-		if (!VillageObjectManager.instance.IsMyVillage && vilObject.reply.packetBundle.bonusrewards != null)
+		if (!VillageObjectManager.instance.IsMyVillage && vilObject.reply != null && vilObject.reply.packetBundle.bonusrewards != null)
 		{
 			GeneralRewardConfirmController generalRewardConfirmController = ConfirmWidgetManager.instance.ShowConfirmGeneralReward("Confirm_VisitBonus");
 			generalRewardConfirmController.SetReward(vilObject.reply.packetBundle.bonusrewards);
