@@ -590,7 +590,7 @@ public class PlaceableObjectHouse : PlaceableObject
 	}
 	
 	/// <summary>
-	/// The confirm result is applied without checking reply.errorReported.
+	/// The confirm result is applied only when reply.errorReported is not set.
 	/// </summary>
 	IEnumerator SyncConfirm()
 	{
@@ -610,6 +610,11 @@ public class PlaceableObjectHouse : PlaceableObject
         while (!vilObject.IsValid)
         {
             yield return 0;
+        }
+        if (vilObject.reply.errorReported)
+        {
+            ErrorReportedProcess();
+            yield break;
         }
         this.taskStateProcessor.SetState((HouseHelper.State)vilObject.obj_stat.cur_st, vilObject.obj_stat.rgw);
 
