@@ -74,6 +74,14 @@ public class PortraitMaker : MonoBehaviour
 		while(!rtex.IsCreated()){
 			yield return 0;
 		}
+		if(cam != null)
+		{
+			RenderTexture prevTarget = cam.targetTexture;
+			cam.targetTexture = rtex;
+			cam.Render();
+			cam.targetTexture = prevTarget;
+		}
+		RenderTexture.active = rtex;
 		resTex.ReadPixels(new Rect(0f, 0f, 100f, 100f), 0, 0, false);
 		Save(resTex, Application.dataPath + "/../PortraitIcons/" +  iconName + ".png");
 		made = true;

@@ -89,6 +89,8 @@ namespace UnityEngine
 		public int cullingMask { get; set; } = -1;
 		public float depth { get; set; }
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
+		public RenderTexture targetTexture { get; set; }
+		public void Render() { }
 
 		Vector2 HalfExtent(float depth)
 		{
