@@ -86,6 +86,11 @@ public class ProcessDeco : MonoBehaviour, IPlaceableObject
         routine_ = null;
     }
 
+    void OnDestroy()
+    {
+        allTrees.Remove(gameObject);
+    }
+
     void SetDragger(bool b)
     {
         if (b)
