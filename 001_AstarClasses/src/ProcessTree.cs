@@ -279,6 +279,7 @@ public class ProcessTree : MonoBehaviour, IPlaceableObject
         Debug.Log("Cancel");
         // Unregister before destroying so the static map never holds a dead object.
         allTrees.Remove( gameObject);
+        Destroy(dragger_);
         Destroy(gameObject);
     }
 
@@ -326,6 +327,7 @@ public class ProcessTree : MonoBehaviour, IPlaceableObject
     public void StopRedesignMode()
     {
         redesignMode = false;
+        LastRedesignObject = null;
         SetDragger(false);
         ReActivate();
     }
