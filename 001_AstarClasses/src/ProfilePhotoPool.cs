@@ -40,8 +40,7 @@ public class ProfilePhotoPool : MonoBehaviour
     System.Collections.IEnumerator GetUserPhoto_(string photoUrl)
     {
         WWW wwwPhotoURL = new WWW(photoUrl);
-        // On error the download is disposed and restarted right away; an address that always fails
-        // retries every frame and never completes.
+        // On error the download is disposed and the request ends with no photo.
         while (!wwwPhotoURL.isDone || wwwPhotoURL.error != null)
         {
 
@@ -50,7 +49,9 @@ public class ProfilePhotoPool : MonoBehaviour
             {
                 wwwPhotoURL.Dispose();
                 wwwPhotoURL = null;
-                wwwPhotoURL = new WWW(photoUrl);
+                texTempPhoto = null;
+                completed_ = true;
+                yield break;
             }
         }
         texTempPhoto = wwwPhotoURL.texture;
