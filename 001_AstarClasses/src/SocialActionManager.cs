@@ -172,7 +172,7 @@ public class SocialActionManager : MonoBehaviour
 		}
 
 		mineAccess.avatarController.enabled = true;
-		friendAccess.avatarLoader.enabled = true;
+		friendAccess.avatarController.enabled = true;
 				
 		mineAccess.avatarController.ClearAllProcessing();
 		friendAccess.avatarController.ClearAllProcessing();
@@ -233,7 +233,7 @@ public class SocialActionManager : MonoBehaviour
 		con.BroadcastMessage( "SetTargetExp", reply.packetBundle); 
 
 		mineAccess.avatarController.enabled = true;
-		friendAccess.avatarLoader.enabled = true;
+		friendAccess.avatarController.enabled = true;
 
 		Debug.LogError("Fucking Social Action CheckProgress");
 
