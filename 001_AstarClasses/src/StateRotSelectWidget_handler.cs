@@ -49,9 +49,10 @@ public class StateRotSelectWidget_handler : WidgetHandlerBase
 	
 	public void BringSelectPanel ()
 	{
-		// When the click is rejected, the select panel is still brought in afterwards.
+		// When the click is accepted, the select panel is brought in again afterwards.
+		bool allowed = !ac.IsAlreadyReserved(po) && PlaceableObject.ObjectInCreating == null;
 		SelectClicked ();
-		panelManager.BringInImmediate (selectPanel);
+		if (allowed) panelManager.BringInImmediate (selectPanel);
 	}
 	
 	/// <summary>
