@@ -65,6 +65,7 @@ public class TodoQuickSlotHandler : MonoBehaviour
 		}
 		UIListItemContainer component = quickSlotMap[titem.item.iid].GetComponent<UIListItemContainer>();
 		mainScroll.RemoveItem(component, true);
+		quickSlotMap.Remove(titem.item.iid);
 	}
 
 	public void InvenProgressNoti(TodoInvenItem titem, int checkIndex)
