@@ -123,7 +123,7 @@ public class TouchLoginHandler : MonoBehaviour
             yield break;
         }
         // Waits for the user to close the hub window before checking the login result again.
-        while (GalrarexHub.HubIsMainClose())
+        while (!GalrarexHub.HubIsMainClose())
         {
             yield return 0;
         }
