@@ -13,7 +13,8 @@ public class WidgetMover : MonoBehaviour
 	
 	public void TriggerMove(Vector2 pos)
 	{
-		StartCoroutine(Moving_(pos));
+		StopCoroutine("Moving_");
+		StartCoroutine("Moving_", pos);
 	}
 
 	/// <summary>
