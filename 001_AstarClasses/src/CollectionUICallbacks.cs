@@ -302,7 +302,7 @@ public class CollectionUICallbacks : MonoBehaviour {
 		CollectionMoney.Text = tableItem.database("CollectionMoney");
 		//Bonus Item Icon
 		AttachLabel(BonusIcon, int.Parse(tableItem.database("Bonus1")));
-		float bonusrate = float.Parse(tableItem.database("Bonus1Rate"));
+		float bonusrate = float.Parse(tableItem.database("Bonus1Rate"), System.Globalization.CultureInfo.InvariantCulture);
 
 
 		// The rate is stored as a fraction, so 0.25 shows as "(25%)"; the int cast truncates, so

@@ -16,7 +16,7 @@ public class PlaceableObjectFuncdeco : PlaceableObject {
         get
         {
             // float.Parse throws if the AniDuration field is missing or not a number.
-            return float.Parse(Item.database("AniDuration"));
+            return float.Parse(Item.database("AniDuration"), System.Globalization.CultureInfo.InvariantCulture);
         }
     }
     public override GameObject TopCenter
@@ -373,7 +373,7 @@ public class PlaceableObjectFuncdeco : PlaceableObject {
 
         // The avatar stays in use for AniDuration seconds before StopUse runs, even if the server
         // has already replied.
-        float AniDuration = float.Parse(Item.database("AniDuration"));
+        float AniDuration = float.Parse(Item.database("AniDuration"), System.Globalization.CultureInfo.InvariantCulture);
 
         while (Time.realtimeSinceStartup - startTime < AniDuration)
         {
