@@ -790,8 +790,8 @@ Debug.LogError ("Fucking 2");
 
 		float			currentPosition = mix_list.ScrollPosition;
 		// Normalized scroll target in the 0..1 range; for example, item 3 of 7 gives 3/6 = 0.5. A
-		// list of one gives a divide by zero, hence the clamps below.
-		float			targetPosition = container.Index / (float)(mix_list.Count - 1);
+		// list of one scrolls to 0.
+		float			targetPosition = mix_list.Count > 1 ? container.Index / (float)(mix_list.Count - 1) : 0f;
 
 		float startTime = Time.realtimeSinceStartup;
 		// The duration scales with distance; a full 0-to-1 scroll takes 0.3 seconds.

@@ -718,7 +718,7 @@ public class MarketUICallbacks : MonoBehaviour
             // Scroll target as a 0..1 fraction of the list. For example, a match at index 5 in a
             // 10-item list steps back to 4, and 4 * 1.1 / 9 ≈ 0.49. The 1.1 factor pushes it
             // slightly further, and the clamp keeps the result inside the scroll range.
-            float targetPosition = meetIndex * 1.1f / (currentItems.Length - 1);
+            float targetPosition = currentItems.Length > 1 ? meetIndex * 1.1f / (currentItems.Length - 1) : 0f;
             
             targetPosition = Mathf.Clamp(targetPosition, 0.0f, 1.0f);
             
