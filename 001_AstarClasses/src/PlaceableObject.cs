@@ -1437,7 +1437,7 @@ public class PlaceableObject : MonoBehaviour
 		{
 			GeneralRewardConfirmController generalRewardConfirmController = ConfirmWidgetManager.instance.ShowConfirmGeneralReward("Confirm_VisitBonus");
 			generalRewardConfirmController.SetReward(vilObject.reply.packetBundle.bonusrewards);
-			if (vilObject.reply.packetBundle.bonusrewards.items != null)
+			if (vilObject.reply.packetBundle.bonusrewards.items != null && vilObject.reply.packetBundle.bonusrewards.items.Length > 0)
 			{
 				// Only the first bonus item is added to the inventory.
 				InvenInterface.InsertItem(vilObject.reply.packetBundle.bonusrewards.items[0], false);
