@@ -275,6 +275,7 @@ public class ProcessDeco : MonoBehaviour, IPlaceableObject
         Debug.Log("Cancel");
         // Unregister before destroying so the static map never holds a dead object.
         allTrees.Remove( gameObject);
+        Destroy(dragger_);
         Destroy(gameObject);
     }
 
@@ -322,6 +323,7 @@ public class ProcessDeco : MonoBehaviour, IPlaceableObject
     public void StopRedesignMode()
     {
         redesignMode = false;
+        LastRedesignObject = null;
         SetDragger(false);
         ReActivate();
     }

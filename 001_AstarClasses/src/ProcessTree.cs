@@ -93,6 +93,11 @@ public class ProcessTree : MonoBehaviour, IPlaceableObject
         routine_ = null;
     }
 
+    void OnDestroy()
+    {
+        allTrees.Remove(gameObject);
+    }
+
     void SetDragger(bool b)
     {
         if (b)
