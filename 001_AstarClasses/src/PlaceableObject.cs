@@ -1433,11 +1433,11 @@ public class PlaceableObject : MonoBehaviour
 			vilObject.tdinfo = null;
 		}
 		EventBroadCaster.instance.CheckLevelUp();
-		if (!VillageObjectManager.instance.IsMyVillage && vilObject.reply.packetBundle.bonusrewards != null)
+		if (!VillageObjectManager.instance.IsMyVillage && vilObject.reply != null && vilObject.reply.packetBundle.bonusrewards != null)
 		{
 			GeneralRewardConfirmController generalRewardConfirmController = ConfirmWidgetManager.instance.ShowConfirmGeneralReward("Confirm_VisitBonus");
 			generalRewardConfirmController.SetReward(vilObject.reply.packetBundle.bonusrewards);
-			if (vilObject.reply.packetBundle.bonusrewards.items != null)
+			if (vilObject.reply.packetBundle.bonusrewards.items != null && vilObject.reply.packetBundle.bonusrewards.items.Length > 0)
 			{
 				// Only the first bonus item is added to the inventory.
 				InvenInterface.InsertItem(vilObject.reply.packetBundle.bonusrewards.items[0], false);

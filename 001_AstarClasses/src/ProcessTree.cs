@@ -93,6 +93,11 @@ public class ProcessTree : MonoBehaviour, IPlaceableObject
         routine_ = null;
     }
 
+    void OnDestroy()
+    {
+        allTrees.Remove(gameObject);
+    }
+
     void SetDragger(bool b)
     {
         if (b)
@@ -279,6 +284,7 @@ public class ProcessTree : MonoBehaviour, IPlaceableObject
         Debug.Log("Cancel");
         // Unregister before destroying so the static map never holds a dead object.
         allTrees.Remove( gameObject);
+        Destroy(dragger_);
         Destroy(gameObject);
     }
 
@@ -326,6 +332,7 @@ public class ProcessTree : MonoBehaviour, IPlaceableObject
     public void StopRedesignMode()
     {
         redesignMode = false;
+        LastRedesignObject = null;
         SetDragger(false);
         ReActivate();
     }
