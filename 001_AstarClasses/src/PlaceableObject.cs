@@ -60,11 +60,11 @@ public class PlaceableObject : MonoBehaviour
 	}
 	public static void ClearAllDisturbedArea()
 	{
-		foreach (PlaceableObject value in gridCheckMap.Values)
+		foreach (PlaceableObject placeable in gridCheckMap.Values)
 		{
-			if (value.Disturbed)
+			if (placeable.Disturbed)
 			{
-				value.Disturbed = false;
+				placeable.Disturbed = false;
 			}
 		}
 		PlaceableTouchManager.instance.InputOccured();
@@ -143,8 +143,7 @@ public class PlaceableObject : MonoBehaviour
 	public static void RefreshGridAll()
 	{
 		gridCheckMap.Clear();
-		PlaceableObject[] objList = ObjList;
-		foreach (PlaceableObject placeableObject in objList)
+		foreach (PlaceableObject placeableObject in ObjList)
 		{
 			if (placeableObject.item != null)
 			{
@@ -156,8 +155,8 @@ public class PlaceableObject : MonoBehaviour
 			else
 			{
 				placeableObject.gameObject.transform.position = placeableObject.gameObject.transform.position + new Vector3(0f, 0.4f, 0f);
-				GameObject gameObject = new GameObject("HaFuck");
-				gameObject.transform.parent = placeableObject.gameObject.transform;
+				GameObject marker = new GameObject("HaFuck");
+				marker.transform.parent = placeableObject.gameObject.transform;
 			}
 		}
 	}
@@ -292,8 +291,7 @@ public class PlaceableObject : MonoBehaviour
 	}
 	public void SetColliderDetecter(bool b)
 	{
-		CollisionDetecter[] array = colDetecters;
-		foreach (CollisionDetecter collisionDetecter in array)
+		foreach (CollisionDetecter collisionDetecter in colDetecters)
 		{
 			collisionDetecter.gameObject.SetActiveRecursively(b);
 		}
@@ -313,10 +311,10 @@ public class PlaceableObject : MonoBehaviour
 		{
 			if (gridCollisionDetecterInstance == null)
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate(gridCollisionDetecter.gameObject) as GameObject;
-				gridCollisionDetecterInstance = gameObject.GetComponent<GridCollisionDetecter>();
-				gameObject.transform.parent = base.gameObject.transform;
-				gameObject.transform.localPosition = Vector3.zero;
+				GameObject detecterObject = UnityEngine.Object.Instantiate(gridCollisionDetecter.gameObject) as GameObject;
+				gridCollisionDetecterInstance = detecterObject.GetComponent<GridCollisionDetecter>();
+				detecterObject.transform.parent = base.gameObject.transform;
+				detecterObject.transform.localPosition = Vector3.zero;
 			}
 			gridCollisionDetecterInstance.OnCheck();
 		}
@@ -358,7 +356,7 @@ public class PlaceableObject : MonoBehaviour
 		{
 			return null;
 		}
-		Transform transform = GameobjectPlaceUtil.FindChildRecursively(sourcePrefab.transform, "touchcollider");
+		Transform touchChild = GameobjectPlaceUtil.FindChildRecursively(sourcePrefab.transform, "touchcollider");
 		BoxCollider boxCollider = placeableDisplayObject.GetComponent<BoxCollider>();
 		if (boxCollider == null)
 		{
@@ -366,7 +364,7 @@ public class PlaceableObject : MonoBehaviour
 		}
 		// Without a "touchcollider" child, a default 0.45 by 0.45 footprint is used at the
 		// display's origin.
-		if (transform == null)
+		if (touchChild == null)
 		{
 			boxCollider.center = Vector3.zero;
 			boxCollider.size = new Vector3(0.45f, 0.1f, 0.45f);
@@ -376,20 +374,20 @@ public class PlaceableObject : MonoBehaviour
 			}
 			return InitColliderChecker(boxCollider, placeableDisplayObject.transform, Vector3.zero);
 		}
-		BoxCollider component = transform.gameObject.GetComponent<BoxCollider>();
-		boxCollider.center = component.center + transform.localPosition;
-		boxCollider.size = component.size;
+		BoxCollider childCollider = touchChild.gameObject.GetComponent<BoxCollider>();
+		boxCollider.center = childCollider.center + touchChild.localPosition;
+		boxCollider.size = childCollider.size;
 		if (gridController != null)
 		{
-			gridController.transform.localPosition = transform.localPosition;
-			gridController.SetSize(component.size);
+			gridController.transform.localPosition = touchChild.localPosition;
+			gridController.SetSize(childCollider.size);
 		}
 		return InitColliderChecker(boxCollider, placeableDisplayObject.transform, Vector3.zero);
 	}
 	public void MakeGridCheckerOnly()
 	{
-		Transform transform = GameobjectPlaceUtil.FindChildRecursively(base.gameObject.transform, "areacollider");
-		if (transform == null)
+		Transform areaChild = GameobjectPlaceUtil.FindChildRecursively(base.gameObject.transform, "areacollider");
+		if (areaChild == null)
 		{
 			return;
 		}
@@ -398,15 +396,15 @@ public class PlaceableObject : MonoBehaviour
 		{
 			boxCollider = placeableDisplayObject.AddComponent<BoxCollider>();
 		}
-		BoxCollider component = transform.gameObject.GetComponent<BoxCollider>();
-		boxCollider.center = component.center + transform.localPosition;
+		BoxCollider childCollider = areaChild.gameObject.GetComponent<BoxCollider>();
+		boxCollider.center = childCollider.center + areaChild.localPosition;
 		// The grid-check collider is capped at 0.7 by 0.7 once its x size is over 0.7. The grid
 		// view still uses the full size.
-		boxCollider.size = ((!(component.size.x > 0.7f)) ? component.size : new Vector3(0.7f, 0.1f, 0.7f));
+		boxCollider.size = ((!(childCollider.size.x > 0.7f)) ? childCollider.size : new Vector3(0.7f, 0.1f, 0.7f));
 		if (gridController != null)
 		{
-			gridController.transform.localPosition = transform.localPosition;
-			gridController.SetSize(component.size);
+			gridController.transform.localPosition = areaChild.localPosition;
+			gridController.SetSize(childCollider.size);
 		}
 		InitColliderChecker(boxCollider, placeableDisplayObject.transform, Vector3.zero);
 	}
@@ -434,23 +432,22 @@ public class PlaceableObject : MonoBehaviour
 	/// </summary>
 	public static bool RedesignComplete()
 	{
-		bool flag = false;
+		bool hasBuilding = false;
 		if (inRedesignObject != null)
 		{
 			Debug.LogError("InRedesignObject : " + inRedesignObject.name);
 			if (inRedesignObject.Item.type == MainType.Building)
 			{
-				flag = true;
+				hasBuilding = true;
 			}
 			inRedesignObject.OnRedesignApply();
 		}
-		PlaceableObject[] objList = ObjList;
-		foreach (PlaceableObject placeableObject in objList)
+		foreach (PlaceableObject placeableObject in ObjList)
 		{
 			placeableObject.OnRedesignComplete();
 			if (placeableObject.Item.type == MainType.Building)
 			{
-				flag = true;
+				hasBuilding = true;
 			}
 		}
 		IsRedesignMode = false;
@@ -458,8 +455,8 @@ public class PlaceableObject : MonoBehaviour
 		{
 			return false;
 		}
-		string text = string.Empty;
-		bool flag2 = true;
+		string moves = string.Empty;
+		bool isFirst = true;
 		foreach (PlaceableObject redesigned in redesignedList)
 		{
 			if (redesigned.vilObject == null || redesigned.vilObject.obj_stat == null)
@@ -467,18 +464,18 @@ public class PlaceableObject : MonoBehaviour
 				continue;
 			}
 			Vector2 vector = DragConstants.Real2Grid(redesigned.gameObject.transform.position.x, redesigned.gameObject.transform.position.z);
-			if (!flag2)
+			if (!isFirst)
 			{
-				text += "|";
+				moves += "|";
 			}
-			flag2 = false;
+			isFirst = false;
 			// Each entry is "objid,x,y,rotation", and entries are joined with "|". For example,
 			// "7,3,4,1|9,0,2,0". Objects without obj_stat are skipped, but the count sent still
 			// includes them.
-			text = text + redesigned.vilObject.obj_stat.objid + "," + (int)vector.x + "," + (int)vector.y + "," + redesigned.rotateNum;
+			moves = moves + redesigned.vilObject.obj_stat.objid + "," + (int)vector.x + "," + (int)vector.y + "," + redesigned.rotateNum;
 		}
-		redesignCompleteReply = RequestInterface.Req_ObjMoves(redesignedList.Count, text);
-		if (flag)
+		redesignCompleteReply = RequestInterface.Req_ObjMoves(redesignedList.Count, moves);
+		if (hasBuilding)
 		{
 			VillageSceneHandler.instance.PathScan();
 		}
@@ -536,8 +533,7 @@ public class PlaceableObject : MonoBehaviour
 	{
 		get
 		{
-			CollisionDetecter[] array = colDetecters;
-			foreach (CollisionDetecter collisionDetecter in array)
+			foreach (CollisionDetecter collisionDetecter in colDetecters)
 			{
 				if (collisionDetecter.Detected != null)
 				{
@@ -554,8 +550,7 @@ public class PlaceableObject : MonoBehaviour
 	{
 		get
 		{
-			CollisionDetecter[] array = colDetecters;
-			foreach (CollisionDetecter collisionDetecter in array)
+			foreach (CollisionDetecter collisionDetecter in colDetecters)
 			{
 				if (!collisionDetecter.RayDetected)
 				{
@@ -568,15 +563,14 @@ public class PlaceableObject : MonoBehaviour
 	public void InitColliderChecker(Renderer[] rens)
 	{
 		List<CollisionDetecter> list = new List<CollisionDetecter>();
-		Renderer[] array = rens;
-		foreach (Renderer source_renderer in array)
+		foreach (Renderer source_renderer in rens)
 		{
-			GameObject gameObject = new GameObject("collisionDetecter");
-			gameObject.transform.parent = base.transform;
-			gameObject.transform.localPosition = Vector3.up * 5f;
-			gameObject.transform.rotation = Quaternion.identity;
-			gameObject.transform.localScale = Vector3.one;
-			CollisionDetecter collisionDetecter = gameObject.AddComponent<CollisionDetecter>();
+			GameObject detecterObject = new GameObject("collisionDetecter");
+			detecterObject.transform.parent = base.transform;
+			detecterObject.transform.localPosition = Vector3.up * 5f;
+			detecterObject.transform.rotation = Quaternion.identity;
+			detecterObject.transform.localScale = Vector3.one;
+			CollisionDetecter collisionDetecter = detecterObject.AddComponent<CollisionDetecter>();
 			collisionDetecter.MakeCollider(source_renderer, this);
 			list.Add(collisionDetecter);
 		}
@@ -589,16 +583,16 @@ public class PlaceableObject : MonoBehaviour
 	public GameObject InitColliderChecker(BoxCollider source_col, Transform root, Vector3 offset)
 	{
 		List<CollisionDetecter> list = new List<CollisionDetecter>();
-		GameObject gameObject = new GameObject("collisionDetecter");
-		gameObject.transform.parent = root;
-		gameObject.transform.localPosition = offset + Vector3.up * 5f;
-		gameObject.transform.rotation = Quaternion.identity;
-		gameObject.transform.localScale = Vector3.one;
-		CollisionDetecter collisionDetecter = gameObject.AddComponent<CollisionDetecter>();
+		GameObject detecterObject = new GameObject("collisionDetecter");
+		detecterObject.transform.parent = root;
+		detecterObject.transform.localPosition = offset + Vector3.up * 5f;
+		detecterObject.transform.rotation = Quaternion.identity;
+		detecterObject.transform.localScale = Vector3.one;
+		CollisionDetecter collisionDetecter = detecterObject.AddComponent<CollisionDetecter>();
 		collisionDetecter.MakeCollider(source_col, this);
 		list.Add(collisionDetecter);
 		colDetecters = list.ToArray();
-		return gameObject;
+		return detecterObject;
 	}
 	public static PlaceableObject RedesignObject
 	{
@@ -649,20 +643,20 @@ public class PlaceableObject : MonoBehaviour
 	/// </summary>
 	public static GameObject[] ObjListByType(int type)
 	{
-		GameObject[] array = null;
+		GameObject[] found = null;
 		if (type == 1)
 		{
-			array = GameObject.FindGameObjectsWithTag("PlaceableObject");
+			found = GameObject.FindGameObjectsWithTag("PlaceableObject");
 		}
 		else if (type == 2)
 		{
-			array = GameObject.FindGameObjectsWithTag("PlaceableObjectBuilding");
+			found = GameObject.FindGameObjectsWithTag("PlaceableObjectBuilding");
 		}
 		else if (type == 3)
 		{
-			array = GameObject.FindGameObjectsWithTag("PlaceableObjectAnimal");
+			found = GameObject.FindGameObjectsWithTag("PlaceableObjectAnimal");
 		}
-		return array;
+		return found;
 	}
 	/// <summary>
 	/// Collects scripts from all three placeable tags. Objects with a tag but no PlaceableObject
@@ -672,35 +666,32 @@ public class PlaceableObject : MonoBehaviour
 	{
 		get
 		{
-			GameObject[] array = GameObject.FindGameObjectsWithTag("PlaceableObject");
-			GameObject[] array2 = GameObject.FindGameObjectsWithTag("PlaceableObjectBuilding");
-			GameObject[] array3 = GameObject.FindGameObjectsWithTag("PlaceableObjectAnimal");
+			GameObject[] placeables = GameObject.FindGameObjectsWithTag("PlaceableObject");
+			GameObject[] buildings = GameObject.FindGameObjectsWithTag("PlaceableObjectBuilding");
+			GameObject[] animals = GameObject.FindGameObjectsWithTag("PlaceableObjectAnimal");
 			List<PlaceableObject> list = new List<PlaceableObject>();
-			GameObject[] array4 = array;
-			foreach (GameObject gameObject in array4)
+			foreach (GameObject tagged in placeables)
 			{
-				PlaceableObject placeableObject = gameObject.GetComponent("PlaceableObject") as PlaceableObject;
-				if (placeableObject != null)
+				PlaceableObject script = tagged.GetComponent("PlaceableObject") as PlaceableObject;
+				if (script != null)
 				{
-					list.Add(placeableObject);
+					list.Add(script);
 				}
 			}
-			array4 = array2;
-			foreach (GameObject gameObject2 in array4)
+			foreach (GameObject tagged in buildings)
 			{
-				PlaceableObject placeableObject2 = gameObject2.GetComponent("PlaceableObject") as PlaceableObject;
-				if (placeableObject2 != null)
+				PlaceableObject script = tagged.GetComponent("PlaceableObject") as PlaceableObject;
+				if (script != null)
 				{
-					list.Add(placeableObject2);
+					list.Add(script);
 				}
 			}
-			array4 = array3;
-			foreach (GameObject gameObject3 in array4)
+			foreach (GameObject tagged in animals)
 			{
-				PlaceableObject placeableObject3 = gameObject3.GetComponent("PlaceableObject") as PlaceableObject;
-				if (placeableObject3 != null)
+				PlaceableObject script = tagged.GetComponent("PlaceableObject") as PlaceableObject;
+				if (script != null)
 				{
-					list.Add(placeableObject3);
+					list.Add(script);
 				}
 			}
 			return list.ToArray();
@@ -711,8 +702,7 @@ public class PlaceableObject : MonoBehaviour
 	/// </summary>
 	public static void DestroyAllCreatingObjects()
 	{
-		PlaceableObject[] objList = ObjList;
-		foreach (PlaceableObject placeableObject in objList)
+		foreach (PlaceableObject placeableObject in ObjList)
 		{
 			if (placeableObject != null && placeableObject.mode == Mode.Create)
 			{
@@ -736,11 +726,11 @@ public class PlaceableObject : MonoBehaviour
 		}
 		// Removing from the dictionary inside the foreach is allowed only because the loop breaks
 		// right after. Continuing would invalidate the enumerator.
-		foreach (KeyValuePair<string, PlaceableObject> item in gridCheckMap)
+		foreach (KeyValuePair<string, PlaceableObject> entry in gridCheckMap)
 		{
-			if (item.Value.gameObject == base.gameObject)
+			if (entry.Value.gameObject == base.gameObject)
 			{
-				gridCheckMap.Remove(item.Key);
+				gridCheckMap.Remove(entry.Key);
 				break;
 			}
 		}
@@ -1206,19 +1196,18 @@ public class PlaceableObject : MonoBehaviour
 		}
 		if (Item.type == MainType.Animal)
 		{
-			GameObject[] array = GameObject.FindGameObjectsWithTag("PlaceableObjectAnimal");
-			int num = 0;
-			GameObject[] array2 = array;
-			foreach (GameObject gameObject in array2)
+			GameObject[] animals = GameObject.FindGameObjectsWithTag("PlaceableObjectAnimal");
+			int animalCount = 0;
+			foreach (GameObject animalObject in animals)
 			{
-				PlaceableObjectAnimal placeableObjectAnimal = gameObject.GetComponent<PlaceableObjectAnimal>();
+				PlaceableObjectAnimal placeableObjectAnimal = animalObject.GetComponent<PlaceableObjectAnimal>();
 				if (placeableObjectAnimal != null && placeableObjectAnimal.mode != Mode.Create)
 				{
-					num++;
+					animalCount++;
 				}
 			}
 			// Stops once 6 animals are already placed, excluding the one still being created.
-			if (num == 6)
+			if (animalCount == 6)
 			{
 				return;
 			}
@@ -1238,12 +1227,12 @@ public class PlaceableObject : MonoBehaviour
 			EventBroadCaster.instance.mainui_handler.LimitedCreateObjectCount(MainType.None, false);
 			return;
 		}
-		GameObject @object = PlaceableObjectFactory.instance.GetObject(item);
-		if (@object == null)
+		GameObject newObject = PlaceableObjectFactory.instance.GetObject(item);
+		if (newObject == null)
 		{
 			return;
 		}
-		PlaceableObject placeableObject = RefScript(@object);
+		PlaceableObject placeableObject = RefScript(newObject);
 		placeableObject.OnCreate(item);
 		placeableObject.remainPayBudgetForOneMore = num2 - mitem.paybudget;
 		VillageSceneHandler.instance.AutoSetPlace(DragConstants.Real2Grid(base.gameObject.transform.position.x, base.gameObject.transform.position.z), placeableObject);
@@ -1284,18 +1273,18 @@ public class PlaceableObject : MonoBehaviour
 			VillageObjectManager.instance.RemoveObject(vilObject);
 			SetColliderDetecter(false);
 			UnityEngine.Object.Destroy(base.gameObject);
-			string text2 = LanguagePack.Lang.MsgString(206);
-			text2 = text2.Replace("[Item Name]", Item.name);
-			ConfirmController value = ConfirmWidgetManager.instance.ShowConfirm("Confirm_GeneralPopup");
-			value.SetInformationPopup_AloneOk();
-			value.SetMsg(LanguagePack.Lang.MsgString(49), text2);
+			string msg = LanguagePack.Lang.MsgString(206);
+			msg = msg.Replace("[Item Name]", Item.name);
+			ConfirmController confirm = ConfirmWidgetManager.instance.ShowConfirm("Confirm_GeneralPopup");
+			confirm.SetInformationPopup_AloneOk();
+			confirm.SetMsg(LanguagePack.Lang.MsgString(49), msg);
 		}
 		else
 		{
-			string text2 = LanguagePack.Lang.MsgString(218);
-			ConfirmController value = ConfirmWidgetManager.instance.ShowConfirm("Confirm_GeneralPopup");
-			value.SetInformationPopup_AloneOk();
-			value.SetMsg(LanguagePack.Lang.MsgString(49), text2);
+			string msg = LanguagePack.Lang.MsgString(218);
+			ConfirmController confirm = ConfirmWidgetManager.instance.ShowConfirm("Confirm_GeneralPopup");
+			confirm.SetInformationPopup_AloneOk();
+			confirm.SetMsg(LanguagePack.Lang.MsgString(49), msg);
 		}
 		InputDataManagerReal.instance.UnBlockInput(key);
 	}
@@ -1396,8 +1385,7 @@ public class PlaceableObject : MonoBehaviour
 		{
 			if (vilObject.rewards.items != null)
 			{
-				int[] items = vilObject.rewards.items;
-				foreach (int iid in items)
+				foreach (int iid in vilObject.rewards.items)
 				{
 					Debug.LogWarning("reward contains item iid : " + iid);
 				}
