@@ -18,10 +18,9 @@ public class TodoQuickSlotHandler : MonoBehaviour
 	{
 		confirmManager = ConfirmWidgetManager.instance;
 		quickSlotMap = new Dictionary<int, TodoQuickSlot>();
-		List<TodoInvenItem> doingList = TodoInventory.instance.DoingList;
-		foreach (TodoInvenItem current in doingList) {
+		foreach (TodoInvenItem todoItem in TodoInventory.instance.DoingList) {
 			// newFlag false, so existing missions load without the new notice or sound.
-			AddSlot(current, false);
+			AddSlot(todoItem, false);
 		}
 		Debug.Log("TodoQuickSlot initialized------------------------------------------------------------------");
 	}
@@ -33,24 +32,24 @@ public class TodoQuickSlotHandler : MonoBehaviour
 		if (quickSlotMap.ContainsKey(invenItem.item.iid)) {
 			return null;
 		}
-		GameObject gameObject = Instantiate(slotPrefab) as GameObject;
-		TodoQuickSlot component = gameObject.GetComponent<TodoQuickSlot>();
-		component.SetItem(invenItem);
-		component.SetDelegate_main(new EZValueChangedDelegate(OnClick_Slot));
-		UIListItemContainer component2 = gameObject.GetComponent<UIListItemContainer>();
+		GameObject slotObject = Instantiate(slotPrefab) as GameObject;
+		TodoQuickSlot slot = slotObject.GetComponent<TodoQuickSlot>();
+		slot.SetItem(invenItem);
+		slot.SetDelegate_main(new EZValueChangedDelegate(OnClick_Slot));
+		UIListItemContainer container = slotObject.GetComponent<UIListItemContainer>();
 		// Index 0 puts the newest slot at the top of the list.
-		mainScroll.InsertItem(component2, 0);
-		quickSlotMap.Add(invenItem.item.iid, component);
+		mainScroll.InsertItem(container, 0);
+		quickSlotMap.Add(invenItem.item.iid, slot);
 		// A mission that is already complete gets the complete notice even when new.
 		if (invenItem.IsComplete) {
-			component.CompleteNoti();
+			slot.CompleteNoti();
 		} else {
 			if (newFlag) {
-				component.NewNoti();
+				slot.NewNoti();
 				SoundPoolManager.instance.SoundOneShot("UI_Popup02");
 			}
 		}
-		return component;
+		return slot;
 	}
 
 	public void InvenTodoOpen(TodoInvenItem titem)
@@ -63,8 +62,8 @@ public class TodoQuickSlotHandler : MonoBehaviour
 		if (!quickSlotMap.ContainsKey(titem.item.iid)) {
 			return;
 		}
-		UIListItemContainer component = quickSlotMap[titem.item.iid].GetComponent<UIListItemContainer>();
-		mainScroll.RemoveItem(component, true);
+		UIListItemContainer container = quickSlotMap[titem.item.iid].GetComponent<UIListItemContainer>();
+		mainScroll.RemoveItem(container, true);
 		quickSlotMap.Remove(titem.item.iid);
 	}
 
@@ -96,8 +95,8 @@ public class TodoQuickSlotHandler : MonoBehaviour
 
 	private void OnClick_Complete(IUIObject obj)
 	{
-		UIButton uIButton = (UIButton)obj;
-		TodoInvenItem todoInvenItem = (TodoInvenItem)uIButton.Data;
+		UIButton button = (UIButton)obj;
+		TodoInvenItem todoInvenItem = (TodoInvenItem)button.Data;
 		// The finish event is queued before the inventory completes the mission.
 		EventSequenceManager.instance.AddEvent(EventSequenceManager.EventSeqType.TodoFinish, todoInvenItem.item.iid);
 		TodoInventory.instance.CompleteTodo(todoInvenItem);
@@ -108,8 +107,8 @@ public class TodoQuickSlotHandler : MonoBehaviour
 
 	private void OnClick_Slot(IUIObject obj)
 	{
-		UIButton uIButton = (UIButton)obj;
-		TodoInvenItem todoInvenItem = (TodoInvenItem)uIButton.Data;
+		UIButton button = (UIButton)obj;
+		TodoInvenItem todoInvenItem = (TodoInvenItem)button.Data;
 		TodoQuickSlot todoQuickSlot = quickSlotMap[todoInvenItem.item.iid];
 		// Opening a slot clears its new and complete notices.
 		todoQuickSlot.ClearAllNoti();
@@ -119,10 +118,10 @@ public class TodoQuickSlotHandler : MonoBehaviour
 			currentController.SetItem(todoInvenItem);
 		} else {
 			Debug.Log("!!!!!!!!!!!!!!!!!");
-			GameObject gameObject = GameObject.Find("_Main_Callbacks");
+			GameObject mainCallbacks = GameObject.Find("_Main_Callbacks");
 			// The detail popup opens only when nothing else is open in the main UI;
 			// "_Main_Callbacks" must exist.
-			if (gameObject.GetComponent<VillageMainUICallbacks>().somethingOpened == null) {
+			if (mainCallbacks.GetComponent<VillageMainUICallbacks>().somethingOpened == null) {
 				// The player's own village gets the "Quick" popup variant.
 				if (VillageObjectManager.instance.IsMyVillage) {
 					currentController = confirmManager.ShowConfirmTodo("Todo_DetailPopupQuick");
@@ -140,21 +139,21 @@ public class TodoQuickSlotHandler : MonoBehaviour
 
 	private void SetTopIfInvisible(TodoInvenItem titem)
 	{
-		UIListItemContainer component = quickSlotMap[titem.item.iid].GetComponent<UIListItemContainer>();
+		UIListItemContainer container = quickSlotMap[titem.item.iid].GetComponent<UIListItemContainer>();
 		// Slots at index 0 to 3 count as visible; one at index 6 moves to the top and the list
 		// scrolls back to 0.
-		if (component.Index < 4) {
+		if (container.Index < 4) {
 			return;
 		}
-		mainScroll.RemoveItem(component, false);
-		mainScroll.InsertItem(component, 0);
+		mainScroll.RemoveItem(container, false);
+		mainScroll.InsertItem(container, 0);
 		mainScroll.ScrollPosition = 0f;
 	}
 
 	private void Request_Popup1(IUIObject obj)
 	{
-		UIButton uIButton = (UIButton)obj;
-		TodoInvenItem todoInvenItem = (TodoInvenItem)uIButton.Data;
+		UIButton button = (UIButton)obj;
+		TodoInvenItem todoInvenItem = (TodoInvenItem)button.Data;
 		TodoUnlockConfirmController todoUnlockConfirmController = ConfirmWidgetManager.instance.ShowConfirmTodoUnlock("Confirm_TodoUnlock");
 		todoUnlockConfirmController.SetItem(todoInvenItem, 1);
 		todoUnlockConfirmController.SetDelegate_yes(new EZValueChangedDelegate(OnClick_UnLock1));
@@ -162,8 +161,8 @@ public class TodoQuickSlotHandler : MonoBehaviour
 
 	private void Request_Popup2(IUIObject obj)
 	{
-		UIButton uIButton = (UIButton)obj;
-		TodoInvenItem todoInvenItem = (TodoInvenItem)uIButton.Data;
+		UIButton button = (UIButton)obj;
+		TodoInvenItem todoInvenItem = (TodoInvenItem)button.Data;
 		TodoUnlockConfirmController todoUnlockConfirmController = ConfirmWidgetManager.instance.ShowConfirmTodoUnlock("Confirm_TodoUnlock");
 		todoUnlockConfirmController.SetItem(todoInvenItem, 2);
 		todoUnlockConfirmController.SetDelegate_yes(new EZValueChangedDelegate(OnClick_UnLock2));
@@ -171,8 +170,8 @@ public class TodoQuickSlotHandler : MonoBehaviour
 
 	private void Request_Popup3(IUIObject obj)
 	{
-		UIButton uIButton = (UIButton)obj;
-		TodoInvenItem todoInvenItem = (TodoInvenItem)uIButton.Data;
+		UIButton button = (UIButton)obj;
+		TodoInvenItem todoInvenItem = (TodoInvenItem)button.Data;
 		TodoUnlockConfirmController todoUnlockConfirmController = ConfirmWidgetManager.instance.ShowConfirmTodoUnlock("Confirm_TodoUnlock");
 		todoUnlockConfirmController.SetItem(todoInvenItem, 3);
 		todoUnlockConfirmController.SetDelegate_yes(new EZValueChangedDelegate(OnClick_UnLock3));
