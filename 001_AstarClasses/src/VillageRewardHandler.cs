@@ -31,27 +31,26 @@ public class VillageRewardHandler : MonoBehaviour
 	/// </summary>
 	public void CreateReward(Vector3 pos, int exp, int money, int star, int[] iids)
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate(this.rewardFrame.gameObject) as GameObject;
-		RewardBundle component = gameObject.GetComponent<RewardBundle>();
-		component.InsertExp(exp);
-		component.InsertMoney(money);
+		GameObject bundleObject = UnityEngine.Object.Instantiate(this.rewardFrame.gameObject) as GameObject;
+		RewardBundle bundle = bundleObject.GetComponent<RewardBundle>();
+		bundle.InsertExp(exp);
+		bundle.InsertMoney(money);
 		if (star != 0)
 		{
-			component.InsertStar(star);
+			bundle.InsertStar(star);
 		}
 		if (iids != null)
 		{
-			int[] array = iids;
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < iids.Length; i++)
 			{
-				int num = array[i];
-				GeneralItem generalItem = MarketDataInterface.GetGeneralItem(num);
+				int iid = iids[i];
+				GeneralItem generalItem = MarketDataInterface.GetGeneralItem(iid);
 				// Each item reaches the inventory as soon as the bundle spawns, not when it is
 				// collected. A repeated id is inserted again.
-				InvenInterface.InsertItem(num);
-				component.InsertItem(generalItem);
+				InvenInterface.InsertItem(iid);
+				bundle.InsertItem(generalItem);
 			}
 		}
-		gameObject.transform.position = pos;
+		bundleObject.transform.position = pos;
 	}
 }
