@@ -62,14 +62,14 @@ public class InviteUICallbacks : MonoBehaviour
 				Debug.LogWarning("!!!! Close dialog by collection UI");
 				// The panel name must be read before ProcessCloseConfirm, because closing changes
 				// CurrentPanel. The level-up sequence resumes only after the bonus dialog is gone.
-				bool flag = false;
+				bool isLevelup = false;
 				if (ConfirmWidgetManager.instance.panelManager.CurrentPanel.name == "Confirm_LevelupBonus")
 				{
-					flag = true;
+					isLevelup = true;
 				}
-				Debug.LogWarning("!!!! isLevelup : " + flag);
+				Debug.LogWarning("!!!! isLevelup : " + isLevelup);
 				ConfirmWidgetManager.instance.ProcessCloseConfirm(null);
-				if (flag)
+				if (isLevelup)
 				{
 					EventSequenceManager.instance.OnLevelUp();
 				}
@@ -125,10 +125,9 @@ public class InviteUICallbacks : MonoBehaviour
 			yield return 0;
 		}
 		CommunityManager.account_title[] titles = CommunityManager.instance.SearchResult;
-		CommunityManager.account_title[] array = titles;
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < titles.Length; i++)
 		{
-			CommunityManager.account_title title = array[i];
+			CommunityManager.account_title title = titles[i];
 			UIListItemContainer uiLIC = this.RecommendScroll.CreateItem(this.MagicItem) as UIListItemContainer;
 			if (!(uiLIC == null))
 			{
