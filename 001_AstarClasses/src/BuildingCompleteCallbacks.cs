@@ -128,16 +128,16 @@ public class BuildingCompleteCallbacks : MonoBehaviour
 					return;
 				}
 				Debug.LogWarning("!!!! Close dialog by buildingcomplete UI");
-				bool flag = false;
+				bool isLevelup = false;
 				// Read the panel name before closing, because the level-up event must fire only
 				// after the level-up bonus dialog is gone.
 				if (ConfirmWidgetManager.instance.panelManager.CurrentPanel.name == "Confirm_LevelupBonus")
 				{
-					flag = true;
+					isLevelup = true;
 				}
-				Debug.LogWarning("!!!! isLevelup : " + flag);
+				Debug.LogWarning("!!!! isLevelup : " + isLevelup);
 				ConfirmWidgetManager.instance.ProcessCloseConfirm(null);
-				if (flag)
+				if (isLevelup)
 				{
 					EventSequenceManager.instance.OnLevelUp();
 				}
@@ -358,8 +358,8 @@ public class BuildingCompleteCallbacks : MonoBehaviour
 	/// </summary>
 	private void Request_Clicked(IUIObject obj)
 	{
-		Vector3 vector = new Vector3(this.Friendlist_panel.gameObject.transform.position.x + 1000f, this.Friendlist_panel.gameObject.transform.position.y, this.Friendlist_panel.gameObject.transform.position.z);
-		this.iCurrentShadowKeyForList = BackgroundShadowManager.instance.ShowShadowAccquire(vector);
+		Vector3 shadowPosition = new Vector3(this.Friendlist_panel.gameObject.transform.position.x + 1000f, this.Friendlist_panel.gameObject.transform.position.y, this.Friendlist_panel.gameObject.transform.position.z);
+		this.iCurrentShadowKeyForList = BackgroundShadowManager.instance.ShowShadowAccquire(shadowPosition);
 		BuildNeedItem bitem = (BuildNeedItem)((AutoSpriteControlBase)obj).Data;
 		DRATADEXMopubScript.DeviceMoPubIsHidden(true);
 		this.bIsFriendListOpened = true;
@@ -532,9 +532,9 @@ public class BuildingCompleteCallbacks : MonoBehaviour
 	{
 		Debug.Log("Old Registe");
 		GalrarexHub.transferingFormGuest = true;
-		Vector3 vector = new Vector3(1000f, 0f, base.gameObject.transform.position.z + 50f);
+		Vector3 shadowPosition = new Vector3(1000f, 0f, base.gameObject.transform.position.z + 50f);
 		int key = InputDataManagerReal.instance.BlockInput();
-		this.iCurrentShadowKeyForHubPopup = BackgroundShadowManager.instance.ShowShadowAccquire(vector);
+		this.iCurrentShadowKeyForHubPopup = BackgroundShadowManager.instance.ShowShadowAccquire(shadowPosition);
 		GalrarexHub.iTempUniqueUserID = GalrarexHub.HubGetTempUserUniqueUserID();
 		if (GalrarexHub.iTempUniqueUserID == 0)
 		{
@@ -766,9 +766,9 @@ public class BuildingCompleteCallbacks : MonoBehaviour
 		GalrarexHub.transferingFormGuest = true;
 		GalrarexHub.hubCallbackHandlerChangeUser = false;
 		Debug.Log("New Registe2");
-		Vector3 vector = new Vector3(1000f, 0f, base.gameObject.transform.position.z + 50f);
+		Vector3 shadowPosition = new Vector3(1000f, 0f, base.gameObject.transform.position.z + 50f);
 		int key = InputDataManagerReal.instance.BlockInput();
-		this.iCurrentShadowKeyForHubPopup = BackgroundShadowManager.instance.ShowShadowAccquire(vector);
+		this.iCurrentShadowKeyForHubPopup = BackgroundShadowManager.instance.ShowShadowAccquire(shadowPosition);
 		Debug.Log("New Registe3");
 		GalrarexHub.iTempUniqueUserID = GalrarexHub.HubGetTempUserUniqueUserID();
 		GalrarexHub.HubShowSignUp();
@@ -832,8 +832,8 @@ public class BuildingCompleteCallbacks : MonoBehaviour
 
 	public void OnClick_FreeCoin()
 	{
-		int num = GalrarexHub.HubGetUniqueUserID();
-		string userId = num.ToString();
+		int hubUserId = GalrarexHub.HubGetUniqueUserID();
+		string userId = hubUserId.ToString();
 		OfferwallSampleScripts.offerwallPlugin.initialize(userId, false, OfferwallSampleScripts.offerwallCallback);
 		OfferwallSampleScripts.offerwallPlugin.show();
 		Vector3 pos = new Vector3(1000f, 0f, base.gameObject.transform.position.z - 50f);
