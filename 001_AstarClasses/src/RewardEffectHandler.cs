@@ -85,7 +85,7 @@ public class RewardEffectHandler : MonoBehaviour
         Vector3 vec = img.gameObject.transform.localPosition;
         Vector3 vecScale = img.gameObject.transform.localScale;
 
-        bool flag = false;
+        bool arrived = false;
         bool RightX = false;
         bool UpY = false;
         bool MoreSmall = false;
@@ -109,7 +109,7 @@ public class RewardEffectHandler : MonoBehaviour
         if ((134.0f * ScreenWidth) - img.gameObject.transform.localScale.x < 0.0f)
             MoreSmall = true;
 
-        while (!flag)
+        while (!arrived)
         {
             if (RightX)
             {
@@ -154,7 +154,7 @@ public class RewardEffectHandler : MonoBehaviour
             // and never ends. Experience never sets Completed.
             if (vec.y >= 750.0f * ScreenHeight)
             {        
-                flag = true;     
+                arrived = true;     
             }
 
             yield return 0;
@@ -189,7 +189,7 @@ public class RewardEffectHandler : MonoBehaviour
 
         Vector3 vec = img.gameObject.transform.localPosition;
         Vector3 vecScale = img.gameObject.transform.localScale;
-        bool flag = false;
+        bool arrived = false;
        
         bool RightX = false;
         bool UpY = false;
@@ -210,7 +210,7 @@ public class RewardEffectHandler : MonoBehaviour
         if ((134.0f *ScreenWidth) - img.gameObject.transform.localScale.x < 0.0f)
             MoreSmall = true;
 
-        while (!flag)
+        while (!arrived)
         {
             if (RightX)
             {
@@ -254,7 +254,7 @@ public class RewardEffectHandler : MonoBehaviour
 
             if (vec.y >= 750.0f * ScreenHeight)
             {
-                flag = true;
+                arrived = true;
             }
             yield return 0;
         }
@@ -292,7 +292,7 @@ public class RewardEffectHandler : MonoBehaviour
         Vector3 vec = img.gameObject.transform.localPosition;
         Vector3 vecScale = img.gameObject.transform.localScale;
 
-        bool flag = false;
+        bool arrived = false;
 
         bool RightX = false;
         bool UpY = false;
@@ -313,7 +313,7 @@ public class RewardEffectHandler : MonoBehaviour
         if ((134.0f*ScreenWidth) - img.gameObject.transform.localScale.x < 0.0f)
             MoreSmall = true;
 
-        while (!flag)
+        while (!arrived)
         {
             if (RightX)
             {
@@ -357,7 +357,7 @@ public class RewardEffectHandler : MonoBehaviour
 
             if (vec.y >= 750.0f * ScreenHeight)
             {
-                flag = true;
+                arrived = true;
             }
             yield return 0;
         }
@@ -405,7 +405,7 @@ public class RewardEffectHandler : MonoBehaviour
        
         Vector3 vec = img.gameObject.transform.localPosition;
         Vector3 vecScale = img.gameObject.transform.localScale;
-        bool flag = false;
+        bool arrived = false;
         
         bool RightX = false;
         bool UpY = false;
@@ -426,7 +426,7 @@ public class RewardEffectHandler : MonoBehaviour
         if ((134.0f*ScreenWidth) - img.gameObject.transform.localScale.x < 0.0f)
             MoreSmall = true;
 
-        while (!flag)
+        while (!arrived)
         {
             if (RightX)
             {
@@ -473,21 +473,21 @@ public class RewardEffectHandler : MonoBehaviour
             if (RightX && !UpY && vec.x >= (946.5f*ScreenWidth) && vec.y < (73.5f*ScreenHeight))
             {
      
-                flag = true;
+                arrived = true;
             }
 
             else if (RightX && UpY && vec.x >= (946.5f * ScreenWidth) && vec.y >= (73.5f * ScreenHeight))
             {
-               flag = true;             
+               arrived = true;             
             }
          
             else if (!RightX && UpY && vec.x < (946.5f * ScreenWidth) && vec.y >= 73.5f * ScreenHeight)
             {
-                flag = true;
+                arrived = true;
             }
             else if(!RightX && !UpY && vec.x < (946.5f * ScreenWidth) && vec.y < 73.5f * ScreenHeight)
             {
-                flag = true;
+                arrived = true;
             }
             yield return 0;
         }
