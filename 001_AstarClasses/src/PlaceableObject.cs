@@ -81,10 +81,10 @@ public class PlaceableObject : MonoBehaviour
 	{
 		get
 		{
-			Vector2 vector = DragConstants.Real2Grid(base.transform.position.x, base.transform.position.z);
+			Vector2 gridPos = DragConstants.Real2Grid(base.transform.position.x, base.transform.position.z);
 			// The key has the form "x_y" from the truncated grid coordinates. For example, grid
 			// (12.7, 3.2) gives "12_3". Two objects in the same cell share one key.
-			return string.Empty + (int)vector.x + "_" + (int)vector.y;
+			return string.Empty + (int)gridPos.x + "_" + (int)gridPos.y;
 		}
 	}
 	public Vector2 GridPos
@@ -463,7 +463,7 @@ public class PlaceableObject : MonoBehaviour
 			{
 				continue;
 			}
-			Vector2 vector = DragConstants.Real2Grid(redesigned.gameObject.transform.position.x, redesigned.gameObject.transform.position.z);
+			Vector2 gridPos = DragConstants.Real2Grid(redesigned.gameObject.transform.position.x, redesigned.gameObject.transform.position.z);
 			if (!isFirst)
 			{
 				moves += "|";
@@ -472,7 +472,7 @@ public class PlaceableObject : MonoBehaviour
 			// Each entry is "objid,x,y,rotation", and entries are joined with "|". For example,
 			// "7,3,4,1|9,0,2,0". Objects without obj_stat are skipped, but the count sent still
 			// includes them.
-			moves = moves + redesigned.vilObject.obj_stat.objid + "," + (int)vector.x + "," + (int)vector.y + "," + redesigned.rotateNum;
+			moves = moves + redesigned.vilObject.obj_stat.objid + "," + (int)gridPos.x + "," + (int)gridPos.y + "," + redesigned.rotateNum;
 		}
 		redesignCompleteReply = RequestInterface.Req_ObjMoves(redesignedList.Count, moves);
 		if (hasBuilding)
