@@ -7,7 +7,7 @@ using System.Collections;
 /// </summary>
 public class EzPageLoader : MonoBehaviour {
 
-	public static bool fuck = false;
+	public static bool skipCloseCleanup = false;
 
 	public bool DontDestroyWhenClose;
 
@@ -90,7 +90,7 @@ public class EzPageLoader : MonoBehaviour {
 	/// </summary>
 	public void Open( GameObject closeHandler )
 	{
-		fuck = false;
+		skipCloseCleanup = false;
 		
 		dontHaveToBringMainUI = false;
 		
@@ -156,7 +156,7 @@ public class EzPageLoader : MonoBehaviour {
 	{
 		// While the static flag is set every loader skips close cleanup; any call to the first
 		// Open clears it.
-		if (fuck)
+		if (skipCloseCleanup)
 			return;
 
 		if(prefabName == "Market_page")

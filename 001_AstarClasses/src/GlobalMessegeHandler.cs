@@ -173,7 +173,7 @@ public class GlobalMessegeHandler : MonoBehaviour
         
         AvatarDataStore.DelectedSelectAvatar();
         
-        EzPageLoader.fuck = true;
+        EzPageLoader.skipCloseCleanup = true;
         
         GalrarexHub.GameNetworkError = true;
 		InputDataManagerReal.instance.IsLocked = false;

@@ -393,7 +393,7 @@ public class OptionPanelCallbacks : MonoBehaviour
 		AvatarDataStore.DelectedSelectAvatar();
 		InputDataManagerReal.instance.ClearAll();
 		InputDataManagerReal.instance.IsLocked = false;
-		EzPageLoader.fuck = true;
+		EzPageLoader.skipCloseCleanup = true;
 		PlayerPrefs.DeleteKey("Last_Login");
 		SceneLoadFunctions.instance.LoadLevel("Scene_Base");
 	}
@@ -428,13 +428,13 @@ public class OptionPanelCallbacks : MonoBehaviour
 		AvatarDataStore.DelectedSelectAvatar();
 		InputDataManagerReal.instance.ClearAll();
 		InputDataManagerReal.instance.IsLocked = false;
-		EzPageLoader.fuck = true;
+		EzPageLoader.skipCloseCleanup = true;
 		SceneLoadFunctions.instance.LoadLevel("Scene_Base");
 	}
 
 	private void Logout()
 	{
-		EzPageLoader.fuck = true;
+		EzPageLoader.skipCloseCleanup = true;
 		SceneLoadFunctions.instance.LoadLevel("Scene_Base");
 	}
 

@@ -202,14 +202,14 @@ public class SceneLoader : MonoBehaviour
         }
 
         VillageObjectManager.instance.SetFakeMyCid();
-		EzPageLoader.fuck = true;			
+		EzPageLoader.skipCloseCleanup = true;			
 		PreLoader.instance.ReLoadAllPages = true;
 		SceneLoadFunctions.instance.LoadLevel("VillageReloader");		
 	} // End MyVillageReload
 
 	public void LoginReload()
 	{
-		EzPageLoader.fuck = true;
+		EzPageLoader.skipCloseCleanup = true;
 		SceneLoadFunctions.instance.LoadLevel("Login");		
 	} // End LoginReload
 	
@@ -264,7 +264,7 @@ public class SceneLoader : MonoBehaviour
 
 		EventBroadCaster.instance.ClearPanels();
 
-		EzPageLoader.fuck = true;
+		EzPageLoader.skipCloseCleanup = true;
 		SceneLoadFunctions.instance.LoadLevel("VillageReloader");
 	} // End FreindVillageReload
 
@@ -272,7 +272,7 @@ public class SceneLoader : MonoBehaviour
 	{
 		EventBroadCaster.instance.ClearPanels();
 		
-		EzPageLoader.fuck = true;
+		EzPageLoader.skipCloseCleanup = true;
 		SceneLoadFunctions.instance.LoadLevel("VillageReloader");
 		yield break;
 	} // End FreindVillageReload_

@@ -294,7 +294,7 @@ public partial class VillageMainUICallbacks : MonoBehaviour
         AvatarDataStore.DelectedSelectAvatar();
         InputDataManagerReal.instance.ClearAll();
         InputDataManagerReal.instance.IsLocked = false;
-        EzPageLoader.fuck = true;
+        EzPageLoader.skipCloseCleanup = true;
         SceneLoadFunctions.instance.LoadLevel("Scene_Base");
     }
 
