@@ -47,7 +47,7 @@ public class MarketUICallbacks : MonoBehaviour
 
 	private UIListItemContainer lastClickedCon;
     private bool keyUp;
-    private int fuckkey;
+    private int shadowKey_;
     private int goodkey;
 
     private MarketCategory lastRefreshed = MarketCategory.None;
@@ -322,7 +322,7 @@ public class MarketUICallbacks : MonoBehaviour
 		}
 		
 		// The shadow key is kept so OnClick_Close can destroy exactly this shadow.
-		fuckkey = BackgroundShadowManager.instance.ShowShadowAccquire(gameObject.transform.position);
+		shadowKey_ = BackgroundShadowManager.instance.ShowShadowAccquire(gameObject.transform.position);
 		
 		if(!TutorialSequenceManager.instance.IsActive)
 			DRATADEXMopubScript.DeviceMoPubIsHidden(false);
@@ -350,7 +350,7 @@ public class MarketUICallbacks : MonoBehaviour
             cc.RemoveClicker();
         }
 
-		BackgroundShadowManager.instance.DestroyShadow(fuckkey);
+		BackgroundShadowManager.instance.DestroyShadow(shadowKey_);
 
 		InputDataManagerReal.instance.UnBlockInput(iBlockingKey);
 		// Closing finishes in WaitAvatRefresh, which calls ezPageLoader.Close at its end.

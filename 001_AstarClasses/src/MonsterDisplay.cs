@@ -2,21 +2,21 @@ using UnityEngine;
 
 public class MonsterDisplay : PlaceableDisplay {
 
-    GameObject fuckTag;
+    GameObject topCenter_;
     public GameObject TopCenter
     {
         get
         {
             // Created on first use at the display's position and parented to it, so it moves with
             // the display.
-            if (fuckTag == null)
+            if (topCenter_ == null)
             {
-                fuckTag = new GameObject("Fuck");
-                fuckTag.transform.position = this.transform.position;
-                fuckTag.transform.parent = this.transform;
+                topCenter_ = new GameObject("Fuck");
+                topCenter_.transform.position = this.transform.position;
+                topCenter_.transform.parent = this.transform;
             }
 
-            return fuckTag;
+            return topCenter_;
         }
     }
 

@@ -22,9 +22,9 @@ public class MonsterScript : MonoBehaviour {
             {
                 tag = new GameObject("HeightTag");
                 tag.transform.parent = this.transform;
-                Vector3 fuck = Vector3.zero;
-                fuck.y = heightForTag;
-                tag.transform.localPosition = fuck;
+                Vector3 tagPosition = Vector3.zero;
+                tagPosition.y = heightForTag;
+                tag.transform.localPosition = tagPosition;
             }
             return tag;
         }

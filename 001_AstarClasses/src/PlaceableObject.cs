@@ -858,13 +858,13 @@ public class PlaceableObject : MonoBehaviour
 	/// </summary>
 	private IEnumerator OnRedesignWait()
 	{
-		bool fuck = false;
+		bool waited = false;
 		while (mode != Mode.Scheduled)
 		{
-			fuck = true;
+			waited = true;
 			yield return 0;
 		}
-		if (fuck)
+		if (waited)
 		{
 			yield return 0;
 		}
