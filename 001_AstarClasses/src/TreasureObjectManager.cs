@@ -156,7 +156,7 @@ public class TreasureObjectManager : MonoBehaviour {
 		}
 
 		Vector2 gridPos = DragConstants.Real2Grid(realPos.x, realPos.y);		
-		ServerReply reply = RequestInterface.Req_TreasureCreate((int)18006,  (int)gridPos.x, (int)gridPos.y, 0);
+		ServerReply reply = RequestInterface.Req_TreasureCreate(18006,  (int)gridPos.x, (int)gridPos.y, 0);
 		while(reply.packetBundle == null)
 			yield return 0;	
 		
