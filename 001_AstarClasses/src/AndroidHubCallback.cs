@@ -155,12 +155,8 @@ public class AndroidHubCallback : MonoBehaviour {
 				// Substring call; a first field too short to compare is not treated as a lock.
 				string strResult2 = jsonObject.list[0].ToString();				
 				string strLocked = LanguagePack.Lang.MsgString(MSG_LOCK_INFO);
-				if(strResult2.Length >= 10) {
-					strResult2 = strResult2.Substring(1,9);
-					strLocked = strLocked.Substring(0,9);
-				}
 				
-				if(strResult2.Length == 9 && strResult2.Equals(strLocked)) {
+				if(strResult2.Length >= 10 && strResult2.Substring(1,9).Equals(strLocked.Substring(0,9))) {
 					BaseLoginHandlerWithHub.setLockedUserFlag(true);
 				}
 				

@@ -113,11 +113,10 @@ public class MagicTreeDisplay_oldbackup : PlaceableDisplay {
 		get {
 			if(treeRot__ == null) {
 				GameObject treeRotRef = PlaceableObjectFactory.instance.RefObject(fileName_ + "_tree_rot");
+				// Unlike tree and fruit, a rot model may be missing, so callers must allow for a
+				// null.
 				if(treeRotRef == null) return null;
 				treeRot__ = (GameObject)Instantiate(treeRotRef);
-				// Unlike tree and fruit, a rot model may yield null here, so callers must allow
-				// for it.
-				if(treeRot__ == null) return null;
 				treeRot__.transform.parent = scaleBase.transform;
 				treeRot__.transform.localPosition = Vector3.zero;
 				treeRot__.transform.localRotation = Quaternion.identity;
@@ -133,7 +132,6 @@ public class MagicTreeDisplay_oldbackup : PlaceableDisplay {
 				GameObject fruitRotRef = PlaceableObjectFactory.instance.RefObject(fileName_ + "_fruit_rot");
 				if(fruitRotRef == null) return null;
 				fruitRot__ = (GameObject)Instantiate(fruitRotRef);
-				if(fruitRot__ == null) return null;
 				fruitRot__.transform.parent = scaleBase.transform;
 				fruitRot__.transform.localPosition = Vector3.zero;
 				fruitRot__.transform.localRotation = Quaternion.identity;

@@ -49,10 +49,8 @@ public class StateRotSelectWidget_handler : WidgetHandlerBase
 	
 	public void BringSelectPanel ()
 	{
-		// When the click is accepted, the select panel is brought in again afterwards.
-		bool allowed = !ac.IsAlreadyReserved(po) && PlaceableObject.ObjectInCreating == null;
+		// SelectClicked brings the select panel in only when the click is accepted.
 		SelectClicked ();
-		if (allowed) panelManager.BringInImmediate (selectPanel);
 	}
 	
 	/// <summary>
