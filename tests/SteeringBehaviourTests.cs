@@ -65,6 +65,38 @@ public class SteeringBehaviourTests : EngineTestBase
 	[Fact]
 	public void AClickedGroundPointIsReachedAroundAWallByThePathfinderAndItsWalker()
 	{
+		GameObject walker;
+		AI ai;
+		AI_pathfinding finder = ClickBehindTheWall(out walker, out ai);
+		Assert.True(finder.pathsx.Length > 0);
+		Assert.True(ai.points.Length > 2);
+		Assert.True(Vector3.Distance(new Vector3(walker.transform.position.x, 0f, walker.transform.position.z), new Vector3(0f, 0f, 5f)) < 0.5f);
+	}
+
+	[Fact]
+	public void AWallWhoseCornersAreAllHiddenStillEndsTheSearchWithAPathAroundIt()
+	{
+		// A second wall with a gap in front of the first hides all four of its corners.
+		Wall(new Vector3(6f, 1f, -2f), new Vector3(10f, 2f, 0.4f));
+		Wall(new Vector3(-6f, 1f, -2f), new Vector3(10f, 2f, 0.4f));
+		GameObject walker;
+		AI ai;
+		AI_pathfinding finder = ClickBehindTheWall(out walker, out ai);
+		Assert.NotNull(finder.pathsx);
+		Assert.True(ai.points.Length > 2);
+	}
+
+	static void Wall(Vector3 position, Vector3 size)
+	{
+		GameObject wall = new GameObject("wall");
+		wall.layer = 8;
+		wall.AddComponent<BoxCollider>().size = size;
+		wall.transform.position = position;
+	}
+
+	/// <summary>A walker at z -5, a wall at 0 between it and the ground point at z 5 that is clicked, and 15 seconds.</summary>
+	static AI_pathfinding ClickBehindTheWall(out GameObject walker, out AI ai)
+	{
 		Camera camera = new GameObject("camera").AddComponent<Camera>();
 		camera.tag = "MainCamera";
 		camera.transform.position = new Vector3(0f, 30f, 0f);
@@ -74,15 +106,12 @@ public class SteeringBehaviourTests : EngineTestBase
 		BoxCollider floor = ground.AddComponent<BoxCollider>();
 		floor.size = new Vector3(100f, 1f, 100f);
 		floor.center = new Vector3(0f, -0.5f, 0f);
-		GameObject wall = new GameObject("wall");
-		wall.layer = 8;
-		wall.AddComponent<BoxCollider>().size = new Vector3(6f, 2f, 1f);
-		wall.transform.position = new Vector3(0f, 1f, 0f);
+		Wall(new Vector3(0f, 1f, 0f), new Vector3(6f, 2f, 1f));
 
-		GameObject walker = new GameObject("walker");
+		walker = new GameObject("walker");
 		walker.transform.position = new Vector3(0f, 0.5f, -5f);
 		walker.AddComponent<CharacterController>();
-		AI ai = walker.AddComponent<AI>();
+		ai = walker.AddComponent<AI>();
 		ai.mask = 1 << 8;
 		ai.points = new Vector3[0];
 		AI_pathfinding finder = walker.AddComponent<AI_pathfinding>();
@@ -99,9 +128,7 @@ public class SteeringBehaviourTests : EngineTestBase
 		selector.SendMessage("OnGUI");
 		Event.current.type = EventType.Layout;
 		Seconds(15);
-		Assert.True(finder.pathsx.Length > 0);
-		Assert.True(ai.points.Length > 2);
-		Assert.True(Vector3.Distance(new Vector3(walker.transform.position.x, 0f, walker.transform.position.z), new Vector3(0f, 0f, 5f)) < 0.5f);
+		return finder;
 	}
 
 	/// <summary>A vehicle with a collider and a radar of 10 units.</summary>

@@ -534,7 +534,7 @@ public class AI_pathfinding : MonoBehaviour {
 			}
 			list.Add(p[i]);
 		}
-		list.SetRange(piiip.Count-1,list);
+		list.AddRange(piiip);
 		return (Vector3[])list.ToArray(typeof(Vector3));
 	}
 	
