@@ -83,6 +83,8 @@ public class SteeringBehaviourTests : EngineTestBase
 		AI ai;
 		AI_pathfinding finder = ClickBehindTheWall(out walker, out ai);
 		Assert.NotNull(finder.pathsx);
+		// Each branch goes on to the hidden corner it was started for and reaches the point.
+		Assert.All(finder.pathsx, p => Assert.True(p.complete));
 		Assert.True(ai.points.Length > 2);
 	}
 

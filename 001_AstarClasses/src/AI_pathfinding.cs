@@ -182,20 +182,14 @@ public class AI_pathfinding : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// When goals are queued, the last one replaces end and is removed from the queue. start is
-	/// appended to the copied points.
+	/// The new branch aims at end with the queue as given, and start is appended to the copied
+	/// points.
 	/// </summary>
 	IEnumerator StartPathAdd(Vector3 start,Vector3 end,path addFrom,Vector3[] moveNext) {
 		if (paths.Count+1 > maxPathsTMP) {
 			yield break;
 		}
 		activePaths++;
-		if (moveNext.Length > 0) {
-			var list = new ArrayList(moveNext);
-			end = (Vector3)list[list.Count-1];
-			list.RemoveAt(list.Count-1);
-			moveNext = (Vector3[])list.ToArray(typeof(Vector3));
-		}
 		var p = new path(addFrom.points,addFrom.splits);
 		var l = new ArrayList(p.points);
 		l.Add(start);
