@@ -363,6 +363,11 @@ public class AI_pathfinding : MonoBehaviour {
 			print (outside.Count + " Visible Points, And " + outside3.Count + " Not visible points    ActivePaths: " + activePaths);
 			if (outside.Count == 0 && outside3.Count == 0) {
 				Debug.LogError("Dead End : Turning back");
+				// A branch that holds only its start point has nowhere to turn back to, so it ends.
+				if (paths[id].points.Length < 2) {
+					activePaths--;
+					return;
+				}
 				StartCoroutine(ContinuePathAdd(paths[id].points[paths[id].points.Length-2],end,id,moveNext));
 				return;
 			}
