@@ -549,8 +549,8 @@ public class BuildingCompleteCallbacks : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Every branch ends by unblocking input, removing the shadow and clearing
-	/// transferingFormGuest.
+	/// Every branch ends by unblocking input and removing the shadow. Each clears
+	/// transferingFormGuest too, except the one that starts the copy, which clears it at its end.
 	/// </summary>
 	private IEnumerator OldRegisteHub_(int block_key)
 	{
@@ -647,7 +647,6 @@ public class BuildingCompleteCallbacks : MonoBehaviour
 					this.ContinueOldRegisteHub();
 					InputDataManagerReal.instance.UnBlockInput(block_key);
 					BackgroundShadowManager.instance.DestroyShadow(this.iCurrentShadowKeyForHubPopup);
-					GalrarexHub.transferingFormGuest = false;
 				}
 			}
 		}

@@ -805,7 +805,6 @@ public class InviteUICallbacks : MonoBehaviour
 			else
 			{
 				this.ContinueOldRegisteHub();
-				GalrarexHub.transferingFormGuest = false;
 			}
 			yield break;
 		}

@@ -2056,7 +2056,6 @@ public class MarketUICallbacks : MonoBehaviour
 				yield break;
             }
             ContinueOldRegisteHub();
-			GalrarexHub.transferingFormGuest = false;
 
 			yield break;
         }

@@ -988,7 +988,6 @@ public partial class VillageMainUICallbacks : MonoBehaviour
         {
             ContinueOldRegisteHub();
         }
-        GalrarexHub.transferingFormGuest = false;
         yield break;
     }
 
