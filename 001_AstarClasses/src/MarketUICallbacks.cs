@@ -678,8 +678,8 @@ public class MarketUICallbacks : MonoBehaviour
         
         int meetIndex = -1;
         slist = null;
-        // Null entries are skipped when filling, but the faked length and the focus search below
-        // still cover the whole array.
+        // Null entries are skipped when filling and in the focus search below, but the faked
+        // length still covers the whole array.
         for (currentIndex = 0; currentIndex < currentItems.Length; currentIndex ++)
         {
             if(currentItems[currentIndex] != null)
@@ -701,7 +701,7 @@ public class MarketUICallbacks : MonoBehaviour
 
         for (currentIndex = 0; currentIndex < currentItems.Length; currentIndex ++)
         {
-            if (currentItems[currentIndex].iid == autoFocusIID)
+            if (currentItems[currentIndex] != null && currentItems[currentIndex].iid == autoFocusIID)
             {
                 meetIndex = currentIndex;
             }
