@@ -80,7 +80,7 @@ public class VillageObjectManager : MonoBehaviour {
 	{
 		foreach (VilObject vo in vilobjectPool)
 		{
-			if (vo.obj_stat.objid == oid)
+			if (vo.obj_stat != null && vo.obj_stat.objid == oid)
 			{
 				return vo;
 			}
@@ -103,7 +103,7 @@ public class VillageObjectManager : MonoBehaviour {
 	{
 		foreach (VilObject vo in vilobjectPool)
 		{
-			if (vo.obj_stat.iid == iid)
+			if (vo.obj_stat != null && vo.obj_stat.iid == iid)
 			{
 				return true;
 			}
@@ -459,12 +459,12 @@ public class VillageObjectManager : MonoBehaviour {
 	
 	/// <summary>
 	/// Orders by iid ascending; equal iids compare as 0, and List.Sort does not keep their relative
-	/// order.
+	/// order. A placeholder still waiting for its reply counts as iid 0.
 	/// </summary>
 	private int ItemSort(VilObject A, VilObject B)
 	{
-		int iidA = A.obj_stat.iid;
-        int iidB = B.obj_stat.iid;
+		int iidA = A.obj_stat != null ? A.obj_stat.iid : 0;
+        int iidB = B.obj_stat != null ? B.obj_stat.iid : 0;
 		
 		if (iidB < iidA){
 			return 1;
@@ -478,9 +478,9 @@ public class VillageObjectManager : MonoBehaviour {
 	public VilObject[] VillageObjects {
 		get {
 			// Sorts the pool itself in place by ascending iid, so the stored order changes each
-			// time this property is read.
+			// time this property is read. Placeholders still waiting for their reply are left out.
 			vilobjectPool.Sort(this.ItemSort);
-			return vilobjectPool.ToArray();
+			return vilobjectPool.FindAll(vo => vo.obj_stat != null).ToArray();
 		}
 	}
 	
@@ -681,7 +681,7 @@ public class VillageObjectManager : MonoBehaviour {
 		vo.po = po;
 		
 		// The placeholder goes into the pool before the server answers, so its obj_stat stays null
-		// until the reply arrives. That is why ExistObject(iid, count) and
+		// until the reply arrives. That is why FindObject, ExistObject, VillageObjects and
 		// GetVillageBuildingObjectID skip entries whose obj_stat is null.
 		vilobjectPool.Add(vo);
 		
