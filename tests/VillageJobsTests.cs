@@ -65,6 +65,27 @@ public partial class VillageJobsTests : EngineTestBase
 	}
 
 	[Fact]
+	public void ADecorationFromTheBagThatTheServerRefusesGoesBackToTheBag()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqMyAllInventory", Magics("", "4001,1"));
+			StartToVillage(server);
+			server.Reply("ReqDecCreate", "{\"notibundle\":{\"noti\":[{\"errlv\":0,\"num\":1,\"msg\":\"refused\"}]}}");
+			Press("BagBtn");
+			Assert.True(Until(() => MainUI.Bag_loader.loadedPage != null && !InputDataManagerReal.instance.IsBlocked, 5));
+			UIScrollList bag = MainUI.Bag_loader.loadedPage.GetComponent<BagPanelCallbacks>().ScrollList_Bag;
+			Assert.True(bag.GetItem(0).gameObject.GetComponent<CaseController>().mainBtn.Click());
+			PlaceableObject fence = PlaceableObject.ObjectInCreating;
+			Assert.True(Until(() => !VillageSceneHandler.instance.IsAutoPlacing, 5));
+			CreateApply();
+			Assert.True(Until(() => fence == null, 10));
+			Assert.Contains("iid=4001 ", Sent(server, "ReqDecCreate"));
+			Assert.Equal(1, BagsInventory.instance.IsAmountItem(4001));
+		}
+	}
+
+	[Fact]
 	public void ACropOverTheLimitIsRefusedWithoutAskingTheServer()
 	{
 		using (StandInServer server = new StandInServer())

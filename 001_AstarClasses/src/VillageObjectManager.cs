@@ -651,6 +651,17 @@ public class VillageObjectManager : MonoBehaviour {
 			yield return 0;
 		}
 		
+		// A refused create registers nothing, and the item taken for it goes back.
+		if (reply.errorReported)
+		{
+			if (item.space == InvSpace.Bag)
+				BagsInventory.instance.AddBagItem(item.iid, 1);
+			else if (item.space == InvSpace.Magic)
+				MagicsInventory.instance.AddItem(item.iid, 1);
+			obj_.reply = reply;
+			yield break;
+		}
+		
 		if (item.type == MainType.Building)
 		{
 			BagsInventory.instance.InsertMainHouses(item);
