@@ -58,6 +58,20 @@ public class TodoTests : EngineTestBase, IClassFixture<StandInServer>
 	}
 
 	[Fact]
+	public void AHarvestReportTheServerRefusesLetsTheNextHarvestBeReported()
+	{
+		server_.Reply("ReqTodoList", "{\"tdlist\":{\"todos\":[{\"tid\":\"t2\",\"todoid\":2,\"seq1\":1,\"seq2\":1,\"seq3\":1,\"tv1\":0,\"tv2\":1}]}}");
+		server_.Reply("ReqTodoProgress", "{\"notibundle\":{\"noti\":[{\"errlv\":0,\"num\":1,\"msg\":\"refused\"}]}}");
+		OpenTodo();
+		GeneralItem crop = MarketDataInterface.GetGeneralItem(1001);
+		TodoInventory.instance.CheckProgress(TodoCompleteType.HarvestObject, crop);
+		Assert.True(Until(() => server_.Requests("ReqTodoProgress", 0).Length == 1 && !TodoInventory.instance.IsProcessingTodoid(2, 1), 5));
+
+		TodoInventory.instance.CheckProgress(TodoCompleteType.HarvestObject, crop);
+		Assert.True(Until(() => server_.Requests("ReqTodoProgress", 0).Length == 2 && !TodoInventory.instance.IsProcessingTodoid(2, 1), 5));
+	}
+
+	[Fact]
 	public void AStepIsUnlockedWithStarsAndNotWithTooFew()
 	{
 		server_.Reply("ReqTodoList", "{\"tdlist\":{\"todos\":[{\"tid\":\"t2\",\"todoid\":2,\"seq1\":1,\"seq2\":1,\"seq3\":1,\"tv2\":1}]}}");

@@ -840,7 +840,8 @@ public class ServerReply {
 			return packetBundle_; 
 		} 
 		set { 
-            if ( packetName == "ReqTodoProgress.php" )
+            // A refused or unreadable reply carries no tdinfo; the report's sender releases its entry.
+            if ( packetName == "ReqTodoProgress.php" && value != null && value.tdinfo != null )
             {
 				string tidStr = value.tdinfo.tid;
                 Debug.LogWarning( "Reply  -- >  Req_TodoProgress   :   " + tidStr );

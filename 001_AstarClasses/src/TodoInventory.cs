@@ -372,6 +372,10 @@ public class TodoInventory : MonoBehaviour
 				yield return 0;
 
 			reports_.Remove(step);
+			// A reply without the mission's info leaves its entry to be released here, so its next
+			// step can be reported.
+			if (RequestInterface.todoSeqCheckList.Remove(step.item.info.tid))
+				step.item.CompleteReported = true;
 			if (reply.packetBundle != null)
 				Merge_(step.item, reply.packetBundle.tdinfo);
 		}
