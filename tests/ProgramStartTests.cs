@@ -33,6 +33,27 @@ public class ProgramStartTests : EngineTestBase
 	}
 
 	[Fact]
+	public void ASilentNoticeInTheLoginReplyLeavesTheLoginUnconnectedWithoutAThrow()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqLoginNew", "{\"notibundle\":{\"noti\":[{\"errlv\":0,\"num\":1,\"msg\":\"\"}]}}");
+			System.IO.TextWriter error = System.Console.Error;
+			System.IO.StringWriter log = new System.IO.StringWriter();
+			System.Console.SetError(log);
+			try
+			{
+				Host.Start();
+				Assert.True(Until(() => server.Requests("ReqLoginNew", 0).Length == 1, 30));
+				Frames(10);
+			}
+			finally { System.Console.SetError(error); }
+			Assert.DoesNotContain("Exception", log.ToString());
+			Assert.False(NetworkHandler.instance.Connected);
+		}
+	}
+
+	[Fact]
 	public void AMaintenanceNoticeOnTheTitleStartsItAgainOnYesAndTheLoginGoesOnToTheVillage()
 	{
 		using (StandInServer server = new StandInServer())

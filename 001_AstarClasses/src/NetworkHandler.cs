@@ -149,6 +149,12 @@ public class NetworkHandler : MonoBehaviour
         {
             yield return 0;
         }
+        // A level-0 notice answers with the empty shared bundle, so the login ends unconnected.
+        if (sent.errorReported)
+        {
+            connecting_ = false;
+            yield break;
+        }
 
         Debug.Log("ConnectLoginHub_1");
         PacketBundle pbundle = sent.packetBundle;
@@ -207,6 +213,9 @@ public class NetworkHandler : MonoBehaviour
 		while (reply.packetBundle == null) {
             yield return 0;
         }
+		if (reply.errorReported) {
+			yield break;
+		}
 		
 		PacketBundle pbundle = reply.packetBundle;
 		
