@@ -80,7 +80,7 @@ public class AvatarLoader : MonoBehaviour
 		yield return 0;
 
 		// The avatar is built only after the persistent root exists, the community connection is
-		// up and the avatar object is ready.
+		// up, the avatar object is ready and no scene load holds back the maker.
 		while (!DontDestroyRoot.Exist)
 			yield return 0;
 
@@ -88,6 +88,9 @@ public class AvatarLoader : MonoBehaviour
 			yield return 0;
 
 		while (!avatar.IsReady)
+			yield return 0;
+
+		while (AvatarMaker.instance == null)
 			yield return 0;
 
 		AvatarMaker.instance.MakeAvatar(avatar, avatData, true);
@@ -130,6 +133,9 @@ public class AvatarLoader : MonoBehaviour
 		avatDataExceptHat.acc1 = avatData.acc1;
 		avatDataExceptHat.acc2 = avatData.acc2;
 		avatDataExceptHat.hat = 0;
+
+		while (AvatarMaker.instance == null)
+			yield return 0;
 
 		AvatarMaker.instance.MakeAvatar(avatar, avatDataExceptHat, true);
 

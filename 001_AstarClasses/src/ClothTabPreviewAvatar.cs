@@ -28,6 +28,11 @@ public class ClothTabPreviewAvatar : MonoBehaviour
 			{
 				yield return 0;
 			}
+			// The maker is null while a scene load is under way.
+			while (AvatarMaker.instance == null)
+			{
+				yield return 0;
+			}
 			Debug.LogError("AvatarMaker Load");
 			AvatarMaker.instance.MakeAvatar(this.previewAvatar, AvatarDataStore.SelectedAvatar, true);
 			yield break;
