@@ -32,12 +32,28 @@ public class ProgramStartTests : EngineTestBase
 		}
 	}
 
+	const string SilentNotice = "{\"notibundle\":{\"noti\":[{\"errlv\":0,\"num\":1,\"msg\":\"\"}]}}";
+
+	[Fact]
+	public void AResumeWhoseClockReplyIsASilentNoticeGivesTheInputBack()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			StartToVillage(server);
+			server.Reply("ReqCurTick", SilentNotice);
+			server.ClearRequests();
+			NetworkHandler.instance.SendMessage("OnApplicationPause", false);
+			Assert.True(Until(() => server.Requests("ReqCurTick", 0).Length == 1, 10));
+			Assert.True(Until(() => !InputDataManagerReal.instance.IsBlocked, 5));
+		}
+	}
+
 	[Fact]
 	public void ASilentNoticeInTheLoginReplyLeavesTheLoginUnconnectedWithoutAThrow()
 	{
 		using (StandInServer server = new StandInServer())
 		{
-			server.Reply("ReqLoginNew", "{\"notibundle\":{\"noti\":[{\"errlv\":0,\"num\":1,\"msg\":\"\"}]}}");
+			server.Reply("ReqLoginNew", SilentNotice);
 			System.IO.TextWriter error = System.Console.Error;
 			System.IO.StringWriter log = new System.IO.StringWriter();
 			System.Console.SetError(log);

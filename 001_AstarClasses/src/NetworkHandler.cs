@@ -717,6 +717,12 @@ public class NetworkHandler : MonoBehaviour
             {
                 yield return 0;
             }
+			// A level-0 notice brings no clock, so the stores stay as they are.
+			if (reply.errorReported)
+			{
+				InputDataManagerReal.instance.UnBlockInput(blockKey);
+				yield break;
+			}
 			// The server clock is reset on resume, because realtimeSinceStartup may not follow the
 			// time the app was suspended.
 			Tick = reply.packetBundle.answer.val;
