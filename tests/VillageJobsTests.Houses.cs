@@ -141,6 +141,28 @@ public partial class VillageJobsTests
 		}
 	}
 
+	[Fact]
+	public void AResizeRefusedWithASilentNoticeShowsTheFailureAndKeepsTheBuilding()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			server.Reply("ReqVillageDataList", VillageData(House + "," + Obj("7", 5011, 4, 6, (int)HouseHelper.State.Complete, 0), ""));
+			server.Reply("ReqBldResizeList", "{\"bld_resize_list\":{\"itemids\":[5010]}}");
+			server.Reply("ReqBldResize", "{\"notibundle\":{\"noti\":[{\"errlv\":0,\"num\":1,\"msg\":\"\"}]}}");
+			StartToVillage(server);
+			Press("RedesignBtn");
+			Frames(2);
+			PlaceableObject bakery = Placed("7");
+			Press(TouchInRedesign(bakery), "ResizeExpandBtn");
+			PlaceableObject larger = PlaceableObject.ObjectInCreating;
+			Assert.True(Until(() => !VillageSceneHandler.instance.IsAutoPlacing, 5));
+			Press((VillageCreateWidget_handler)UnityEngine.Object.FindObjectOfType(typeof(VillageCreateWidget_handler)), "ResizingApplyBtn");
+			Assert.Equal(Msg(218), Shown<ConfirmController>("Confirm_GeneralPopup").msg_.Text);
+			Assert.True(Until(() => larger == null, 5));
+			Assert.Same(bakery, Placed("7"));
+		}
+	}
+
 	/* ---------- helpers ---------- */
 
 	static CaseController_BldComplete Row(BuildingCompleteCallbacks page)

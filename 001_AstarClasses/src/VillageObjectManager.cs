@@ -740,7 +740,8 @@ public class VillageObjectManager : MonoBehaviour {
 			yield return 0;
 		}
 		
-		if (reply.packetBundle.answer.val != 1)
+		// A level-0 notice's empty bundle has no answer and is a refusal too.
+		if (reply.errorReported || reply.packetBundle.answer.val != 1)
 		{
 			// A fresh reply flagged as errorReported lets a caller polling obj_.reply see a
 			// finished, failed result instead of waiting forever.
