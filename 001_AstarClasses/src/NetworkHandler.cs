@@ -149,6 +149,12 @@ public class NetworkHandler : MonoBehaviour
         {
             yield return 0;
         }
+        // A level-0 notice answers with the empty shared bundle, so the login ends unconnected.
+        if (sent.errorReported)
+        {
+            connecting_ = false;
+            yield break;
+        }
 
         Debug.Log("ConnectLoginHub_1");
         PacketBundle pbundle = sent.packetBundle;
@@ -207,6 +213,9 @@ public class NetworkHandler : MonoBehaviour
 		while (reply.packetBundle == null) {
             yield return 0;
         }
+		if (reply.errorReported) {
+			yield break;
+		}
 		
 		PacketBundle pbundle = reply.packetBundle;
 		
@@ -708,6 +717,12 @@ public class NetworkHandler : MonoBehaviour
             {
                 yield return 0;
             }
+			// A level-0 notice brings no clock, so the stores stay as they are.
+			if (reply.errorReported)
+			{
+				InputDataManagerReal.instance.UnBlockInput(blockKey);
+				yield break;
+			}
 			// The server clock is reset on resume, because realtimeSinceStartup may not follow the
 			// time the app was suspended.
 			Tick = reply.packetBundle.answer.val;
@@ -840,7 +855,8 @@ public class ServerReply {
 			return packetBundle_; 
 		} 
 		set { 
-            if ( packetName == "ReqTodoProgress.php" )
+            // A refused or unreadable reply carries no tdinfo; the report's sender releases its entry.
+            if ( packetName == "ReqTodoProgress.php" && value != null && value.tdinfo != null )
             {
 				string tidStr = value.tdinfo.tid;
                 Debug.LogWarning( "Reply  -- >  Req_TodoProgress   :   " + tidStr );

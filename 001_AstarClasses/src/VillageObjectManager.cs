@@ -80,7 +80,7 @@ public class VillageObjectManager : MonoBehaviour {
 	{
 		foreach (VilObject vo in vilobjectPool)
 		{
-			if (vo.obj_stat.objid == oid)
+			if (vo.obj_stat != null && vo.obj_stat.objid == oid)
 			{
 				return vo;
 			}
@@ -103,7 +103,7 @@ public class VillageObjectManager : MonoBehaviour {
 	{
 		foreach (VilObject vo in vilobjectPool)
 		{
-			if (vo.obj_stat.iid == iid)
+			if (vo.obj_stat != null && vo.obj_stat.iid == iid)
 			{
 				return true;
 			}
@@ -459,12 +459,12 @@ public class VillageObjectManager : MonoBehaviour {
 	
 	/// <summary>
 	/// Orders by iid ascending; equal iids compare as 0, and List.Sort does not keep their relative
-	/// order.
+	/// order. A placeholder still waiting for its reply counts as iid 0.
 	/// </summary>
 	private int ItemSort(VilObject A, VilObject B)
 	{
-		int iidA = A.obj_stat.iid;
-        int iidB = B.obj_stat.iid;
+		int iidA = A.obj_stat != null ? A.obj_stat.iid : 0;
+        int iidB = B.obj_stat != null ? B.obj_stat.iid : 0;
 		
 		if (iidB < iidA){
 			return 1;
@@ -478,9 +478,9 @@ public class VillageObjectManager : MonoBehaviour {
 	public VilObject[] VillageObjects {
 		get {
 			// Sorts the pool itself in place by ascending iid, so the stored order changes each
-			// time this property is read.
+			// time this property is read. Placeholders still waiting for their reply are left out.
 			vilobjectPool.Sort(this.ItemSort);
-			return vilobjectPool.ToArray();
+			return vilobjectPool.FindAll(vo => vo.obj_stat != null).ToArray();
 		}
 	}
 	
@@ -651,6 +651,17 @@ public class VillageObjectManager : MonoBehaviour {
 			yield return 0;
 		}
 		
+		// A refused create registers nothing, and the item taken for it goes back.
+		if (reply.errorReported)
+		{
+			if (item.space == InvSpace.Bag)
+				BagsInventory.instance.AddBagItem(item.iid, 1);
+			else if (item.space == InvSpace.Magic)
+				MagicsInventory.instance.AddItem(item.iid, 1);
+			obj_.reply = reply;
+			yield break;
+		}
+		
 		if (item.type == MainType.Building)
 		{
 			BagsInventory.instance.InsertMainHouses(item);
@@ -681,7 +692,7 @@ public class VillageObjectManager : MonoBehaviour {
 		vo.po = po;
 		
 		// The placeholder goes into the pool before the server answers, so its obj_stat stays null
-		// until the reply arrives. That is why ExistObject(iid, count) and
+		// until the reply arrives. That is why FindObject, ExistObject, VillageObjects and
 		// GetVillageBuildingObjectID skip entries whose obj_stat is null.
 		vilobjectPool.Add(vo);
 		
@@ -729,7 +740,8 @@ public class VillageObjectManager : MonoBehaviour {
 			yield return 0;
 		}
 		
-		if (reply.packetBundle.answer.val != 1)
+		// A level-0 notice's empty bundle has no answer and is a refusal too.
+		if (reply.errorReported || reply.packetBundle.answer.val != 1)
 		{
 			// A fresh reply flagged as errorReported lets a caller polling obj_.reply see a
 			// finished, failed result instead of waiting forever.
