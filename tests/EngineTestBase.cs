@@ -19,6 +19,16 @@ public abstract class EngineTestBase : IDisposable
 		PlaceableObject.ClearAllPausedList();
 	}
 
+	/// <summary>What Debug writes while the test runs.</summary>
+	protected sealed class ConsoleLog : IDisposable
+	{
+		readonly System.IO.TextWriter out_ = Console.Out, error_ = Console.Error;
+		readonly System.IO.StringWriter text_ = new System.IO.StringWriter();
+		public ConsoleLog() { Console.SetOut(text_); Console.SetError(text_); }
+		public string Text { get { return text_.ToString(); } }
+		public void Dispose() { Console.SetOut(out_); Console.SetError(error_); }
+	}
+
 	protected static void Frames(int count, float deltaTime = 1f / 30f)
 	{
 		for (int i = 0; i < count; i++) Runtime.Frame(deltaTime);

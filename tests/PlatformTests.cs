@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -15,16 +13,6 @@ public class PlatformTests : EngineTestBase
 		new GameObject("0_NeverDestroyRoot").AddComponent<JustDontDestroy>();
 		new GameObject("StartSceneLoader").AddComponent<StartSceneLoader>();
 		Frames(3);
-	}
-
-	// What Debug writes while the test runs.
-	sealed class ConsoleLog : IDisposable
-	{
-		readonly TextWriter out_ = Console.Out, error_ = Console.Error;
-		readonly StringWriter text_ = new StringWriter();
-		public ConsoleLog() { Console.SetOut(text_); Console.SetError(text_); }
-		public string Text { get { return text_.ToString(); } }
-		public void Dispose() { Console.SetOut(out_); Console.SetError(error_); }
 	}
 
 	[Fact]

@@ -54,17 +54,13 @@ public class ProgramStartTests : EngineTestBase
 		using (StandInServer server = new StandInServer())
 		{
 			server.Reply("ReqLoginNew", SilentNotice);
-			System.IO.TextWriter error = System.Console.Error;
-			System.IO.StringWriter log = new System.IO.StringWriter();
-			System.Console.SetError(log);
-			try
+			using (ConsoleLog log = new ConsoleLog())
 			{
 				Host.Start();
 				Assert.True(Until(() => server.Requests("ReqLoginNew", 0).Length == 1, 30));
 				Frames(10);
+				Assert.DoesNotContain("Exception", log.Text);
 			}
-			finally { System.Console.SetError(error); }
-			Assert.DoesNotContain("Exception", log.ToString());
 			Assert.False(NetworkHandler.instance.Connected);
 		}
 	}

@@ -213,9 +213,6 @@ public class NetworkHandler : MonoBehaviour
 		while (reply.packetBundle == null) {
             yield return 0;
         }
-		if (reply.errorReported) {
-			yield break;
-		}
 		
 		PacketBundle pbundle = reply.packetBundle;
 		
